@@ -1,0 +1,29 @@
+using Lorvolin.Bus.AdminConsole.AcCommon;
+using Lorvolin.Bus.AdminConsole.AcFileIO;
+
+namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
+{
+    /// <summary>
+    /// HD309向けレコーダコントロールクラス
+    /// </summary>
+    /// <remarks></remarks>
+    public class RecCtrlHD309 : RecCtrlHD300
+    {
+        /// <summary>
+        /// デバイスの機種コード取得
+        /// </summary>
+        public override int ModelNo
+        {
+            get { return 8; }
+        }
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <remarks></remarks>
+        public RecCtrlHD309()
+            : base()
+        {
+        }
+    }
+}

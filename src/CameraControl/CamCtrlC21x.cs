@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+
+using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
+using Lorvolin.Bus.AdminConsole.AcDocument;
+
+namespace Lorvolin.Bus.AdminConsole.CameraControl
+{
+	    /// =========================================================================
+    ///    <summary>
+    /// 		カメラ制御(Ｃ２１Ｘ)のＣＧＩ発行順序を規定する
+    /// 	</summary>
+    /// =========================================================================
+	public class CamCtrlC21x : CamCtrlHCM3xx
+	{
+		//== プロパティ ==
+
+		#region ModelNoプロパティ
+		/// <summary>
+		///    機種番号を取得します
+		/// </summary>
+		public override int ModelNo
+		{
+			// Model number for this controller. The support checks in CreateCgiTextJpeg use
+			// propCamera.ModelNo from the device property, not this value.
+			get { return 79; }
+		}
+		#endregion
+
+		/// <summary>
+		/// インスタンスを初期化します
+		/// </summary>
+		public CamCtrlC21x() : base()
+		{
+		}
+
+		/// <summary>
+		/// アップロードシーケンスを生成します
+		/// </summary>
+		protected override void CreateUploadCgiSequence()
+		{
+			// アップロードシーケンスの生成
+			base.CreateUploadCgiSequence();
+
+			// CgiCamInfoの生成
+			m_CgiCamGroupKindTable = new List<CgiCamGroupKind>();
+
+			// The base sequence runs first and the table is then replaced, so only the five groups
+			// added below remain. They upload in the order Title, Jpeg, DateTime, Alarm,
+			// LineSpeed, and within DateTime the NTP request goes before the date request. Only
+			// the alarm and line-speed entries pass true as the second argument.
+			CgiCamInfo[] arrCgiSectionDateTime =
+			{
+					new CgiCamInfo(eCGIKinds.CamCgiNTP			, false,DeviceCtrl.eErrClasses.ErrClsCgiNTP		 ,new DeviceCtrl.CreateCGITextsDelegate(CreateCgiTextDateNTP		 )),
+					new CgiCamInfo(eCGIKinds.CamCgiDate			, false,DeviceCtrl.eErrClasses.ErrClsCgiDate	 ,new DeviceCtrl.CreateCGITextsDelegate(CreateCgiTextDateTime		 ))
+			};
+			CgiCamInfo[] arrCgiSectionTitle = 
+			{
+					new CgiCamInfo(eCGIKinds.CamCgiTitle		, false,DeviceCtrl.eErrClasses.ErrClsCgiTitle	 ,new DeviceCtrl.CreateCGITextsDelegate(CreateCgiTextCameraTitle	 )),
+			};
+			CgiCamInfo[] arrCgiSectionJpeg = 
+			{
+					new CgiCamInfo(eCGIKinds.CamCgiJpeg			, false, DeviceCtrl.eErrClasses.ErrClsCgiJpeg	 ,new DeviceCtrl.CreateCGITextsDelegate(CreateCgiTextJpeg			 )),
+			};
+			CgiCamInfo[] arrCgiSectionAlarm = 
+			{
+					new CgiCamInfo(eCGIKinds.CamCgiVmdAlarm		,  true,DeviceCtrl.eErrClasses.ErrClsCgiVmdAlarm ,new DeviceCtrl.CreateCGITextsDelegate(CreateCgiTextVmdAlarm	 ))
+			};
+
+			CgiCamInfo[] arrCgiSectionLineSpeed =
+			{
+					new CgiCamInfo(eCGIKinds.CamCgiLineSpeed	,  true,DeviceCtrl.eErrClasses.ErrClsCgiLineSpeed,new DeviceCtrl.CreateCGITextsDelegate(CreateCgiTextLineSpeed	 ))
+			};
+
+			// Title
+			m_CgiCamGroupKindTable.Add(new CgiCamGroupKind(UploadGroupType.Title		, arrCgiSectionTitle	));
+
+			// Jpeg
+			m_CgiCamGroupKindTable.Add(new CgiCamGroupKind(UploadGroupType.Jpeg		, arrCgiSectionJpeg		));
+
+			// DateTime
+			m_CgiCamGroupKindTable.Add(new CgiCamGroupKind(UploadGroupType.DateTime	, arrCgiSectionDateTime	));
+
+			// Alarm
+			m_CgiCamGroupKindTable.Add(new CgiCamGroupKind(UploadGroupType.Alarm	, arrCgiSectionAlarm	));
+
+			// LineSpeed
+			m_CgiCamGroupKindTable.Add(new CgiCamGroupKind(UploadGroupType.LineSpeed, arrCgiSectionLineSpeed	));
+		}
+
+		#region CGIText生成関数 (Cgi_TopViewImage)
+
+		/// <summary>
+		/// テキスト文字列を生成します
+		/// </summary>
+		/// <param name="deviceProperty">SADevicePropertyクラスのインスタンス</param>
+		/// <param name="strCGITexts">CGIパラメータ引渡先</param>
+		protected override int CreateCgiTextJpeg(SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
+		{
+			bool isTarget = true;
+			// This throws InvalidCastException if the property object is not a PropCamera.
+			PropCamera propCamera = (PropCamera)deviceProperty;
+
+			List<string> strCGIParms = new List<string>();
+			CGIText cgiText;
+
+			// This entry is always added, so the count check below always passes and the request
+			// is sent even when neither resolution nor quality is selected.
+			strCGIParms.Add("TopSingleRefreshInterval=65535");
+			
+			// A setting is sent only when it is both flagged for upload and supported by the
+			// model.
+			if (isTarget == deviceProperty.UploadTargetFlag[PropCamera.PS_HCM3_DEVICEKINDS_ENUM.TopViewResolution] &&
+				isTarget == propCamera.IsSupportProperty(propCamera.ModelNo, PropCamera.PS_HCM3_DEVICEKINDS_ENUM.TopViewResolution))
+			{
+				string topViewResolution = ConvertDevicePropertyToDeviceValue(12,
+																			  (int)deviceProperty.GetValue(PropCamera.PS_HCM3_DEVICEKINDS_ENUM.TopViewResolution));
+				strCGIParms.Add(String.Format("TopSingleResolution={0}", topViewResolution));
+			}
+			if (isTarget == deviceProperty.UploadTargetFlag[PropCamera.PS_HCM3_DEVICEKINDS_ENUM.TopViewQuality] &&
+				isTarget == propCamera.IsSupportProperty(propCamera.ModelNo, PropCamera.PS_HCM3_DEVICEKINDS_ENUM.TopViewQuality))
+			{
+				string topViewQuality = ConvertDevicePropertyToDeviceValue(13,
+																		   (int)deviceProperty.GetValue(PropCamera.PS_HCM3_DEVICEKINDS_ENUM.TopViewQuality));
+				strCGIParms.Add(String.Format("TopSingleQuality={0}", topViewQuality));
+			}
+			if (0 < strCGIParms.Count)
+			{
+				// The fixed indices put these four fields ahead of the rest. With both settings
+				// selected the order is Save, BannerUser, BannerImageUrl, BannerLinkUrl,
+				// TopSingleRefreshInterval, TopSingleResolution, TopSingleQuality.
+				strCGIParms.Insert(0, "Save=Save");
+				strCGIParms.Insert(1, "BannerUser=17");
+				strCGIParms.Insert(2, "BannerImageUrl=");
+				strCGIParms.Insert(3, "BannerLinkUrl=");
+
+				cgiText = new CGIText();
+				cgiText.CGIName			= "CgiTopViewImage";
+				cgiText.CGIParm			= CombainCGIParms(strCGIParms);
+				cgiText.CGIhttpMethod	= (int)HTTP_METHOD.GET;
+				strCGITexts.Add(cgiText);
+			}
+			return ERR_OK;
+		}
+		#endregion
+
+		#region CGIText生成関数 (CgiVmdAlarm)
+
+		/// <summary>
+		/// テキスト文字列を生成します
+		/// </summary>
+		/// <param name="deviceProperty">SADevicePropertyクラスのインスタンス</param>
+		/// <param name="strCGITexts">CGIパラメータ引渡先</param>
+		protected override int CreateCgiTextVmdAlarm(SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
+		{
+			// This adds nothing to the base implementation, so this model's alarm request comes
+			// entirely from there.
+			return base.CreateCgiTextVmdAlarm(deviceProperty, ref strCGITexts);
+		}
+		#endregion
+	}
+}

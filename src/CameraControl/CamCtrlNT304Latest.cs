@@ -1,0 +1,31 @@
+#region Using
+
+
+using Lorvolin.Bus.AdminConsole.CameraControl;
+using Lorvolin.Bus.AdminConsole.AcDocument;
+using Lorvolin.Bus.AdminConsole.AcFileIO;
+using Lorvolin.Bus.AdminConsole.AcForms;
+using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
+
+#endregion
+
+namespace Lorvolin.Bus.AdminConsole.CameraControl
+{
+    /// <summary>
+    /// 最新CGI用NT304操作制御
+    /// </summary>
+    public class CamCtrlNT304Latest : CamCtrlNT304
+    {
+        #region Constructor
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        public CamCtrlNT304Latest() : base()
+        {
+        }
+
+        #endregion
+
+    }
+}
