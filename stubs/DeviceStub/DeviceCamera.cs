@@ -18,7 +18,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 		/// CGI parameter → setdata tag, from the tables the program turns setdata lines into CGI
 		/// parameters with (CamCtrlNP502.cs:26-86), so that a CGI sent changes the setdata read back.
 		/// </summary>
-		private static readonly string[][] s_SetdataMap = new string[][]
+		private static readonly string[][] m_SetdataMap = new string[][]
 		{
 			new[] { "set_basic", "time_display,display_place,display_size,camid_display,camid,bright_disp,upsidedown",
 				"TIMEDISP,OSDPOSI,OSDSIZE,OSDNAMEDISP,OSDNAME,BRIGHTNESSDISP,UPSIDEDOWN" },
@@ -90,7 +90,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			}
 			m_SetdataTags.Clear();
 			m_Setdata.Clear();
-			foreach (string[] map in s_SetdataMap)
+			foreach (string[] map in m_SetdataMap)
 			{
 				foreach (string tag in map[2].Split(','))
 				{
@@ -243,7 +243,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 
 		private static string MapToTag(string cgi, string param)
 		{
-			foreach (string[] map in s_SetdataMap)
+			foreach (string[] map in m_SetdataMap)
 			{
 				if (map[0] != cgi)
 				{
@@ -276,7 +276,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				}
 				if (null != cgi)
 				{
-					foreach (string[] map in s_SetdataMap)
+					foreach (string[] map in m_SetdataMap)
 					{
 						if (map[0] != cgi)
 						{

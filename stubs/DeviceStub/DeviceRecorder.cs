@@ -12,12 +12,12 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 		/// </summary>
 		private sealed class RegisteredCamera
 		{
-			public string Model;
-			public string Title;
-			public string User;
-			public string Password;
-			public string Address;
-			public int HttpPort;
+			public string Model { get; set; }
+			public string Title { get; set; }
+			public string User { get; set; }
+			public string Password { get; set; }
+			public string Address { get; set; }
+			public int HttpPort { get; set; }
 		}
 
 		// Recorder/decoder state (under m_Lock).

@@ -15,9 +15,9 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 		/// </summary>
 		private sealed class MacEntry
 		{
-			public string Mac;
-			public int Port;
-			public bool Static;
+			public string Mac { get; set; }
+			public int Port { get; set; }
+			public bool Static { get; set; }
 		}
 
 		private readonly List<MacEntry> m_MacTable = new List<MacEntry>();

@@ -23,14 +23,14 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 
 		private sealed class Session
 		{
-			public StreamReader Reader;
-			public Stream Stream;
-			public string User;
-			public bool LoggedIn;
-			public string Cwd = "/";
-			public TcpListener Passive;
-			public IPEndPoint Active;
-			public string RenameFrom;
+			public StreamReader Reader { get; set; }
+			public Stream Stream { get; set; }
+			public string User { get; set; }
+			public bool LoggedIn { get; set; }
+			public string Cwd { get; set; } = "/";
+			public TcpListener Passive { get; set; }
+			public IPEndPoint Active { get; set; }
+			public string RenameFrom { get; set; }
 		}
 
 		private static void Reply(Session s, string text)

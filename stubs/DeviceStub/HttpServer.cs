@@ -18,17 +18,17 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 		/// <summary>
 		/// The form field name.
 		/// </summary>
-		public string Name;
+		public string Name { get; set; }
 
 		/// <summary>
 		/// The file name the client gave.
 		/// </summary>
-		public string FileName;
+		public string FileName { get; set; }
 
 		/// <summary>
 		/// The file bytes.
 		/// </summary>
-		public byte[] Data;
+		public byte[] Data { get; set; }
 	}
 
 	/// <summary>
@@ -39,42 +39,42 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 		/// <summary>
 		/// GET, POST...
 		/// </summary>
-		public string Method;
+		public string Method { get; set; }
 
 		/// <summary>
 		/// The request target as sent.
 		/// </summary>
-		public string Target;
+		public string Target { get; set; }
 
 		/// <summary>
 		/// The path, always with one leading slash, without the query.
 		/// </summary>
-		public string Path;
+		public string Path { get; set; }
 
 		/// <summary>
 		/// The raw query text (after '?').
 		/// </summary>
-		public string Query = string.Empty;
+		public string Query { get; set; } = string.Empty;
 
 		/// <summary>
 		/// Header fields (names case-insensitive).
 		/// </summary>
-		public readonly Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		public Dictionary<string, string> Headers { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>
 		/// The body bytes.
 		/// </summary>
-		public byte[] Body = new byte[0];
+		public byte[] Body { get; set; } = new byte[0];
 
 		/// <summary>
 		/// Fields of the query, the form body and the multipart text parts, in order.
 		/// </summary>
-		public readonly List<KeyValuePair<string, string>> Fields = new List<KeyValuePair<string, string>>();
+		public List<KeyValuePair<string, string>> Fields { get; } = new List<KeyValuePair<string, string>>();
 
 		/// <summary>
 		/// The multipart file parts.
 		/// </summary>
-		public readonly List<HttpFilePart> Files = new List<HttpFilePart>();
+		public List<HttpFilePart> Files { get; } = new List<HttpFilePart>();
 
 		/// <summary>
 		/// The last value of a field, or null.
@@ -117,27 +117,27 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 		/// <summary>
 		/// The status code.
 		/// </summary>
-		public int Status = 200;
+		public int Status { get; set; } = 200;
 
 		/// <summary>
 		/// The content type.
 		/// </summary>
-		public string ContentType = "text/html";
+		public string ContentType { get; set; } = "text/html";
 
 		/// <summary>
 		/// The body.
 		/// </summary>
-		public byte[] Body = new byte[0];
+		public byte[] Body { get; set; } = new byte[0];
 
 		/// <summary>
 		/// Extra header lines ("Name: value").
 		/// </summary>
-		public readonly List<string> ExtraHeaders = new List<string>();
+		public List<string> ExtraHeaders { get; } = new List<string>();
 
 		/// <summary>
 		/// Run after the response has been sent (e.g. a reboot).
 		/// </summary>
-		public Action After;
+		public Action After { get; set; }
 
 		/// <summary>
 		/// A text response (Latin-1 bytes, as the devices send ASCII).
