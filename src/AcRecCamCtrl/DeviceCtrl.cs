@@ -89,14 +89,15 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 		}
 
 		/// <summary>
-		/// Execution state of a worker of the legacy engine.
+		/// Execution state of a worker of the legacy engine, as its pollers read CheckExe:
+		/// 0 running, 1 done, 3 failed, 23 waiting for the ExecutiveParallel lock.
 		/// </summary>
 		public enum eExeCode
 		{
 			recCamCtrlOk = 0,
-			recCamCtrlError = 1,
-			recCamCtrlEnd = 2,
-			recCamCtrlExeFtp = 3,
+			recCamCtrlEnd = 1,
+			recCamCtrlError = 3,
+			recCamCtrlExeFtp = 23,
 		}
 
 		/// <summary>
