@@ -1,0 +1,46 @@
+using System;
+using System.Net;
+using System.Net.NetworkInformation;
+
+using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
+
+namespace Lorvolin.Bus.AdminConsole.AcProtocol
+{
+    /// <summary>
+    /// Ping (ICMP echo) of a device. Results are DLL return codes: success, or class ErrClassIcmp
+    /// with the cause (Timeout when no echo came) as detail.
+    /// </summary>
+    public class ProtocolIcmp : ProtocolCommon
+    {
+        /// <summary>
+        /// Time (ms) to wait for the echo.
+        /// </summary>
+        private const int PING_TIMEOUT = 1000;
+
+        /// <summary>
+        /// Sends one echo request to the address and waits for the reply.
+        /// </summary>
+        public int Ping(IPAddress ipAddr)
+        {
+            try
+            {
+                using (Ping ping = new Ping())
+                {
+                    PingReply reply = ping.Send(ipAddr, PING_TIMEOUT);
+                    if (IPStatus.Success == reply.Status)
+                    {
+                        m_LastOsError = string.Empty;
+                        return Success();
+                    }
+                    m_LastOsError = reply.Status.ToString();
+                    ErrCauses cause = (IPStatus.TimedOut == reply.Status) ? ErrCauses.Timeout : ErrCauses.NameResolutionFailure;
+                    return DeviceCtrl.MakeDllRetCode(ErrClassIcmp, (int)cause);
+                }
+            }
+            catch (PingException ex)
+            {
+                return DeviceCtrl.MakeDllRetCode(ErrClassIcmp, (int)CauseOf(ex.InnerException ?? ex));
+            }
+        }
+    }
+}
