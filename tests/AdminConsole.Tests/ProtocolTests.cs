@@ -1,0 +1,333 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Lorvolin.Bus.AdminConsole.AcProtocol;
+using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
+using Xunit;
+
+namespace Lorvolin.Bus.AdminConsole.Tests
+{
+	/// <summary>
+	/// The protocol clients against small loopback servers written here.
+	/// </summary>
+	public class ProtocolTests
+	{
+		private const string User = "admin", Pass = "secret";
+
+		/// <summary>
+		/// Accepts connections on 127.0.0.1 (free port) and serves each on its own thread.
+		/// </summary>
+		private sealed class LoopbackServer : IDisposable
+		{
+			private readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
+
+			public LoopbackServer(Action<TcpClient> serve)
+			{
+				m_Listener.Start();
+				new Thread(() =>
+				{
+					try
+					{
+						while (true)
+						{
+							TcpClient client = m_Listener.AcceptTcpClient();
+							new Thread(() => { using (client) { try { serve(client); } catch (Exception) { } } }) { IsBackground = true }.Start();
+						}
+					}
+					catch (Exception) { }
+				}) { IsBackground = true }.Start();
+			}
+
+			public int Port { get { return ((IPEndPoint)m_Listener.LocalEndpoint).Port; } }
+
+			public void Dispose() { m_Listener.Stop(); }
+		}
+
+		private static string ReadLine(Stream s)
+		{
+			var sb = new StringBuilder();
+			int b;
+			while (-1 != (b = s.ReadByte()) && '\n' != b)
+			{
+				if ('\r' != b) sb.Append((char)b);
+			}
+			return (-1 == b && 0 == sb.Length) ? null : sb.ToString();
+		}
+
+		private static void Write(Stream s, string text)
+		{
+			byte[] bytes = Encoding.UTF8.GetBytes(text);
+			s.Write(bytes, 0, bytes.Length);
+		}
+
+		/// <summary>
+		/// HTTP: Basic account admin/secret; /missing is 404, /slow never answers, others echo
+		/// "METHOD path" and the body.
+		/// </summary>
+		private static void ServeHttp(TcpClient client)
+		{
+			NetworkStream s = client.GetStream();
+			string request = ReadLine(s);
+			string auth = null;
+			int length = 0;
+			string line;
+			while (!string.IsNullOrEmpty(line = ReadLine(s)))
+			{
+				if (line.StartsWith("Authorization: Basic ")) auth = Encoding.ASCII.GetString(Convert.FromBase64String(line.Substring(21)));
+				if (line.StartsWith("Content-Length: ", StringComparison.OrdinalIgnoreCase)) length = int.Parse(line.Substring(16));
+			}
+			byte[] body = new byte[length];
+			for (int got = 0; got < length;) got += s.Read(body, got, length - got);
+			string path = request.Split(' ')[1];
+			if ("/slow" == path)
+			{
+				Thread.Sleep(5000);
+				return;
+			}
+			string status, text;
+			if (User + ":" + Pass != auth)
+			{
+				status = "401 Unauthorized\r\nWWW-Authenticate: Basic realm=\"dev\"";
+				text = "denied";
+			}
+			else if ("/missing" == path)
+			{
+				status = "404 Not Found";
+				text = "no page";
+			}
+			else
+			{
+				status = "200 OK";
+				text = request.Split(' ')[0] + " " + path + "\n" + Encoding.UTF8.GetString(body);
+			}
+			Write(s, string.Format("HTTP/1.1 {0}\r\nContent-Type: text/plain\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n{2}",
+			                       status, Encoding.UTF8.GetByteCount(text), text));
+		}
+
+		[Fact]
+		public void HttpGetAndPostWithAccountMissingPageRefusedLoginAndTimeout()
+		{
+			using (var server = new LoopbackServer(ServeHttp))
+			{
+				var http = new ProtocolHttp(IPAddress.Loopback, server.Port, User, Pass);
+				WebResult res = http.HttpGet("/cgi-bin/getinfo?FILE=1", StdProtocolCommon.ResponseTypes.String);
+				Assert.True(http.IsSuccess(res.StatusCode));
+				Assert.Equal("GET /cgi-bin/getinfo?FILE=1\n", res.ResponseString);
+
+				int status = 0;
+				string text = null;
+				int ret = http.HttpPost("/cgi-bin/set_server", string.Empty, "ftpserver=1", ref status, ref text);
+				Assert.True(DeviceCtrl.IsSuccess(ret));
+				Assert.Equal(200, status);
+				Assert.Equal("POST /cgi-bin/set_server\nftpserver=1", text);
+
+				string file = Path.GetTempFileName();
+				File.WriteAllText(file, "FIRMWARE");
+				var parts = new List<HttpContent>
+				{
+					new HttpContent(ProtocolHttp.ContentType.Value, "USER", User),
+					new HttpContent(ProtocolHttp.ContentType.File, "FILE", file, ProtocolHttp.EncryptType.NONE),
+				};
+				ret = http.HttpPost("/update.cgi", new ReadOnlyCollection<HttpContent>(parts), ref status, ref text);
+				File.Delete(file);
+				Assert.True(DeviceCtrl.IsSuccess(ret));
+				Assert.Contains("name=\"USER\"\r\n\r\nadmin\r\n", text);
+				Assert.Contains("filename=\"" + Path.GetFileName(file) + "\"", text);
+				Assert.Contains("\r\n\r\nFIRMWARE\r\n", text);
+
+				Assert.Equal(404, DeviceCtrl.GetDllErrDetail(http.HttpGet("/missing", ProtocolHttp.ResponseTypes.Text).StatusCode));
+
+				var wrong = new ProtocolHttp(IPAddress.Loopback, server.Port, User, "wrong");
+				res = wrong.HttpGet("/cgi-bin/getinfo?FILE=1");
+				Assert.False(wrong.IsSuccess(res.StatusCode));
+				Assert.Equal(401, ProtocolCommon.GetDllErrDetail(res.StatusCode));
+
+				http.TimeoutSend = 500;
+				http.TimeoutRecv = 500;
+				res = http.HttpGet("/slow", StdProtocolCommon.ResponseTypes.String);
+				Assert.Equal(ProtocolCommon.ErrClassHttp, DeviceCtrl.GetDllErrClass(res.StatusCode));
+				Assert.Equal((int)ProtocolCommon.ErrCauses.Timeout, DeviceCtrl.GetDllErrDetail(res.StatusCode));
+			}
+		}
+
+		/// <summary>
+		/// FTP: account admin/secret, passive mode, directories "/" and "/config", files kept in
+		/// a dictionary by full path.
+		/// </summary>
+		private sealed class FtpServer
+		{
+			public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+
+			public void Serve(TcpClient client)
+			{
+				NetworkStream s = client.GetStream();
+				string user = null, dir = "/";
+				TcpListener pasv = null;
+				Write(s, "220 ready\r\n");
+				string line;
+				while (null != (line = ReadLine(s)))
+				{
+					string cmd = line.Split(' ')[0].ToUpperInvariant();
+					string arg = line.Length > cmd.Length ? line.Substring(cmd.Length + 1) : string.Empty;
+					string path = arg.StartsWith("/") ? arg : dir.TrimEnd('/') + "/" + arg;
+					switch (cmd)
+					{
+						case "USER": user = arg; Write(s, "331 password\r\n"); break;
+						case "PASS": Write(s, (User == user && Pass == arg) ? "230 in\r\n" : "530 Login incorrect\r\n"); break;
+						case "TYPE": Write(s, "200 type\r\n"); break;
+						case "CWD":
+							if ("/" == path || "/config" == path) { dir = path; Write(s, "250 ok\r\n"); }
+							else Write(s, "550 no such directory\r\n");
+							break;
+						case "PASV":
+							pasv = new TcpListener(IPAddress.Loopback, 0);
+							pasv.Start();
+							int p = ((IPEndPoint)pasv.LocalEndpoint).Port;
+							Write(s, string.Format("227 Entering Passive Mode (127,0,0,1,{0},{1})\r\n", p / 256, p % 256));
+							break;
+						case "RETR":
+						case "STOR":
+						case "LIST":
+							if ("RETR" == cmd && !Files.ContainsKey(path)) { Write(s, "550 no such file\r\n"); pasv.Stop(); break; }
+							Write(s, "150 opening\r\n");
+							using (TcpClient data = pasv.AcceptTcpClient())
+							{
+								NetworkStream d = data.GetStream();
+								if ("RETR" == cmd) d.Write(Files[path], 0, Files[path].Length);
+								else if ("LIST" == cmd)
+								{
+									foreach (string name in Files.Keys)
+									{
+										if (name.StartsWith(dir.TrimEnd('/') + "/")) Write(d, "-rw-r--r-- 1 root root 5 Jan 1 00:00 " + name.Substring(dir.TrimEnd('/').Length + 1) + "\r\n");
+									}
+								}
+								else
+								{
+									var ms = new MemoryStream();
+									d.CopyTo(ms);
+									Files[path] = ms.ToArray();
+								}
+							}
+							pasv.Stop();
+							Write(s, "226 done\r\n");
+							break;
+						case "QUIT": Write(s, "221 bye\r\n"); return;
+						default: Write(s, "502 not implemented\r\n"); break;
+					}
+				}
+			}
+		}
+
+		[Fact]
+		public void FtpUploadDownloadMissingFileAndRefusedLogin()
+		{
+			var ftpServer = new FtpServer();
+			string dir = Path.Combine(Path.GetTempPath(), "ftp" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			try
+			{
+				using (var server = new LoopbackServer(ftpServer.Serve))
+				{
+					var ftp = new ProtocolFtpExt(IPAddress.Loopback, server.Port, User, Pass);
+					Assert.True(ftp.IsSuccess(ftp.Connect()));
+					Assert.True(ftp.IsConnected);
+					Assert.Equal(550, DeviceCtrl.GetDllErrDetail(ftp.ChangeDirectory(@"C:\")));
+					Assert.True(ftp.IsSuccess(ftp.ChangeDirectory("/config")));
+
+					File.WriteAllText(Path.Combine(dir, "up.dat"), "SETUP=1");
+					Assert.True(ftp.IsSuccess(ftp.UploadFile(Path.Combine(dir, "up.dat"), "setup.dat")));
+					Assert.Equal("SETUP=1", Encoding.UTF8.GetString(ftpServer.Files["/config/setup.dat"]));
+
+					Assert.True(ftp.IsSuccess(ftp.DownloadFile("setup.dat", Path.Combine(dir, "down.dat"))));
+					Assert.Equal("SETUP=1", File.ReadAllText(Path.Combine(dir, "down.dat")));
+
+					var files = new List<string>();
+					var folders = new List<string>();
+					Assert.True(ftp.IsSuccess(ftp.ListDirectory(".", files, folders)));
+					Assert.Equal(new[] { "setup.dat" }, files);
+
+					int ret = ftp.DownloadFile("none.dat", Path.Combine(dir, "none.dat"));
+					Assert.Equal(ProtocolFtpExt.RetStateFileUnavailable, DeviceCtrl.GetDllErrDetail(ret));
+					Assert.False(File.Exists(Path.Combine(dir, "none.dat")));
+					ftp.Disconnect();
+					Assert.False(ftp.IsConnected);
+
+					var wrong = new ProtocolFtpExt(IPAddress.Loopback, server.Port, User, "wrong");
+					ret = wrong.Connect();
+					Assert.Equal(ProtocolCommon.ErrClassFtp, DeviceCtrl.GetDllErrClass(ret));
+					Assert.Equal(530, DeviceCtrl.GetDllErrDetail(ret));
+					Assert.False(wrong.IsConnected);
+
+					int ftpStatus = 0;
+					var legacy = new ProtocolFtp("127.0.0.1", server.Port) { UserName = User, Password = Pass };
+					Assert.True(legacy.IsSuccess(legacy.GetFile("/config", "setup.dat", dir, "legacy.dat", ref ftpStatus)));
+					Assert.Equal("SETUP=1", File.ReadAllText(Path.Combine(dir, "legacy.dat")));
+				}
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+
+		/// <summary>
+		/// Telnet: login admin/secret then prompt "# "; "echo X" prints X, "hang" prints nothing.
+		/// </summary>
+		private static void ServeTelnet(TcpClient client)
+		{
+			NetworkStream s = client.GetStream();
+			s.Write(new byte[] { 255, 251, 1 }, 0, 3);
+			Write(s, "dev login: ");
+			string user = ReadLine(s);
+			Write(s, "Password: ");
+			string pass = ReadLine(s);
+			user = (user ?? string.Empty).TrimStart((char)255, (char)253, (char)1);
+			if (User != user || Pass != pass)
+			{
+				Write(s, "\r\nLogin incorrect\r\ndev login: ");
+				Thread.Sleep(500);
+				return;
+			}
+			Write(s, "\r\n# ");
+			string line;
+			while (null != (line = ReadLine(s)))
+			{
+				if (line.StartsWith("echo ")) Write(s, line.Substring(5) + "\r\n# ");
+				if ("exit" == line) return;
+			}
+		}
+
+		[Fact]
+		public void TelnetLoginCommandRefusedLoginAndTimeout()
+		{
+			using (var server = new LoopbackServer(ServeTelnet))
+			{
+				var telnet = new ProtocolTelnet("127.0.0.1", server.Port, User, Pass, ProtocolTelnet.OptionCharset.ASCII);
+				Assert.True(telnet.IsSuccess(telnet.Login()));
+				string output = null;
+				Assert.True(telnet.IsSuccess(telnet.ExecuteCommand("echo hello\r\n", 2000, ref output)));
+				Assert.Equal("hello\r\n# ", output);
+				int ret = telnet.ExecuteCommand("hang\r\n", 300, ref output);
+				Assert.Equal((int)ProtocolCommon.ErrCauses.Timeout, DeviceCtrl.GetDllErrDetail(ret));
+				telnet.Disconnect();
+
+				var wrong = new ProtocolTelnet("127.0.0.1", server.Port, User, "wrong", ProtocolTelnet.OptionCharset.NONE);
+				ret = wrong.Login();
+				Assert.Equal(ProtocolCommon.ErrClassTelnet, DeviceCtrl.GetDllErrClass(ret));
+				Assert.Equal((int)ProtocolCommon.ErrCauses.LoginRefused, DeviceCtrl.GetDllErrDetail(ret));
+			}
+		}
+
+		[Fact]
+		public void PingAnswersOnLoopback()
+		{
+			var icmp = new ProtocolIcmp();
+			Assert.True(icmp.IsSuccess(icmp.Ping(IPAddress.Loopback)));
+		}
+	}
+}
