@@ -12,6 +12,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
     /// A result is a DLL return code (DeviceCtrl.MakeDllRetCode): success is
     /// MakeDllRetCode(5000, 5000); a failure carries the protocol's error class and, as detail,
     /// the device's reply code (HTTP status, FTP reply) or a cause (ErrCauses) when no reply came.
+    /// WebResult.StatusCode is the HTTP status itself (callers divide it by 100).
     /// </summary>
     public class ProtocolCommon
     {
@@ -123,11 +124,12 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         #region メソッド
 
         /// <summary>
-        /// True when a result of this client is a success.
+        /// True when a result of this client, or an HTTP status (WebResult.StatusCode), is a
+        /// success (2xx).
         /// </summary>
         public bool IsSuccess(int retCode)
         {
-            return DeviceCtrl.IsSuccess(retCode);
+            return DeviceCtrl.IsSuccess(retCode) || (200 <= retCode && retCode < 300);
         }
 
         /// <summary>
@@ -240,8 +242,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
     public class WebResult
     {
         /// <summary>
-        /// Result code: success, or the HTTP error class with the HTTP status (or the cause when
-        /// no reply came) as detail.
+        /// HTTP status of the reply (200, 404, ...); the cause (ErrCauses) when no reply came.
         /// </summary>
         public int StatusCode { get; set; }
 

@@ -223,11 +223,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
             string statusText;
             string contentType;
             int ret = Request("GET", uri, null, null, out httpStatus, out data, out statusText, out contentType);
-            WebResult result = new WebResult();
-            result.StatusCode = ret;
-            result.ResponseByteArray = data;
-            result.ResponseString = (ResponseTypes.String == responseType) ? Decode(data, contentType) : string.Empty;
-            return result;
+            return ToWebResult(ret, httpStatus, data, contentType, responseType);
         }
 
         /// <summary>
@@ -305,10 +301,10 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         /// </summary>
         public int HttpPost(string uri, ReadOnlyCollection<HttpContent> contents, ref int httpStatus, ref string response)
         {
-            WebResult result = HttpPost(uri, contents, ResponseTypes.String);
-            httpStatus = m_LastHttpStatus;
-            response = result.ResponseString;
-            return result.StatusCode;
+            byte[] data;
+            int ret = PostMultipart(uri, contents, out httpStatus, out data);
+            response = Decode(data, m_LastContentType);
+            return ret;
         }
 
         /// <summary>
@@ -317,26 +313,10 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         /// </summary>
         public WebResult HttpPost(string uri, ReadOnlyCollection<HttpContent> contents, ResponseTypes responseType)
         {
-            WebResult result = new WebResult();
-            result.ResponseString = string.Empty;
-            m_LastHttpStatus = 0;
-            string boundary = "----------" + CreateRandString(24);
-            byte[] body;
-            int ret = BuildMultipart(contents, boundary, out body);
-            if (IsSuccess(ret))
-            {
-                int httpStatus;
-                byte[] data;
-                string statusText;
-                string contentType;
-                ret = Request("POST", uri, "multipart/form-data; boundary=" + boundary, body,
-                              out httpStatus, out data, out statusText, out contentType);
-                m_LastHttpStatus = httpStatus;
-                result.ResponseByteArray = data;
-                result.ResponseString = (ResponseTypes.String == responseType) ? Decode(data, contentType) : string.Empty;
-            }
-            result.StatusCode = ret;
-            return result;
+            int httpStatus;
+            byte[] data;
+            int ret = PostMultipart(uri, contents, out httpStatus, out data);
+            return ToWebResult(ret, httpStatus, data, m_LastContentType, responseType);
         }
 
         #endregion
@@ -344,9 +324,42 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         #region 内部処理
 
         /// <summary>
-        /// HTTP status of the last multipart POST.
+        /// The WebResult of a request: the HTTP status (the cause when no reply came) and the
+        /// body as the response type asks.
         /// </summary>
-        private int m_LastHttpStatus;
+        private static WebResult ToWebResult(int ret, int httpStatus, byte[] data, string contentType, ResponseTypes responseType)
+        {
+            WebResult result = new WebResult();
+            result.StatusCode = (0 != httpStatus) ? httpStatus : DeviceCtrl.GetDllErrDetail(ret);
+            result.ResponseByteArray = data;
+            result.ResponseString = (ResponseTypes.String == responseType) ? Decode(data, contentType) : string.Empty;
+            return result;
+        }
+
+        /// <summary>
+        /// Content type of the last multipart POST's reply.
+        /// </summary>
+        private string m_LastContentType = string.Empty;
+
+        /// <summary>
+        /// POST of a multipart body built from the parts.
+        /// </summary>
+        private int PostMultipart(string uri, ReadOnlyCollection<HttpContent> contents, out int httpStatus, out byte[] data)
+        {
+            httpStatus = 0;
+            data = null;
+            m_LastContentType = string.Empty;
+            string boundary = "----------" + CreateRandString(24);
+            byte[] body;
+            int ret = BuildMultipart(contents, boundary, out body);
+            if (!IsSuccess(ret))
+            {
+                return ret;
+            }
+            string statusText;
+            return Request("POST", uri, "multipart/form-data; boundary=" + boundary, body,
+                           out httpStatus, out data, out statusText, out m_LastContentType);
+        }
 
         /// <summary>
         /// Builds a multipart/form-data body.

@@ -140,18 +140,21 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 				Assert.Contains("filename=\"" + Path.GetFileName(file) + "\"", text);
 				Assert.Contains("\r\n\r\nFIRMWARE\r\n", text);
 
-				Assert.Equal(404, DeviceCtrl.GetDllErrDetail(http.HttpGet("/missing", ProtocolHttp.ResponseTypes.Text).StatusCode));
+				res = http.HttpGet("/missing", ProtocolHttp.ResponseTypes.Text);
+				Assert.False(http.IsSuccess(res.StatusCode));
+				Assert.Equal(404, res.StatusCode);
+				Assert.Equal(404, DeviceCtrl.GetDllErrDetail(http.HttpGet("/missing", ref status, ref text)));
 
 				var wrong = new ProtocolHttp(IPAddress.Loopback, server.Port, User, "wrong");
 				res = wrong.HttpGet("/cgi-bin/getinfo?FILE=1");
 				Assert.False(wrong.IsSuccess(res.StatusCode));
-				Assert.Equal(401, ProtocolCommon.GetDllErrDetail(res.StatusCode));
+				Assert.Equal(401, res.StatusCode);
 
 				http.TimeoutSend = 500;
 				http.TimeoutRecv = 500;
-				res = http.HttpGet("/slow", StdProtocolCommon.ResponseTypes.String);
-				Assert.Equal(ProtocolCommon.ErrClassHttp, DeviceCtrl.GetDllErrClass(res.StatusCode));
-				Assert.Equal((int)ProtocolCommon.ErrCauses.Timeout, DeviceCtrl.GetDllErrDetail(res.StatusCode));
+				ret = http.HttpGet("/slow", ref status, ref text);
+				Assert.Equal(ProtocolCommon.ErrClassHttp, DeviceCtrl.GetDllErrClass(ret));
+				Assert.Equal((int)ProtocolCommon.ErrCauses.Timeout, DeviceCtrl.GetDllErrDetail(ret));
 			}
 		}
 
