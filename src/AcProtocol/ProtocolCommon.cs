@@ -39,6 +39,11 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         public const int ErrClassTelnet = 2026;
 
         /// <summary>
+        /// Error class of the BOOTP receiver.
+        /// </summary>
+        public const int ErrClassBootP = 2027;
+
+        /// <summary>
         /// Initial values of a status that nothing has set yet.
         /// </summary>
         public enum ErrCode

@@ -18,15 +18,23 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         private const int PING_TIMEOUT = 1000;
 
         /// <summary>
-        /// Sends one echo request to the address and waits for the reply.
+        /// Sends one echo request to the address and waits up to a second for the reply.
         /// </summary>
         public int Ping(IPAddress ipAddr)
+        {
+            return Ping(ipAddr, PING_TIMEOUT);
+        }
+
+        /// <summary>
+        /// Sends one echo request to the address and waits up to timeout ms for the reply.
+        /// </summary>
+        public int Ping(IPAddress ipAddr, int timeout)
         {
             try
             {
                 using (Ping ping = new Ping())
                 {
-                    PingReply reply = ping.Send(ipAddr, PING_TIMEOUT);
+                    PingReply reply = ping.Send(ipAddr, timeout);
                     if (IPStatus.Success == reply.Status)
                     {
                         m_LastOsError = string.Empty;

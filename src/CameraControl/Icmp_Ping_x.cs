@@ -9,7 +9,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 	/// Holds only the ExecutiveParallel lock flag and status codes. end_code stays -1 until Stop
 	/// sets it to Ok.
 	/// </summary>
-	public class icmp_ping_x : DeviceCtrl, IDisposable
+	public partial class icmp_ping_x : DeviceCtrl, IDisposable
 	{
 	    // ------ Variable ------ //
         private bool f_Lock = false;

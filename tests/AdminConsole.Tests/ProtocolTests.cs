@@ -95,6 +95,11 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 				status = "401 Unauthorized\r\nWWW-Authenticate: Basic realm=\"dev\"";
 				text = "denied";
 			}
+			else if ("/cgi-bin/getinfo?FILE=1" == path)
+			{
+				status = "200 OK";
+				text = "NAME=SW155\r\nVERSION=1.20<br>\r\nMAC=02-00-00-12-34-56\r\n";
+			}
 			else if ("/missing" == path)
 			{
 				status = "404 Not Found";
@@ -115,9 +120,9 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 			using (var server = new LoopbackServer(ServeHttp))
 			{
 				var http = new ProtocolHttp(IPAddress.Loopback, server.Port, User, Pass);
-				WebResult res = http.HttpGet("/cgi-bin/getinfo?FILE=1", StdProtocolCommon.ResponseTypes.String);
+				WebResult res = http.HttpGet("/cgi-bin/echo?a=1", StdProtocolCommon.ResponseTypes.String);
 				Assert.True(http.IsSuccess(res.StatusCode));
-				Assert.Equal("GET /cgi-bin/getinfo?FILE=1\n", res.ResponseString);
+				Assert.Equal("GET /cgi-bin/echo?a=1\n", res.ResponseString);
 
 				int status = 0;
 				string text = null;
@@ -146,7 +151,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 				Assert.Equal(404, DeviceCtrl.GetDllErrDetail(http.HttpGet("/missing", ref status, ref text)));
 
 				var wrong = new ProtocolHttp(IPAddress.Loopback, server.Port, User, "wrong");
-				res = wrong.HttpGet("/cgi-bin/getinfo?FILE=1");
+				res = wrong.HttpGet("/cgi-bin/echo");
 				Assert.False(wrong.IsSuccess(res.StatusCode));
 				Assert.Equal(401, res.StatusCode);
 
@@ -204,9 +209,10 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 								if ("RETR" == cmd) d.Write(Files[path], 0, Files[path].Length);
 								else if ("LIST" == cmd)
 								{
+									string list = ("" == arg || "." == arg) ? dir.TrimEnd('/') : path.TrimEnd('/');
 									foreach (string name in Files.Keys)
 									{
-										if (name.StartsWith(dir.TrimEnd('/') + "/")) Write(d, "-rw-r--r-- 1 root root 5 Jan 1 00:00 " + name.Substring(dir.TrimEnd('/').Length + 1) + "\r\n");
+										if (name.StartsWith(list + "/")) Write(d, "-rw-r--r-- 1 root root 5 Jan 1 00:00 " + name.Substring(list.Length + 1) + "\r\n");
 									}
 								}
 								else
@@ -323,6 +329,62 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 				ret = wrong.Login();
 				Assert.Equal(ProtocolCommon.ErrClassTelnet, DeviceCtrl.GetDllErrClass(ret));
 				Assert.Equal((int)ProtocolCommon.ErrCauses.LoginRefused, DeviceCtrl.GetDllErrDetail(ret));
+			}
+		}
+
+		/// <summary>
+		/// A device whose log list is one page, one FTP folder and one telnet command.
+		/// </summary>
+		private sealed class LogDevice : DeviceCtrl
+		{
+			protected override void CreateLogInformation()
+			{
+				base.CreateLogInformation();
+				m_LogInfoList.Add(new LogInfoHttp(LogInfoHttp.CGITypes.Fixed, "/cgi-bin/getinfo?FILE=1",
+					StdProtocolCommon.ResponseTypes.ApplicationOctet, "getinfo.html", eErrClasses.ErrClsDownloadLogGetSyslog));
+				m_LogInfoList.Add(new LogInfoFtp(LogInfoFtp.UnitTypes.Folder, ".", "/config"));
+				m_LogInfoList.Add(new LogInfoTelnet(ProtocolTelnet.OptionCharset.Ascii,
+					new[] { new TelnetUnixCommandInformation("echo dmesg-output\r\n", 2000) }, "Command.txt"));
+			}
+
+			public int Reboot(IPAddress ip, int port) { return WaitForReboot(ip, port, User, Pass, 5000, 10); }
+		}
+
+		[Fact]
+		public void DeviceGetInfoPortsLogDownloadAndRebootWait()
+		{
+			var ftpServer = new FtpServer();
+			ftpServer.Files["/config/a.ini"] = Encoding.ASCII.GetBytes("A=1");
+			string dir = Path.Combine(Path.GetTempPath(), "log" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				using (var http = new LoopbackServer(ServeHttp))
+				using (var ftp = new LoopbackServer(ftpServer.Serve))
+				using (var telnet = new LoopbackServer(ServeTelnet))
+				using (var device = new LogDevice())
+				{
+					DeviceCtrl.StGetInfo info = null;
+					Assert.True(DeviceCtrl.IsSuccess(DeviceCtrl.GetInfo(device.DeviceType, IPAddress.Loopback, http.Port, User, Pass, ref info)));
+					Assert.Equal(new[] { "SW155", "1.20", "02-00-00-12-34-56" }, new[] { info.name, info.ver, info.mac });
+					Assert.Equal(401, DeviceCtrl.GetDllErrDetail(DeviceCtrl.GetInfo(device.DeviceType, IPAddress.Loopback, http.Port, User, "x", ref info)));
+
+					var ph = new ProtocolHttp(IPAddress.Loopback, http.Port, User, Pass);
+					Assert.True(DeviceCtrl.IsSuccess(device.OpenPort(DeviceCtrl.UriSchemes.Ftp, ph)));
+					Assert.Equal(404, DeviceCtrl.GetDllErrDetail(device.ExecCGIs(DeviceCtrl.HttpMethods.GET, ph,
+						new List<CGIText> { new CGIText("/cgi-bin/getinfo", "FILE=1"), new CGIText("/missing", "") })));
+
+					Assert.True(DeviceCtrl.IsSuccess(device.DownloadLog(IPAddress.Loopback, http.Port, ftp.Port, telnet.Port, User, Pass, dir, ref info)));
+					string saved = Path.Combine(dir, device.CreateSaveLogFolderName(info.name, IPAddress.Loopback, info.ver));
+					Assert.StartsWith("NAME=SW155", File.ReadAllText(Path.Combine(saved, "getinfo.html")));
+					Assert.Equal("A=1", File.ReadAllText(Path.Combine(saved, "config", "a.ini")));
+					Assert.Contains("dmesg-output", File.ReadAllText(Path.Combine(saved, "Command.txt")));
+
+					Assert.True(DeviceCtrl.IsSuccess(device.Reboot(IPAddress.Loopback, http.Port)));
+				}
+			}
+			finally
+			{
+				if (Directory.Exists(dir)) Directory.Delete(dir, true);
 			}
 		}
 
