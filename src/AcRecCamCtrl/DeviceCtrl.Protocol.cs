@@ -195,7 +195,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 		/// stops at the first failure: class ErrClsCgiExec with the HTTP status (or cause) as
 		/// detail.
 		/// </summary>
-		public virtual int ExecCGIs(HttpMethods method, ProtocolHttp http, List<CGIText> cgiTexts)
+		protected virtual int ExecCGIs(HttpMethods method, ProtocolHttp http, List<CGIText> cgiTexts)
 		{
 			foreach (CGIText cgiText in cgiTexts)
 			{

@@ -348,6 +348,8 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 			}
 
 			public int Reboot(IPAddress ip, int port) { return WaitForReboot(ip, port, User, Pass, 5000, 10); }
+
+			public int Exec(ProtocolHttp http, List<CGIText> cgis) { return ExecCGIs(HttpMethods.GET, http, cgis); }
 		}
 
 		[Fact]
@@ -370,7 +372,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 
 					var ph = new ProtocolHttp(IPAddress.Loopback, http.Port, User, Pass);
 					Assert.True(DeviceCtrl.IsSuccess(device.OpenPort(DeviceCtrl.UriSchemes.Ftp, ph)));
-					Assert.Equal(404, DeviceCtrl.GetDllErrDetail(device.ExecCGIs(DeviceCtrl.HttpMethods.GET, ph,
+					Assert.Equal(404, DeviceCtrl.GetDllErrDetail(device.Exec(ph,
 						new List<CGIText> { new CGIText("/cgi-bin/getinfo", "FILE=1"), new CGIText("/missing", "") })));
 
 					Assert.True(DeviceCtrl.IsSuccess(device.DownloadLog(IPAddress.Loopback, http.Port, ftp.Port, telnet.Port, User, Pass, dir, ref info)));
