@@ -391,6 +391,21 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 		}
 
 		[Fact]
+		public void BootpRequestGivesMacAndModel()
+		{
+			byte[] packet = new byte[300];
+			packet[0] = 1;
+			packet[2] = 6;
+			new byte[] { 2, 0, 0, 0x12, 0x34, 0x56 }.CopyTo(packet, 28);
+			Encoding.ASCII.GetBytes("HCM330").CopyTo(packet, 44);
+			BootpInfoDevice info = BootpInfoDevice.FromPacket(packet);
+			Assert.Equal(new byte[] { 2, 0, 0, 0x12, 0x34, 0x56 }, info.MacAddr);
+			Assert.Equal("HCM330", info.ModelName);
+			packet[0] = 2;
+			Assert.Null(BootpInfoDevice.FromPacket(packet));
+		}
+
+		[Fact]
 		public void PingAnswersOnLoopback()
 		{
 			var icmp = new ProtocolIcmp();
