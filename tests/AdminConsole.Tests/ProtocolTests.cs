@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
+using Lorvolin.Bus.AdminConsole.DeviceStub;
 using Xunit;
 
 namespace Lorvolin.Bus.AdminConsole.Tests
@@ -387,6 +388,59 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 			finally
 			{
 				if (Directory.Exists(dir)) Directory.Delete(dir, true);
+			}
+		}
+
+		[Fact]
+		public void StandInCameraAndRecorderOverHttpFtpTelnet()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "std" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			var camera = new Device(DeviceKind.Camera, "NP502", "1.25", "02-00-00-01-02-03", User, Pass, "127.0.0.1", 0, 0, 0);
+			var recorder = new Device(DeviceKind.Recorder, "ND400", "4.10", "02-00-00-12-34-56", User, Pass, "127.0.0.1", 0, 0, 0);
+			camera.Start();
+			recorder.Start();
+			try
+			{
+				DeviceCtrl.StGetInfo info = null;
+				using (var device = new LogDevice())
+				{
+					Assert.True(DeviceCtrl.IsSuccess(DeviceCtrl.GetInfo(device.DeviceType, IPAddress.Loopback, camera.HttpPort, User, Pass, ref info)));
+					Assert.Equal("1.25", info.ver);
+
+					var http = new ProtocolHttp(IPAddress.Loopback, camera.HttpPort, User, Pass);
+					Assert.Equal(404, http.HttpGet("/no_such_page.html").StatusCode);
+					Assert.Equal(401, new ProtocolHttp(IPAddress.Loopback, camera.HttpPort, User, "x").HttpGet("/cgi-bin/getinfo?FILE=1").StatusCode);
+
+					var ftp = new ProtocolFtpExt(IPAddress.Loopback, camera.FtpPort, User, Pass);
+					Assert.True(DeviceCtrl.IsSuccess(device.OpenPort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty)));
+					Assert.True(ftp.IsSuccess(ftp.Connect()));
+					Assert.True(ftp.IsSuccess(ftp.ChangeDirectory(@"C:")));
+					Assert.True(ftp.IsSuccess(ftp.DownloadFile("system.cfg", Path.Combine(dir, "system.cfg"))));
+					Assert.StartsWith("[system]", File.ReadAllText(Path.Combine(dir, "system.cfg")));
+					ftp.Disconnect();
+					Assert.True(DeviceCtrl.IsSuccess(device.ClosePort(DeviceCtrl.UriSchemes.Ftp, http)));
+					Assert.False(ftp.IsSuccess(ftp.Connect()));
+
+					camera.ResponseDelayMilliseconds = 3000;
+					http.TimeoutSend = http.TimeoutRecv = 300;
+					Assert.Equal((int)ProtocolCommon.ErrCauses.Timeout, http.HttpGet("/cgi-bin/getinfo?FILE=1").StatusCode);
+				}
+
+				var telnet = new ProtocolTelnet("127.0.0.1", recorder.TelnetPort, User, Pass, ProtocolTelnet.OptionCharset.NONE);
+				Assert.True(telnet.IsSuccess(telnet.Login()));
+				string output = null;
+				Assert.True(telnet.IsSuccess(telnet.ExecuteCommand("dmesg\r\n", 3000, ref output)));
+				Assert.EndsWith("# ", output);
+				telnet.Disconnect();
+				var refused = new ProtocolTelnet("127.0.0.1", recorder.TelnetPort, User, "x", ProtocolTelnet.OptionCharset.NONE);
+				Assert.Equal((int)ProtocolCommon.ErrCauses.LoginRefused, DeviceCtrl.GetDllErrDetail(refused.Login()));
+			}
+			finally
+			{
+				camera.Stop();
+				recorder.Stop();
+				Directory.Delete(dir, true);
 			}
 		}
 
