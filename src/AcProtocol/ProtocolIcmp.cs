@@ -26,6 +26,14 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         }
 
         /// <summary>
+        /// Ping of an int address (InfoIpAddr.IpAddr).
+        /// </summary>
+        public int Ping(int ipv4Addr)
+        {
+            return Ping(new IPAddress(Network.IntIPv4AddrToByteArry(ipv4Addr)), PING_TIMEOUT);
+        }
+
+        /// <summary>
         /// Sends one echo request to the address and waits up to timeout ms for the reply.
         /// </summary>
         public int Ping(IPAddress ipAddr, int timeout)

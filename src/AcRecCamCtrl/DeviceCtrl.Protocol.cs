@@ -107,6 +107,17 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 		}
 
 		/// <summary>
+		/// GetInfo of the device at an int address (InfoIpAddr.IpAddr).
+		/// </summary>
+		public static int GetInfo(SystemAdmin.eSaDeviceKinds deviceKind, int ipv4Addr, int httpPortNo,
+		                          string userName, string password, int timeout, int retryCnt, int retryInterval,
+		                          ref StGetInfo getInfo)
+		{
+			return GetInfo(deviceKind, new IPAddress(Network.IntIPv4AddrToByteArry(ipv4Addr)), httpPortNo,
+			               userName, password, timeout, retryCnt, retryInterval, ref getInfo);
+		}
+
+		/// <summary>
 		/// True for the camera kinds (their getinfo is the camera page).
 		/// </summary>
 		private static bool IsCameraKind(SystemAdmin.eSaDeviceKinds deviceKind)

@@ -2411,7 +2411,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// </summary>
         public static class UriSchemes
         {
-            public const int Ftp = 0;
+            public const int Ftp = 1;
         }
 
         /// <summary>
