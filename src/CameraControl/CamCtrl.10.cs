@@ -78,7 +78,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				textData.CGIName = GetCgiName(CameraCgiInfoIndex.CamCgi_Alarm);
 				textData.CGIParm = CombainCGIParms(tmpCgiParms);
 				// The alarm settings are sent with POST.
-				textData.CGIhttpMethod = CameraCgiInfo.CgiHttpMethod.POST;
+				textData.CGIhttpMethod = (int)CameraCgiInfo.CgiHttpMethod.POST;
 				strCGITexts.Add(textData);
 			}
 			return 0;

@@ -192,7 +192,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                 SADeviceProperty newProperty = null;
 
                 nRet = SADeviceProperty.CreateInstance(
-                    SystemAdmin.eSaDeviceKinds.Camera,
+                    (int)SystemAdmin.eSaDeviceKinds.Camera,
                     ModelNo,
                     SADeviceProperty.FindVersion.SECONDGENERATION,
                     Version, 

@@ -77,8 +77,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // is returned without a request. m_GetCamEvrProcCnt is not changed here.
                 if (this.m_GetCamEvrProcCnt < 2)
                 {
-                    string strEEPROMParam;
-                    string strSize;
+                    string strEEPROMParam = null;
+                    string strSize = null;
 
                     this.m_GetCamEvrProcFlg = true;
 
@@ -87,7 +87,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // An index with no address/size entry fails as 5007, with the index as the
                     // detail code.
                     if (!propCamera.CamEvrAddrSizeGet(this.m_GetCamEvrProcCnt,
-                        out strEEPROMParam, out strSize))
+                        ref strEEPROMParam, ref strSize))
                     {
                         throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5007,
                             this.m_GetCamEvrProcCnt));

@@ -344,8 +344,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // no request is made and success is still returned.
                 if (this.m_GetCamEvrProcCnt < 17)
                 {
-                    string strEEPROMParam;
-                    string strSize;
+                    string strEEPROMParam = null;
+                    string strSize = null;
 
                     this.m_GetCamEvrProcFlg = true;
 
@@ -354,7 +354,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // An index with no address/size entry fails as 5007, with the index itself as
                     // the detail code.
                     if (!propCamera.CamEvrAddrSizeGet(this.m_GetCamEvrProcCnt,
-                        out strEEPROMParam, out strSize))
+                        ref strEEPROMParam, ref strSize))
                     {
                         throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5007,
                             this.m_GetCamEvrProcCnt));
