@@ -109,6 +109,14 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 		/// </summary>
 		protected const int PROP_VMD_AREA = 63;
 		/// <summary>
+		/// Property id of the administrator user name to upload with (string; empty: the control's own).
+		/// </summary>
+		protected const int PROP_ADMIN_USER_NAME = 2;
+		/// <summary>
+		/// Property id of the administrator password to upload with (string; empty: the control's own).
+		/// </summary>
+		protected const int PROP_ADMIN_PASSWORD = 3;
+		/// <summary>
 		/// Property id of the camera's IP address (InfoIpAddr).
 		/// </summary>
 		protected const int PROP_IP_ADDRESS = 6;
@@ -354,6 +362,8 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 			EnableVoice = true;
 
 			DefineProperty((int)eCamera.CameraTitle, 1, string.Empty);
+			DefineProperty(PROP_ADMIN_USER_NAME, 1, string.Empty);
+			DefineProperty(PROP_ADMIN_PASSWORD, 1, string.Empty);
 			DefineProperty(4, 1, false);							// SD memory on/off
 			DefineProperty(PROP_MPEG_COMPRESSION, 1, (int)eMpegCompressionMode.enumH264);
 			DefineProperty(PROP_IP_ADDRESS, 1, null);				// set from the device found
