@@ -410,6 +410,10 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 
 					var http = new ProtocolHttp(IPAddress.Loopback, camera.HttpPort, User, Pass);
 					Assert.Equal(404, http.HttpGet("/no_such_page.html").StatusCode);
+					int status = 0;
+					System.Drawing.Image image = null;
+					Assert.True(http.IsSuccess(http.HttpGet("SnapshotJPEG?Resolution=320x240&Quality=Standard", ref status, ref image)));
+					Assert.Equal(320, image.Width);
 					Assert.Equal(401, new ProtocolHttp(IPAddress.Loopback, camera.HttpPort, User, "x").HttpGet("/cgi-bin/getinfo?FILE=1").StatusCode);
 
 					var ftp = new ProtocolFtpExt(IPAddress.Loopback, camera.FtpPort, User, Pass);
