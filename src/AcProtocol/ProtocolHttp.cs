@@ -466,7 +466,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
                 request.Proxy = null;
                 request.KeepAlive = false;
                 request.ServicePoint.Expect100Continue = false;
-                request.Timeout = TimeoutSend + TimeoutRecv;
+                request.Timeout = (int)Math.Min(int.MaxValue, (long)TimeoutSend + TimeoutRecv);
                 request.ReadWriteTimeout = Math.Max(TimeoutSend, TimeoutRecv);
                 if (!string.IsNullOrEmpty(UserName))
                 {
