@@ -499,10 +499,14 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 		#region Reboot
 		/// <summary>
 		/// Waits for the target device (m_IPAddress) to restart: up to 20 minutes, checked every
-		/// 30 s.
+		/// 30 s (ErrClsParam/DevErrCdNoSetIPAddr when no address is set).
 		/// </summary>
 		protected virtual int WaitForReboot()
 		{
+			if (null == m_IPAddress)
+			{
+				return MakeDllRetCode(eErrClasses.ErrClsParam, eErrCodes.DevErrCdNoSetIPAddr);
+			}
 			return WaitForReboot(m_IPAddress, m_nHttpPortNo, m_strAdminUserName, m_strAdminPassword, 20 * 60 * 1000, 30 * 1000);
 		}
 
