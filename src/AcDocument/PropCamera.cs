@@ -293,8 +293,8 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 		/// The property class of a model (and of the version, when given).
 		/// </summary>
 		/// <param name="modelNo">Model number (the ModelNo of the model's control class).</param>
-		/// <param name="version">Firmware version; null to take the model's first class.</param>
-		internal static PropCamera CreateModelProperty(int modelNo, Version version)
+		/// <param name="nVersion">Firmware version as major * 100 + minor; 0 to take the model's first class.</param>
+		internal static PropCamera CreateModelProperty(int modelNo, int nVersion)
 		{
 			switch (modelNo)
 			{
@@ -306,7 +306,7 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 				case 92: return new PropCameraSW396();
 				case 94: return new PropCameraSW316L();
 				case 98:
-					if (null != version && version >= PropCameraSP509v13.FirstVersion)
+					if (nVersion >= PropCameraSP509v13.FirstVersion)
 					{
 						return new PropCameraSP509v13();
 					}

@@ -1,5 +1,3 @@
-using System;
-
 namespace Lorvolin.Bus.AdminConsole.AcDocument
 {
 	/// <summary>
@@ -9,9 +7,9 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 	public class PropCameraSP509v13 : PropCamera
 	{
 		/// <summary>
-		/// First firmware version this class is for.
+		/// First firmware version this class is for (1.30, as major * 100 + minor).
 		/// </summary>
-		public static readonly Version FirstVersion = new Version(1, 3);
+		public const int FirstVersion = 130;
 
 		/// <summary>
 		/// Name of the model's EEPROM record table.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
@@ -144,8 +143,8 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 				return DeviceCtrl.MakeDllRetCode(ERR_CLASS_PROPERTY, ERR_DETAIL_ARGUMENT);
 			}
 
-			Version target = (FindVersion.SECONDGENERATION == findVersion) ? ParseVersion(version) : null;
-			PropCamera camera = PropCamera.CreateModelProperty(modelNo, target);
+			int nVersion = (FindVersion.SECONDGENERATION == findVersion) ? SaCamStdafx2.VersionNumber(version) : 0;
+			PropCamera camera = PropCamera.CreateModelProperty(modelNo, nVersion);
 			camera.DeviceType = SystemAdmin.eSaDeviceKinds.Camera;
 			camera.ModelNo = modelNo;
 			camera.Version = version;
@@ -162,35 +161,6 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 			return DeviceCtrl.IsSuccess(nRetCode);
 		}
 
-		/// <summary>
-		/// The leading "major.minor" of a firmware version text ("1.30", "2.00-037", "V1.3");
-		/// null when it has none.
-		/// </summary>
-		protected static Version ParseVersion(string version)
-		{
-			if (string.IsNullOrEmpty(version))
-			{
-				return null;
-			}
-			int nStart = 0;
-			while (nStart < version.Length && !char.IsDigit(version[nStart]))
-			{
-				nStart++;
-			}
-			int nEnd = nStart;
-			while (nEnd < version.Length && (char.IsDigit(version[nEnd]) || '.' == version[nEnd]))
-			{
-				nEnd++;
-			}
-			string[] parts = version.Substring(nStart, nEnd - nStart).Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
-			if (0 == parts.Length)
-			{
-				return null;
-			}
-			int nMajor = int.Parse(parts[0], CultureInfo.InvariantCulture);
-			int nMinor = (1 < parts.Length) ? int.Parse(parts[1], CultureInfo.InvariantCulture) : 0;
-			return new Version(nMajor, nMinor);
-		}
 		#endregion
 
 		#region Values

@@ -475,9 +475,10 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 		}
 
 		/// <summary>
-		/// A version text as major * 100 + minor; 0 when it has no digits.
+		/// A version text as major * 100 + minor, the minor taken as two digits ("1.3" and "1.30"
+		/// give 130, "V2.00-037" 200); 0 when it has no digits.
 		/// </summary>
-		private static int VersionNumber(string version)
+		internal static int VersionNumber(string version)
 		{
 			if (string.IsNullOrEmpty(version))
 			{
