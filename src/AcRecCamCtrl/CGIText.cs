@@ -1,42 +1,13 @@
 namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 {
 	/// <summary>
-	/// One CGI request of an upload: the CGI path, its parameter text, the HTTP method and the retry rule.
+	/// One CGI to send to a device: name, parameters, method and how often to repeat it while the
+	/// device's reply says NG.
 	/// </summary>
 	public class CGIText
 	{
 		/// <summary>
-		/// CGI path, e.g. "/cgi-bin/set_basic".
-		/// </summary>
-		public string CGIName { get; set; }
-
-		/// <summary>
-		/// Parameter text sent with the CGI, e.g. "title=Gate&amp;lang=1".
-		/// </summary>
-		public string CGIParm { get; set; }
-
-		/// <summary>
-		/// CGI kind of the request (a DeviceCtrl.CgiType value).
-		/// </summary>
-		public int CGIType { get; set; }
-
-		/// <summary>
-		/// HTTP method of the request (0: GET, 1: POST).
-		/// </summary>
-		public int CGIhttpMethod { get; set; }
-
-		/// <summary>
-		/// Times the request is tried again after a failure.
-		/// </summary>
-		public int CGIRetryCnt { get; set; }
-
-		/// <summary>
-		/// Wait between two tries, in milliseconds.
-		/// </summary>
-		public int CGIRetryInterval { get; set; }
-
-		/// <summary>
-		/// An empty CGI text; the caller fills in the members.
+		/// An empty CGI (the fields are set one by one).
 		/// </summary>
 		public CGIText()
 		{
@@ -45,14 +16,42 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 		}
 
 		/// <summary>
-		/// A CGI text of a CGI path and its parameter text.
+		/// A CGI with its name and parameters.
 		/// </summary>
-		/// <param name="strCGIName">CGI path.</param>
-		/// <param name="strCGIParm">Parameter text.</param>
-		public CGIText(string strCGIName, string strCGIParm)
+		public CGIText(string cgiName, string cgiParm)
 		{
-			CGIName = strCGIName;
-			CGIParm = strCGIParm;
+			CGIName = cgiName;
+			CGIParm = cgiParm;
 		}
+
+		/// <summary>
+		/// Path of the CGI, e.g. "/cgi-bin/set_server".
+		/// </summary>
+		public string CGIName { get; set; }
+
+		/// <summary>
+		/// Parameters, e.g. "ftpserver=1".
+		/// </summary>
+		public string CGIParm { get; set; }
+
+		/// <summary>
+		/// HTTP method (DeviceCtrl.HttpMethods: GET 0, POST 1).
+		/// </summary>
+		public int CGIhttpMethod { get; set; }
+
+		/// <summary>
+		/// Kind of the CGI (the model class's CGI kinds).
+		/// </summary>
+		public int CGIType { get; set; }
+
+		/// <summary>
+		/// Repeats while the device answers NG.
+		/// </summary>
+		public int CGIRetryCnt { get; set; }
+
+		/// <summary>
+		/// Pause (ms) before a repeat.
+		/// </summary>
+		public int CGIRetryInterval { get; set; }
 	}
 }
