@@ -180,9 +180,15 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 		/// <summary>
 		/// The first item of a property; null when the property is not defined.
 		/// </summary>
-		public object GetValue(int nId)
+		/// <param name="id">Property id (an int or an enum of property ids).</param>
+		/// <exception cref="ArgumentException">The id is neither an int nor an enum.</exception>
+		public virtual object GetValue(object id)
 		{
-			return GetValue(nId, 0);
+			if (!(id is int) && !(id is Enum))
+			{
+				throw new ArgumentException("not a property id: " + id, "id");
+			}
+			return GetValue(Convert.ToInt32(id), 0);
 		}
 
 		/// <summary>
