@@ -11,14 +11,14 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
     public class BinaryConvert
     {
         /// <summary>
-        /// Outcome of the last conversion.
+        /// Outcome of the last conversion; a failure value is the detail of its DLL return code.
         /// </summary>
         public enum ResultMessages
         {
-            Success,
-            InputFileNotFound,
-            InvalidRange,
-            OutputFailed,
+            Success = 5000,
+            InputFileNotFound = 5001,
+            OutputFailed = 5002,
+            InvalidRange = 5008,
         }
 
         /// <summary>

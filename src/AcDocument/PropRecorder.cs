@@ -138,19 +138,14 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
             }
 
             /// <summary>
-            /// Address of network interface <paramref name="index"/> (nwbase/lanN: ipaddr,
-            /// netmask, gateway) with the recorder's HTTP port.
+            /// Address of network interface <paramref name="index"/> (nwbase/lanN/ipaddr) with
+            /// the recorder's HTTP port (nwbase/httpport).
             /// </summary>
             public void GetInfoIpAddr(ref InfoIpAddr ipAddr, int index)
             {
-                string lan = NwBasePath + "lan" + index + "/";
                 ipAddr = new InfoIpAddr(
-                    ConvertIp.ToInt(GetText(lan + "ipaddr") ?? "0.0.0.0"),
-                    ConvertIp.ToInt(GetText(lan + "netmask") ?? "0.0.0.0"),
-                    ConvertIp.ToInt(GetText(lan + "gateway") ?? "0.0.0.0"),
-                    null,
-                    ToInt(GetText(NwBasePath + "httpport")),
-                    false);
+                    ConvertIp.ToInt(GetText(NwBasePath + "lan" + index + "/ipaddr") ?? "0.0.0.0"),
+                    ToInt(GetText(NwBasePath + "httpport")));
             }
 
             /// <summary>

@@ -3,6 +3,7 @@ using System.IO;
 using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcDocument;
 using Lorvolin.Bus.AdminConsole.AcFileIO;
+using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 using Xunit;
 
 namespace Lorvolin.Bus.AdminConsole.Tests
@@ -109,7 +110,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 			BinaryConvert convert = new BinaryConvert();
 			convert.BinaryConvertText(file, outFolder, 0, -1);
 
-			Assert.Equal(BinaryConvert.ResultMessages.Success, convert.ResultMessage);
+			Assert.True(DeviceCtrl.IsSuccess(DeviceCtrl.BinaryConvertResultChange(convert.ResultMessage)));
 			string[] lines = File.ReadAllLines(Path.Combine(outFolder, "nv200.bin.txt"));
 			Assert.Equal(2, lines.Length);
 			Assert.Equal("00000000: 41 42 43 44 45 46 47 48 49 4A 4B 4C 4D 4E 4F 50  ABCDEFGHIJKLMNOP", lines[0]);
@@ -118,6 +119,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 
 			convert.BinaryConvertText(Path.Combine(m_dir, "missing.bin"), outFolder, 0, -1);
 			Assert.Equal(BinaryConvert.ResultMessages.InputFileNotFound, convert.ResultMessage);
+			Assert.False(DeviceCtrl.IsSuccess(DeviceCtrl.BinaryConvertResultChange(convert.ResultMessage)));
 		}
 
 		// An ND4V file with 32 sections of 4 bytes, section n filled with (fill + n).
