@@ -70,6 +70,22 @@ namespace Lorvolin.Bus.AdminConsole.AcFileIO
         }
 
         /// <summary>
+        /// Saves a camera's downloaded settings (its setting file, PropCamera.csvFile) as the
+        /// file, writable; 1 on success, 0 when the camera has no setting file.
+        /// </summary>
+        public int ConvertCamSetupFile(PropCamera propCamera, string fileName)
+        {
+            CheckDisposed();
+            if (null == propCamera.csvFile || !File.Exists(propCamera.csvFile))
+            {
+                return 0;
+            }
+            File.Copy(propCamera.csvFile, fileName, true);
+            File.SetAttributes(fileName, File.GetAttributes(fileName) & ~FileAttributes.ReadOnly);
+            return 1;
+        }
+
+        /// <summary>
         /// Ends the use of this object; later conversions throw ObjectDisposedException.
         /// </summary>
         public void Dispose()
