@@ -53,7 +53,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			}
 
 			// ファイルダウンロードが成功したら、続けて、SETDATAを取得する。
-			nRet = GetSetdata( ipAddr, out bSetParam );
+			nRet = GetSetdata( ipAddr, ref bSetParam );
 			if( false == DeviceCtrl.IsSuccess( nRet ) ) {
 				// ダメだった場合、リターン
 				return nRet;
@@ -96,7 +96,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			}
 
 			// ファイルダウンロードが成功したら、続けて、SETDATAを取得する。
-			nRet = GetSetdata( ipAddr, out bSetParam );
+			nRet = GetSetdata( ipAddr, ref bSetParam );
 			if( false == DeviceCtrl.IsSuccess( nRet ) ) {
 				// ダメだった場合、リターン
 				return nRet;
@@ -188,7 +188,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				httpContents.Add( new HttpContent( ProtocolHttp.ContentType.NORMAL_CONTENT, "datascorp", 0, ProtocolHttp.EncryptType.NONE ) );
 				httpContents.Add( new HttpContent( ProtocolHttp.ContentType.NORMAL_CONTENT, "kind", "setupdata", ProtocolHttp.EncryptType.NONE ) );
 				httpContents.Add( new HttpContent( ProtocolHttp.ContentType.NORMAL_CONTENT, "Randomnum", "9999999999999999", ProtocolHttp.EncryptType.NONE ) );
-				nRet = httpCtrl.HttpPost( "/cgi-bin/data_upload", httpContents.AsReadOnly(), out nHttpState, out strHttpRes );
+				nRet = httpCtrl.HttpPost( "/cgi-bin/data_upload", httpContents.AsReadOnly(), ref nHttpState, ref strHttpRes );
 				if( false == httpCtrl.IsSuccess( nRet ) ) {
 					SharedInstance.AppLog.Write(
 						String.Format( "CGI Err: Uri:{0:s} cgi:{1:s} httpState:{2:d} httpRes:{3:s} .NetErrText{4:s}", new Object[] {
@@ -375,7 +375,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			}
 
 			// ファイルダウンロードが成功したら、続けて、SETDATAを取得する。
-			nRet = GetSetdata( ipAddr, out bSetParam );
+			nRet = GetSetdata( ipAddr, ref bSetParam );
 			if( false == DeviceCtrl.IsSuccess( nRet ) ) {
 				// ダメだった場合、リターン
 				return nRet;
@@ -413,7 +413,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			}
 
 			// ファイルダウンロードが成功したら、続けて、SETDATAを取得する。
-			nRet = GetSetdata( ipAddr, out bSetParam );
+			nRet = GetSetdata( ipAddr, ref bSetParam );
 			if( false == DeviceCtrl.IsSuccess( nRet ) ) {
 				// ダメだった場合、リターン
 				return nRet;
@@ -500,7 +500,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				httpContents.Add( new HttpContent( ProtocolHttp.ContentType.NORMAL_CONTENT, "datascorp", 0, ProtocolHttp.EncryptType.NONE ) );
 				httpContents.Add( new HttpContent( ProtocolHttp.ContentType.NORMAL_CONTENT, "kind", "setupdata", ProtocolHttp.EncryptType.NONE ) );
 				httpContents.Add( new HttpContent( ProtocolHttp.ContentType.NORMAL_CONTENT, "Randomnum", "9999999999999999", ProtocolHttp.EncryptType.NONE ) );
-				nRet = httpCtrl.HttpPost( "/cgi-bin/data_upload", httpContents.AsReadOnly(), out nHttpState, out strHttpRes );
+				nRet = httpCtrl.HttpPost( "/cgi-bin/data_upload", httpContents.AsReadOnly(), ref nHttpState, ref strHttpRes );
 				if( false == httpCtrl.IsSuccess( nRet ) ) {
 					SharedInstance.AppLog.Write(
 						String.Format( "CGI Err: Uri:{0:s} cgi:{1:s} httpState:{2:d} httpRes:{3:s} .NetErrText{4:s}", new Object[] {

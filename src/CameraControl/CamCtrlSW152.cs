@@ -326,7 +326,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // HTTP リクエスト送信 POST
                         int httpState = -1;
                         string httpRes = string.Empty;
-                        iRetbyDLLfunctions = objProHttp.HttpPost(strCGINameTbl[i], string.Empty, strCGIParmTbl[i], out httpState, out httpRes);
+                        iRetbyDLLfunctions = objProHttp.HttpPost(strCGINameTbl[i], string.Empty, strCGIParmTbl[i], ref httpState, ref httpRes);
                         if (objProHttp.IsSuccess(iRetbyDLLfunctions) != true)
                         {
                             // CGI エラー
@@ -670,7 +670,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // HTTP リクエスト送信 POST
                         int httpState = -1;
                         string httpRes = string.Empty;
-                        iRetbyDLLfunctions = objProHttp.HttpPost(strCGINameTbl[i], string.Empty, strCGIParmTbl[i], out httpState, out httpRes);
+                        iRetbyDLLfunctions = objProHttp.HttpPost(strCGINameTbl[i], string.Empty, strCGIParmTbl[i], ref httpState, ref httpRes);
                         if (objProHttp.IsSuccess(iRetbyDLLfunctions) != true)
                         {
                             // CGI エラー
@@ -804,7 +804,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // HTTP リクエスト送信 POST
                         int httpState = -1;
                         string httpRes = string.Empty;
-                        iRetbyDLLfunctions = objProHttp.HttpPost(strCGINameTbl[i], string.Empty, strCGIParmTbl[i], out httpState, out httpRes);
+                        iRetbyDLLfunctions = objProHttp.HttpPost(strCGINameTbl[i], string.Empty, strCGIParmTbl[i], ref httpState, ref httpRes);
                         if (objProHttp.IsSuccess(iRetbyDLLfunctions) != true)
                         {
                             // CGI エラー
@@ -2621,7 +2621,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             strText = new CGIText();
             {
-                strText.CGIName = GetCgiName((int)CamCtrl.eCGIKinds.CamCgiImage);
+                strText.CGIName = GetCgiName((int)CamCtrl.eCGIKinds.CamCgiImageCaptureMode);
                 strText.CGIParm = strTextTemp;
             }
             strCGITexts.Add(strText);

@@ -2244,7 +2244,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             Dictionary<int, object> objResolution =
             (Dictionary<int, object>)m_DeviceValTable[(int)Lorvolin.Bus.AdminConsole.AcRecCamCtrl.DeviceCtrl.ValueConstants.eConstDevVal.ConstDevValJpegResolution];
             // 2048 is added on top of the base JPEG sizes. A duplicate key would make Add throw.
-            objResolution.Add((int)Lorvolin.Bus.AdminConsole.AcRecCamCtrl.DeviceCtrl.JpegResolution.Jpeg2048, 2048);
+            objResolution.Add((int)Lorvolin.Bus.AdminConsole.AcRecCamCtrl.DeviceCtrl.eJpegResoluton._2048, 2048);
             m_DeviceValTable[(int)Lorvolin.Bus.AdminConsole.AcRecCamCtrl.DeviceCtrl.ValueConstants.eConstDevVal.ConstDevValJpegResolution] = objResolution;
         }
 
@@ -2702,12 +2702,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             PropCamera vProperty = (PropCamera)deviceProperty;
 
             // アップロードする場合のみ
-            if (false == deviceProperty.UploadTargetFlag[(int)eCamParamKinds.CamParmVmdAreaState])
+            if (false == deviceProperty.UploadTargetFlag[(int)eCamParamKinds.CamParmVmdCamSiteAlarm])
             {
                 return (0);
             }
             // 動体検知が有効か
-            if (false == (bool)deviceProperty.GetValue((int)eCamParamKinds.CamParmVmdAreaState))
+            if (false == (bool)deviceProperty.GetValue((int)eCamParamKinds.CamParmVmdCamSiteAlarm))
             {
                 // 動体検知が無効なので、エリア指定は利用しない。
                 return (0);
@@ -2723,9 +2723,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // Areas are numbered from 1 in the CGI and stored from 0 in the property, so area n is
             // GetValue(..., n - 1). Null areas are skipped without shifting the numbers of later
             // areas.
-            int nSetNum = vProperty.GetMaximumPropertyItemCount((int)eCamParamKinds.CamParmVmdArea);
+            int nSetNum = vProperty.GetMaximumPropertyItemCount((int)eCamParamKinds.CamParmVmdAreaUlx);
             // エリア座標
-            if (bTrue == vProperty.IsSupportProperty(vProperty.ModelNo, (int)eCamParamKinds.CamParmVmdArea))
+            if (bTrue == vProperty.IsSupportProperty(vProperty.ModelNo, (int)eCamParamKinds.CamParmVmdAreaUlx))
             {
                 bsRet = null;
                 if (0 < nSetNum)
@@ -2733,7 +2733,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     pnMachi = 1;
                     do
                     {
-                        object vobjTmp = deviceProperty.GetValue((int)eCamParamKinds.CamParmVmdArea, pnMachi - 1);
+                        object vobjTmp = deviceProperty.GetValue((int)eCamParamKinds.CamParmVmdAreaUlx, pnMachi - 1);
                         if (null != vobjTmp)
                         {
                             pVmdArea = (AlarmVmdArea)vobjTmp;
@@ -2841,8 +2841,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // the earlier names. After the first Mpeg or Mpeg2 text is built, every later text
             // from this instance uses the h264 names. The RTSP text built after them in the upload
             // sequence is included.
-            this.m_CgiNameTable[(int)DeviceCtrl.eCGIKinds.CamCgiMpeg] = "set_h264";
-            this.m_CgiNameTable[(int)DeviceCtrl.eCGIKinds.CamCgiMpeg2] = "set_h264_2";
+            this.m_CgiNameTable[(int)CamCtrl.eCGIKinds.CamCgiMpeg] = "set_h264";
+            this.m_CgiNameTable[(int)CamCtrl.eCGIKinds.CamCgiMpeg2] = "set_h264_2";
             this.m_UploadCgiParmNameTable[eCamParamKinds.CamParmMpegRtspMode] = "h264_rtsp_mode={0}";
             this.m_UploadCgiParmNameTable[eCamParamKinds.CamParmMpegRtspMode2] = "h264_rtsp_mode2={0}";
             this.m_UploadCgiParmNameTable[eCamParamKinds.CamParmMpegDeliveryType] = "h264_unimulti={0}";
