@@ -180,7 +180,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				strHttpRes = String.Empty;
 				// ファームウェア更新に特有なTimeout値を算出する
 				int nTimeoutUpSend = CalculateVersionUpSendTimeout( strExtentionFile );
-				HttpCtrl.TimeoutSend = HttpCtrl.TimeoutRecv = nTimeoutUpSend;
+				httpCtrl.TimeoutSend = httpCtrl.TimeoutRecv = nTimeoutUpSend;
 				//
 				httpContents = new List<HttpContent>();
 				System.Diagnostics.Debug.WriteLine( string.Format( "IP:{0} Now Sending... new setdata data! Send timeout:{1}", strIP, nTimeoutUpSend ) );
@@ -492,7 +492,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				strHttpRes = String.Empty;
 				// ファームウェア更新に特有なTimeout値を算出する
 				int nTimeoutUpSend = CalculateVersionUpSendTimeout( strExtentionFile );
-				HttpCtrl.TimeoutSend = HttpCtrl.TimeoutRecv = nTimeoutUpSend;
+				httpCtrl.TimeoutSend = httpCtrl.TimeoutRecv = nTimeoutUpSend;
 				//
 				httpContents = new List<HttpContent>();
 				System.Diagnostics.Debug.WriteLine( string.Format( "IP:{0} Now Sending... new setdata data! Send timeout:{1}", strIP, nTimeoutUpSend ) );

@@ -615,8 +615,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				// The send timeout comes from the file through CalculateVersionUpSendTimeout, and
 				// the receive timeout is set to the same value.
 				int iSendTimeout = CalculateVersionUpSendTimeout(strExtentionFile);
-				HttpCtrl.TimeoutSend = iSendTimeout;
-				HttpCtrl.TimeoutRecv = HttpCtrl.TimeoutSend;
+				ProtHttp.TimeoutSend = iSendTimeout;
+				ProtHttp.TimeoutRecv = ProtHttp.TimeoutSend;
 				
 				httpContentList = new List<HttpContent>();
 				Debug.WriteLine(string.Format("IP:{0} Now Sending... new setdata data! Send timeout:{1}", strUriChecked, iSendTimeout));
