@@ -656,7 +656,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// </summary>
         public static class ConstCommon
         {
-            public const int ON = 1;
+            public const bool ON = true;
             public const int ZERO = 0;
         }
 

@@ -115,6 +115,34 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
       CamCgiOpenClosePortFtp = 20,
       /// <summary>TELNETポート制御</summary>
       CamCgiOpenClosePortTelnet = 21,
+      /// <summary>ネットワーク</summary>
+      CamCgiNetwork = 22,
+      /// <summary>ネットワーク (CamCgiNetwork)</summary>
+      CGIKindsNetwork = CamCgiNetwork,
+      /// <summary>Mpeg4 詳細</summary>
+      CamCgiMPEGDetail = 23,
+      /// <summary>Mpeg4 2</summary>
+      CamCgiMPEGRmv = 24,
+      /// <summary>Jpeg アラーム</summary>
+      CamCgiJpegAlarm = 25,
+      /// <summary>SDメモリ</summary>
+      CamCgiSdMemory = 26,
+      /// <summary>IP簡単設定</summary>
+      CamCgiBasicIpEasy = 27,
+      /// <summary>Jpeg 画像モード</summary>
+      CamCgiJpegImageMode = 28,
+      /// <summary>FTPサーバ</summary>
+      CamCgiServer = 29,
+      /// <summary>エンコーダ共通</summary>
+      CamCgiEncoderCommon = 30,
+      /// <summary>TELNETログイン</summary>
+      CamCgiTelnetLogin = 31,
+      /// <summary>カメラタイトル (CamCgiTitle)</summary>
+      CamCgiCamTitle = CamCgiTitle,
+      /// <summary>タイムゾーン</summary>
+      CamCgiTimezone = 32,
+      /// <summary>画質</summary>
+      CamCgiImage = 33,
     }
     #endregion CGI列挙(ネットカメラ)
     #region [黒子]マウント関数

@@ -501,7 +501,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 objRetStr = null;
                 camera.GetItemValue(CameraBase.DeviceProperty.ADMIN_PASS, ref objRetStr);
                 AdminPassword = (String)objRetStr;
-                FtpPortNo = ftpPortNo;
+                FtpPortNo = (ushort)ftpPortNo;
                 m_nHttpPortNo = httpPortNo;
                 string strVer = getInfo.ver;
 

@@ -458,7 +458,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //////////// 引数の保存を行う ////////////////////
                 this.AdminUserName = userName; //カメラ管理ユーザーID
                 this.AdminPassword = password; //カメラ管理パスワード
-                this.FtpPortNo = ftpPortNo;    //FTPのポート番号
+                this.FtpPortNo = (ushort)ftpPortNo;    //FTPのポート番号
                 this.m_nHttpPortNo = httpPortNo;//Httpのポート番号
                 //////////////////////////////////////////////////
                 strExtPcs = Path.GetExtension(uploadFileName);
@@ -844,12 +844,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     cameraDevProp = (PropCamera)deviceProperty;
 
                     strIPv4Address = ConvertIp.ToString(cameraDevProp.IpAddrInfo.IpAddr);
-                    // A new HTTP session with upload timeouts replaces this.ProtocolHttp on every
+                    // A new HTTP session with upload timeouts replaces this.HttpCtrl on every
                     // call.
                     ProtocolHttp protocolHttp = new ProtocolHttp(cameraDevProp.IpAddrInfo.IpAddr, cameraDevProp.IpAddrInfo.HttpPortNo, strAdminUser, strAdminPass);
-                    this.ProtocolHttp = protocolHttp;
+                    this.HttpCtrl = protocolHttp;
                     protocolHttp.TimeoutSend = GetTimeoutUploadCgi(eCommTyps.Send);
-                    this.ProtocolHttp.TimeoutRecv = GetTimeoutUploadCgi(eCommTyps.Recv);
+                    this.HttpCtrl.TimeoutRecv = GetTimeoutUploadCgi(eCommTyps.Recv);
 
                     // CgiCamTextに書き込むCGIテキスト行を格納するキュー。
                     cgiTextLines = new List<CGIText>();

@@ -76,11 +76,35 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			CamParmUserAdminRepassword = 57,
 			CamParmUserAccessLevel = 58,
 			CamParmBasicIpEasyValidTime = 59,
+			CamParmAudioEnable = 60,
+			CamParmDateDateTimeZone = CamParmDateTimeZone,
+			CamParmDateDateTimeDisplay = 61,
+			CamParmDateDateDispFormat = 62,
+			CamParmBasicIpEasySettingValid = CamParmBasicIpEasyValidTime,
+			CamParmMpegFramerate = CamParmMpegFrameRate,
+			CamParmMpegFormat = CamParmMpegVideoEncodingFormat,
+			CamParmVmdArea = 63,
+			CamParmDeliveryMethod = CamParmMpegDeliveryType,
+			CamParmMaxResolution = CamParmImgCmnMaxImageSize,
+			CamParmVmdAreaEnable = 64,
+			CamParmHighResolution = 65,
+			CamParmVmdUseNotify = 66,
+			CamParmVmdEnableArea = 67,
+			CamParmVmdEnable = 68,
+			CamParmVmdAreaState = 69,
+			CamParmSingleJpgResolution = 70,
+			CamParmSDLimitEquals = 71,
+			CamParmVmdAreaSetting = 72,
+			CamParmMpegEnable = 73,
+			CamParmMpegEnable2 = 74,
+			CamParmVmdDetectArea = 75,
+			CamParmMpeg = 76,
+			CamParmMpeg2 = 77,
 			/// <summary>
 			/// KindCnt equals the number of kinds, so a new kind goes before it and KindCnt moves
 			/// up by one.
 			/// </summary>
-			KindCnt = 60,
+			KindCnt = 78,
 		}
 
 		/// <summary>

@@ -1473,13 +1473,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             id.Add(1, 1); // 1:画質優先
 
             // Replaces any table the base already built for this key, and adds it otherwise.
-            if (is_new == m_DeviceValTable.ContainsKey(CamCtrl.eCamParamKinds.CamParmMpegTransmit))
+            if (is_new == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegTransmit))
             {
-                m_DeviceValTable[CamCtrl.eCamParamKinds.CamParmMpegTransmit] = id;
+                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegTransmit] = id;
             }
             else
             {
-                m_DeviceValTable.Add(CamCtrl.eCamParamKinds.CamParmMpegTransmit, id);
+                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegTransmit, id);
             }
         }
 
@@ -1503,13 +1503,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             id.Add(6, "20");     // 6:20fps   
             id.Add(7, "30");     // 7:30fps
 
-            if (is_new == m_DeviceValTable.ContainsKey(CamCtrl.eCamParamKinds.CamParmMpegFrameRate))
+            if (is_new == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate))
             {
-                m_DeviceValTable[CamCtrl.eCamParamKinds.CamParmMpegFrameRate] = id;
+                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate] = id;
             }
             else
             {
-                m_DeviceValTable.Add(CamCtrl.eCamParamKinds.CamParmMpegFrameRate, id);
+                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate, id);
             }
         }
 
@@ -1926,7 +1926,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // gaps.
                     for (int index = 1; (index - 1) < length; index++)
                     {
-                        AlarmVmdArea vmdArea = (AlarmVmdArea)propCam.GetValue(CamCtrl.eCamParamKinds.CamParmVmdAreaUlx, (index - 1));
+                        AlarmVmdArea vmdArea = (AlarmVmdArea)propCam.GetValue((int)CamCtrl.eCamParamKinds.CamParmVmdAreaUlx, (index - 1));
                         if (null != vmdArea)
                         {
                             // 不審者検知エリアの左上のx座標
@@ -1973,7 +1973,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     for (int index = 0; index < length; index++)
                     {
-                        object val = propCam.GetValue(CamCtrl.eCamParamKinds.CamParmVmdState, index);
+                        object val = propCam.GetValue((int)CamCtrl.eCamParamKinds.CamParmVmdState, index);
                         if (null != val)
                         {
                             // The state is sent as 1 or 0 for true or false, numbered index + 1 to
@@ -1992,7 +1992,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // check sits inside that block.
                 if (true == propCam.IsSupportProperty(propCam.ModelNo, (int)(CamCtrl.eCamParamKinds.CamParmVmdDetectSensitive)))
                 {
-                    object oTmp = propCam.GetValue(CamCtrl.eCamParamKinds.CamParmVmdDetectSensitive, 0);
+                    object oTmp = propCam.GetValue((int)CamCtrl.eCamParamKinds.CamParmVmdDetectSensitive, 0);
                     if (null != oTmp)
                     {
                         cgiParm = null;

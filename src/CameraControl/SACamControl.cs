@@ -899,7 +899,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				string pszIp;
 				psszPass = m_strAdminPassword;
 				pszName = m_strAdminUserName;
-				pszIp = IPv4Addr;
+				pszIp = AcCommon.ConvertIp.ToString(IPv4Addr);
 				
 				// Uses the stored admin credentials and IPv4Addr. Only AdminConsoleException is
 				// turned into a return code, and other exceptions propagate.

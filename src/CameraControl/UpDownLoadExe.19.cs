@@ -1,9 +1,7 @@
 using System;
 using Lorvolin.Bus.AdminConsole.AcDocument;
-using Lorvolin.Bus.AdminConsole.AcDocument.SaDownloadCtrl;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 using Lorvolin.Bus.AdminConsole.AcSettingCtrl;
-using Lorvolin.Bus.AdminConsole.AcSettingCtrl.JavaScript;
 
 namespace Lorvolin.Bus.AdminConsole.CameraControl {
     public partial class UpDownLoadExe : IDisposable {

@@ -4,7 +4,6 @@ using System.IO;
 
 using Lorvolin.Bus.AdminConsole.AcDocument;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
-using Lorvolin.Bus.AcProtocol.Ethernet;
 
 
 namespace Lorvolin.Bus.AdminConsole.CameraControl
