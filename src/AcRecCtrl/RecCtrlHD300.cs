@@ -318,7 +318,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 httpCtrl.TimeoutRecv = httpCtrl.TimeoutSend;
                 strCgiFullName = string.Format("/cgi-bin/update.cgi?SYSTEM=KILL&USER={0}&PASS={1}",
                     strUserName, strPassword);
-                nRetCode = httpCtrl.HttpGet(strCgiFullName);
+                nRetCode = httpCtrl.HttpGet(strCgiFullName).StatusCode;
                 if (false == httpCtrl.IsSuccess(nRetCode))
                 {
                     throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(
@@ -466,7 +466,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 httpCtrl.TimeoutRecv = httpCtrl.TimeoutSend;
                 strCgiFullName = string.Format("/cgi-bin/update.cgi?SYSTEM=KILL&USER={0}&PASS={1}",
                     strUserName, strPassword);
-                nRetCode = httpCtrl.HttpGet(strCgiFullName);
+                nRetCode = httpCtrl.HttpGet(strCgiFullName).StatusCode;
                 if (!httpCtrl.IsSuccess(nRetCode))
                 {
                     throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(

@@ -370,8 +370,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             }
 
 // ログイン
-            strUID = null ;
-            if( 0 != Login( InfoIpAddr , strUserName , strPassword , ref strUID) ) {
+            strUID = "" ;
+            if( !IsSuccess( Login( InfoIpAddr , strUserName , strPassword , ref strUID) ) ) {
                     return 13 ;
             }
 
@@ -388,7 +388,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 // ログアウト
             if( null != strUID )
             {
-                    if( 0 != Logout( InfoIpAddr , strUID) ) {
+                    if( !IsSuccess( Logout( InfoIpAddr , strUID) ) ) {
                         return 13 ;
                     }
             }
