@@ -593,6 +593,22 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 		}
 		#endregion
 
+		#region Logs
+		/// <summary>
+		/// Downloads the logs of CreateLogInformation (DeviceCtrl.DownloadLog), opening the FTP
+		/// port first where the model needs it.
+		/// </summary>
+		public override int DownloadLog(IPAddress ipAddr, int httpPortNo, int ftpPortNo, int telnetPortNo,
+		                                string userName, string password, string saveRootPath, ref StGetInfo getInfo)
+		{
+			m_nHttpPortNo = httpPortNo;
+			m_strAdminUserName = userName;
+			m_strAdminPassword = password;
+			int ret = OpenFtpPort(ipAddr);
+			return IsSuccess(ret) ? base.DownloadLog(ipAddr, httpPortNo, ftpPortNo, telnetPortNo, userName, password, saveRootPath, ref getInfo) : ret;
+		}
+		#endregion
+
 		#region Setup file
 		/// <summary>
 		/// The setup file handling of the model and firmware version.

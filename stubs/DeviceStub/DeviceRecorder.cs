@@ -161,6 +161,54 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			}
 		}
 
+		/// <summary>
+		/// The ND400 setup file: "ND4V", a table of 32 sections (offset and length, little-endian
+		/// uint32) and the sections, each naming the model and its number (Latin-1 text).
+		/// </summary>
+		private string Nd4vSetupText()
+		{
+			List<byte> data = new List<byte>(Encoding.ASCII.GetBytes("ND4V"));
+			List<byte> sections = new List<byte>();
+			int offset = 4 + 32 * 8;
+			for (int n = 0; n < 32; n++)
+			{
+				byte[] section = Encoding.ASCII.GetBytes(string.Format("{0}:{1:D2};", Model, n));
+				data.AddRange(BitConverter.GetBytes((uint)(offset + sections.Count)));
+				data.AddRange(BitConverter.GetBytes((uint)section.Length));
+				sections.AddRange(section);
+			}
+			data.AddRange(sections);
+			return Encoding.GetEncoding(28591).GetString(data.ToArray());
+		}
+
+		/// <summary>
+		/// The ND200/ND300 setup document (xml_data/setupdata) with the lists at their full length.
+		/// </summary>
+		private string SetupXmlText()
+		{
+			Func<string, int, Func<int, string>, string> list = (name, count, item) =>
+			{
+				StringBuilder items = new StringBuilder();
+				for (int i = 0; i < count; i++)
+				{
+					items.Append("<item>" + item(i) + "</item>");
+				}
+				return "<" + name + ">" + items + "</" + name + ">";
+			};
+			StringBuilder sb = new StringBuilder("<?xml version=\"1.0\"?>\r\n<xml_data><version>1.00</version><setupdata>");
+			sb.AppendFormat("<communicate><nwbase><httpport>{0}</httpport><ftpport>21</ftpport><linespeed>0</linespeed><mediatype>0</mediatype>", HttpPort);
+			sb.AppendFormat("<lan0><ipaddr>{0}</ipaddr></lan0><lan1><ipaddr>{0}</ipaddr></lan1></nwbase></communicate>", Address);
+			sb.Append("<ntpsvripaddr></ntpsvripaddr><timezone>0</timezone>");
+			sb.Append(list("summertime", 2, i => "0"));
+			sb.AppendFormat("<adminuseracct><username>{0}</username><password>{1}</password></adminuseracct>", User, Password);
+			sb.Append(list("useracc", 16, i => "<username></username><password></password>"));
+			sb.Append(list("registcamera", 32, i => "<title>" + (i < m_RecCameras.Count ? m_RecCameras[i].Title : "") + "</title>"));
+			sb.Append(list("schrecday", 7, i => "0") + list("schrecprogram", 8, i => "0") + list("emergencyrecrate", 32, i => "0"));
+			sb.Append(list("connectasm100iphosts", 8, i => ""));
+			sb.Append("</setupdata></xml_data>\r\n");
+			return sb.ToString();
+		}
+
 		private string UpdatePage()
 		{
 			lock (m_Lock)
@@ -171,6 +219,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				sb.Append("<table>\r\n");
 				sb.AppendFormat("<tr><td class=\"cell1\">PROGRAM Ver.</td><td class=\"cell2\">V{0}</td></tr>\r\n", m_Version);
 				sb.Append("<tr><td class=\"cell1\">HARD VERSION : 01</td></tr>\r\n");
+				sb.AppendFormat("<tr><td>SYSTEM:V{0}</td></tr>\r\n", m_Version);
 				sb.Append("</table></form></body></html>\r\n");
 				return sb.ToString();
 			}
@@ -271,6 +320,16 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 							}
 						}
 						return Ok("logout");
+					}
+				case "set_server":
+					{
+						// The recorders open their FTP port for a logged-in session (UID).
+						if (!HasSession(request))
+						{
+							return HttpResponse.Text(200, "<html><body>Login Error</body></html>\r\n");
+						}
+						AddLog("ftp port " + request.Get("ftpserver"));
+						return Ok("set_server ftpserver=" + request.Get("ftpserver"));
 					}
 				case "hdrinfo.cgi":
 					return HttpResponse.Text(200, HdrInfoText(), "text/plain");

@@ -94,7 +94,8 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 					files["/user/HD300/USER_DATA/user.dat"] = "HD300 user data\r\n";
 					files["/hd600set.bin"] = "HD60" + Model;
 					files["/hd700set.bin"] = "HD70" + Model;
-					files["/mnt/setup/setup.bin"] = "ND4V" + Model + "\0" + FormatMac(MacBytes, "-");
+					files["/mnt/setup/setup.bin"] = Nd4vSetupText();
+					files["/data/USER_DATA/setup_data.xml"] = SetupXmlText();
 					break;
 				case DeviceKind.Switch:
 					files["/config/startup-config"] = "hostname " + Model + "\r\n";
