@@ -50,6 +50,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// HttpCtrl, as SP105 names it.
         /// </summary>
         protected ProtocolHttp m_HttpProtocol { get { return HttpCtrl; } }
+
+        /// <summary>
+        /// HttpCtrl, as CameraControlBase396 names it.
+        /// </summary>
+        protected ProtocolHttp Http { get { return HttpCtrl; } }
+
+        /// <summary>
+        /// HttpCtrl, as SP102 names it.
+        /// </summary>
+        protected ProtocolHttp m_cHttp { get { return HttpCtrl; } }
         #endregion
 
         /// <summary>

@@ -2147,7 +2147,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 return iRes;
             }
             CGIText work1 = new CGIText();
-            work1.CGIName = GetCgiName((int)NP502.CGIKindsNP502.CamCgiImgSize);
+            work1.CGIName = GetCgiName((int)CGIKindsNP502.CamCgiImgSize);
             work1.CGIParm = strCGIParm;
             strCGITexts.Add(work1);
 
@@ -2158,7 +2158,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 return iRes;
             }
             CGIText work = new CGIText();
-            work.CGIName = GetCgiName((int)NP502.CGIKindsNP502.CamCgiImgSelect);
+            work.CGIName = GetCgiName((int)CGIKindsNP502.CamCgiImgSelect);
             work.CGIParm = String.Copy(strCGIParm);
             strCGITexts.Add(work);
 
@@ -2288,7 +2288,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // One motion-detection CGI text is always added at this point, even when no parameters
             // were collected.
             CGIText workVmd = new CGIText();
-            workVmd.CGIName = GetCgiName((int)NP502.CGIKindsNP502.CamCgiVmd);
+            workVmd.CGIName = GetCgiName((int)CGIKindsNP502.CamCgiVmd);
             workVmd.CGIParm = CombainCGIParms(strCGIParmTemp);
             strCGITexts.Add(workVmd);
 

@@ -7,7 +7,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
     public partial class SACamControl
     {
         /// <summary>
-        /// Updates a camera's firmware through the camera control (CamCtrl.UpdateFirmware),
+        /// Updates a camera's firmware through the model class of its model number and version (CamCtrlFactory),
         /// from the version read before (beforeGetinf.ver).
         /// </summary>
         /// <param name="nCamModelNo">Model number of the camera.</param>
@@ -20,7 +20,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <param name="beforeGetinf">Information read before the update.</param>
         public int UpdateFirmware(int nCamModelNo, IPAddress ipAddr, int nHttpPortNo, string strUserName, string strPassword, string strFirmDataFile, string strBinDataFile, ref DeviceCtrl.StGetInfo beforeGetinf)
         {
-            using (CamCtrl camCtrl = new CamCtrl())
+            using (CamCtrl camCtrl = CamCtrlFactory.Create(nCamModelNo, beforeGetinf.ver) ?? new CamCtrl())
             {
                 return camCtrl.UpdateFirmware(ipAddr, nHttpPortNo, strUserName, strPassword, beforeGetinf.ver, strFirmDataFile, strBinDataFile);
             }
