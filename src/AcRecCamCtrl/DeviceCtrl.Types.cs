@@ -2218,7 +2218,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         public static class ProcAreaNumber
         {
             public const int CHECK_DIR_FTP = 5001;
-            public const int COMMON = 5002;
+            public const int COMMON = 5000;
             public const int COMMON_CLOSE_FTP = 5003;
             public const int COMMON_CONNECT_FTP = 5004;
             public const int COMMON_OPEN_FTP = 5005;
@@ -2448,7 +2448,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// </summary>
         public enum DLLRET_TYPE
         {
-            DLLRET_TYPE_ORIGINAL = 5001,
+            DLLRET_TYPE_ORIGINAL = 5000,
             DLLRET_TYPE_RECORDCAM = 5005,
         }
 
@@ -2469,7 +2469,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             ERR_FILE_OPE_PCS = 5002,
             ERR_FILE_PCS_GET_FAIL = 5003,
             ERR_NG_FILE_FORMAT_BAD = 5004,
-            ERR_NO = 5005,
+            ERR_NO = 5000,
             ERR_SUCCESSS = 5000,
         }
 

@@ -63,6 +63,59 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         #endregion
 
         /// <summary>
+        /// Downloads the logs of CreateLogInformation (DeviceCtrl.DownloadLog): the FTP server is
+        /// opened for the FTP logs and closed again when it was closed; a model with a telnet
+        /// login CGI (CamCgiTelnetLogin) has telnet enabled (MODE=1) for the telnet logs and
+        /// disabled (MODE=0) after them.
+        /// </summary>
+        public override int DownloadLog(IPAddress ipAddr, int httpPortNo, int ftpPortNo, int telnetPortNo,
+                                        string userName, string password, string saveRootPath, ref DeviceCtrl.StGetInfo getInfo)
+        {
+            m_nHttpPortNo = httpPortNo;
+            m_strAdminUserName = userName;
+            m_strAdminPassword = password;
+            ProtocolHttp http = new ProtocolHttp(ipAddr, httpPortNo, userName, password);
+            CamNetworkInfo netInfo = null;
+            int nRet = CheckedFTPpermission(ipAddr, ref netInfo);
+            if (!DeviceCtrl.IsSuccess(nRet))
+            {
+                return nRet;
+            }
+            bool bOpenFtp = !netInfo.CanAccessFtp;
+            if (bOpenFtp)
+            {
+                nRet = OpenPort(DeviceCtrl.UriSchemes.Ftp, http);
+                if (!DeviceCtrl.IsSuccess(nRet))
+                {
+                    return nRet;
+                }
+            }
+            string strTelnetLogin;
+            m_CgiNameTable.TryGetValue((int)eCGIKinds.CamCgiTelnetLogin, out strTelnetLogin);
+            if (null != strTelnetLogin)
+            {
+                WebResult webResult = http.HttpGet(string.Format(strTelnetLogin, 1), StdProtocolCommon.ResponseTypes.ResponseString);
+                if (!http.IsSuccess(webResult.StatusCode))
+                {
+                    nRet = DeviceCtrl.MakeDllRetCode(eErrClasses.ErrClsPortControl, webResult.StatusCode);
+                }
+            }
+            if (DeviceCtrl.IsSuccess(nRet))
+            {
+                nRet = base.DownloadLog(ipAddr, httpPortNo, ftpPortNo, telnetPortNo, userName, password, saveRootPath, ref getInfo);
+            }
+            if (null != strTelnetLogin)
+            {
+                http.HttpGet(string.Format(strTelnetLogin, 0), StdProtocolCommon.ResponseTypes.ResponseString);
+            }
+            if (bOpenFtp)
+            {
+                ClosePort(DeviceCtrl.UriSchemes.Ftp, http);
+            }
+            return nRet;
+        }
+
+        /// <summary>
         /// Sends a saved setup file back to the camera (the second-generation models override
         /// UpdateSetdataS2 with their own upload).
         /// </summary>

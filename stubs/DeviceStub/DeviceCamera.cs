@@ -111,6 +111,9 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			SetPageVar("sPriority", "\"0\"");
 			SetPageVar("skind", "\"0\"");
 			SetPageVar("sMaskArea", "\"0000000000000000\"");
+			// Read through CamCgi.SetBASIC...Language and CamCgi.SetCALARM...Regaddr (CamCtrl.2.cs:828, CamCtrl.3.cs:27).
+			SetPageVar("giLanguage", "1");
+			SetPageVar("giAlarmNotice", "\"0\"");
 			m_Users.Clear();
 			InitRecorderState();
 			InitSwitchState();
@@ -153,6 +156,8 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				sb.AppendFormat("HTTPPORT,\"{0}\"\r\n", HttpPort);
 				sb.AppendFormat("SPEED,\"{0}\"\r\n", m_LineSpeed);
 				sb.AppendFormat("BANDWIDTH,\"{0}\"\r\n", m_BandWidth);
+				// The NP502-family model classes read the bandwidth as BWC (bw_cycle, CamCtrlNP502.cs Setdata2ParamToUpload).
+				sb.AppendFormat("BWC,\"{0}\"\r\n", m_BandWidth);
 				foreach (string tag in m_SetdataTags)
 				{
 					sb.AppendFormat("{0},\"{1}\"\r\n", tag, m_Setdata[tag]);
@@ -184,6 +189,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 							m_LineSpeed = value;
 							break;
 						case "BANDWIDTH":
+						case "BWC":
 							m_BandWidth = value;
 							break;
 						case "TITLE":
