@@ -13,7 +13,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
             CAMERA = 1,
             Camera = CAMERA,
             eREC = 2,
-            MOBILE = 3,
+            MOBILE = CAMERA,
         }
 
         /// <summary>

@@ -192,6 +192,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         public const int SUCCEED_CODE = 0;
         public const int ErrSuccess = 0;
         public const int ERR_OK = 0;
+        public const int RET_ERR_NONE = 0;
 
         /// <summary>
         /// Other results of the CGI-text builders: 6 not executed (model unsupported), 16 value not found, 17 conflicting setting.
@@ -215,7 +216,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         public const int ERR_NO_ERROR = 5000;
         public const int RET_CODE_API_SUCCESS = 5000;
         public const int RET_ERR_ALL_SUCCEED = 5000;
-        public const int RET_ERR_NONE = 5000;
         public const int RET_SUCCESS = 5000;
         public const int SUCCESS = 5000;
         public const int DeviceResultSucceed = 5000;
@@ -450,18 +450,19 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         }
 
         /// <summary>
-        /// Indexes into the CGI name table (m_CgiNameTable); set_h264 / set_h264_2 are 8 / 9.
+        /// Indexes into the camera CGI name table: the CamCtrl.eCGIKinds of pana_alm, reg_addr,
+        /// set_basic, set_jpeg, set_rtsp, set_stream and set_imgmode.
         /// </summary>
         public static class CameraCgiInfoIndex
         {
-            public const int CamCgi_Alarm = 0;
-            public const int CamCgi_AlarmNotice = 1;
-            public const int CamCgi_CamTitle = 2;
-            public const int CamCgi_ImageCaptureModeJpeg = 3;
-            public const int CamCgi_ImageCaptureModeJpegSS_1414 = 4;
-            public const int CamCgi_ImageCaptureModeMmpeg = 5;
-            public const int CamCgi_ImageCaptureModeMpegSS_1414 = 6;
-            public const int CamCgi_MpegRtsp = 7;
+            public const int CamCgi_Alarm = 1;
+            public const int CamCgi_AlarmNotice = 2;
+            public const int CamCgi_CamTitle = 3;
+            public const int CamCgi_ImageCaptureModeJpeg = 5;
+            public const int CamCgi_ImageCaptureModeJpegSS_1414 = 28;
+            public const int CamCgi_ImageCaptureModeMmpeg = 8;
+            public const int CamCgi_ImageCaptureModeMpegSS_1414 = 28;
+            public const int CamCgi_MpegRtsp = 6;
         }
 
         /// <summary>
@@ -500,17 +501,18 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         }
 
         /// <summary>
-        /// Cam Upload Type values.
+        /// Property ids the camera CGI-text builders read: title 1 (CamCtrl.4.cs sets it), the
+        /// alarm notice table 101 (PropCamera's AlarmNoticeComputer, AlarmNoticeInformation items).
         /// </summary>
         public enum CamUploadType
         {
             CamProp_AlarmMode = 0,
-            CamProp_AlarmMode_NoticeTable = 1,
+            CamProp_AlarmMode_NoticeTable = 101,
             CamProp_AlarmMode_RetryCount = 2,
             CamProp_AlarmMode_ScanIndex = 3,
-            CamProp_CamTitle = 4,
+            CamProp_CamTitle = 1,
             CamProp_JpegImageMode = 5,
-            CamProp_JpegInterval = 6,
+            CamProp_JpegInterval = 26,
             CamProp_JpegQuality = 7,
             CamProp_JpegResolution = 8,
             CamProp_MpegBand = 9,
@@ -1676,16 +1678,16 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         }
 
         /// <summary>
-        /// Property Prop Camera values.
+        /// Property ids of PropCamera: VMD on/off 64, states 60, sensitivity 61, areas 63.
         /// </summary>
         public enum eProperty_PropCamera
         {
-            en_DetectingAreaCornerCodList = 0,
-            en_Image1DisplayPlace = 1,
-            en_VmdArea = 2,
-            en_VmdDetectSensitive = 3,
-            en_VmdKind = 4,
-            en_VmdState = 5,
+            en_DetectingAreaCornerCodList = 63,
+            en_Image1DisplayPlace = 7,
+            en_VmdArea = 64,
+            en_VmdDetectSensitive = 61,
+            en_VmdKind = 62,
+            en_VmdState = 60,
         }
 
         /// <summary>

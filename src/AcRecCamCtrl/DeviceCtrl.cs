@@ -377,8 +377,13 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 		/// <param name="propValue">Property value (the table's key).</param>
 		public string ConvertDevicePropertyToDeviceValue(int nTableID, object propValue)
 		{
-			Dictionary<int, object> table = (Dictionary<int, object>)m_DeviceValTable[nTableID];
-			return table[Convert.ToInt32(propValue)].ToString();
+			object table;
+			if (!m_DeviceValTable.TryGetValue(nTableID, out table))
+			{
+				// No table for this kind (e.g. the camera title): the device takes the value as it is.
+				return Convert.ToString(propValue);
+			}
+			return ((Dictionary<int, object>)table)[Convert.ToInt32(propValue)].ToString();
 		}
 		#endregion
 

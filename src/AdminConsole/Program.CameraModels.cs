@@ -173,6 +173,12 @@ namespace Lorvolin.Bus.AdminConsole
 			}
 			SADeviceProperty property = null;
 			int nRet = camera.DownloadProperty(ref property);
+			if (DeviceCtrl.IsSuccess(nRet))
+			{
+				// Only the given values are sent; the address (property 6) carries the HTTP port.
+				property.SetValue(6, new InfoIpAddr(camera.IPv4Addr, camera.HttpPortNo));
+				Array.Clear(property.UploadTargetFlag, 0, property.UploadTargetFlag.Length);
+			}
 			bool bEasy = false;
 			for (int i = 5; i < args.Length && DeviceCtrl.IsSuccess(nRet); i++)
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Net;
 using System.Text;
@@ -113,6 +114,22 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 ClosePort(DeviceCtrl.UriSchemes.Ftp, http);
             }
             return nRet;
+        }
+
+        /// <summary>
+        /// Sends CGI texts as DeviceCtrl.ExecCGIs does; a bare CGI name of the camera tables
+        /// (e.g. "set_basic") is a page under /cgi-bin/.
+        /// </summary>
+        protected override int ExecCGIs(DeviceCtrl.HttpMethods method, ProtocolHttp http, List<CGIText> cgiTexts)
+        {
+            foreach (CGIText cgiText in cgiTexts)
+            {
+                if (!cgiText.CGIName.StartsWith("/"))
+                {
+                    cgiText.CGIName = "/cgi-bin/" + cgiText.CGIName;
+                }
+            }
+            return base.ExecCGIs(method, http, cgiTexts);
         }
 
         /// <summary>

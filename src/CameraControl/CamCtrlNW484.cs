@@ -200,7 +200,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 // Only the first entry is extended, and only when its type is the timezone CGI.
                 // Otherwise the timezone flag has no effect here.
-                if ((0 < strCGITexts.Count) && ((int)eCGIKinds.CamCgiDate == strCGITexts[0].CGIType))
+                if ((0 < strCGITexts.Count) && ((int)eCGIKinds.CamCgiTimezone == strCGITexts[0].CGIType))
                 {
                     // CGIText is a class, so the appended text lands in the list entry without
                     // reassigning it.

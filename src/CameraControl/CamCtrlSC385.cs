@@ -1782,12 +1782,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // Nothing is sent, and the CGI tables are not touched, unless the MPEG format is among
             // the upload targets.
             PropCamera prop = (PropCamera)deviceProperty;
-            if (false == prop.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmMpegVideoEncodingFormat])
+            if (false == prop.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmMpegFormat])
             {
                 return 0;
             }
 
-            int wData = (int)prop.GetValue((int)CamCtrl.eCamParamKinds.CamParmMpegVideoEncodingFormat);
+            int wData = (int)prop.GetValue((int)CamCtrl.eCamParamKinds.CamParmMpegFormat);
 
             if (0 == wData /*MPEG4*/)
             {
@@ -1805,12 +1805,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             ref List<CGIText> strCGITexts)
         {
             PropCamera prop = (PropCamera)deviceProperty;
-            if (false == prop.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmMpegVideoEncodingFormat])
+            if (false == prop.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmMpegFormat])
             {
                 return 0;
             }
 
-            int wData = (int)prop.GetValue((int)CamCtrl.eCamParamKinds.CamParmMpegVideoEncodingFormat);
+            int wData = (int)prop.GetValue((int)CamCtrl.eCamParamKinds.CamParmMpegFormat);
 
             if (0 == wData /*MPEG4*/)
             {
@@ -2072,14 +2072,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // is, one command is always added, with the coordinates, preno=0, the area states and
             // the sensitivity in that order.
             PropCamera prpCamera = (PropCamera)deviceProperty;
-            if (false == prpCamera.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmVmdCamSiteAlarm])
+            if (false == prpCamera.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmVmdUseNotify])
             {
                 return 0;
             }
 
             bool bEnable;
             bEnable = (bool)prpCamera.GetValue(
-                (int)CamCtrl.eCamParamKinds.CamParmVmdCamSiteAlarm);
+                (int)CamCtrl.eCamParamKinds.CamParmVmdUseNotify);
             if (!bEnable)
             {
                 return 0;
@@ -2091,9 +2091,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             List<string> alParams = new List<string>();
 
             maxPrpItems = prpCamera.GetMaximumPropertyItemCount(
-                (int)CamCtrl.eCamParamKinds.CamParmVmdAreaUlx);
+                (int)CamCtrl.eCamParamKinds.CamParmVmdArea);
             if ((prpCamera.IsSupportProperty(prpCamera.ModelNo,
-                    (int)CamCtrl.eCamParamKinds.CamParmVmdAreaUlx))
+                    (int)CamCtrl.eCamParamKinds.CamParmVmdArea))
                 )
             {
                 strWrk = null;
@@ -2104,7 +2104,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     for (int i = 1; (i - 1) < maxPrpItems; i++)
                     {
                         object val = prpCamera.GetValue(
-                            (int)CamCtrl.eCamParamKinds.CamParmVmdAreaUlx, (i - 1));
+                            (int)CamCtrl.eCamParamKinds.CamParmVmdArea, (i - 1));
                         if (null != val)
                         {
                             AlarmVmdArea area = (AlarmVmdArea)val;
@@ -2165,7 +2165,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
 
             if (prpCamera.IsSupportProperty(prpCamera.ModelNo,
-                    (int)CamCtrl.eCamParamKinds.CamParmVmdState))
+                    (int)CamCtrl.eCamParamKinds.CamParmVmdEnableArea))
             {
                 strWrk = null;
                 if (0 < maxPrpItems)
@@ -2175,7 +2175,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     for (int i = 0; i < maxPrpItems; i++)
                     {
                         object val = prpCamera.GetValue(
-                            (int)CamCtrl.eCamParamKinds.CamParmVmdState, i);
+                            (int)CamCtrl.eCamParamKinds.CamParmVmdEnableArea, i);
 
                         if (null != val)
                         {

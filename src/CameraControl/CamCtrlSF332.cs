@@ -365,7 +365,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
 
-                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_NONE, DeviceCtrl.RET_ERR_NONE);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, DeviceCtrl.SUCCESS);
             }
             catch (AdminConsoleException cae)
             {
@@ -524,7 +524,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // 再起動待ち
                 WaitForReboot();
 
-                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_NONE, DeviceCtrl.RET_ERR_NONE);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, DeviceCtrl.SUCCESS);
             }
             catch (AdminConsoleException cae)
             {
@@ -675,7 +675,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
 
-                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_NONE, DeviceCtrl.RET_ERR_NONE);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, DeviceCtrl.SUCCESS);
             }
             catch (AdminConsoleException cae)
             {
@@ -744,7 +744,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (true == CamCtrl.m_IsAbort)
                 {
                     Debug.WriteLine("再起動待ち中断(i-PROカメラ:SF332)");
-                    return DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_NONE, 5061);
+                    return DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, 5061);
                 }
                 Thread.Sleep(1 * 1000);
                 cnt = cnt + 1;
@@ -899,7 +899,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // ＦＴＰ接続終了
                 ftp.Disconnect();
 
-                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_NONE, DeviceCtrl.RET_ERR_NONE);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, DeviceCtrl.SUCCESS);
             }
             catch (AdminConsoleException cae)
             {
@@ -1045,7 +1045,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 numData = Numtmp;
 
-                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_NONE, DeviceCtrl.RET_ERR_NONE);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, DeviceCtrl.SUCCESS);
             }
             catch (AdminConsoleException cae)
             {
@@ -1092,7 +1092,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <remarks></remarks>
         protected override int Setdata1ParamToUpload(string strSetData, ref int[] iCGIhttpMethod, ref string[] strCGIName, ref string[] strCGIParm)
         {
-            int retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_NONE, DeviceCtrl.RET_ERR_NONE);
+            int retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, DeviceCtrl.SUCCESS);
 
             AdminConsoleException admExpt = null;
             Exception expt = null;
@@ -1268,7 +1268,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIParm = strCGIParm_tmp.ToArray();
                 }
 
-                retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_NONE, DeviceCtrl.RET_ERR_NONE);
+                retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, DeviceCtrl.SUCCESS);
             }
             catch (AdminConsoleException cae)
             {
@@ -1314,7 +1314,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <returns></returns>
         protected override int Setdata2ParamToUpload(string strSetData, ref int[] iCGIhttpMethod, ref string[] strCGIName, ref string[] strCGIParm, ref bool[] breboot, CamNetworkInfo camNwInfo)
         {
-            int retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_NONE, DeviceCtrl.RET_ERR_NONE);
+            int retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, DeviceCtrl.SUCCESS);
 
             AdminConsoleException admExpt = null;
             Exception expt = null;
@@ -1404,7 +1404,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     breboot = breboot_tmp.ToArray();
                 }
 
-                retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_NONE, DeviceCtrl.RET_ERR_NONE);
+                retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, DeviceCtrl.SUCCESS);
             }
             catch (AdminConsoleException cae)
             {

@@ -1330,13 +1330,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f30, (object)"30");
 
             // This replaces any entry already there, as for the transmission priority table.
-            if (TrueFlg == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate))
+            if (TrueFlg == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate))
             {
-                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate] = (object)wkTbl;
+                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFramerate] = (object)wkTbl;
             }
             else
             {
-                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate, (object)wkTbl);
+                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate, (object)wkTbl);
             }
         }
 
@@ -1610,7 +1610,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             { return retValue; }
             eleCGIText = new CGIText();
             // The capture mode is sent under the CGI name for CamParmSDLimitEquals.
-            eleCGIText.CGIName = GetCgiName((int)eCGIKinds.CamCgiImageCaptureMode);
+            eleCGIText.CGIName = GetCgiName((int)eCamParamKinds.CamParmSDLimitEquals);
             eleCGIText.CGIParm = strCGIParm;
             strCGITexts.Add(eleCGIText);
 
@@ -1732,7 +1732,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // A CGI text is added even when no parameter was built. With four areas all set, it
             // carries 16 coordinates, 4 states and 1 sensitivity, 21 in all.
             eleCGIText = new CGIText();
-            eleCGIText.CGIName = GetCgiName((int)eCGIKinds.CamCgiVmdArea);
+            eleCGIText.CGIName = GetCgiName((int)eCamParamKinds.CamParmVmdArea);
             eleCGIText.CGIParm = CombainCGIParms(cgiParamRow);
             strCGITexts.Add(eleCGIText);
 

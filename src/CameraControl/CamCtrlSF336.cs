@@ -1451,13 +1451,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             MpegFramerateDictionary.Add(6, "20");
             MpegFramerateDictionary.Add(7, "30");
 
-            if (True == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate))
+            if (True == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate))
             {
-                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate] = MpegFramerateDictionary;
+                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFramerate] = MpegFramerateDictionary;
             }
             else
             {
-                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate, MpegFramerateDictionary);
+                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate, MpegFramerateDictionary);
             }
         }
 
@@ -1486,13 +1486,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         protected override int CreateCgiTextMpeg(Lorvolin.Bus.AdminConsole.AcDocument.SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
         {
             Lorvolin.Bus.AdminConsole.AcDocument.PropCamera camProp = (Lorvolin.Bus.AdminConsole.AcDocument.PropCamera)deviceProperty;
-            if (false == camProp.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmMpegVideoEncodingFormat])
+            if (false == camProp.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmMpegFormat])
             {
                 return 0;
             }
 
             // Format 0 switches the name tables to H.264 before the base builds the text.
-            int enumVal = (int)camProp.GetValue((int)CamCtrl.eCamParamKinds.CamParmMpegVideoEncodingFormat);
+            int enumVal = (int)camProp.GetValue((int)CamCtrl.eCamParamKinds.CamParmMpegFormat);
             if (0 == enumVal)
             {
                 ChangeToMpegH264CGI();
@@ -1508,12 +1508,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         protected override int CreateCgiTextMpeg2(Lorvolin.Bus.AdminConsole.AcDocument.SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
         {
             Lorvolin.Bus.AdminConsole.AcDocument.PropCamera camProp = (Lorvolin.Bus.AdminConsole.AcDocument.PropCamera)deviceProperty;
-            if (false == camProp.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmMpegVideoEncodingFormat])
+            if (false == camProp.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmMpegFormat])
             {
                 return 0;
             }
 
-            int enumVal = (int)camProp.GetValue((int)CamCtrl.eCamParamKinds.CamParmMpegVideoEncodingFormat);
+            int enumVal = (int)camProp.GetValue((int)CamCtrl.eCamParamKinds.CamParmMpegFormat);
             if (0 == enumVal)
             {
                 ChangeToMpegH264CGI();
@@ -1761,12 +1761,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             string parms = null;
             Lorvolin.Bus.AdminConsole.AcDocument.PropCamera camProp = (Lorvolin.Bus.AdminConsole.AcDocument.PropCamera)deviceProperty;
             // アップロード対象外ならここで終了する
-            if (false == camProp.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmVmdCamSiteAlarm])
+            if (false == camProp.UploadTargetFlag[(int)CamCtrl.eCamParamKinds.CamParmVmdEnable])
             {
                 return 0;
             }
             // VMD設定項目 動体検知を操作するかどうか
-            if (false == (bool)camProp.GetValue((int)CamCtrl.eCamParamKinds.CamParmVmdCamSiteAlarm))
+            if (false == (bool)camProp.GetValue((int)CamCtrl.eCamParamKinds.CamParmVmdEnable))
             {
                 return 0;
             }

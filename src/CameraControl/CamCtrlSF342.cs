@@ -1721,13 +1721,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			EVtable.Add(6, (string)"20");
 			EVtable.Add(7, (string)"30");
 
-			if (blret == m_DeviceValTable.ContainsKey((int)eCamParamKinds.CamParmMpegFrameRate))
+			if (blret == m_DeviceValTable.ContainsKey((int)eCamParamKinds.CamParmMpegFramerate))
 			{
-				m_DeviceValTable[(int)eCamParamKinds.CamParmMpegFrameRate] = EVtable;
+				m_DeviceValTable[(int)eCamParamKinds.CamParmMpegFramerate] = EVtable;
 			}
 			else
 			{
-				m_DeviceValTable.Add((int)eCamParamKinds.CamParmMpegFrameRate, EVtable);
+				m_DeviceValTable.Add((int)eCamParamKinds.CamParmMpegFramerate, EVtable);
 			}
 		}
 

@@ -1603,13 +1603,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             devValTable.Add((int)CamCtrl.eMpegFramerate.eMpegFramerate20, "20");
             devValTable.Add((int)CamCtrl.eMpegFramerate.eMpegFramerate30, "30");
 
-            if (FINALLY == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate))
+            if (FINALLY == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate))
             {
-                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate] = devValTable;
+                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFramerate] = devValTable;
             }
             else
             {
-                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate, devValTable);
+                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate, devValTable);
             }
             return;
         }
@@ -2073,7 +2073,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
             // 動体検知エリアのCGI追加
             CGIText cgiParam = new CGIText();
-            cgiParam.CGIName = GetCgiName((int)CamCtrl.eCGIKinds.CamCgiVmdArea);
+            cgiParam.CGIName = GetCgiName((int)CamCtrl.eCamParamKinds.CamParmVmdAreaSetting);
             // All coordinate, state and sensitivity parameters go into one CGI text under the
             // area-setting CGI name.
             cgiParam.CGIParm = CombainCGIParms(cgiParams);
@@ -2091,10 +2091,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         private void ChangeToMpegH264CGI()
         {
             //MPEGのCGI名変更
-            m_CgiNameTable[(int)CamCtrl.eCGIKinds.CamCgiMpeg] = "set_h264";
+            m_CgiNameTable[(int)CamCtrl.eCamParamKinds.CamParmMpegEnable] = "set_h264";
             // Both streams are renamed. The parameter formats keep the {0} placeholder, which is
             // filled with the value later.
-            m_CgiNameTable[(int)CamCtrl.eCGIKinds.CamCgiMpeg2] = "set_h264_2";
+            m_CgiNameTable[(int)CamCtrl.eCamParamKinds.CamParmMpegEnable2] = "set_h264_2";
             //CGIパラメータ名変更
             m_UploadCgiParmNameTable[CamCtrl.eCamParamKinds.CamParmMpegRtspMode] = "h264_rtsp_mode={0}";
             m_UploadCgiParmNameTable[CamCtrl.eCamParamKinds.CamParmMpegRtspMode2] = "h264_rtsp_mode2={0}";

@@ -1492,13 +1492,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             dcmDataValParam.Add(6, "20");
             dcmDataValParam.Add(7, "30");
 
-            if (bIsUse == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate))
+            if (bIsUse == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate))
             {
-                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate] = dcmDataValParam;
+                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFramerate] = dcmDataValParam;
             }
             else
             {
-                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFrameRate, dcmDataValParam);
+                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate, dcmDataValParam);
             }	// end if
         }
         #endregion
@@ -1934,7 +1934,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // One CGI carries the positions, then the states, then the sensitivity. It is added
             // even when strList is empty.
             CGIText cgiAdd = new CGIText();
-            cgiAdd.CGIName = GetCgiName((int)CamCtrl.eCGIKinds.CamCgiVmdArea);
+            cgiAdd.CGIName = GetCgiName((int)CamCtrl.eCamParamKinds.CamParmVmdArea);
             cgiAdd.CGIParm = CombainCGIParms(strList);
             strCGITexts.Add(cgiAdd);
 

@@ -2621,7 +2621,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             strText = new CGIText();
             {
-                strText.CGIName = GetCgiName((int)CamCtrl.eCGIKinds.CamCgiImageCaptureMode);
+                strText.CGIName = GetCgiName((int)CamCtrl.eCGIKinds.CamCgiImage);
                 strText.CGIParm = strTextTemp;
             }
             strCGITexts.Add(strText);

@@ -2702,12 +2702,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             PropCamera vProperty = (PropCamera)deviceProperty;
 
             // アップロードする場合のみ
-            if (false == deviceProperty.UploadTargetFlag[(int)eCamParamKinds.CamParmVmdCamSiteAlarm])
+            if (false == deviceProperty.UploadTargetFlag[(int)eCamParamKinds.CamParmVmdAreaState])
             {
                 return (0);
             }
             // 動体検知が有効か
-            if (false == (bool)deviceProperty.GetValue((int)eCamParamKinds.CamParmVmdCamSiteAlarm))
+            if (false == (bool)deviceProperty.GetValue((int)eCamParamKinds.CamParmVmdAreaState))
             {
                 // 動体検知が無効なので、エリア指定は利用しない。
                 return (0);
@@ -2723,9 +2723,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // Areas are numbered from 1 in the CGI and stored from 0 in the property, so area n is
             // GetValue(..., n - 1). Null areas are skipped without shifting the numbers of later
             // areas.
-            int nSetNum = vProperty.GetMaximumPropertyItemCount((int)eCamParamKinds.CamParmVmdAreaUlx);
+            int nSetNum = vProperty.GetMaximumPropertyItemCount((int)eCamParamKinds.CamParmVmdArea);
             // エリア座標
-            if (bTrue == vProperty.IsSupportProperty(vProperty.ModelNo, (int)eCamParamKinds.CamParmVmdAreaUlx))
+            if (bTrue == vProperty.IsSupportProperty(vProperty.ModelNo, (int)eCamParamKinds.CamParmVmdArea))
             {
                 bsRet = null;
                 if (0 < nSetNum)
@@ -2733,7 +2733,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     pnMachi = 1;
                     do
                     {
-                        object vobjTmp = deviceProperty.GetValue((int)eCamParamKinds.CamParmVmdAreaUlx, pnMachi - 1);
+                        object vobjTmp = deviceProperty.GetValue((int)eCamParamKinds.CamParmVmdArea, pnMachi - 1);
                         if (null != vobjTmp)
                         {
                             pVmdArea = (AlarmVmdArea)vobjTmp;

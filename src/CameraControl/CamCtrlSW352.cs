@@ -1976,7 +1976,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // Once past the two early returns, one request is always added, even if no parameter
             // was collected.
             CGIText cgiText = new CGIText();
-            cgiText.CGIName = this.GetCgiName((int)CamCtrl.eCGIKinds.CamCgiVmdArea);
+            cgiText.CGIName = this.GetCgiName((int)CamCtrl.eCamParamKinds.CamParmVmdDetectArea);
             cgiText.CGIParm = CombainCGIParms(uploadSettingData);
 
             strCGITexts.Add(cgiText);
@@ -1991,8 +1991,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
 
             //CGI名称テーブル
-            m_CgiNameTable[(int)CamCtrl.eCGIKinds.CamCgiMpeg] = "set_h264";
-            m_CgiNameTable[(int)CamCtrl.eCGIKinds.CamCgiMpeg2] = "set_h264_2";
+            m_CgiNameTable[(int)CamCtrl.eCamParamKinds.CamParmMpeg] = "set_h264";
+            m_CgiNameTable[(int)CamCtrl.eCamParamKinds.CamParmMpeg2] = "set_h264_2";
 
             //アップロード用CGIパラメータ名称テーブル
             m_UploadCgiParmNameTable[CamCtrl.eCamParamKinds.CamParmMpegRtspMode] = @"h264_rtsp_mode={0}";

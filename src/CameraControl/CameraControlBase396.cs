@@ -1630,13 +1630,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             tbl.Add(7, "30");
 
 
-            if (debug == m_DeviceValTable.ContainsKey((int)eCamParamKinds.CamParmMpegFrameRate))
+            if (debug == m_DeviceValTable.ContainsKey((int)eCamParamKinds.CamParmMpegFramerate))
             {
-                m_DeviceValTable[(int)eCamParamKinds.CamParmMpegFrameRate] = tbl;
+                m_DeviceValTable[(int)eCamParamKinds.CamParmMpegFramerate] = tbl;
             }
             else
             {
-                m_DeviceValTable.Add((int)eCamParamKinds.CamParmMpegFrameRate, tbl);
+                m_DeviceValTable.Add((int)eCamParamKinds.CamParmMpegFramerate, tbl);
             }
 
         }
@@ -1668,12 +1668,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
             PropCamera camSet = (PropCamera)deviceProperty;
 
-            if (camSet.UploadTargetFlag[(int)eCamParamKinds.CamParmMpegDeliveryType] == false)
+            if (camSet.UploadTargetFlag[(int)eCamParamKinds.CamParmDeliveryMethod] == false)
             {
                 return 0;
             }
 
-            int decodeMethod = (int)camSet.GetValue((int)eCamParamKinds.CamParmMpegDeliveryType);
+            int decodeMethod = (int)camSet.GetValue((int)eCamParamKinds.CamParmDeliveryMethod);
             // MPEG4の時はMPEG4専用のCGIに変更しておく
             if (0 == decodeMethod)
             {
@@ -1696,12 +1696,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
             PropCamera camSet = (PropCamera)deviceProperty;
 
-            if (camSet.UploadTargetFlag[(int)eCamParamKinds.CamParmMpegDeliveryType] == false)
+            if (camSet.UploadTargetFlag[(int)eCamParamKinds.CamParmDeliveryMethod] == false)
             {
                 return 0;
             }
 
-            int decodeMethod = (int)camSet.GetValue((int)eCamParamKinds.CamParmMpegDeliveryType);
+            int decodeMethod = (int)camSet.GetValue((int)eCamParamKinds.CamParmDeliveryMethod);
             // MPEG4の時はMPEG4専用のCGIに変更しておく
             if (0 == decodeMethod)
             {
@@ -1724,7 +1724,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
             PropCamera camSet = (PropCamera)deviceProperty;
 
-            if (camSet.UploadTargetFlag[(int)eCamParamKinds.CamParmJpegResolution] == false)
+            if (camSet.UploadTargetFlag[(int)eCamParamKinds.CamParmHighResolution] == false)
             {
                 return 0;
             }
@@ -1734,13 +1734,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             //ハイビジョンカメラ以外のオリジナル機能にし、撮像モードを変更した後に再度ハイビジョンカメラ機能を設定する
             //※機能を変更しなくても、ハイビジョンカメラON中の撮像モード変更は可能。
             //（プリセットの登録値には関係なく、次にプリセットを呼び出したときはパラメータが優先されることには注意が必要）
-            if (camSet.IsSupportProperty(camSet.ModelNo, (int)eCamParamKinds.CamParmJpegResolution) == false)
+            if (camSet.IsSupportProperty(camSet.ModelNo, (int)eCamParamKinds.CamParmHighResolution) == false)
             {
                 /*「キャプチャーモード切替設定」未対応の場合は、スキップ */
                 return 0;
             }
 
-            int iJpegHighResolution = (int)camSet.GetValue((int)eCamParamKinds.CamParmJpegResolution);
+            int iJpegHighResolution = (int)camSet.GetValue((int)eCamParamKinds.CamParmHighResolution);
             WebResult ress, res;
             ress = Http.HttpGet("/cgi-bin/setdata", ProtocolHttp.ResponseTypes.ResponseStrings);
             if (!Http.IsSuccess(ress.StatusCode))

@@ -274,7 +274,8 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			{
 				StringBuilder sb = new StringBuilder();
 				sb.AppendFormat("<html><head><title>{0}</title>\r\n<script type=\"text/javascript\">\r\n", title);
-				sb.AppendFormat("var sTitle = \"{0}\";\r\n", m_Title);
+				// The title is the rest of the line after "var sTitle " (CamCtrl.4.cs DownloadProperty).
+				sb.AppendFormat("var sTitle {0}\r\n", m_Title);
 				foreach (string name in m_PageVarNames)
 				{
 					// The mask area is read as "var sMaskArea=" up to ';' (CamCtrlSC384.cs:748, SC385.cs:948).

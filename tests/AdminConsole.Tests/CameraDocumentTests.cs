@@ -37,7 +37,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 			Assert.True(camera.UploadTargetFlag[1]);
 
 			SADeviceProperty none = null;
-			Assert.False(DeviceCtrl.IsSuccess(SADeviceProperty.CreateInstance((int)SystemAdmin.eSaDeviceKinds.MOBILE, 116, 0, null, ref none)));
+			Assert.False(DeviceCtrl.IsSuccess(SADeviceProperty.CreateInstance((int)SystemAdmin.eSaDeviceKinds.eREC, 116, 0, null, ref none)));
 			Assert.Null(none);
 		}
 
