@@ -73,6 +73,38 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 		}
 
 		[Fact]
+		public void PropertyIsSentAsCgiGroupsAndReadBack()
+		{
+			Device np502 = StartCamera("NP502", "1.25");
+			Device nf302 = StartCamera("NF302", "1.00");
+			try
+			{
+				foreach (Tuple<int, string, Device> target in new[] { Tuple.Create(10, "1.25", np502), Tuple.Create(8, "1.00", nf302) })
+				{
+					using (CamCtrl camera = CreateCamera(target.Item1, target.Item2, target.Item3))
+					{
+						AcDocument.SADeviceProperty property = null;
+						AcDocument.SADeviceProperty.CreateInstance((int)AcCommon.SystemAdmin.eSaDeviceKinds.Camera, target.Item1,
+							AcDocument.SADeviceProperty.FindVersion.SECONDGENERATION, target.Item2, ref property);
+						property.SetValue(6, new AcCommon.InfoIpAddr(camera.IPv4Addr, target.Item3.HttpPort));
+						property.UploadTargetFlag[6] = false;
+						property.SetValue(1, "Gate " + target.Item1);
+						int ret = (8 == target.Item1) ? camera.UploadPropertyForEasySetting(property, User, Pass) : camera.UploadProperty(property, User, Pass);
+						Assert.True(DeviceCtrl.IsSuccess(ret));
+						AcDocument.SADeviceProperty read = null;
+						Assert.True(DeviceCtrl.IsSuccess(camera.DownloadProperty(ref read)));
+						Assert.Equal("Gate " + target.Item1, read.GetValue(1, 0));
+					}
+				}
+			}
+			finally
+			{
+				np502.Stop();
+				nf302.Stop();
+			}
+		}
+
+		[Fact]
 		public void SaveWritesTheSetupFileWithTheEepromBlocksOfV13()
 		{
 			Device device = StartCamera("SP508", "1.50");
@@ -109,7 +141,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 				{
 					AcDocument.SADeviceProperty property = null;
 					Assert.True(DeviceCtrl.IsSuccess(camera.DownloadProperty(ref property)));
-					Assert.Contains("NP502", (string)property.GetValue(1, 0));
+					Assert.Equal("NP502", property.GetValue(1, 0));
 
 					string language = null, alarm = null;
 					Assert.True(camera.GetLanguageInfo(ref language));
