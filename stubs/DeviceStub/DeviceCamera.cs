@@ -245,6 +245,8 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				}
 			}
 			AddLog(string.Format("{0}: {1}", cgi, request.Method == "POST" ? request.BodyText : request.Query));
+			// The camera's system.cfg (what a setup-file download fetches over FTP) holds the current settings.
+			WriteText("/C/system.cfg", "[system]\r\n" + SetdataText());
 		}
 
 		private static string MapToTag(string cgi, string param)

@@ -221,4 +221,56 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 			}
 		}
 	}
+
+	/// <summary>
+	/// Jobs with reboot waits: run with CamCtrl.m_IsAbort set, which ends the models' fixed waits,
+	/// so they run alone (the flag is static).
+	/// </summary>
+	[CollectionDefinition("CameraWaits", DisableParallelization = true)]
+	public class CameraWaitsCollection
+	{
+	}
+
+	[Collection("CameraWaits")]
+	public class CameraModelWaitTests
+	{
+		private const string User = "admin", Pass = "secret";
+
+		[Fact]
+		public void SavedSetupFileIsRestoredAndReadBackEqual()
+		{
+			var device = new Device(DeviceKind.Camera, "NP502", "1.25", "02-00-00-01-02-03", User, Pass, "127.0.0.1", 0, 0, 0);
+			device.RebootSeconds = 1;
+			device.Start();
+			string folder = Path.Combine(Path.GetTempPath(), "cam" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			CamCtrl.m_IsAbort = true;
+			try
+			{
+				var http = new AcProtocol.ProtocolHttp(IPAddress.Loopback, device.HttpPort, User, Pass);
+				int status = 0;
+				string response = null;
+				http.HttpPost("/cgi-bin/set_basic", string.Empty, "cam_title=SAVED", ref status, ref response);
+				using (CamCtrl camera = CamCtrlFactory.Create(10, "1.25"))
+				{
+					var info = new DeviceCtrl.StGetInfo { name = "NP502", ver = "1.25" };
+					string fileName = null;
+					Assert.True(DeviceCtrl.IsSuccess(camera.DownloadProperty(IPAddress.Loopback, device.HttpPort, device.FtpPort, User, Pass, folder, ref fileName, ref info)));
+					http.HttpPost("/cgi-bin/set_basic", string.Empty, "cam_title=CHANGED", ref status, ref response);
+
+					camera.FtpPortNo = (ushort)device.FtpPort;
+					Assert.True(DeviceCtrl.IsSuccess(camera.UploadSetupFile(IPAddress.Loopback, device.HttpPort, User, Pass, Path.Combine(folder, "NP502_127.0.0.1_v1.25.pcs"))));
+					AcDocument.SADeviceProperty read = null;
+					Assert.True(DeviceCtrl.IsSuccess(camera.DownloadProperty(IPAddress.Loopback, device.HttpPort, User, Pass, ref read)));
+					Assert.Equal("SAVED", read.GetValue(1, 0));
+				}
+			}
+			finally
+			{
+				CamCtrl.m_IsAbort = false;
+				device.Stop();
+				Directory.Delete(folder, true);
+			}
+		}
+	}
 }
