@@ -11,11 +11,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 	public partial class icmp_ping_x
 	{
 		/// <summary>
-		/// CheckExe value of a ping that got its echo.
-		/// </summary>
-		private const int EXE_PING_ANSWERED = 1;
-
-		/// <summary>
 		/// CheckExe value of a ping that got no echo (the engine starts the count again).
 		/// </summary>
 		private const int EXE_PING_NO_ANSWER = 13;
@@ -26,13 +21,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		/// </summary>
 		public void Start()
 		{
-			exe_code = 0;
+			exe_code = (int)eExeCode.recCamCtrlOk;
 			IPAddress ipAddr;
 			ProtocolIcmp icmp = new ProtocolIcmp();
 			if (IPAddress.TryParse(Host, out ipAddr) && icmp.IsSuccess(icmp.Ping(ipAddr, timeout)))
 			{
 				end_code = (int)eExeCode.recCamCtrlOk;
-				exe_code = EXE_PING_ANSWERED;
+				exe_code = (int)eExeCode.recCamCtrlEnd;
 			}
 			else
 			{

@@ -468,6 +468,15 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 		{
 			var icmp = new ProtocolIcmp();
 			Assert.True(icmp.IsSuccess(icmp.Ping(IPAddress.Loopback)));
+
+			var ping = new CameraControl.icmp_ping_x("127.0.0.1", 1000);
+			Assert.Equal(-1, ping.CheckEnd());
+			ping.Start();
+			Assert.Equal((int)DeviceCtrl.eExeCode.recCamCtrlEnd, ping.CheckExe());
+			Assert.Equal((int)DeviceCtrl.eExeCode.recCamCtrlOk, ping.CheckEnd());
+			ping = new CameraControl.icmp_ping_x("no-address", 1000);
+			ping.Start();
+			Assert.Equal(13, ping.CheckExe());
 		}
 	}
 }
