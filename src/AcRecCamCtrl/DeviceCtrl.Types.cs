@@ -2032,13 +2032,13 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         public static class iDevCtrl
         {
             /// <summary>
-            /// Cam Index values.
+            /// Property ids of a camera's administrator and address (CamCtrl.4.cs stores the address under 6).
             /// </summary>
             public enum CamIndex
             {
-                AdminPassword = 0,
-                AdminUserName = 1,
-                IpData = 2,
+                AdminUserName = 2,
+                AdminPassword = 3,
+                IpData = 6,
             }
         }
 
