@@ -119,7 +119,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			// the result.
 			strCGITexts = new GenericList.List<CGIText>();//← 下記CreateCgiTextJpegの前に初期化処理
 			
-			if((int)eJpegResolution.DD_FullHD == now.JpegResolution)
+			if((int)eJpegResolution.DD_FullHD == (int)now.GetValue(PropCamera.PropFuncs.PropIndexJpegResolution))
 			{//フルHD解像度の場合
 				// For FullHD the scan-mode CGI is put first, ahead of the JPEG settings from the
 				// base class.
