@@ -67,12 +67,12 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
 		/// <summary>
 		/// Setdata tag of the registered users: USERNAME01,"name".
 		/// </summary>
-		public const string SETDATA_USER_TAG = "USERNAME";
+		private const string SETDATA_USER_TAG = "USERNAME";
 
 		/// <summary>
 		/// CGI of the user registration.
 		/// </summary>
-		public const string CGI_REG_USER = "/cgi-bin/reg_user";
+		private const string CGI_REG_USER = "/cgi-bin/reg_user";
 
 		/// <summary>
 		/// Access level of a registered administrator (PropCamera.eUserAccessLevel.Administrator).
