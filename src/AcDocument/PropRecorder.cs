@@ -205,6 +205,7 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
         public PropRecorder()
             : base()
         {
+            DeviceType = SystemAdmin.eSaDeviceKinds.eREC;
             m_ah = new AccessHelper();
         }
 
@@ -218,6 +219,7 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
             {
                 throw new ArgumentNullException("source");
             }
+            DeviceType = SystemAdmin.eSaDeviceKinds.eREC;
             m_ah = new AccessHelper();
             m_ah.SetupInf = (XmlDocument)source.m_ah.SetupInf.Clone();
             ModelNo = source.ModelNo;
