@@ -52,12 +52,12 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
         /// <summary>
         /// Number of entries DefaultInitial gives each list.
         /// </summary>
-        public const int SummerTimeCount = 2;
-        public const int UserAccountCount = 16;
-        public const int RegistCameraCount = 32;
-        public const int SchRecDayCount = 7;
-        public const int SchRecProgramCount = 8;
-        public const int ConnectASM100HostCount = 8;
+        private const int SummerTimeCount = 2;
+        private const int UserAccountCount = 16;
+        private const int RegistCameraCount = 32;
+        private const int SchRecDayCount = 7;
+        private const int SchRecProgramCount = 8;
+        private const int ConnectASM100HostCount = 8;
 
         /// <summary>
         /// Access to the setup document.

@@ -83,7 +83,7 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
         /// <summary>
         /// Path of the debug log: DataPath/DllLog/SaRecLog.txt.
         /// </summary>
-        public static string LogFileName
+        private static string LogFileName
         {
             get { return Path.Combine(Path.Combine(SharedInstance.DataPath, "DllLog"), "SaRecLog.txt"); }
         }
