@@ -415,31 +415,31 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
             FmtViewTime = AccessHelper.ToInt(m_ah.GetText(sd + "fmtviewtime"));
             TimeZone = AccessHelper.ToInt(m_ah.GetText(sd + "timezone"));
             SummerTimeSwitch = AccessHelper.ToInt(m_ah.GetText(sd + "summertimeswitch"));
-            SummerTime = ReadList(sd + "summertime", null, AccessHelper.ToInt);
+            SummerTime = ReadList(sd + "summertime", SummerTimeCount, null, AccessHelper.ToInt);
             AdminUserAcct = new RecorderUserAccount
             {
                 UserName = m_ah.GetText(sd + "adminuseracct/username") ?? "",
                 Password = m_ah.GetText(sd + "adminuseracct/password") ?? ""
             };
-            string[] names = ReadList(sd + "useracc", "username", s => s);
-            string[] passwords = ReadList(sd + "useracc", "password", s => s);
+            string[] names = ReadList(sd + "useracc", UserAccountCount, "username", s => s);
+            string[] passwords = ReadList(sd + "useracc", UserAccountCount, "password", s => s);
             UserAcc = new RecorderUserAccount[names.Length];
             for (int i = 0; i < UserAcc.Length; i++)
             {
                 UserAcc[i] = new RecorderUserAccount { UserName = names[i], Password = passwords[i] };
             }
-            string[] titles = ReadList(sd + "registcamera", "title", s => s);
+            string[] titles = ReadList(sd + "registcamera", RegistCameraCount, "title", s => s);
             RegistCamera = new RegistCameraInfo[titles.Length];
             for (int i = 0; i < RegistCamera.Length; i++)
             {
                 RegistCamera[i] = new RegistCameraInfo { Title = titles[i] };
             }
             EventBuzzer = AccessHelper.ToInt(m_ah.GetText(sd + "eventbuzzer"));
-            SchRecDay = ReadList(sd + "schrecday", null, AccessHelper.ToInt);
-            SchRecProgram = ReadList(sd + "schrecprogram", null, AccessHelper.ToInt);
+            SchRecDay = ReadList(sd + "schrecday", SchRecDayCount, null, AccessHelper.ToInt);
+            SchRecProgram = ReadList(sd + "schrecprogram", SchRecProgramCount, null, AccessHelper.ToInt);
             EmergencyRecTime = AccessHelper.ToInt(m_ah.GetText(sd + "emergencyrectime"));
-            EmergencyRecRate = ReadList(sd + "emergencyrecrate", null, AccessHelper.ToInt);
-            ConnectASM100IpHosts = ReadList(sd + "connectasm100iphosts", null, s => s);
+            EmergencyRecRate = ReadList(sd + "emergencyrecrate", RegistCameraCount, null, AccessHelper.ToInt);
+            ConnectASM100IpHosts = ReadList(sd + "connectasm100iphosts", ConnectASM100HostCount, null, s => s);
             EnableNtp = ToBool(m_ah.GetText(sd + "enablentp"));
             EnableUserAuth = ToBool(m_ah.GetText(sd + "enableuserauth"));
             RecordType = AccessHelper.ToInt(m_ah.GetText(sd + "recordtype"));
@@ -479,13 +479,16 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
             }
         }
 
-        private T[] ReadList<T>(string path, string sub, Func<string, T> convert)
+        // Reads the items of a list (item[i]/sub when sub is given, else item[i] itself); a list
+        // shorter than minCount is filled up with empty items.
+        private T[] ReadList<T>(string path, int minCount, string sub, Func<string, T> convert)
         {
-            T[] values = new T[m_ah.CountItems(path)];
+            int count = m_ah.CountItems(path);
+            T[] values = new T[Math.Max(count, minCount)];
             for (int i = 0; i < values.Length; i++)
             {
                 string item = path + "/item[" + (i + 1) + "]";
-                values[i] = convert(m_ah.GetText(null == sub ? item : item + "/" + sub) ?? "");
+                values[i] = convert(i < count ? m_ah.GetText(null == sub ? item : item + "/" + sub) ?? "" : "");
             }
             return values;
         }

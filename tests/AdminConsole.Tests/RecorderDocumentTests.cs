@@ -69,6 +69,12 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 
 			copy.ModelNo = 4;
 			Assert.True(copy.f_change);
+
+			// A document without the lists still reads with the recorder's full lists.
+			PropRecorder bare = new PropRecorder();
+			bare.GetAll();
+			Assert.Equal(32, bare.RegistCamera.Length);
+			Assert.Equal("", bare.RegistCamera[31].Title);
 		}
 
 		[Fact]
