@@ -75,6 +75,11 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 					files["/config/system.conf"] = SetdataText();
 					files["/log/debug"] = string.Format("{0:yyyy/MM/dd HH:mm:ss} debug log\r\n", DeviceNow);
 					files["/var/log/debug"] = string.Format("{0:yyyy/MM/dd HH:mm:ss} debug log\r\n", DeviceNow);
+					if (Model.StartsWith("GX", StringComparison.OrdinalIgnoreCase))
+					{
+						// The encoders' configuration file beside system.cfg (CamCtrlGXE500 *.conf).
+						files["/C/property.conf"] = string.Format("[property]\r\nmodel={0}\r\n", Model);
+					}
 					break;
 				case DeviceKind.Recorder:
 				case DeviceKind.Decoder:
