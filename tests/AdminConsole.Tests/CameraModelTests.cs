@@ -272,5 +272,31 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 				Directory.Delete(folder, true);
 			}
 		}
+
+		[Fact]
+		public void FirmwareUpdateEndsWithTheNewVersion()
+		{
+			// NP24x adds no wait of its own: the base's 60 s after the upload, then the polls.
+			var device = new Device(DeviceKind.Camera, "NP244", "1.10", "02-00-00-01-02-03", User, Pass, "127.0.0.1", 0, 0, 0);
+			device.RebootSeconds = 1;
+			device.Start();
+			string firmware = Path.Combine(Path.GetTempPath(), "np244_1.20_" + Guid.NewGuid().ToString("N") + ".img");
+			File.WriteAllBytes(firmware, new byte[1024]);
+			try
+			{
+				var info = new DeviceCtrl.StGetInfo { name = "NP244", ver = "1.10" };
+				using (var control = new SACamControl())
+				{
+					int ret = control.UpdateFirmware(1, IPAddress.Loopback, device.HttpPort, User, Pass, firmware, string.Empty, ref info);
+					Assert.True(DeviceCtrl.IsSuccess(ret));
+				}
+				Assert.Equal("1.20", device.Version);
+			}
+			finally
+			{
+				device.Stop();
+				File.Delete(firmware);
+			}
+		}
 	}
 }
