@@ -35,7 +35,7 @@ namespace Lorvolin.Bus.AdminConsole
 			Add("cam-send", CAMERA_MODEL_ARGS + " [easy] <propertyId=value>...", CamSend);
 			Add("cam-language", CAMERA_MODEL_ARGS + " [language.dat] [ftpPort]", CamLanguage);
 			Add("cam-alarm", CAMERA_MODEL_ARGS, CamAlarm);
-			Add("cam-evr", CAMERA_MODEL_ARGS + " [address size data]", CamEvr);
+			Add("cam-evr", CAMERA_MODEL_ARGS + " [address] [size] [data]", CamEvr);
 			Add("cam-firmware", CAMERA_MODEL_ARGS + " <firmwareFile> [binFile]", CamFirmware);
 			Add("cam-app", CAMERA_MODEL_ARGS + " <applicationFile> [s2] [restart]", CamApp);
 			Add("cam-log", CAMERA_MODEL_ARGS + " <folder> [ftpPort] [telnetPort]", CamLog);
@@ -329,6 +329,12 @@ namespace Lorvolin.Bus.AdminConsole
 			int nRet = bS2
 				? camera.UpdateKmsApplicationS2(ipAddr, camera.HttpPortNo, camera.AdminUserName, camera.AdminPassword, args[5])
 				: camera.UpdateKmsApplication(ipAddr, camera.HttpPortNo, camera.AdminUserName, camera.AdminPassword, args[5]);
+			// UpdateKmsApplicationS2 reports its success as (28000, 28000).
+			if (bS2 && DeviceCtrl.MakeDllRetCode(28000, 28000) == nRet)
+			{
+				Console.WriteLine("installed: {0} (class=28000 detail=28000)", Path.GetFileName(args[5]));
+				nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+			}
 			if (DeviceCtrl.IsSuccess(nRet) && 0 <= Array.IndexOf(args, "restart", 6))
 			{
 				nRet = camera.KmsCameraRestart(ipAddr, camera.HttpPortNo, camera.AdminUserName, camera.AdminPassword);

@@ -113,7 +113,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			SetPageVar("sMaskArea", "\"0000000000000000\"");
 			// Read through CamCgi.SetBASIC...Language and CamCgi.SetCALARM...Regaddr (CamCtrl.2.cs:828, CamCtrl.3.cs:27).
 			SetPageVar("giLanguage", "1");
-			SetPageVar("giAlarmNotice", "\"0\"");
+			SetPageVar("giAlarmNotice", "0");
 			m_Users.Clear();
 			InitRecorderState();
 			InitSwitchState();
@@ -281,7 +281,10 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				foreach (string name in m_PageVarNames)
 				{
 					// The mask area is read as "var sMaskArea=" up to ';' (CamCtrlSC384.cs:748, SC385.cs:948).
-					sb.AppendFormat("sMaskArea" == name ? "var {0}={1};\r\n" : "var {0} = {1};\r\n", name, m_PageVars[name]);
+					// Language and alarm notice are read to the line end (GetKeywordString), so they carry no ';'.
+					string format = "sMaskArea" == name ? "var {0}={1};\r\n"
+						: ("giLanguage" == name || "giAlarmNotice" == name) ? "var {0} = {1}\r\n" : "var {0} = {1};\r\n";
+					sb.AppendFormat(format, name, m_PageVars[name]);
 				}
 				if (null != cgi)
 				{

@@ -145,9 +145,9 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 
 					string language = null, alarm = null;
 					Assert.True(camera.GetLanguageInfo(ref language));
-					Assert.StartsWith("1", language);
+					Assert.Equal("1", language);
 					Assert.True(camera.GetRegistAlarmInfo(ref alarm));
-					Assert.Contains("0", alarm);
+					Assert.Equal("0", alarm);
 
 					int count = 1;
 					string[] address = { "E003" }, size = { "0E" }, data = { "1112131415161718191A1B1C1D1E" };
