@@ -23,9 +23,9 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
         /// </summary>
         public enum ModelCamera
         {
-            SF346 = 60,
-            SW458 = 116,
-            SF342 = 138,
+            SF346 = AcRecCamCtrl.DeviceCtrl.SF_346,
+            SW458 = AcRecCamCtrl.DeviceCtrl.SW_458,
+            SF342 = AcRecCamCtrl.DeviceCtrl.SF_342,
             HCM7xx = 210,
             HCE480 = 211,
             HCM7xxAvc = 212,
