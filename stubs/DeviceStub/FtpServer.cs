@@ -197,8 +197,9 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 						string folder = Path.GetDirectoryName(m_Device.DiskPath(path));
 						if (!Directory.Exists(folder))
 						{
-							Reply(s, "550 " + arg + ": No such directory.");
-							break;
+							// A client's own path as the name (CamCtrlGXE500 sends its .conf files so): the
+							// file goes into the current folder under its last name.
+							path = Device.ResolvePath(s.Cwd, arg.Substring(arg.LastIndexOfAny(new[] { '/', '\\' }) + 1));
 						}
 						byte[] data = ReceiveData(s, "150 Opening BINARY mode data connection for " + arg + ".");
 						if (null != data)
