@@ -2284,7 +2284,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
                 /// </summary>
                 public enum Type
                 {
-                    STATUS_CanNOT_START_COMM_Com = 1,
+                    /// <summary>Mode of a finished slot of the legacy engine (UpDownLoadExe.CheckCommStatus).</summary>
+                    STATUS_CanNOT_START_COMM_Com = -2,
                 }
             }
         }
@@ -2457,7 +2458,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// </summary>
         public enum DOWNLOADUPLOADMODE
         {
-            UPLOADMODE_UPLOAD = 0,
+            /// <summary>Upload run of the legacy engine (st_mode and UpDownLoadExeMode 1; 0 is download).</summary>
+            UPLOADMODE_UPLOAD = 1,
         }
 
         /// <summary>

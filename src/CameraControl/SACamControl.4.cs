@@ -150,6 +150,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 case 0:/*DownLOAD*/
                     xpropCamera[n] = new PropCamera();
+                    xpropCamera[n].csvFile = upDownLoadExe.DownloadDataFile(n);
                     /* Commerros エラーなしか? */
                     if (Margin == IsSuccess(UpDownLoadExe.CheckCommErrors(n)))
                     {

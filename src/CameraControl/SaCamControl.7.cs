@@ -789,7 +789,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				// bRet is always true, so this comparison is just IsSuccess(err).
 				if (bRet == IsSuccess(err) && sw)
 				{
-					ret = xstrPath[n] + "\\" + upDownLoadExe.GetInfoFileName(n); 
+					ret = System.IO.Path.Combine(xstrPath[n], upDownLoadExe.GetInfoFileName(n));
 					 
 					// NT304とNT314かどうか
 					if (bRet == checkNT3x4(xnModelNo[n]))
@@ -856,7 +856,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			{
 				if (bRet == IsSuccess(err) && sw)
 				{
-					ret = xstrPath[n] + "\\" + upDownLoadExe.GetInfoFileName(n); 
+					ret = System.IO.Path.Combine(xstrPath[n], upDownLoadExe.GetInfoFileName(n));
 					 
 					// NT304とNT314かどうか
 					if (bRet == checkNT3x4(xnModelNo[n]))

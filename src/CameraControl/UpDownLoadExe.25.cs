@@ -26,7 +26,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             PORTnumber[i] = SaCamStdafx2.ether_cam[i].http_port;
             UserName[i] = SaCamStdafx2.ether_cam[i].addr;
             PassWord[i] = SaCamStdafx2.ether_cam[i].pass;
-            FILEPATH[i] = SharedInstance.DataPath + "\\DllLog\\";
+            FILEPATH[i] = Path.Combine(SharedInstance.DataPath, "DllLog") + Path.DirectorySeparatorChar;
             try
             {
                 Directory.CreateDirectory(FILEPATH[i]);
@@ -48,7 +48,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </summary>
         public string DownloadDataFile(int c)
         {
-            return SharedInstance.DataPath + "\\DllLog\\" + c.ToString() + "DownLoad_data.csv";
+            return FILEPATH[c] + c.ToString() + "DownLoad_data.csv";
         }
 
         /// <summary>
