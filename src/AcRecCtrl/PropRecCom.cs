@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Xml;
 
 using Lorvolin.Bus.AdminConsole.AcDocument;
@@ -52,11 +54,32 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 		}
 
 		/// <summary>
-		/// Sets the text of an element (created if missing), except in the network block.
+		/// Per document, how many times each tag path was set (Xml_set_Element_net_pass).
+		/// </summary>
+		private static readonly ConditionalWeakTable<XmlDocument, Dictionary<string, int>> s_SetCounts =
+			new ConditionalWeakTable<XmlDocument, Dictionary<string, int>>();
+
+		/// <summary>
+		/// Sets the text of an element, except in the network block. List items share one tag
+		/// path: the k-th call with a path on a document sets its k-th element of that path (a
+		/// missing element is created when the document has none of that path).
 		/// </summary>
 		public static void Xml_set_Element_net_pass(XmlDocument doc, string tag, string text)
 		{
-			if (0 > tag.IndexOf(NetworkTag))
+			Dictionary<string, int> counts = s_SetCounts.GetOrCreateValue(doc);
+			int k;
+			counts.TryGetValue(tag, out k);
+			counts[tag] = k + 1;
+			if (0 <= tag.IndexOf(NetworkTag))
+			{
+				return;
+			}
+			XmlNodeList nodes = doc.SelectNodes(ToXPath(tag));
+			if (k < nodes.Count && null == nodes[k].SelectSingleNode("*"))
+			{
+				nodes[k].InnerText = text;
+			}
+			else if (0 == nodes.Count)
 			{
 				SetElement(doc, tag, text);
 			}

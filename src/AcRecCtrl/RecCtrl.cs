@@ -276,19 +276,48 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 
 		#region Login and HTTP
 		/// <summary>
-		/// Logs in (start.cgi, ulogin.cgi) and gives the session UID (SARecControl.Login).
+		/// Logs in and gives the session UID: start.cgi gives the key (var strKey), ulogin.cgi
+		/// takes the encrypted user and password; the UID is in the last reply's "UID=...&amp;HTML".
+		/// (6001, cause) when start.cgi fails, (LOGIN, 401) when the recorder refuses the login.
 		/// </summary>
 		public int Login(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, ref string strUID)
 		{
-			return new SARecControl().Login(iPAddr, nHttpPortNo, strUserName, strPassword, ref strUID);
+			ProtocolHttp http = new ProtocolHttp(iPAddr, nHttpPortNo, strUserName, strPassword);
+			http.TimeoutSend = 60 * 1000;
+			http.TimeoutRecv = http.TimeoutSend;
+			int httpStatus = 0;
+			string response = null;
+			int ret = http.HttpGet("/cgi-bin/start.cgi", ref httpStatus, ref response);
+			if (!http.IsSuccess(ret))
+			{
+				return MakeDllRetCode(6001, GetDllErrDetail(ret));
+			}
+			string key = SaRecStdAfx3.get_Item_ss(response, "var strKey");
+			if (null != key)
+			{
+				ret = http.HttpGet(string.Format("/cgi-bin/ulogin.cgi?USER={0}&PASS={1}&KEY={2}&TEMP={3}", SaRecStdAfx3.LoginEncryption(key, strUserName),
+				                                 SaRecStdAfx3.LoginEncryption(key, strPassword), key, SaRecStdAfx3.GetTempParam()), ref httpStatus, ref response);
+				if (!http.IsSuccess(ret) || 0 <= response.ToUpper().IndexOf("LOGIN ERROR"))
+				{
+					return MakeDllRetCode(DllErrClass.LOGIN, http.IsSuccess(ret) ? 401 : GetDllErrDetail(ret));
+				}
+			}
+			string uid = SaRecStdAfx3.getUID(response);
+			strUID = uid ?? strUID;
+			return (null == uid) ? MakeDllRetCode(DllErrClass.LOGIN, DllErrDetail.INVALID_REST_SETTING_VALUE) : MakeDllRetCode(DLL_OK, DLL_OK);
 		}
 
 		/// <summary>
-		/// GET of a page as text (SARecControl.GetHttpResponse).
+		/// GET of a page as text (60 s, no retry); false with the client's code in nRet on failure.
 		/// </summary>
 		public bool GetHttpResponse(InfoIpAddr infoIpAddr, string strUserName, string strPassword, string sshttp, ref string sResponse, ref int nRet)
 		{
-			return new SARecControl().GetHttpResponse(infoIpAddr, strUserName, strPassword, sshttp, ref sResponse, ref nRet);
+			ProtocolHttp http = new ProtocolHttp(infoIpAddr.IpAddr, infoIpAddr.HttpPortNo, strUserName, strPassword);
+			http.TimeoutSend = 60 * 1000;
+			http.TimeoutRecv = http.TimeoutSend;
+			int httpStatus = 0;
+			nRet = http.HttpGet(sshttp, ref httpStatus, ref sResponse);
+			return http.IsSuccess(nRet);
 		}
 		#endregion
 

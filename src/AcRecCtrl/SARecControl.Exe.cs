@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 
 using Lorvolin.Bus.AdminConsole.AcCommon;
@@ -69,7 +70,19 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 			if (null == Timer1)
 			{
 				Timer1 = new System.Timers.Timer();
-				Timer1.Elapsed += timer1_Tick;
+				Timer1.Elapsed += delegate(object source, System.Timers.ElapsedEventArgs e)
+				{
+					// A callback that throws is logged; the next tick runs again.
+					try
+					{
+						timer1_Tick(source, e);
+					}
+					catch (Exception ex)
+					{
+						f_nest = false;
+						SharedInstance.AppLog.Write(ex.ToString());
+					}
+				};
 			}
 			Timer1.Interval = 1000;
 			Timer1.Enabled = true;
