@@ -387,7 +387,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 						{
 							for (int i = 0; i < m_ExtVersions.Count - 1; i++)
 							{
-								if ("on" == request.Get("SELEXT" + i) || "on" == request.Get("SELEXT" + (i + 1)))
+								if ("on" == request.Get("SELEXT" + (i + 1)))
 								{
 									m_ExtVersions[i] = next;
 								}
