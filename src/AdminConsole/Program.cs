@@ -62,6 +62,7 @@ namespace Lorvolin.Bus.AdminConsole
 		/// </summary>
 		private static void RegisterCommands()
 		{
+			RegisterDeviceCommands();
 		}
 
 		/// <summary>
