@@ -10,15 +10,6 @@ using Lorvolin.Bus.AdminConsole.AcProtocol;
 
 namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 {
-	public partial class DeviceCtrl
-	{
-		/// <summary>
-		/// Builds the CGI texts of one CGI group from a device's properties (CgiCamInfo,
-		/// DecoderCgiInfo). Returns a DLL return code.
-		/// </summary>
-		public delegate int CreateCGITextsDelegate(SADeviceProperty deviceProperty, ref List<CGIText> cgiTexts);
-	}
-
 	/// *******************************************************************
 	/// <Core Name="DecoderControl">
 	/// <Name>Video decoder control base class</Name>

@@ -4,6 +4,7 @@ using System.Net;
 using System.Threading;
 
 using Lorvolin.Bus.AdminConsole.AcCommon;
+using Lorvolin.Bus.AdminConsole.AcDocument;
 
 namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 {
@@ -104,6 +105,12 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 		/// Called when the execution state of a device changes.
 		/// </summary>
 		public delegate void DelegateCallbackChangedExecuteState(TargetDeviceInfo targetDeviceInfo);
+
+		/// <summary>
+		/// Builds the CGI texts of one CGI group from a device's properties (CgiCamInfo,
+		/// DecoderCgiInfo). Returns a DLL return code.
+		/// </summary>
+		public delegate int CreateCGITextsDelegate(SADeviceProperty deviceProperty, ref List<CGIText> cgiTexts);
 		#endregion
 
 		#region Fields
