@@ -121,6 +121,19 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 				Assert.Equal("Camera1", props[DeviceCtrl.REC_300_MODEL].RegistCamera[0].Title);
 				Assert.StartsWith("ND4V", Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(folder, "ND400_127.0.20.4_v3.20.bin"))));
 
+				// The same through the January 2008 callback (result, model, address).
+				SARecControl again = new SARecControl();
+				int result = 0;
+				ManualResetEvent reported = new ManualResetEvent(false);
+				again.DownloadRecorderProperty(DeviceCtrl.REC_ND400_MODEL, Ip(nd400).IpAddr, nd400.HttpPort, nd400.FtpPort, User, Pass, folder);
+				Assert.True(DeviceCtrl.IsSuccess(again.StartDownloadRecorderProperty(new CallbackRecDownUpload((ret, model, ip) =>
+				{
+					result = ret;
+					reported.Set();
+				}))));
+				Assert.True(reported.WaitOne(60000));
+				Assert.True(DeviceCtrl.IsSuccess(result));
+
 				// Upload of one settings file to two recorders (state callback style): merged into
 				// each recorder's settings, whose network block stays. The download's last timer
 				// tick resets SARecControl's shared static upload flags, so it is let pass first.
