@@ -178,8 +178,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 		protected internal string m_CurSetupFileName;
 		/// <summary>Remote name under which a setup file is sent to the recorder.</summary>
 		protected internal string m_NewSetupFileName;
-		/// <summary>Session UID kept for opening the FTP port (UseStaticFtpPortOpenUID).</summary>
-		private static string s_FtpPortOpenUID;
+		/// <summary>Session UIDs kept per recorder address for opening the FTP port (UseStaticFtpPortOpenUID).</summary>
+		private static readonly Dictionary<string, string> s_FtpPortOpenUIDs = new Dictionary<string, string>();
 		#endregion
 
 		/// <summary>
@@ -779,16 +779,30 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 			{
 				return MakeDllRetCode(DLL_OK, DLL_OK);
 			}
-			string uid = UseStaticFtpPortOpenUID ? s_FtpPortOpenUID : null;
+			string uid = null;
 			int ret = MakeDllRetCode(DLL_OK, DLL_OK);
-			if (null == uid)
+			lock (s_FtpPortOpenUIDs)
 			{
-				ret = Login(iPAddr, m_nHttpPortNo, m_strAdminUserName, m_strAdminPassword, ref uid);
-				s_FtpPortOpenUID = UseStaticFtpPortOpenUID ? uid : s_FtpPortOpenUID;
+				if (!UseStaticFtpPortOpenUID || !s_FtpPortOpenUIDs.TryGetValue(iPAddr.ToString(), out uid))
+				{
+					ret = Login(iPAddr, m_nHttpPortNo, m_strAdminUserName, m_strAdminPassword, ref uid);
+				}
 			}
 			if (IsSuccess(ret))
 			{
 				ret = OpenPort(UriSchemes.Ftp, CreateHttpCtrl(iPAddr, m_nHttpPortNo, m_strAdminUserName, m_strAdminPassword), "UID=" + uid);
+			}
+			lock (s_FtpPortOpenUIDs)
+			{
+				// A UID that no longer opens the port is dropped; the next try logs in again.
+				if (UseStaticFtpPortOpenUID && IsSuccess(ret))
+				{
+					s_FtpPortOpenUIDs[iPAddr.ToString()] = uid;
+				}
+				else
+				{
+					s_FtpPortOpenUIDs.Remove(iPAddr.ToString());
+				}
 			}
 			if (IsSuccess(ret))
 			{
