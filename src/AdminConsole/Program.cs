@@ -64,6 +64,7 @@ namespace Lorvolin.Bus.AdminConsole
 		{
 			RegisterRecorderCommands();
 			RegisterCameraCommands();
+			RegisterDeviceCommands();
 		}
 
 		/// <summary>
