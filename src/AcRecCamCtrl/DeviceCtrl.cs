@@ -370,20 +370,27 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 		}
 
 		/// <summary>
-		/// CGI name of a CGI kind.
+		/// CGI path of a CGI kind: a bare name of the table (the cameras' "set_basic") is under
+		/// /cgi-bin/, a path ("/cgi-bin/...") is taken as it is.
 		/// </summary>
 		public string GetCgiName(object cgiKind)
 		{
-			return m_CgiNameTable[Convert.ToInt32(cgiKind)];
+			string name = m_CgiNameTable[Convert.ToInt32(cgiKind)];
+			return name.StartsWith("/", StringComparison.Ordinal) ? name : "/cgi-bin/" + name;
 		}
 
 		/// <summary>
-		/// Converts a property value to the value the device takes, through the device-value table.
+		/// Converts a property value to the value the device takes, through the device-value table;
+		/// a kind without a table takes the value as it is.
 		/// </summary>
 		/// <param name="nTableID">Device-value table ID.</param>
 		/// <param name="propValue">Property value (the table's key).</param>
 		public string ConvertDevicePropertyToDeviceValue(int nTableID, object propValue)
 		{
+			if (!m_DeviceValTable.ContainsKey(nTableID))
+			{
+				return Convert.ToString(propValue);
+			}
 			Dictionary<int, object> table = (Dictionary<int, object>)m_DeviceValTable[nTableID];
 			return table[Convert.ToInt32(propValue)].ToString();
 		}

@@ -44,7 +44,7 @@ namespace Lorvolin.Bus.AdminConsole
 			Add("cam-network", "<IP[:httpPort]> <user> <password>", CamNetwork);
 			Add("cam-download", "<saveFolder> <model> <IP[:httpPort]> <user> <password> [...]", CamDownload);
 			Add("cam-upload", "<settingFile> <model> <IP[:httpPort]> <user> <password> [...]", CamUpload);
-			Add("cam-common", "<IP[:httpPort]> <user> <password> <model> [<title>]", CamCommon);
+			Add("cam-common", "<IP[:httpPort]> <user> <password> <model> <jpegQuality>", CamCommon);
 		}
 
 		/// <summary>
@@ -215,9 +215,45 @@ namespace Lorvolin.Bus.AdminConsole
 				delegate(SACamControl control, CallbackCamDownUpload callback) { return control.StartUploadCameraProperty(callback); });
 		}
 
+		/// <summary>
+		/// Sends a camera's JPEG quality with the model class, which keeps the CGIs
+		/// common to an encoder's channels (NT304 16, GXE500 86: the JPEG settings), then sends
+		/// those with UploadPropertiesCommon and prints each encoder's result.
+		/// </summary>
 		private static int CamCommon(string[] args)
 		{
-			throw new NotImplementedException();
+			InfoIpAddr ipAddr = ParseCamera(args[0]);
+			int model = int.Parse(args[3]);
+			DeviceCtrl.StGetInfo getInfo = null;
+			int ret = DeviceCtrl.GetInfo(SystemAdmin.eSaDeviceKinds.CAMERA, ipAddr.IpAddr, ipAddr.HttpPortNo, args[1], args[2], 60 * 1000, 0, 0, ref getInfo);
+			if (!DeviceCtrl.IsSuccess(ret))
+			{
+				return PrintResult(ret);
+			}
+			SADeviceProperty prop = null;
+			SADeviceProperty.CreateInstance((int)SystemAdmin.eSaDeviceKinds.CAMERA, model, SADeviceProperty.FindVersion.SECONDGENERATION, getInfo.ver, ref prop);
+			prop.SetValue((int)DeviceCtrl.iDevCtrl.CamIndex.IpData, ipAddr);
+			// The address is no setting to send (its id is also the JPEG interval's upload flag).
+			prop.UploadTargetFlag[(int)DeviceCtrl.iDevCtrl.CamIndex.IpData] = false;
+			prop.SetValue((int)DeviceCtrl.CamUploadType.CamProp_JpegQuality, int.Parse(args[4]));
+			using (CamCtrl camCtrl = 86 == model ? new CamCtrlGXE500() : 16 == model ? new CamCtrlNT304() : new CamCtrl())
+			{
+				// The common CGIs are kept as the groups are built, before a later group's failure.
+				Console.Write("properties: ");
+				PrintResult(camCtrl.UploadProperty(prop, args[1], args[2]));
+			}
+			int nFailed = 0;
+			int nDone = 0;
+			new SACamControl().UploadPropertiesCommon(delegate(int nRet, int nModelNo, InfoIpAddr infoIpAddr)
+			{
+				lock (args)
+				{
+					Console.Write("common CGIs {0}:{1} model {2}: ", ConvertIp.ToString(infoIpAddr.IpAddr), infoIpAddr.HttpPortNo, nModelNo);
+					nFailed += PrintResult(nRet);
+					nDone++;
+				}
+			});
+			return 0 < nDone && 0 == nFailed ? 0 : 1;
 		}
 	}
 }

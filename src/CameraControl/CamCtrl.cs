@@ -286,7 +286,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// Encoder common CGIs by IP address.
         /// </para>
         /// </summary>
-        protected static Dictionary<int, CGIEncoderCommon> m_EncoderCommonCGIs = null;
+        protected static Dictionary<int, CGIEncoderCommon> m_EncoderCommonCGIs = new Dictionary<int, CGIEncoderCommon>();
 
         protected Dictionary<eCamParamKinds, object> m_UploadCgiParmNameTable;
         protected Dictionary<int, object> m_PropCam2DevValOnOffTbl;
