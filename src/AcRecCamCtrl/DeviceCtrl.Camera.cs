@@ -16,12 +16,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 	public partial class DeviceCtrl
 	{
 		/// <summary>
-		/// Builds the CGI texts of one CGI of an upload group from a property object.
-		/// </summary>
-		/// <returns>0 or 6 when built, 17 when the property has nothing to send, else an error.</returns>
-		public delegate int CreateCGITextsDelegate(SADeviceProperty deviceProperty, ref List<CGIText> cgiTexts);
-
-		/// <summary>
 		/// HTTP session of the running job with the device.
 		/// </summary>
 		public ProtocolHttp HttpCtrl;

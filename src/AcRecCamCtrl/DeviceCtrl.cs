@@ -4,6 +4,7 @@ using System.Net;
 using System.Threading;
 
 using Lorvolin.Bus.AdminConsole.AcCommon;
+using Lorvolin.Bus.AdminConsole.AcDocument;
 
 namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 {
@@ -104,6 +105,12 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 		/// Called when the execution state of a device changes.
 		/// </summary>
 		public delegate void DelegateCallbackChangedExecuteState(TargetDeviceInfo targetDeviceInfo);
+
+		/// <summary>
+		/// Builds the CGI texts of one CGI group from a device's properties (CgiCamInfo,
+		/// DecoderCgiInfo). Returns a DLL return code.
+		/// </summary>
+		public delegate int CreateCGITextsDelegate(SADeviceProperty deviceProperty, ref List<CGIText> cgiTexts);
 		#endregion
 
 		#region Fields
@@ -363,27 +370,29 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 		}
 
 		/// <summary>
-		/// CGI name of a CGI kind.
+		/// CGI path of a CGI kind: a bare name of the table (the cameras' "set_basic") is under
+		/// /cgi-bin/, a path ("/cgi-bin/...") is taken as it is.
 		/// </summary>
 		public string GetCgiName(object cgiKind)
 		{
-			return m_CgiNameTable[Convert.ToInt32(cgiKind)];
+			string name = m_CgiNameTable[Convert.ToInt32(cgiKind)];
+			return name.StartsWith("/", StringComparison.Ordinal) ? name : "/cgi-bin/" + name;
 		}
 
 		/// <summary>
-		/// Converts a property value to the value the device takes, through the device-value table.
+		/// Converts a property value to the value the device takes, through the device-value table;
+		/// a kind without a table takes the value as it is.
 		/// </summary>
 		/// <param name="nTableID">Device-value table ID.</param>
 		/// <param name="propValue">Property value (the table's key).</param>
 		public string ConvertDevicePropertyToDeviceValue(int nTableID, object propValue)
 		{
-			object table;
-			if (!m_DeviceValTable.TryGetValue(nTableID, out table))
+			if (!m_DeviceValTable.ContainsKey(nTableID))
 			{
-				// No table for this kind (e.g. the camera title): the device takes the value as it is.
 				return Convert.ToString(propValue);
 			}
-			return ((Dictionary<int, object>)table)[Convert.ToInt32(propValue)].ToString();
+			Dictionary<int, object> table = (Dictionary<int, object>)m_DeviceValTable[nTableID];
+			return table[Convert.ToInt32(propValue)].ToString();
 		}
 		#endregion
 

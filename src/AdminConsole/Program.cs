@@ -63,6 +63,8 @@ namespace Lorvolin.Bus.AdminConsole
 		private static void RegisterCommands()
 		{
 			RegisterRecorderCommands();
+			RegisterCameraCommands();
+			RegisterDeviceCommands();
 			RegisterCameraModelCommands();
 		}
 
