@@ -141,6 +141,14 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         }
 
         /// <summary>
+        /// Reads a received packet; null when it is not a BOOTP request.
+        /// </summary>
+        protected virtual BootpInfoDevice ReadPacket(byte[] packet)
+        {
+            return BootpInfoDevice.FromPacket(packet);
+        }
+
+        /// <summary>
         /// Receives until the socket is closed; each valid request goes to the callbacks.
         /// </summary>
         private void Receive(UdpClient udp)
@@ -157,7 +165,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
                 {
                     return;
                 }
-                BootpInfoDevice info = BootpInfoDevice.FromPacket(packet);
+                BootpInfoDevice info = ReadPacket(packet);
                 if (null == info)
                 {
                     continue;
@@ -187,6 +195,15 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         /// </summary>
         public BootpCamera() : base(SystemAdmin.eSaDeviceKinds.CAMERA)
         {
+        }
+
+        /// <summary>
+        /// Reads a camera's request with its notification (a DetectedDeviceInfoCamera).
+        /// </summary>
+        protected override BootpInfoDevice ReadPacket(byte[] packet)
+        {
+            BootpInfoDevice info = base.ReadPacket(packet);
+            return (null == info) ? null : new DetectedDeviceInfoCamera(info);
         }
     }
 
