@@ -542,7 +542,8 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 
 		/// <summary>
 		/// Paths served without HTTP authentication: recorder pages protected by their own
-		/// login (start/ulogin/logout, UID pages, hdrinfo) and the cameras' /live pages.
+		/// login (start/ulogin/logout, UID pages, hdrinfo), the cameras' /live pages and the BB
+		/// cameras' /Set and /Get while no administrator is registered.
 		/// </summary>
 		public bool IsOpenPath(HttpRequest request)
 		{
@@ -550,6 +551,10 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			if (path.StartsWith("/live/"))
 			{
 				return true;
+			}
+			if (Kind == DeviceKind.Camera && ("/set" == path || "/get" == path))
+			{
+				return !m_AdminRegistered;
 			}
 			if (Kind == DeviceKind.Recorder || Kind == DeviceKind.Decoder)
 			{

@@ -482,6 +482,12 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				{
 					InitState();
 					m_AdminRegistered = false;
+					m_BbNetwork = string.Empty;
+					result = "Return: 0";
+				}
+				else if (set && Array.IndexOf(m_BbSetFuncs, func) >= 0)
+				{
+					StoreBbFields(func, request);
 					result = "Return: 0";
 				}
 				else if (!set && "CameraName" == func)
@@ -492,6 +498,15 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				{
 					result = "Return: 0\r\n" + (0 == m_BbNetwork.Length ? string.Format("Mode:0\r\nIP:{0}\r\nNetmask:255.0.0.0\r\nGateway:{0}\r\n", Address) : m_BbNetwork);
 				}
+				else if (!set && m_CgiParams.ContainsKey("Func=" + func))
+				{
+					StringBuilder sb = new StringBuilder("Return: 0\r\n");
+					foreach (KeyValuePair<string, string> field in m_CgiParams["Func=" + func])
+					{
+						sb.AppendFormat("{0}:{1}\r\n", field.Key, field.Value);
+					}
+					result = sb.ToString();
+				}
 				else
 				{
 					result = "Return: -1";
@@ -501,9 +516,39 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			HttpResponse reply = HttpResponse.Text(200, result + "\r\n", "text/plain");
 			if (set && "FactoryDef" == func)
 			{
-				reply.After = () => Reboot("factory default");
+				reply.After = () => { Reboot("factory default"); StartBootpNotify(); };
 			}
 			return reply;
+		}
+
+		/// <summary>
+		/// The other /Set functions of the BB cameras; what they set is read back by /Get.
+		/// </summary>
+		private static readonly string[] m_BbSetFuncs = { "ImageTransfer", "Ntp", "TimeStamp", "Date", "VDelivery", "SingleCamera" };
+
+		/// <summary>
+		/// Stores the fields of a BB-camera function (Date moves the clock, Data=yyyyMMddHHmm).
+		/// </summary>
+		private void StoreBbFields(string func, HttpRequest request)
+		{
+			Dictionary<string, string> stored;
+			if (!m_CgiParams.TryGetValue("Func=" + func, out stored))
+			{
+				stored = new Dictionary<string, string>();
+				m_CgiParams["Func=" + func] = stored;
+			}
+			foreach (KeyValuePair<string, string> field in request.Fields)
+			{
+				if ("Func" != field.Key && "Kind" != field.Key)
+				{
+					stored[field.Key] = field.Value;
+				}
+			}
+			DateTime date;
+			if ("Date" == func && DateTime.TryParseExact(request.Get("Data"), "yyyyMMddHHmm", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+			{
+				m_ClockOffset = date - DateTime.Now;
+			}
 		}
 
 		private HttpResponse HandleCamera(HttpRequest request)
@@ -538,6 +583,14 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			if ("/set" == lower || "/get" == lower)
 			{
 				return HandleBbCamera(request, "/set" == lower);
+			}
+			if ("/cgitopviewimage" == lower)
+			{
+				lock (m_Lock)
+				{
+					StoreBbFields("CgiTopViewImage", request);
+				}
+				return HttpResponse.Text(200, "Return: 0\r\n", "text/plain");
 			}
 			if (lower.StartsWith("/admin/") || lower == "/cgi-bin/get_alarm" || lower == "/cgi-bin/get_camdetail")
 			{
