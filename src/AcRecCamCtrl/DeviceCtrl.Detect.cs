@@ -10,8 +10,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 {
 	/// <summary>
 	/// Real-time detection of devices by their BOOTP requests (one receiver for the program,
-	/// shared by the callbacks), the BOOTP reply that gives a detected camera its address, and
-	/// the initialization steps before an upload that model classes override.
+	/// shared by the callbacks) and the BOOTP reply that gives a detected camera its address.
 	/// A network card number is 0 for every card, n for the n-th card that is up.
 	/// </summary>
 	public partial class DeviceCtrl
@@ -183,38 +182,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 				}
 			}
 			return null;
-		}
-		#endregion
-
-		#region Initialization before an upload
-		/// <summary>
-		/// Resets the device to its factory settings before an upload. Only model classes that
-		/// can do it override this; here the device does not support it.
-		/// </summary>
-		/// <param name="macAddress">MAC address of the device.</param>
-		public virtual int InitialDeviceProperty(byte[] macAddress)
-		{
-			return MakeDllRetCode(eErrClasses.ErrClsInitDeviceDetect, eErrCodes.ErrCdNoSupport);
-		}
-
-		/// <summary>
-		/// Waits until the device reports that its factory reset is done. Only model classes
-		/// that can do it override this; here the device does not support it.
-		/// </summary>
-		/// <param name="macAddress">MAC address of the device.</param>
-		public virtual int InitialDetectDevice(byte[] macAddress)
-		{
-			return MakeDllRetCode(eErrClasses.ErrClsInitDeviceDetect, eErrCodes.ErrCdNoSupport);
-		}
-
-		/// <summary>
-		/// Gives the reset device its address again. Only model classes that can do it override
-		/// this; here the device does not support it.
-		/// </summary>
-		/// <param name="macAddress">MAC address of the device.</param>
-		public virtual int InitialIpSetDevice(byte[] macAddress)
-		{
-			return MakeDllRetCode(eErrClasses.ErrClsInitDeviceDetect, eErrCodes.ErrCdNoSupport);
 		}
 		#endregion
 	}

@@ -162,7 +162,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 requestCGIText = new CGIText();
                 requestCGIText.CGIName = "CgiTopViewImage";
                 requestCGIText.CGIParm = CombainCGIParms(CGIParams);
-                requestCGIText.CGIhttpMethod = (Int32)Lorvolin.Bus.AdminConsole.AcRecCamCtrl.CamCtrl.eHttpMethod.HttpMethodPOST;
+                requestCGIText.CGIhttpMethod = (Int32)Lorvolin.Bus.AdminConsole.AcRecCamCtrl.DeviceCtrl.eHttpMethod.HttpPost;
                 strCGITexts.Add(requestCGIText);
             }
 
