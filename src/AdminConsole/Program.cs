@@ -63,6 +63,7 @@ namespace Lorvolin.Bus.AdminConsole
 		private static void RegisterCommands()
 		{
 			RegisterRecorderCommands();
+			RegisterCameraBBCommands();
 		}
 
 		/// <summary>
