@@ -728,10 +728,10 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         public static class DeviceValueConverterTableID
         {
             public const int ClientAccessMode = 0;
-            public const int DateTimeDisplay = 1;
-            public const int DateTimeZone = 2;
-            public const int NetworkBandwidth = 3;
-            public const int NoticeType = 4;
+            public const int DateTimeDisplay = 53;
+            public const int DateTimeZone = 50;
+            public const int NetworkBandwidth = 1;
+            public const int NoticeType = 45;
             public const int NtpServerUpdateEnable = 5;
             public const int Switch = 6;
         }
@@ -1671,8 +1671,8 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         /// </summary>
         public enum ePropDictionary
         {
-            eTopViewQuality = 0,
-            eTopViewResolution = 1,
+            eTopViewQuality = (int)AcDocument.PropCamera.CommonProperties.COMMON_TOP_SINGLE_QUALITY,
+            eTopViewResolution = (int)AcDocument.PropCamera.CommonProperties.COMMON_TOP_SINGLE,
         }
 
         /// <summary>

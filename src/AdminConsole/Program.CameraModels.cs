@@ -190,8 +190,7 @@ namespace Lorvolin.Bus.AdminConsole
 			}
 			if (DeviceCtrl.IsSuccess(nRet))
 			{
-				nRet = bEasy ? camera.UploadPropertyForEasySetting(property, camera.AdminUserName, camera.AdminPassword)
-					: camera.UploadProperty(property, camera.AdminUserName, camera.AdminPassword);
+				nRet = bEasy ? camera.UploadPropertyForEasySetting(property) : camera.UploadProperty(property);
 			}
 			return PrintResult(nRet);
 		}
