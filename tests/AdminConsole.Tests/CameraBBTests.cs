@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Threading;
 using Lorvolin.Bus.AdminConsole.AcProtocol;
@@ -19,6 +20,62 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 			device.RebootSeconds = 1;
 			device.Start();
 			return device;
+		}
+
+		private static int Run(StringWriter output, params string[] args)
+		{
+			TextWriter oldOut = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				return Program.Main(args);
+			}
+			finally
+			{
+				Console.SetOut(oldOut);
+			}
+		}
+
+		[Fact]
+		public void CamBBAdminRegistersTheAdministratorAndSetsTheNetworkMode()
+		{
+			Device camera = StartCamera();
+			try
+			{
+				string device = Address + ":" + camera.HttpPort;
+				var output = new StringWriter();
+				Assert.Equal(0, Run(output, "cam-bb-admin", device, "bbadmin", "bbpass", "158"));
+				Assert.Contains("administrator to register: yes", output.ToString());
+				Assert.Contains("administrator registered: yes", output.ToString());
+				Assert.Equal(401, new ProtocolHttp(IPAddress.Parse(Address), camera.HttpPort).HttpGet("/Get?Func=Network&Kind=1").StatusCode);
+				var http = new ProtocolHttp(IPAddress.Parse(Address), camera.HttpPort, "bbadmin", "bbpass");
+				Assert.Contains("Mode:2\r\nIP:127.0.0.9\r\nNetmask:255.255.255.0", http.HttpGet("/Get?Func=Network&Kind=1").ResponseString);
+				Assert.Equal(1, Run(new StringWriter(), "cam-bb-admin", device, "bbadmin", "wrong", "158"));
+			}
+			finally
+			{
+				camera.Stop();
+			}
+		}
+
+		[Fact]
+		public void CamSendSendsTheFamilysCgiSequence()
+		{
+			Device camera = StartCamera();
+			try
+			{
+				string device = Address + ":" + camera.HttpPort;
+				Assert.Equal(0, Run(new StringWriter(), "cam-bb-admin", device, "bbadmin", "bbpass", "158"));
+				Assert.Equal(0, Run(new StringWriter(), "cam-send", "158", "1.00", device, "bbadmin", "bbpass", "1=Gate", "12=1"));
+				var http = new ProtocolHttp(IPAddress.Parse(Address), camera.HttpPort, "bbadmin", "bbpass");
+				Assert.Contains("Data:Gate", http.HttpGet("/Get?Func=CameraName&Kind=1").ResponseString);
+				Assert.Contains("Data:32", http.HttpGet("/Get?Func=TimeStamp&Kind=1").ResponseString);
+				Assert.Contains("TopSingleRefreshInterval:65535", http.HttpGet("/Get?Func=CgiTopViewImage&Kind=1").ResponseString);
+			}
+			finally
+			{
+				camera.Stop();
+			}
 		}
 
 		[Fact]
