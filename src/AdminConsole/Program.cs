@@ -66,6 +66,7 @@ namespace Lorvolin.Bus.AdminConsole
 			RegisterCameraCommands();
 			RegisterDeviceCommands();
 			RegisterCameraModelCommands();
+			RegisterCameraBBCommands();
 		}
 
 		/// <summary>

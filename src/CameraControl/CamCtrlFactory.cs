@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Lorvolin.Bus.AdminConsole.AcCommon;
 using Lorvolin.Bus.AdminConsole.AcDocument;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 
@@ -149,6 +150,39 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 new ModelRow(DeviceCtrl.SW_458, 0, () => new CameraControlSw458()),
                 new ModelRow(DeviceCtrl.SF_448, 0, () => new CameraControlSf448()),
                 new ModelRow(DeviceCtrl.SF_438, 0, () => new CameraControlSf438()),
+
+                // The BB cameras (CamCtrlHCMCommon family), each class under its ModelNo.
+                new ModelRow((int)DeviceCtrl.eUnitModelID.HCM33x, 0, () => new CamCtrlHCM33x()),
+                new ModelRow((int)DeviceCtrl.eUnitModelID.HCM37x, 0, () => new CamCtrlHCM37x()),
+                new ModelRow((int)DeviceCtrl.eUnitModelID.HCM38x, 0, () => new CamCtrlHCM38x()),
+                new ModelRow((int)DeviceCtrl.eModelNo.MODEL_HCM386, 0, () => new CamCtrlHCM3xx()),
+                new ModelRow((int)DeviceCtrl.eModelNo.MODEL_HCM381, 0, () => new CamCtrlHCM381()),
+                new ModelRow((int)DeviceCtrl.eDeproCameraModel.C10Axx, 0, () => new CamCtrlC10x()),
+                new ModelRow((int)DeviceCtrl.eDeproCameraModel.C11Axx, 0, () => new CamCtrlC11x()),
+                new ModelRow((int)DeviceCtrl.eDeproCameraModel.C12Axx, 0, () => new CamCtrlC12x()),
+                new ModelRow((int)DeviceCtrl.eDeproCameraModel.C13Axx, 0, () => new CamCtrlC13x()),
+                new ModelRow((int)DeviceCtrl.eDeproCameraModel.HCE48AA, 0, () => new CamCtrlHCE48x()),
+                new ModelRow(77, 0, () => new CamCtrlC14x()),
+                new ModelRow(78, 0, () => new CamCtrlC16x()),
+                new ModelRow(79, 0, () => new CamCtrlC21x()),
+                new ModelRow(80, 0, () => new CamCtrlC23x()),
+                new ModelRow(81, 0, () => new CamCtrlHCS30x()),
+                new ModelRow(62, 0, () => new CamCtrlHCM10x()),
+                new ModelRow(63, 0, () => new CamCtrlHCM11x()),
+                new ModelRow((int)DeviceCtrl.eUnitModelID.HCM51x, 0, () => new CamCtrlHCM51x()),
+                new ModelRow((int)DeviceCtrl.eUnitModelID.HCM52x, 0, () => new CamCtrlHCM52x()),
+                new ModelRow(70, 0, () => new CamCtrlHCM53x()),
+                new ModelRow(71, 0, () => new CamCtrlHCM54x()),
+                new ModelRow(72, 0, () => new CamCtrlHCM58x()),
+                new ModelRow((int)DeviceCtrl.eModelNo.MODEL_HCM520, 0, () => new CamCtrlHCM5xx()),
+                new ModelRow((int)DeviceCtrl.eModelNo.MODEL_HCM580, 0, () => new CamCtrlHCM580()),
+                new ModelRow((int)DeviceCtrl.eModelNo.MODEL_HCM581, 0, () => new CamCtrlHCM581()),
+                new ModelRow((int)SystemAdmin.ModelCamera.HCE481, 0, () => new CamCtrlHCE481()),
+                new ModelRow((int)SystemAdmin.ModelCamera.HCM7xx, 0, () => new CamCtrlHCM7xx()),
+                new ModelRow((int)SystemAdmin.ModelCamera.HCE480, 0, () => new CamCtrlHCM701()),
+                new ModelRow((int)SystemAdmin.ModelCamera.HCM7xxAvc, 0, () => new CamCtrlHCM705()),
+                new ModelRow((int)SystemAdmin.ModelCamera.HCM7xx2Mp, 0, () => new CamCtrlHCM715()),
+                new ModelRow((int)SystemAdmin.ModelCamera.HCM7xx2MpAvc, 0, () => new CamCtrlHCM735()),
             };
             // NT304 (12 to 16) and NT314 (17 to 21): the channels and the unit share one class.
             List<ModelRow> table = new List<ModelRow>(rows);
