@@ -651,7 +651,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 		/// Saves the recorder's setup file as rootSavePath\name_IP_vversion.ext (fileName).
 		/// getInfo is read when null.
 		/// </summary>
-		public virtual int DownloadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password,
+		public override int DownloadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password,
 		                                    string rootSavePath, ref string fileName, ref StGetInfo getInfo)
 		{
 			m_strAdminUserName = userName;
@@ -670,7 +670,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 		/// <summary>
 		/// Sends a saved setup file to the recorder.
 		/// </summary>
-		public virtual int UploadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password,
+		public override int UploadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password,
 		                                  string uploadFileName, ref StGetInfo getInfo)
 		{
 			m_strAdminUserName = userName;
@@ -678,14 +678,6 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 			m_nFtpPortNo = ftpPortNo;
 			m_nHttpPortNo = httpPortNo;
 			return UploadProperties(iPAddr, uploadFileName, uploadFileName, false);
-		}
-
-		/// <summary>
-		/// Sends a recorder's settings as properties: not supported by this model (5006, 5002).
-		/// </summary>
-		public virtual int UploadProperty(SADeviceProperty deviceProperty, string strAdminUser, string strAdminPass)
-		{
-			return MakeDllRetCode(5006, 5002);
 		}
 
 		/// <summary>
