@@ -21,7 +21,7 @@ namespace Lorvolin.Bus.AdminConsole
 		/// <summary>
 		/// The arguments every camera-model command starts with.
 		/// </summary>
-		private const string CAMERA_MODEL_ARGS = "<modelNo> <version> <IP[:httpPort]> <user> <password>";
+		private const string CAMERA_MODEL_ARGS = "<IP[:httpPort]> <user> <password> <modelNo> <version>";
 
 		/// <summary>
 		/// Registers cam-save, cam-restore, cam-title, cam-send, cam-language, cam-alarm, cam-evr,
@@ -42,25 +42,25 @@ namespace Lorvolin.Bus.AdminConsole
 		}
 
 		/// <summary>
-		/// The model class of args[0] (model number) and args[1] (version), set to the device of
-		/// args[2..4]; null (and a message) when the model has no class.
+		/// The model class of args[3] (model number) and args[4] (version), set to the device of
+		/// args[0..2]; null (and a message) when the model has no class.
 		/// </summary>
 		private static CamCtrl CreateCameraModel(string[] args, out IPAddress ipAddr)
 		{
 			int httpPort;
-			ipAddr = ParseDevice(args[2], out httpPort);
-			CamCtrl camera = CamCtrlFactory.Create(int.Parse(args[0]), args[1]);
+			ipAddr = ParseDevice(args[0], out httpPort);
+			CamCtrl camera = CamCtrlFactory.Create(int.Parse(args[3]), args[4]);
 			if (null == camera)
 			{
-				Console.Error.WriteLine("no camera model class for model {0} version {1}", args[0], args[1]);
+				Console.Error.WriteLine("no camera model class for model {0} version {1}", args[3], args[4]);
 				return null;
 			}
 			camera.IPv4Addr = ConvertIp.ToInt(ipAddr.GetAddressBytes());
 			camera.HttpPortNo = httpPort;
-			camera.AdminUserName = args[3];
-			camera.AdminPassword = args[4];
-			camera.Version = args[1];
-			camera.HttpCtrl = new ProtocolHttp(ipAddr, httpPort, args[3], args[4]);
+			camera.AdminUserName = args[1];
+			camera.AdminPassword = args[2];
+			camera.Version = args[4];
+			camera.HttpCtrl = new ProtocolHttp(ipAddr, httpPort, args[1], args[2]);
 			Console.WriteLine("model class: {0} (ModelNo {1})", camera.GetType().Name, camera.ModelNo);
 			return camera;
 		}
@@ -295,19 +295,19 @@ namespace Lorvolin.Bus.AdminConsole
 		private static int CamFirmware(string[] args)
 		{
 			int httpPort;
-			IPAddress ipAddr = ParseDevice(args[2], out httpPort);
+			IPAddress ipAddr = ParseDevice(args[0], out httpPort);
 			DeviceCtrl.StGetInfo getInfo = new DeviceCtrl.StGetInfo();
-			getInfo.ver = args[1];
+			getInfo.ver = args[4];
 			int nRet;
 			using (SACamControl control = new SACamControl())
 			{
-				nRet = control.UpdateFirmware(int.Parse(args[0]), ipAddr, httpPort, args[3], args[4], args[5],
+				nRet = control.UpdateFirmware(int.Parse(args[3]), ipAddr, httpPort, args[1], args[2], args[5],
 					6 < args.Length ? args[6] : string.Empty, ref getInfo);
 			}
 			DeviceCtrl.StGetInfo newInfo = new DeviceCtrl.StGetInfo();
-			if (DeviceCtrl.IsSuccess(DeviceCtrl.GetInfo(SystemAdmin.eSaDeviceKinds.CAMERA, ipAddr, httpPort, args[3], args[4], ref newInfo)))
+			if (DeviceCtrl.IsSuccess(DeviceCtrl.GetInfo(SystemAdmin.eSaDeviceKinds.CAMERA, ipAddr, httpPort, args[1], args[2], ref newInfo)))
 			{
-				Console.WriteLine("version: {0} -> {1}", args[1], newInfo.ver);
+				Console.WriteLine("version: {0} -> {1}", args[4], newInfo.ver);
 			}
 			return PrintResult(nRet);
 		}

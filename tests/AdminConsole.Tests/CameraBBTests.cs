@@ -66,7 +66,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 			{
 				string device = Address + ":" + camera.HttpPort;
 				Assert.Equal(0, Run(new StringWriter(), "cam-bb-admin", device, "bbadmin", "bbpass", "158"));
-				Assert.Equal(0, Run(new StringWriter(), "cam-send", "158", "1.00", device, "bbadmin", "bbpass", "1=Gate", "12=1"));
+				Assert.Equal(0, Run(new StringWriter(), "cam-send", device, "bbadmin", "bbpass", "158", "1.00", "1=Gate", "12=1"));
 				var http = new ProtocolHttp(IPAddress.Parse(Address), camera.HttpPort, "bbadmin", "bbpass");
 				Assert.Contains("Data:Gate", http.HttpGet("/Get?Func=CameraName&Kind=1").ResponseString);
 				Assert.Contains("Data:32", http.HttpGet("/Get?Func=TimeStamp&Kind=1").ResponseString);
