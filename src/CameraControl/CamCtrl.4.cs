@@ -128,6 +128,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 
 
 
+        /// <summary>
+        /// 現在のセットアップファイル名(DownloadPropertyで保存したファイル名)
+        /// </summary>
+        protected string m_CurSetupFileName;
+
         public override int DownloadProperty(IPAddress iPAddr, int httpPortNo, int ftpPortNo, string userName, string password
                                     , string rootSavePath, ref string fileName, ref DeviceCtrl.StGetInfo getInfo) {
 
@@ -147,6 +152,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                     throw new AdminConsoleException(nRet);
                 }
 
+                m_CurSetupFileName = fileName = strSaveFileName;
                 nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
 
             } catch (AdminConsoleException ae) {

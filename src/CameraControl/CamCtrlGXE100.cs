@@ -68,7 +68,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
         }
 
-        protected string m_CurSetupFileName;
         protected string m_SetupFolerName;
         protected string m_NewSetupFileName;
 

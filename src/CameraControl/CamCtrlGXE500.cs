@@ -31,7 +31,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         protected Dictionary<CamCtrl.eCGIKinds, int> m_cmnCGIText;
         #region - ｸﾞﾛｰﾊﾞﾙ定数 -
-        protected string CurrentSetupFile2 = null;
+        protected string CurrentSetupFile2 { get { return m_CurSetupFileName; } }
         protected string SetupFolder = null;
         protected string NewSetupFile = null;
         #endregion
@@ -126,8 +126,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <returns>0:Success error code:Fail</returns>
         public override int DownloadSetupFile(IPAddress ipAddr, string strWinSavePath)
         {
-            // CurrentSetupFile2 is not assigned in this class, so this passes null unless it is
-            // set elsewhere.
+            // Saved under CurSetupFileName (the name DownloadProperty last saved under, or null before any save).
             var curSetupFileName = this.CurSetupFileName;
             return this.DownloadSetupFile(ipAddr, strWinSavePath, curSetupFileName, false);
         }

@@ -121,7 +121,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         public override int ModelNo { get { return 10; } }
 
-        protected String CurrentSetupFile;
+        protected String CurrentSetupFile { get { return m_CurSetupFileName; } }
         protected String BaseFolderPath;
         protected String DefaultSetupFileName;
 

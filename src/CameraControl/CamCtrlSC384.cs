@@ -56,7 +56,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 														  "area_sens", "area_sens2", "area_sens3", "area_sens4" , "suspend_ld"
                                                         };
         /// < current setup file name
-        protected string CurrentSetupFile3;
+        protected string CurrentSetupFile3 { get { return m_CurSetupFileName; } }
         /// < setup folder on the camera
         protected string SetupFolderRoot;
         /// < setup file name used for upload

@@ -202,8 +202,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         "suspend_ld",
         };
 
-        /// <summary>現在のカメラ情報設定ファイル名</summary>
-        protected string m_CurSetupFileName;
         /// <summary>FTPサーバー上の保存フォルダ名</summary>
         protected string m_SetupFolerName;
         /// <summary>アップロード時に保存する新しい設定ファイル名</summary>

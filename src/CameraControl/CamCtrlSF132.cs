@@ -182,10 +182,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         #region メンバ変数
         /// <summary>
-        /// 現在のiProセットアップファイルファイル名（フルパス）
-        /// </summary>
-        protected string m_CurSetupFileName;
-        /// <summary>
         /// 保存時のiProセットアップファイル名
         /// </summary>
         protected string m_SetupFolerName;

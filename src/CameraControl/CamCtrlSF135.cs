@@ -26,11 +26,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         #region フィールド
 
         /// <summary>
-        /// Not set in the constructor. The two-argument DownloadSetupFile passes this value as the
-        /// local save name.
-        /// </summary>
-        protected string m_CurSetupFileName;             //カメラ設定情報ファイル名
-        /// <summary>
         /// Used as the remote directory that UploadFTPInfo changes to before uploading.
         /// </summary>
         protected string m_SetupFolerName;               //システム情報フォルダ名

@@ -55,7 +55,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <summary>
         /// カメラに保存されているセットアップデータ
         /// </summary>
-        protected string m_CurSetupFileName;
         public string CurSetupFileName
         {
             get { return m_CurSetupFileName; }

@@ -181,7 +181,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             get { return 50; }
         }
 
-        protected string m_CurSetupFileName; // 現在のセットアップファイル名   
         /// <summary>現在のセットアップファイル名を取得する。 </summary>
         public string CurSetupFileName { get { return m_CurSetupFileName; } }
 

@@ -156,8 +156,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 	        "suspend_ld"   	    //動き検知 有効/無効
 	    };
 
-        /// <summary>カレントのセットアップファイル名</summary>
-        protected string m_CurSetupFileName;
         /// <summary>セットアップファイルの置き場所</summary>
         protected string m_SetupFolerName;
         /// <summary>ファームでのセットアップファイル名</summary>

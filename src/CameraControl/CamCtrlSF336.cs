@@ -175,7 +175,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         # region メンバ変数
         // 設定ファイル名
-        protected string m_CurSetupFileName;
         /// <summary>
         /// 現在格納されているセットアップ設定ファイル名を返す
         /// </summary>

@@ -182,8 +182,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 													  , "area_sens4"	// 動体検知座標 検知感度 4
 													  , "suspend_ld"	// 動体検知座標 明るさ補正無効
 													  };
-		/// <summary>再設定アップロードセットアップファイル名</summary>
-		protected string m_CurSetupFileName;
 		/// <summary>セットアップファイル格納フォルダ名</summary>
 		protected string m_SetupFolerName;
 		/// <summary>再設定アップロードセットアップファイル名</summary>

@@ -25,7 +25,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         private static string[] IMAGE_ADJUST_PARAM_346_TBL = new string[] { "whitebalance", "sharpness", "slowshutter", "blc", "alc_elc", "sd", "shutter", "agc", "dnr", "chroma", "pedestal", "black_white", "black_white_level", "black_white_time", "dark_revise", "rvol", "bvol", "sd_face" };
         private static string[] IMAGE_ADJUST_346_TBL2 = new string[] { "CGI_IMAGE_ADJUST_MASKAREA" };
         private static string[] IMAGE_ADJUST_PARAM_346_TBL2 = new string[] { "mask=set&maskarea" };
-        protected string m_CurSetupFileName;
         private static string[] PRIVACYMODE_346_TBL = new string[] { "PRVULX1", "PRVULY1", "PRVBRX1", "PRVBRY1", "PRVULX2", "PRVULY2", "PRVBRX2", "PRVBRY2", "PRVMODE1", "PRVMODE2" };
         private static string[] PRIVACYMODE_PARAM_346_TBL = new string[] { "area1_ulx", "area1_uly", "area1_brx", "area1_bry", "area2_ulx", "area2_uly", "area2_brx", "area2_bry", "zone1_display", "zone2_display" };
         protected string m_SetupFolerName;

@@ -89,10 +89,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 "suspend_ld" };
 
         /// <summary>
-        /// 現在のセットアップファイル名
-        /// </summary>
-        protected string m_CurSetupFileName;
-        /// <summary>
         /// セットアップファイルフォルダー
         /// </summary>
         protected string m_SetupFolerName;

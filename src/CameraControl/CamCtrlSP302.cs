@@ -70,7 +70,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		#region [protected]フィールド定義
 
 		// アップロード対象となるカメラ設定ファイルの、ファイル名(フルパス)
-		protected string m_CurSetupFileName = null;
 		// カメラ毎に持つカメラ設定ファイルが置かれているFtpサーバのフォルダ
 		protected string m_SetupFolerName = null;
 		// カメラ設定ファイルのアップロード時に使用する、」変更後のファイル名称

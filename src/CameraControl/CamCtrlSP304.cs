@@ -220,7 +220,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         }
 
         //古い機種(SP301)製のカメラセットアップファイル名
-        protected string m_CurSetupFileName;
         //カメラセットアップファイルフォルダネーム
         protected string m_SetupFolerName;
         //カメラ撮像部用セットアップファイル名

@@ -162,8 +162,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             get { return 47; }
         }
         /// <summary>現在のセットアップファイル名</summary>
-        protected string m_CurSetupFileName;
-        /// <summary>現在のセットアップファイル名</summary>
         public string CurSetupFileName
         {
             get { return m_CurSetupFileName; }
@@ -215,7 +213,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </remarks>
         public override int DownloadSetupFile(IPAddress ipAddr, string strWinSavePath)
         {
-            // The saved file name comes from m_CurSetupFileName, which this class never assigns.
+            // The saved file name comes from m_CurSetupFileName (the name DownloadProperty last saved under, or null before any save).
             string strWinSaveFileName = m_CurSetupFileName;
 
             return DownloadSetupFile(ipAddr, strWinSavePath, strWinSaveFileName, false);

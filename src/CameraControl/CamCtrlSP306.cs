@@ -109,10 +109,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         #region protected変数
         /// <summary>
-        /// 設定ファイル名
-        /// </summary>
-        protected string m_CurSetupFileName;
-        /// <summary>
         /// 設定ファイル格納場所
         /// </summary>
         protected string m_SetupFolerName;
@@ -151,8 +147,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         public override int DownloadSetupFile(IPAddress ipAddr, string strWinSavePath)
         {
-            // m_CurSetupFileName is not assigned in this class, so this passes its current value,
-            // which is null unless it is set elsewhere.
+            // Saved under m_CurSetupFileName (the name DownloadProperty last saved under, or null before any save).
             string strHtml = m_CurSetupFileName;
             return DownloadSetupFile(ipAddr, strWinSavePath, strHtml, false);
         }

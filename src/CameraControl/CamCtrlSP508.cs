@@ -210,7 +210,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             "suspend_ld"		/*中断検知感度*/		
         };
 
-        protected string currentSetupFile;    //現在の付加情報設定ファイル名称
+        protected string currentSetupFile { get { return m_CurSetupFileName; } }    //現在の付加情報設定ファイル名称
         protected string setupFolder;         //付加情報設定ファイルフォルダパス
         protected string newSetupFile;        //付加情報設定ファイル名称
 
@@ -250,8 +250,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         public CamCtrlSP508()
             : base()
         {
-            // currentSetupFile is never assigned in this class, so CurSetupFileName returns null
-            // unless a derived class sets it.
             newSetupFile  = "iprosetup.dat";  //付加情報設定ファイル名称
             setupFolder   = "C:\\";           //付加情報設定フォルダー名称
         }
@@ -662,7 +660,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// CameraControlBase and does not override the settings conversion, so the
         /// CameraControlBase handling applies.
         /// </summary>
-        protected string m_CurSetupFileName;    //現在の付加情報設定ファイル名称
         protected string m_SetupFolerName;      //付加情報設定ファイルフォルダパス
         protected string m_NewSetupFileName;    //付加情報設定ファイル名称
 
@@ -714,7 +711,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <summary>
         /// As in CamCtrlSW559, the settings conversion of CameraControlBase applies here.
         /// </summary>
-        protected string m_CurSetupFileName;    //現在の付加情報設定ファイル名称
         protected string m_SetupFolerName;      //付加情報設定ファイルフォルダパス
         protected string m_NewSetupFileName;    //付加情報設定ファイル名称
 
@@ -766,7 +762,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <summary>
         /// As in CamCtrlSW559, the settings conversion of CameraControlBase applies here.
         /// </summary>
-        protected string m_CurSetupFileName;    //現在の付加情報設定ファイル名称
         protected string m_SetupFolerName;      //付加情報設定ファイルフォルダパス
         protected string m_NewSetupFileName;    //付加情報設定ファイル名称
 
@@ -818,11 +813,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <summary>
         /// This class inherits the CamCtrlSP508 settings conversion and changes only the model
         /// number and the file-name properties. These fields are separate from the base class's
-        /// currentSetupFile, setupFolder and newSetupFile. The base constructor fills its own
+        /// setupFolder and newSetupFile. The base constructor fills its own
         /// fields first and this constructor fills these, so both sets hold the same values after
         /// construction.
         /// </summary>
-        protected string m_CurSetupFileName;    //現在の付加情報設定ファイル名称
         protected string m_SetupFolerName;      //付加情報設定ファイルフォルダパス
         protected string m_NewSetupFileName;    //付加情報設定ファイル名称
 
@@ -878,7 +872,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// filled after them with the same values. The properties below hide the base ones only for
         /// this static type.
         /// </summary>
-        protected string m_CurSetupFileName;    //現在の付加情報設定ファイル名称
         protected string m_SetupFolerName;      //付加情報設定ファイルフォルダパス
         protected string m_NewSetupFileName;    //付加情報設定ファイル名称
 
@@ -932,7 +925,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// filled after them with the same values. The properties below hide the base ones only for
         /// this static type.
         /// </summary>
-        protected string m_CurSetupFileName;    //現在の付加情報設定ファイル名称
         protected string m_SetupFolerName;      //付加情報設定ファイルフォルダパス
         protected string m_NewSetupFileName;    //付加情報設定ファイル名称
 

@@ -192,7 +192,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		#endregion
 
 		#region フィールド
-		protected string m_CurSetupFileName;
 		protected string m_SetupFolerName;
 		protected string m_NewSetupFileName;
 		#endregion

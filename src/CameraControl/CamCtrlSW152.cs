@@ -176,10 +176,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           "suspend_ld"
         };
         /// <summary>
-        /// アップロード時のダウンロード用ファイル名
-        /// </summary>
-        protected string m_CurSetupFileName;
-        /// <summary>
         /// アップロード時のダウンロード用フォルダ名
         /// </summary>
         protected string m_SetupFolerName;
@@ -254,8 +250,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </returns>
         public override int DownloadSetupFile(System.Net.IPAddress ipAddr, string strWinSavePath)
         {
-            // This class never assigns m_CurSetupFileName, so the value passed on is whatever was
-            // stored before the call, or null if nothing was.
+            // Saved under m_CurSetupFileName (the name DownloadProperty last saved under, or null before any save).
             string strSaveFileName = this.m_CurSetupFileName;
 
             return this.DownloadSetupFile(ipAddr, strWinSavePath, strSaveFileName, false, 2);

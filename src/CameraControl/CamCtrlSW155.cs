@@ -141,10 +141,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         #endregion
         #region メンバ変数定義
         /// <summary>
-        /// 內部パラメータ(設定ファイル名)
-        /// </summary>
-        protected string m_CurSetupFileName;
-        /// <summary>
         /// 內部パラメータ(設定ファイル格納フォルダ名)
         /// </summary>
         protected string m_SetupFolerName;
@@ -233,8 +229,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
             // カメラクラスごとのファイル名でパソコンに保存する場合
             string strWinSaveFileName = m_CurSetupFileName;
-            // The file is saved under CurSetupFileName. m_CurSetupFileName is not assigned
-            // anywhere in this class.
+            // The file is saved under CurSetupFileName (the name DownloadProperty last saved under, or null before any save).
             return (this.DownloadSetupFile(ipAddr, strWinSavePath, strWinSaveFileName, false, 2));
         }
 

@@ -730,10 +730,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			get { return (123); }
 		}
 
-        /// <summary>
-        /// カメラ設定ファイル名
-        /// </summary>
-		protected string m_CurSetupFileName = null;
 		/// <summary>
         /// カメラ設定ファイル名の取得
 		/// </summary>

@@ -198,9 +198,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         }
 
         /// <summary>
-        /// Hides CamCtrlSW175.CurSetupFileName rather than overriding it. Through a CamCtrlSW175
-        /// reference the base getter runs and returns CurrentSetupFile6, not m_CurSetupFileName.
-        /// The two properties below behave the same way.
+        /// Hides CamCtrlSW175.CurSetupFileName rather than overriding it; both read m_CurSetupFileName.
+        /// The two properties below hide CamCtrlSW175's too: through a CamCtrlSW175 reference the
+        /// base getters run and return its own fields.
         /// </summary>
         public string CurSetupFileName
         {
@@ -218,7 +218,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         #region 変数
         // 設定情報取得関連
-        protected string m_CurSetupFileName;  //現在ファイル名
 
         //設定ファイルアップロード関連
         protected string m_SetupFolerName;    //設定対象ファイルフォルダ名

@@ -208,7 +208,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         #region 変数
         // 設定情報取得関連
-        protected string CurrentSetupFile6;  //現在ファイル名
+        protected string CurrentSetupFile6 { get { return m_CurSetupFileName; } }  //現在ファイル名
 
         //設定ファイルアップロード関連
         protected string SetupFolder;    //設定対象ファイルフォルダ名

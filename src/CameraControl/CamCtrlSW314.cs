@@ -91,7 +91,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             "area1_th","area2_th","area3_th","area4_th", "area1_state","area2_state","area3_state","area4_state", "area_sens", "area_sens2", "area_sens3", "area_sens4", "suspend_ld",
         };
 
-        protected string m_CurSetupFileName;
         protected string m_SetupFolerName;
         protected string m_NewSetupFileName;
 

@@ -88,7 +88,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             "area_sens","area_sens2","area_sens3","area_sens4","suspend_ld",
         };
 
-        protected string m_CurSetupFileName;
         protected string m_SetupFolerName;
         protected string m_NewSetupFileName;
 

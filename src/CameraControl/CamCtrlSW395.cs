@@ -236,10 +236,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         #endregion
 
         #region メンバー変数
-        /// <summary>
-        /// 設定ファイル読出し時のファイル名
-        /// </summary>
-        protected string m_CurSetupFileName;
 
         /// <summary>
         /// 設定ファイル読出し時のフォルダ名
@@ -319,8 +315,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <returns></returns>
         public override int DownloadSetupFile(IPAddress ipAddr, string strWinSavePath)
         {
-            // Uses m_CurSetupFileName as the local name. No code in this class assigns it, so it
-            // holds whatever a subclass sets, or null.
+            // Uses m_CurSetupFileName as the local name (the name DownloadProperty last saved under, or null before any save).
             string strWinSavedFileName = m_CurSetupFileName;
 
             return this.DownloadSetupFile_Multi(ipAddr, strWinSavePath, strWinSavedFileName, false);

@@ -34,7 +34,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         static private string[] VMDAREA_PARAM_396_TBL;//侵入検知エリアの指定内容反映（CGIパラメータTBL）
         #endregion
 
-        protected string m_CurSetupFileName;
         protected string m_SetupFolerName;
         protected string m_NewSetupFileName;
 

@@ -75,7 +75,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         #region メンバ変数
 
         // 現在の設定ファイル名
-        protected string m_CurSetupFileName;
         // 設定ファイルのフォルダ名
         protected string m_SetupFolerName;
         // アップロードする設定ファイル名

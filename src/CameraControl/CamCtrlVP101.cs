@@ -175,7 +175,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 							,"suspend_ld"			 //ズーム連動設定
 							};
 
-        protected string currentSetupFileName;	//設定ファイル名
+        protected string currentSetupFileName { get { return m_CurSetupFileName; } }	//設定ファイル名
         protected string setupFolderName;		//設定ファイルの格納Folerパス
         protected string newSetupFileName;		//設定ファイル名（アップロード用）
 

@@ -20,7 +20,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         #region << メンバ定義 >>
         /// <summary>カレントセットアップファイル名</summary>
-        protected string CurSetupFile;
+        protected string CurSetupFile { get { return m_CurSetupFileName; } }
         /// <summary>セットアップファイル保存先ディレクトリ</summary>
         protected string SetupFolder;
         /// <summary>新規セットアップファイル名</summary>

@@ -13,8 +13,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         #region << メンバ定義 >>
 
-        /// <summary>カレントセットアップファイル名</summary>
-        protected string m_CurSetupFileName;
         /// <summary>セットアップファイル保存先ディレクトリ</summary>
         protected string m_SetupFolerName;
         /// <summary>新規セットアップファイル名</summary>

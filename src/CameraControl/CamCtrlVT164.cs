@@ -180,7 +180,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <summary>
         /// カメラユニット設定情報ファイル名
         /// </summary>
-        protected string CurrentSetupFile7;
+        protected string CurrentSetupFile7 { get { return m_CurSetupFileName; } }
 
         /// <summary>
         /// 設定情報データ保存先パス名
@@ -212,8 +212,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </summary>
         public string CurSetupFileName
         {
-            // Not virtual. CamCtrlVT164W declares a getter of the same name over its own field, so
-            // the value read depends on the declared type of the reference.
+            // Not virtual. CamCtrlVT164W declares a getter of the same name; both read
+            // m_CurSetupFileName.
             get
             { return CurrentSetupFile7; }
         }

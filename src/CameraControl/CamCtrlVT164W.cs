@@ -191,10 +191,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         };
 
 
-        /// <summary>
-        /// カメラユニット設定情報ファイル名
-        /// </summary>
-        protected string m_CurSetupFileName;
 
         /// <summary>
         /// 設定情報データ保存先パス名

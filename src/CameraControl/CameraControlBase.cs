@@ -92,7 +92,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		/// <summary>
 		/// 初期化ファイル。
 		/// </summary>
-		protected string defaultSetupFileName;
+		protected string defaultSetupFileName { get { return m_CurSetupFileName; } }
 
 		public override int ModelNo
 		{

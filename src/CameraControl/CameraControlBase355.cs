@@ -217,7 +217,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <summary>
         /// 現在のカメラ設定FTPファイル名
         /// </summary>
-        protected string CurrentSetupFileName;
+        protected string CurrentSetupFileName { get { return m_CurSetupFileName; } }
 
         /// <summary>
         /// カメラ設定FTPファイル保存参照フォルダ

@@ -98,7 +98,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <summary>
         /// ダウンロードするセットアップファイル名
         /// </summary>
-        protected string CurrentSetupFile4;
+        protected string CurrentSetupFile4 { get { return m_CurSetupFileName; } }
 
         /// <summary>
         /// セットアップファイルの格納フォルダー

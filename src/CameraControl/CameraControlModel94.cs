@@ -172,7 +172,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		// カメラセットアップデータ操作系 ----
 
 		// カメラ内部データ取得・設定コマンド
-		protected string m_CurSetupFileName;							// カメラに設定されているセットアップデータファイル名
 		protected string m_SetupFolerName;							// カメラセットアップデータファイル転送先フォルダパス
 		protected string m_NewSetupFileName;							// カメラに設定されるセットアップデータマップファイル名
 

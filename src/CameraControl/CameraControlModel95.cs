@@ -172,7 +172,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		// カメラセットアップデータ操作系 ----
 
 		// カメラ内部データ取得・設定コマンド
-		protected string CurSetupFile;							// カメラに設定されているセットアップデータファイル名
+		protected string CurSetupFile { get { return m_CurSetupFileName; } }							// カメラに設定されているセットアップデータファイル名
 		protected string SetupFolder;							// カメラセットアップデータファイル転送先フォルダパス
 		protected string NewSetupFile;							// カメラに設定されるセットアップデータマップファイル名
 

@@ -8,10 +8,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
     /// </summary>
     public class CameraControlSf448 : CameraControlSw458
 	{
-        /// <summary>
-        /// 現在の設定ファイル名
-        /// </summary>
-		protected string m_CurSetupFileName;
 
 		/// <summary>
         /// 設定ファイル格納フォルダ

@@ -212,7 +212,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <summary>
         /// 現在の設定ファイル名
         /// </summary>
-		protected string CurrentSetupFile5;
+		protected string CurrentSetupFile5 { get { return m_CurSetupFileName; } }
 
 		/// <summary>
         /// 設定ファイル格納フォルダ

@@ -119,6 +119,10 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 					var info = new DeviceCtrl.StGetInfo { name = "SP508", ver = "1.50" };
 					string fileName = null;
 					Assert.True(DeviceCtrl.IsSuccess(camera.DownloadProperty(IPAddress.Loopback, device.HttpPort, device.FtpPort, User, Pass, folder, ref fileName, ref info)));
+					Assert.Equal("SP508_127.0.0.1_v1.50", fileName);
+					// The two-argument download saves again under the name the save set.
+					File.Delete(Path.Combine(folder, fileName + ".pcs"));
+					Assert.True(DeviceCtrl.IsSuccess(camera.DownloadSetupFile(IPAddress.Loopback, folder)));
 				}
 				byte[] pcs = File.ReadAllBytes(Path.Combine(folder, "SP508_127.0.0.1_v1.50.pcs"));
 				Assert.Equal("CS", Encoding.ASCII.GetString(pcs, 0, 2));
