@@ -33,8 +33,8 @@ namespace Lorvolin.Bus.AdminConsole
 			Add("rec-logout", "<IP[:httpPort]> <uid>", RecLogout);
 			Add("rec-default", "<model>", RecDefault);
 			Add("rec-structure", "<IP[:httpPort]> <user> <password> [<model>]", RecStructure);
-			Add("rec-download", "<saveFolder> <model> <IP[:httpPort]> <user> <password> [<model> <IP[:httpPort]> <user> <password> ...]", RecDownload);
-			Add("rec-upload", "<settingFile> <model> <IP[:httpPort]> <user> <password> [<model> <IP[:httpPort]> <user> <password> ...]", RecUpload);
+			Add("rec-download", "<saveFolder> <model> <IP[:httpPort]> <user> <password> [...]", RecDownload);
+			Add("rec-upload", "<settingFile> <model> <IP[:httpPort]> <user> <password> [...]", RecUpload);
 			Add("rec-send", "<IP[:httpPort]> <user> <password> <model> [timezone=<n>] [ntp=<address>] [title<n>=<text>] [clock]", RecSend);
 			Add("rec-info", "<IP[:httpPort]> <user> <password>", RecInfoCommand);
 			Add("rec-http", "<IP[:httpPort]> <user> <password> <path>", RecHttp);
