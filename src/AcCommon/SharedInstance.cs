@@ -16,6 +16,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
         static SharedInstance()
         {
             DataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, GetSetting("DataPath", "Data"));
+            Directory.CreateDirectory(Path.Combine(DataPath, "DllLog"));
             EnableLog = GetSetting("EnableLog", false);
             UseNicNo = int.Parse(GetSetting("UseNicNo", "0"));
             DefaultAdminUserNameCamBB = GetSetting("DefaultAdminUserNameCamBB", string.Empty);
@@ -25,7 +26,7 @@ namespace Lorvolin.Bus.AdminConsole.AcCommon
 
         /// <summary>
         /// Folder of the program's data and logs (setting DataPath, relative to the program's
-        /// folder; default "Data").
+        /// folder; default "Data"), with its DllLog folder, made at start.
         /// </summary>
         public static string DataPath { get; private set; }
 
