@@ -15,11 +15,16 @@ namespace Lorvolin.Bus.AdminConsole.AcFileIO
 
         /// <summary>
         /// Saves a recorder's settings as its setup document (XML, root xml_data) to the file;
-        /// 0 on success, 1 when the file cannot be written.
+        /// 0 on success, 1 when the settings were never read (no admin account) or the file
+        /// cannot be written.
         /// </summary>
         public int ConvertRecSetupFile(PropRecorder propRecorder, string fileName)
         {
             CheckDisposed();
+            if (null == propRecorder.AdminUserAcct)
+            {
+                return 1;
+            }
             propRecorder.SetAll();
             try
             {

@@ -241,7 +241,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 				{
 					ret = recCtrl.DownloadSetupFile(ipAddr, m_strPath[n] ?? SharedInstance.DataPath, m_strFileName[n]);
 				}
-				else if (bXml)
+				else if (null != m_propRecorder[n])
 				{
 					PropRecCom.Xml_sum_clr(m_propRecorder[n].AH.SetupInf).Save(work);
 					ret = recCtrl.UploadProperties(ipAddr, m_strFileName[n], work, true);

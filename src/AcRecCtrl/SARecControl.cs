@@ -557,7 +557,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     for( i = 0 ; i < rec_ptr ; i++)
                     {
                             xstrPath[i] = strPropPathFile ;
-                            if( null != strPropPathFile)
+                            if( null != strPropPathFile && null != xpropRecorder[i])
                             {
                                 xp1 = new PropRecorder( xpropRecorder[i]) ;
                                 nPreDllRetCode[rec_ptr] = nPreDllRetCode[i] ;
