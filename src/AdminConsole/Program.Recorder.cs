@@ -132,6 +132,8 @@ namespace Lorvolin.Bus.AdminConsole
 		/// <summary>
 		/// Queues the recorders given as model, IP[:httpPort], user, password from args[first],
 		/// starts the job and prints each recorder's state callback until all are completed.
+		/// Each recorder counts once, by its address, with its final state: what the upload's
+		/// pre-download reports while start runs is reported again by the upload.
 		/// </summary>
 		private static int RunRecorderQueue(string[] args, Func<SARecControl, int, InfoIpAddr, string, string, int> queue,
 		                                    Func<SARecControl, DeviceCtrl.DelegateCallbackChangedExecuteState, int> start)
@@ -149,16 +151,25 @@ namespace Lorvolin.Bus.AdminConsole
 				}
 				int failed = 0;
 				CountdownEvent completed = new CountdownEvent(count);
+				HashSet<int> done = new HashSet<int>();
+				bool started = false;
 				int startRet = start(control, delegate(TargetDeviceInfo info)
 				{
 					Console.WriteLine("{0} {1} model {2}: class={3} detail={4} {5} {6}", ConvertIp.ToString(info.IpAddr), info.State, info.ModelNo,
 						DeviceCtrl.GetDllErrClass(info.DllRetCode), DeviceCtrl.GetDllErrDetail(info.DllRetCode), info.ModelName, info.Version);
-					if (SystemAdmin.eProgressDeviceStates.COMPLETED == info.State)
+					lock (done)
 					{
-						failed += DeviceCtrl.IsSuccess(info.DllRetCode) ? 0 : 1;
-						completed.Signal();
+						if (SystemAdmin.eProgressDeviceStates.COMPLETED == info.State && started && done.Add(info.IpAddr))
+						{
+							failed += DeviceCtrl.IsSuccess(info.DllRetCode) ? 0 : 1;
+							completed.Signal();
+						}
 					}
 				});
+				lock (done)
+				{
+					started = true;
+				}
 				if (!DeviceCtrl.IsSuccess(startRet))
 				{
 					return PrintResult(startRet);
