@@ -243,7 +243,9 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 				}
 				else if (null != m_propRecorder[n])
 				{
-					PropRecCom.Xml_sum_clr(m_propRecorder[n].AH.SetupInf).Save(work);
+					XmlDocument xmlData = PropRecCom.Xml_sum_clr(m_propRecorder[n].AH.SetupInf);
+					xmlData.PreserveWhitespace = true;
+					xmlData.Save(work);
 					ret = recCtrl.UploadProperties(ipAddr, m_strFileName[n], work, true);
 				}
 				else
