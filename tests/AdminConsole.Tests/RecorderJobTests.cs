@@ -98,8 +98,9 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 		public void QueuedDownloadAndUploadReportThroughTheCallbacks()
 		{
 			Device nd300 = StartRecorder("ND300", "2.10", "127.0.20.3", 21);
-			Device nd400 = StartRecorder("ND400", "3.20", "127.0.20.4");
+			Device nd400 = StartRecorder("ND400", "3.20", "127.0.20.4", 21);
 			Device second = StartRecorder("ND300", "2.10", "127.0.20.5", 21);
+			Device hd300 = StartRecorder("HD300", "2.20", "127.0.20.12", 21);
 			string folder = Path.Combine(Path.GetTempPath(), "recdl_" + Guid.NewGuid().ToString("N"));
 			try
 			{
@@ -121,55 +122,58 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 				Assert.Equal("Camera1", props[DeviceCtrl.REC_300_MODEL].RegistCamera[0].Title);
 				Assert.StartsWith("ND4V", Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(folder, "ND400_127.0.20.4_v3.20.bin"))));
 
-				// The same through the January 2008 callback (result, model, address).
+				// The same through the January 2008 callback (result, model, address); the HD300 (4),
+				// whose settings the queued download does not read, is reported failed.
 				SARecControl again = new SARecControl();
-				int result = 0;
-				ManualResetEvent reported = new ManualResetEvent(false);
+				Dictionary<int, int> results = new Dictionary<int, int>();
+				CountdownEvent reported = new CountdownEvent(2);
 				again.DownloadRecorderProperty(DeviceCtrl.REC_ND400_MODEL, Ip(nd400).IpAddr, nd400.HttpPort, nd400.FtpPort, User, Pass, folder);
+				again.DownloadRecorderProperty(4, Ip(hd300).IpAddr, hd300.HttpPort, hd300.FtpPort, User, Pass, folder);
 				Assert.True(DeviceCtrl.IsSuccess(again.StartDownloadRecorderProperty(new CallbackRecDownUpload((ret, model, ip) =>
 				{
-					result = ret;
-					reported.Set();
+					results[model] = ret;
+					reported.Signal();
 				}))));
-				Assert.True(reported.WaitOne(60000));
-				Assert.True(DeviceCtrl.IsSuccess(result));
+				Assert.True(reported.Wait(60000));
+				Assert.True(DeviceCtrl.IsSuccess(results[DeviceCtrl.REC_ND400_MODEL]));
+				Assert.Equal(DeviceCtrl.MakeDllRetCode(DeviceCtrl.DllErrClass.DOWNLOAD_REST_SETTING, DllErrDetail.FAILED), results[4]);
 
-				// Upload of one settings file to two recorders (state callback style): merged into
-				// each recorder's settings, whose network block stays. The download's last timer
-				// tick resets SARecControl's shared static upload flags, so it is let pass first.
-				Thread.Sleep(1500);
+				// Through the start: the download of one recorder, then (once its last timer tick,
+				// which resets SARecControl's shared static upload flags, has passed) the upload of
+				// one settings file to the HD300 (sent as it is), an ND300 with a wrong password and
+				// one that takes it merged into its settings, whose network block stays, empty values
+				// empty; each recorder counted once.
 				PropRecorder changed = props[DeviceCtrl.REC_300_MODEL];
 				changed.RegistCamera[0].Title = "Gate";
 				changed.SetAll();
 				string file = Path.Combine(Path.GetTempPath(), "recup_" + Guid.NewGuid().ToString("N") + ".xml");
 				changed.AH.SetupInf.Save(file);
-				List<TargetDeviceInfo> completed = new List<TargetDeviceInfo>();
-				CountdownEvent uploaded = new CountdownEvent(2);
-				SARecControl upload = new SARecControl();
-				upload.UploadRecorderProperty(DeviceCtrl.REC_300_MODEL, Ip(nd300).IpAddr, nd300.HttpPort, 21, User, Pass, file);
-				upload.UploadRecorderProperty(DeviceCtrl.REC_300_MODEL, Ip(second).IpAddr, second.HttpPort, 21, User, Pass, file);
-				Assert.True(DeviceCtrl.IsSuccess(upload.StartUploadRecorderProperty(new DeviceCtrl.DelegateCallbackChangedExecuteState(info =>
+				StringWriter output = new StringWriter();
+				TextWriter oldOut = Console.Out;
+				Console.SetOut(output);
+				try
 				{
-					if (SystemAdmin.eProgressDeviceStates.COMPLETED == info.State)
-					{
-						lock (completed)
-						{
-							completed.Add(info);
-						}
-						uploaded.Signal();
-					}
-				}))));
-				Assert.True(uploaded.Wait(60000));
-				Assert.All(completed, info => Assert.True(DeviceCtrl.IsSuccess(info.DllRetCode)));
+					Assert.Equal(0, Program.Main(new[] { "rec-download", folder, "400", "127.0.20.4:" + nd400.HttpPort, User, Pass }));
+					Thread.Sleep(1500);
+					Assert.Equal(1, Program.Main(new[] { "rec-upload", file, "4", "127.0.20.12:" + hd300.HttpPort, User, Pass,
+						"300", "127.0.20.3:" + nd300.HttpPort, User, "wrong", "300", "127.0.20.5:" + second.HttpPort, User, Pass }));
+				}
+				finally
+				{
+					Console.SetOut(oldOut);
+				}
+				Assert.Contains("result: 2 of 3 recorders done", output.ToString());
 				string xml = Text(second, RecUpDown.XmlSetupFileName);
 				Assert.Contains("<title>Gate</title>", xml);
 				Assert.Contains("<ipaddr>127.0.20.5</ipaddr>", xml);
+				Assert.Contains("<ntpsvripaddr></ntpsvripaddr>", xml);
 			}
 			finally
 			{
 				nd300.Stop();
 				nd400.Stop();
 				second.Stop();
+				hd300.Stop();
 			}
 		}
 
