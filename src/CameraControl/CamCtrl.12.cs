@@ -125,10 +125,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
       CamCgiMPEGRmv = 24,
       /// <summary>Jpeg アラーム</summary>
       CamCgiJpegAlarm = 25,
-      /// <summary>SDメモリ</summary>
-      CamCgiSdMemory = 26,
-      /// <summary>IP簡単設定</summary>
-      CamCgiBasicIpEasy = 27,
+      /// <summary>SDメモリ (CamCgiSD)</summary>
+      CamCgiSdMemory = CamCgiSD,
+      /// <summary>IP簡単設定 (CamCgiIpEasyValidTime)</summary>
+      CamCgiBasicIpEasy = CamCgiIpEasyValidTime,
       /// <summary>Jpeg 画像モード</summary>
       CamCgiJpegImageMode = 28,
       /// <summary>FTPサーバ</summary>

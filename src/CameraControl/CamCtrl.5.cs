@@ -61,6 +61,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             m_CgiNameTable.Add((int)eCGIKinds.CamCgiJpegAlarm, "jpeg_alarm");
             m_CgiNameTable.Add((int)eCGIKinds.CamCgiVmdArea, "set_vmdarea");
             m_CgiNameTable.Add((int)eCGIKinds.CamCgiVmdAlarm, "set_vmdplay");
+            m_CgiNameTable.Add((int)eCGIKinds.CamCgiVmdAddInfo, "vmd_addinfo");
             m_CgiNameTable.Add((int)eCGIKinds.CamCgiSdMemory, "set_sdcard");
             m_CgiNameTable.Add((int)eCGIKinds.CamCgiNTP, "time");
             // Same command name as the title entry. The table is keyed by kind, so the repeated

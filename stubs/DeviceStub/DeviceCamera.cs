@@ -751,20 +751,11 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				case "initial":
 					{
 						string cmd = request.Get("cmd") ?? string.Empty;
-						if ("restart" == cmd)
+						// cmd=reset restarts as cmd=restart does (sent after an upload, UpDownLoadExe.11.cs).
+						if ("restart" == cmd || "reset" == cmd)
 						{
-							HttpResponse reply = Ok("restart");
-							reply.After = () => Reboot("restart");
-							return reply;
-						}
-						if ("reset" == cmd)
-						{
-							lock (m_Lock)
-							{
-								InitState();
-							}
-							HttpResponse reply = Ok("reset");
-							reply.After = () => Reboot("factory reset");
+							HttpResponse reply = Ok(cmd);
+							reply.After = () => Reboot(cmd);
 							return reply;
 						}
 						return Ok(string.Format("Initial {0} {1}", Model, Version));

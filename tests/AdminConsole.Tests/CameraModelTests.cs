@@ -89,6 +89,13 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 						property.SetValue(6, new AcCommon.InfoIpAddr(camera.IPv4Addr, target.Item3.HttpPort));
 						property.UploadTargetFlag[6] = false;
 						property.SetValue(1, "Gate " + target.Item1);
+						if (10 == target.Item1)
+						{
+							// VMD add-info, SD memory and quick setup time: the CGI names of kinds 13, 14 and 18.
+							property.SetValue(64, true);
+							property.SetValue(5, 1);
+							property.SetValue(9, 1);
+						}
 						int ret = (8 == target.Item1) ? camera.UploadPropertyForEasySetting(property, User, Pass) : camera.UploadProperty(property, User, Pass);
 						Assert.True(DeviceCtrl.IsSuccess(ret));
 						AcDocument.SADeviceProperty read = null;
