@@ -1,5 +1,6 @@
 using System.Net;
 
+using Lorvolin.Bus.AdminConsole.AcProtocol;
 using Lorvolin.Bus.AdminConsole.AcRecCamCtrl;
 
 namespace Lorvolin.Bus.AdminConsole.CameraControl
@@ -13,8 +14,21 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <returns>実行結果</returns>
         public virtual int UploadFTPInfoLanguage(IPAddress ipAddr, string uploadFileName, CamNetworkInfo camNwInfo)
         {
-            // As UploadFTPInfo: not supported unless a model class sends the file.
-            return DeviceCtrl.MakeDllRetCode((int)DeviceCtrl.CAPIGROUP_CAM, (int)DeviceCtrl.Err.iNotSuuport);
+            // The caller has opened FTP (camNwInfo is the state before), so the file is only sent.
+            ProtocolFtpExt pftp = new ProtocolFtpExt(ipAddr, FtpPortNo, AdminUserName, AdminPassword);
+            int iRes = pftp.Connect();
+            if (false == pftp.IsSuccess(iRes))
+            {
+                return DeviceCtrl.MakeDllRetCode(5009, iRes);
+            }
+            // 言語ファイルをカメラにアップ
+            iRes = pftp.UploadFile(uploadFileName, System.IO.Path.GetFileName(uploadFileName));
+            pftp.Disconnect();
+            if (false == pftp.IsSuccess(iRes))
+            {
+                return DeviceCtrl.MakeDllRetCode(7046, iRes);
+            }
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
     }
 }

@@ -160,6 +160,14 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 					Assert.True(camera.GetRegistAlarmInfo(ref alarm));
 					Assert.Equal("0", alarm);
 
+					// A language file for a UniphierS camera goes over FTP as it is.
+					string file = Path.Combine(Path.GetTempPath(), "lang" + Guid.NewGuid().ToString("N") + ".dat");
+					File.WriteAllText(file, "lang_format=0x32\r\n");
+					var info = new DeviceCtrl.StGetInfo { name = "NA202S01", ver = "1.30" };
+					Assert.True(DeviceCtrl.IsSuccess(camera.UploadPropertyLanguage(IPAddress.Loopback, device.HttpPort, device.FtpPort, User, Pass, file, ref info)));
+					Assert.Equal(File.ReadAllBytes(file), device.ReadFile("/" + Path.GetFileName(file)));
+					File.Delete(file);
+
 					int count = 1;
 					string[] address = { "E003" }, size = { "0E" }, data = { "1112131415161718191A1B1C1D1E" };
 					Assert.True(DeviceCtrl.IsSuccess(camera.UploadCamEvr(IPAddress.Loopback, ref count, ref address, ref size, ref data)));
