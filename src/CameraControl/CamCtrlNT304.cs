@@ -169,7 +169,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
             // ファームウェア更新成功判定は成功とみなす
             // （ハードの事情により ※規定DLLの40秒以上必要）
-            return DeviceCtrl.MakeDllRetCode((int)eErrClasses.ErrClsFunction, (int)DeviceCtrl.eErrCodesFunction.ErrFunctionMismatchFirmwareVersionFtpServer);
+            return DeviceCtrl.MakeDllRetCode((int)eErrClasses.ErrClsAPI, (int)DeviceCtrl.eErrDetail.NoError);
         }
 
         /// <summary>
