@@ -270,7 +270,10 @@ namespace Lorvolin.Bus.AdminConsole
 				string[] sizes = { args[6] };
 				string[] data = { args[7] };
 				nRet = camera.UploadCamEvr(ipAddr, ref nCount, ref addresses, ref sizes, ref data);
-				Console.WriteLine("written: add={0} size={1} data={2}", args[5], args[6], args[7]);
+				if (DeviceCtrl.IsSuccess(nRet))
+				{
+					Console.WriteLine("written: add={0} size={1} data={2}", args[5], args[6], args[7]);
+				}
 			}
 			if (DeviceCtrl.IsSuccess(nRet))
 			{
