@@ -342,15 +342,16 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 		public static readonly string[] NW484_VERSION_TBL = { "1.", "2.", "3." };
 
 		/// <summary>
-		/// Setting files of an NT304 over FTP (the VMD area and polygon files per channel).
+		/// Setting files of an NT304 over FTP in /config: system.cfg is the setup file the engine
+		/// loads as the slot's SetUpNEW_PC; then the VMD area and polygon files per channel.
 		/// </summary>
-		public static readonly string[] FTPFILETBL_304 = { "interfaces", "essnmp.conf", "setup304.dat",
+		public static readonly string[] FTPFILETBL_304 = { "interfaces", "essnmp.conf", "system.cfg",
 			"AVMDAREA_1", "AVMDAREA_2", "AVMDAREA_3", "AVMDAREA_4", "AVMDPOLY_1", "AVMDPOLY_2", "AVMDPOLY_3", "AVMDPOLY_4" };
 
 		/// <summary>
 		/// Setting files of an NT314 over FTP.
 		/// </summary>
-		public static readonly string[] FTPFILETBL_314 = { "interfaces", "essnmp.conf", "setup314.dat",
+		public static readonly string[] FTPFILETBL_314 = { "interfaces", "essnmp.conf", "system.cfg",
 			"AVMDAREA_1", "AVMDAREA_2", "AVMDAREA_3", "AVMDAREA_4", "AVMDPOLY_1", "AVMDPOLY_2", "AVMDPOLY_3", "AVMDPOLY_4" };
 		#endregion
 

@@ -197,7 +197,7 @@ namespace Lorvolin.Bus.AdminConsole
 			int ret = RunCameraQueue(args,
 				delegate(SACamControl control, int model, InfoIpAddr ipAddr, string user, string pass) { return control.DownloadCameraProperty(model, ipAddr, user, pass, folder); },
 				delegate(SACamControl control, CallbackCamDownUpload callback) { return control.StartDownloadCameraProperty(callback); });
-			foreach (string file in Directory.GetFiles(folder))
+			foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
 			{
 				Console.WriteLine("file: {0} ({1} bytes)", file, new FileInfo(file).Length);
 			}

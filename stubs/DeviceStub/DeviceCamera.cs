@@ -40,6 +40,12 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			return string.Join(",", items);
 		}
 
+		/// <summary>
+		/// The camera's setup files that the legacy engine fetches: system.cfg, NP1000's
+		/// np1000setup.dat (UpDownLoadExe.21.cs set_FTP_file) and NT304/NT314's /config/system.cfg.
+		/// </summary>
+		private static readonly string[] m_SettingFiles = { "/C/system.cfg", "/C/np1000setup.dat", "/config/system.cfg" };
+
 		// Camera state (under m_Lock).
 		private string m_FtpServer;
 		private bool m_TelnetEnabled;
@@ -245,8 +251,18 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				}
 			}
 			AddLog(string.Format("{0}: {1}", cgi, request.Method == "POST" ? request.BodyText : request.Query));
-			// The camera's system.cfg (what a setup-file download fetches over FTP) holds the current settings.
-			WriteText("/C/system.cfg", "[system]\r\n" + SetdataText());
+			WriteSettingFiles();
+		}
+
+		/// <summary>
+		/// The camera's setup files (what a setup-file download fetches over FTP) take the current settings.
+		/// </summary>
+		private void WriteSettingFiles()
+		{
+			foreach (string path in m_SettingFiles)
+			{
+				WriteText(path, "[system]\r\n" + SetdataText());
+			}
 		}
 
 		private static string MapToTag(string cgi, string param)

@@ -68,7 +68,13 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			switch (Kind)
 			{
 				case DeviceKind.Camera:
-					files["/C/system.cfg"] = "[system]\r\n" + SetdataText();
+					foreach (string path in m_SettingFiles)
+					{
+						files[path] = "[system]\r\n" + SetdataText();
+					}
+					// NT304/NT314's network and SNMP files, fetched with its /config/system.cfg (SaCamStdafx2.FTPFILETBL_304).
+					files["/config/interfaces"] = string.Format("auto eth0\niface eth0 inet static\naddress {0}\nnetmask 255.0.0.0\n", Address);
+					files["/config/essnmp.conf"] = string.Format("sysName {0}\n", Model);
 					files["/C/.fatal.log"] = string.Format("{0:yyyy/MM/dd HH:mm:ss} no fatal error\r\n", DeviceNow);
 					files["/A/log/system.log"] = string.Format("{0:yyyy/MM/dd HH:mm:ss} {1} start\r\n", DeviceNow, Model);
 					files["/B/log/access.log"] = string.Format("{0:yyyy/MM/dd HH:mm:ss} {1} access log\r\n", DeviceNow, Model);

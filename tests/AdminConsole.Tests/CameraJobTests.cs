@@ -108,25 +108,29 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 		}
 
 		[Fact]
-		public void EngineDownloadsTwoCamerasUploadsAndReportsAWrongPassword()
+		public void EngineDownloadsThreeCamerasUploadsAndReportsAWrongPassword()
 		{
-			Device camera2 = StartCamera("NP502", "127.0.21.2", 80, 21);
+			Device camera2 = StartCamera("NP1000", "127.0.21.2", 80, 21);
 			Device camera3 = StartCamera("NP502", "127.0.21.3", 80, 21);
+			Device camera5 = StartCamera("NT304", "127.0.21.5", 80, 21);
 			string folder = Path.Combine(Path.GetTempPath(), "camdl_" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			try
 			{
-				// Download of two cameras at once: the NP502 family by its download model number (NP504J).
+				// Download of three cameras at once: NP1000, the NP502 family by its download model number (NP504J), NT304.
 				using (SACamControl control = new SACamControl())
 				{
-					Assert.True(DeviceCtrl.IsSuccess(control.DownloadCameraProperty(DeviceCtrl.NP_504J, Ip(camera2), User, Pass, folder)));
+					Assert.True(DeviceCtrl.IsSuccess(control.DownloadCameraProperty(DeviceCtrl.NP_1000, Ip(camera2), User, Pass, folder)));
 					Assert.True(DeviceCtrl.IsSuccess(control.DownloadCameraProperty(DeviceCtrl.NP_504J, Ip(camera3), User, Pass, folder)));
-					Dictionary<int, int> results = RunQueue(2, control.StartDownloadCameraProperty);
+					Assert.True(DeviceCtrl.IsSuccess(control.DownloadCameraProperty(DeviceCtrl.NT_304, Ip(camera5), User, Pass, folder)));
+					Dictionary<int, int> results = RunQueue(3, control.StartDownloadCameraProperty);
 					Assert.True(DeviceCtrl.IsSuccess(results[2]));
 					Assert.True(DeviceCtrl.IsSuccess(results[3]));
+					Assert.True(DeviceCtrl.IsSuccess(results[5]));
 				}
-				Assert.Contains("TITLE,\"NP502\"", File.ReadAllText(Path.Combine(folder, "NP502_127.0.21.2_v1.25.csv")));
+				Assert.Contains("TITLE,\"NP1000\"", File.ReadAllText(Path.Combine(folder, "NP1000_127.0.21.2_v1.25.csv")));
 				Assert.Contains("MODEL,\"NP502\"", File.ReadAllText(Path.Combine(folder, "NP502_127.0.21.3_v1.25.csv")));
+				Assert.Contains("TITLE,\"NT304\"", File.ReadAllText(Path.Combine(folder, "NT304_127.0.21.5_v1.25", "system.cfg")));
 
 				// Upload of a setting file to one camera, and to one with a wrong password.
 				string setting = Path.Combine(folder, "up.csv");
@@ -140,12 +144,13 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 					Assert.Equal(DeviceCtrl.MakeDllRetCode(7002, 401), results[2]);
 				}
 				Assert.Contains("TITLE,\"Gate 3\"", camera3.SetdataText());
-				Assert.Contains("TITLE,\"NP502\"", camera2.SetdataText());
+				Assert.Contains("TITLE,\"NP1000\"", camera2.SetdataText());
 			}
 			finally
 			{
 				camera2.Stop();
 				camera3.Stop();
+				camera5.Stop();
 			}
 		}
 
