@@ -643,7 +643,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                         //FTP有効化
                         nTail = 0;
-                        // This applies the FTP port taken from the SETDATA text. The number starts
+                        // This applies the FTP server flag taken from the SETDATA text. The number starts
                         // 6 characters after "FTPS,", which skips the 5-character key and one more
                         // character. Its length is the distance to the next "\n" minus 2. For
                         // example, with "FTPS," at index 10 and "\n" at 20, the head is 16 and the

@@ -158,9 +158,13 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				StringBuilder sb = new StringBuilder();
 				sb.AppendFormat("MODEL,\"{0}\"\r\n", Model);
 				sb.AppendFormat("VERSION,\"{0}\"\r\n", m_Version);
-				sb.AppendFormat("FTPS,\"{0}\"\r\n", FtpPort);
+				// FTPS is the FTP server on/off flag (CamCtrl.cs UploadProperty); FTPSERVER and CRSPSPEED
+				// are the tags the engine reads it and the speed by (CamSysData).
+				sb.AppendFormat("FTPS,\"{0}\"\r\n", m_FtpServer);
+				sb.AppendFormat("FTPSERVER,\"{0}\"\r\n", m_FtpServer);
 				sb.AppendFormat("HTTPPORT,\"{0}\"\r\n", HttpPort);
 				sb.AppendFormat("SPEED,\"{0}\"\r\n", m_LineSpeed);
+				sb.AppendFormat("CRSPSPEED,\"{0}\"\r\n", m_LineSpeed);
 				sb.AppendFormat("BANDWIDTH,\"{0}\"\r\n", m_BandWidth);
 				// The NP502-family model classes read the bandwidth as BWC (bw_cycle, CamCtrlNP502.cs Setdata2ParamToUpload).
 				sb.AppendFormat("BWC,\"{0}\"\r\n", m_BandWidth);
@@ -189,6 +193,8 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 						case "MODEL":
 						case "VERSION":
 						case "FTPS":
+						case "FTPSERVER":
+						case "CRSPSPEED":
 						case "HTTPPORT":
 							continue;
 						case "SPEED":
@@ -644,6 +650,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 								m_FtpServer = value;
 							}
 							AddLog("ftp server " + ("0" == value ? "closed" : "opened"));
+							WriteSettingFiles();
 						}
 						return Ok("set_server ftpserver=" + value);
 					}

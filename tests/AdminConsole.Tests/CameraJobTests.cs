@@ -137,6 +137,11 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 				File.WriteAllText(setting, "TITLE,\"Gate 3\"\r\n");
 				using (SACamControl control = new SACamControl())
 				{
+					// Camera 3 has FTP on and line speed 3, which the upload keeps.
+					string page = null;
+					int status = 0;
+					control.GetHttpResponse(Ip(camera3), User, Pass, "/cgi-bin/set_server?ftpserver=1", ref page, ref status);
+					control.GetHttpResponse(Ip(camera3), User, Pass, "/cgi-bin/network?speed=3", ref page, ref status);
 					Assert.True(DeviceCtrl.IsSuccess(control.UploadCameraProperty(10, Ip(camera3).IpAddr, 80, 21, User, Pass, setting)));
 					Assert.True(DeviceCtrl.IsSuccess(control.UploadCameraProperty(10, Ip(camera2).IpAddr, 80, 21, User, "wrong", setting)));
 					Dictionary<int, int> results = RunQueue(2, delegate(CallbackCamDownUpload callback) { return control.StartUploadCameraProperty(callback); });
@@ -144,6 +149,8 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 					Assert.Equal(DeviceCtrl.MakeDllRetCode(7002, 401), results[2]);
 				}
 				Assert.Contains("TITLE,\"Gate 3\"", camera3.SetdataText());
+				Assert.Contains("FTPS,\"1\"", camera3.SetdataText());
+				Assert.Contains("\nSPEED,\"3\"", camera3.SetdataText());
 				Assert.Contains("TITLE,\"NP1000\"", camera2.SetdataText());
 			}
 			finally
