@@ -40,6 +40,12 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			return string.Join(",", items);
 		}
 
+		/// <summary>
+		/// The camera's setup files that the legacy engine fetches: system.cfg, NP1000's
+		/// np1000setup.dat (UpDownLoadExe.21.cs set_FTP_file) and NT304/NT314's /config/system.cfg.
+		/// </summary>
+		private static readonly string[] m_SettingFiles = { "/C/system.cfg", "/C/np1000setup.dat", "/config/system.cfg" };
+
 		// Camera state (under m_Lock).
 		private string m_FtpServer;
 		private bool m_TelnetEnabled;
@@ -152,9 +158,13 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				StringBuilder sb = new StringBuilder();
 				sb.AppendFormat("MODEL,\"{0}\"\r\n", Model);
 				sb.AppendFormat("VERSION,\"{0}\"\r\n", m_Version);
-				sb.AppendFormat("FTPS,\"{0}\"\r\n", FtpPort);
+				// FTPS is the FTP server on/off flag (CamCtrl.cs UploadProperty); FTPSERVER and CRSPSPEED
+				// are the tags the engine reads it and the speed by (CamSysData).
+				sb.AppendFormat("FTPS,\"{0}\"\r\n", m_FtpServer);
+				sb.AppendFormat("FTPSERVER,\"{0}\"\r\n", m_FtpServer);
 				sb.AppendFormat("HTTPPORT,\"{0}\"\r\n", HttpPort);
 				sb.AppendFormat("SPEED,\"{0}\"\r\n", m_LineSpeed);
+				sb.AppendFormat("CRSPSPEED,\"{0}\"\r\n", m_LineSpeed);
 				sb.AppendFormat("BANDWIDTH,\"{0}\"\r\n", m_BandWidth);
 				// The NP502-family model classes read the bandwidth as BWC (bw_cycle, CamCtrlNP502.cs Setdata2ParamToUpload).
 				sb.AppendFormat("BWC,\"{0}\"\r\n", m_BandWidth);
@@ -183,6 +193,8 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 						case "MODEL":
 						case "VERSION":
 						case "FTPS":
+						case "FTPSERVER":
+						case "CRSPSPEED":
 						case "HTTPPORT":
 							continue;
 						case "SPEED":
@@ -245,8 +257,18 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				}
 			}
 			AddLog(string.Format("{0}: {1}", cgi, request.Method == "POST" ? request.BodyText : request.Query));
-			// The camera's system.cfg (what a setup-file download fetches over FTP) holds the current settings.
-			WriteText("/C/system.cfg", "[system]\r\n" + SetdataText());
+			WriteSettingFiles();
+		}
+
+		/// <summary>
+		/// The camera's setup files (what a setup-file download fetches over FTP) take the current settings.
+		/// </summary>
+		private void WriteSettingFiles()
+		{
+			foreach (string path in m_SettingFiles)
+			{
+				WriteText(path, "[system]\r\n" + SetdataText());
+			}
 		}
 
 		private static string MapToTag(string cgi, string param)
@@ -628,6 +650,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 								m_FtpServer = value;
 							}
 							AddLog("ftp server " + ("0" == value ? "closed" : "opened"));
+							WriteSettingFiles();
 						}
 						return Ok("set_server ftpserver=" + value);
 					}
@@ -751,20 +774,11 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				case "initial":
 					{
 						string cmd = request.Get("cmd") ?? string.Empty;
-						if ("restart" == cmd)
+						// cmd=reset restarts as cmd=restart does (sent after an upload, UpDownLoadExe.11.cs).
+						if ("restart" == cmd || "reset" == cmd)
 						{
-							HttpResponse reply = Ok("restart");
-							reply.After = () => Reboot("restart");
-							return reply;
-						}
-						if ("reset" == cmd)
-						{
-							lock (m_Lock)
-							{
-								InitState();
-							}
-							HttpResponse reply = Ok("reset");
-							reply.After = () => Reboot("factory reset");
+							HttpResponse reply = Ok(cmd);
+							reply.After = () => Reboot(cmd);
 							return reply;
 						}
 						return Ok(string.Format("Initial {0} {1}", Model, Version));

@@ -89,6 +89,13 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 						property.SetValue(6, new AcCommon.InfoIpAddr(camera.IPv4Addr, target.Item3.HttpPort));
 						property.UploadTargetFlag[6] = false;
 						property.SetValue(1, "Gate " + target.Item1);
+						if (10 == target.Item1)
+						{
+							// VMD add-info, SD memory and quick setup time: the CGI names of kinds 13, 14 and 18.
+							property.SetValue(64, true);
+							property.SetValue(5, 1);
+							property.SetValue(9, 1);
+						}
 						int ret = (8 == target.Item1) ? camera.UploadPropertyForEasySetting(property, User, Pass) : camera.UploadProperty(property, User, Pass);
 						Assert.True(DeviceCtrl.IsSuccess(ret));
 						AcDocument.SADeviceProperty read = null;
@@ -152,6 +159,14 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 					Assert.Equal("1", language);
 					Assert.True(camera.GetRegistAlarmInfo(ref alarm));
 					Assert.Equal("0", alarm);
+
+					// A language file for a UniphierS camera goes over FTP as it is.
+					string file = Path.Combine(Path.GetTempPath(), "lang" + Guid.NewGuid().ToString("N") + ".dat");
+					File.WriteAllText(file, "lang_format=0x32\r\n");
+					var info = new DeviceCtrl.StGetInfo { name = "NA202S01", ver = "1.30" };
+					Assert.True(DeviceCtrl.IsSuccess(camera.UploadPropertyLanguage(IPAddress.Loopback, device.HttpPort, device.FtpPort, User, Pass, file, ref info)));
+					Assert.Equal(File.ReadAllBytes(file), device.ReadFile("/" + Path.GetFileName(file)));
+					File.Delete(file);
 
 					int count = 1;
 					string[] address = { "E003" }, size = { "0E" }, data = { "1112131415161718191A1B1C1D1E" };
