@@ -234,6 +234,10 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 
                 // クラスにレコーダのアドレス・プロパティを記憶させる
                 bIsChangedConnect = DownloadDeviceProperties(newCamera, true, ipAddress, strAdminUser, strAdminPass);
+                if ( !bIsChangedConnect )
+                {
+                    throw new AdminConsoleException( DeviceCtrl.MakeDllRetCode( 5006, 5002 ) );
+                }
 
                 propRecorder = null;
                 // These are the recorder's current settings stored by the download callback;

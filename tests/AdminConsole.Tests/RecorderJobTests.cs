@@ -181,6 +181,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 		public void SendMergesSettingsUploadsAndSetsTheClock()
 		{
 			Device device = StartRecorder("ND300", "2.10", "127.0.20.6", 21);
+			Device other = StartRecorder("ND300", "2.10", "127.0.20.13", 21);
 			try
 			{
 				PropRecorder prop = null;
@@ -196,10 +197,18 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 				Assert.IsType<RecCtrlND300>(recCtrl);
 				Assert.True(DeviceCtrl.IsSuccess(recCtrl.UploadProperty(prop, User, Pass)));
 				Assert.Contains("<timezone>9</timezone>", Text(device, RecUpDown.XmlSetupFileName));
+
+				// A recorder whose settings can't be read gets nothing, not the last one's settings.
+				string before = Text(other, RecUpDown.XmlSetupFileName);
+				prop.AH.SetText(PropRecorder.AccessHelper.NwBasePath + "httpport", other.HttpPort.ToString());
+				prop.AH.SetText(PropRecorder.AccessHelper.NwBasePath + "lan0/ipaddr", "127.0.20.13");
+				Assert.False(DeviceCtrl.IsSuccess(recCtrl.UploadProperty(prop, User, "wrong")));
+				Assert.Equal(before, Text(other, RecUpDown.XmlSetupFileName));
 			}
 			finally
 			{
 				device.Stop();
+				other.Stop();
 			}
 		}
 
