@@ -141,7 +141,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 nPreCRIndex = webResult.ResponseString.IndexOf("\r", nIndex);
 
                 int nSrcFirstCheckIndex;
-                if (nPreNewLineIndex < nPreCRIndex)
+                if (nPreCRIndex < 0 || (0 <= nPreNewLineIndex && nPreNewLineIndex < nPreCRIndex))
                 {
                     nSrcFirstCheckIndex = nPreNewLineIndex;
                 }
@@ -315,7 +315,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     VersionUpFile vupInfo2 = new VersionUpFile();
                     vupInfo2.SplitVersion(SystemVersionCanVersionUpExtendUnit, ref curMajor, ref curMinor);
 
-                    if (curMajor >= vupMajor && curMinor > vupMinor)
+                    if (curMajor > vupMajor || (curMajor == vupMajor && curMinor > vupMinor))
                     {
                         throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5005, 5039));
                     }
@@ -397,7 +397,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     vupMinor = 0;
                     VersionUpFile vupInfo2 = new VersionUpFile();
                     vupInfo2.SplitVersion(SystemVersionCanVersionUpExtendUnit, ref vupMajor, ref vupMinor);
-                    if (curVerMajor <= vupMajor && curVerMinor < vupMinor)
+                    if (curVerMajor < vupMajor || (curVerMajor == vupMajor && curVerMinor < vupMinor))
                     {
                         throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5005, 5039));
                     }
