@@ -274,9 +274,22 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             }
 
             int iPos2 = (strTempStr.Length + iPos);
-            // Takes exactly the two characters right after the label, e.g. "HARD VERSION : 01"
-            // gives "01". Substring throws if fewer than two characters remain.
-            hardVersion = httpCgiResponse.Substring(iPos2, 2);
+            strTempStr = "<td class=\"cell2\">";
+            iPos = httpCgiResponse.IndexOf(strTempStr, iPos2);
+            if (0 > iPos)
+            {
+                return (false);
+            }
+
+            iPos2 = (strTempStr.Length + iPos);
+            int iPos3 = httpCgiResponse.IndexOf("</td>", iPos2);
+            if (0 > iPos3)
+            {
+                return (false);
+            }
+
+            // Takes the text of the first value cell after the label, e.g. "01".
+            hardVersion = httpCgiResponse.Substring(iPos2, (iPos3 - iPos2)).Trim();
 
             return (true);
         }

@@ -218,7 +218,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				sb.AppendFormat("<input type=\"hidden\" name=\"KEY\" value=\"{0}\">\r\n", m_FirmwareKey);
 				sb.Append("<table>\r\n");
 				sb.AppendFormat("<tr><td class=\"cell1\">PROGRAM Ver.</td><td class=\"cell2\">V{0}</td></tr>\r\n", m_Version);
-				sb.Append("<tr><td class=\"cell1\">HARD VERSION : 01</td></tr>\r\n");
+				sb.Append("<tr><td class=\"cell1\">HARD VERSION : </td><td class=\"cell2\">01</td></tr>\r\n");
 				sb.AppendFormat("<tr><td>SYSTEM:V{0}</td></tr>\r\n", m_Version);
 				sb.Append("</table></form></body></html>\r\n");
 				return sb.ToString();
