@@ -26,13 +26,12 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 this.m_tblCamModel.Add(0x32, 0x34);
                 this.m_tblCamModel.Add(0x33, 0x35);
                 this.m_tblCamModel.Add(0x34, 0x36);
-                // Five codes collapse onto 0x37, so a value of 0x37 cannot be mapped back to a
-                // single source code.
+                // Five codes map onto 0x37..0x3B, one distinct value for each source code.
                 this.m_tblCamModel.Add(0x1B, 0x37);
-                this.m_tblCamModel.Add(0x1C, 0x37);
-                this.m_tblCamModel.Add(0x1D, 0x37);
-                this.m_tblCamModel.Add(0x1E, 0x37);
-                this.m_tblCamModel.Add(0x1F, 0x37);
+                this.m_tblCamModel.Add(0x1C, 0x38);
+                this.m_tblCamModel.Add(0x1D, 0x39);
+                this.m_tblCamModel.Add(0x1E, 0x3A);
+                this.m_tblCamModel.Add(0x1F, 0x3B);
 
                 fInitFinish = true;
             }
