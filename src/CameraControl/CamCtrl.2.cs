@@ -403,6 +403,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         nRetCode = this.UploadFTPInfoLanguage(ipAddr, uploadFileName, camNWInfoBefore);
                         if (!DeviceCtrl.IsSuccess(nRetCode))
                         {
+                            //FTPアクセス権限が無い場合はFTPサーバ切り戻し
+                            if (false == camNWInfoBefore.CanAccessFtp)
+                            {
+                                SetFTPserver(ipAddr, (int)FtpCondition.SERVERSTATE_OFF);
+                            }
                             throw new AdminConsoleException(nRetCode);
                         }
 

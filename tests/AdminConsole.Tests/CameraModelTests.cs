@@ -166,6 +166,9 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 					var info = new DeviceCtrl.StGetInfo { name = "NA202S01", ver = "1.30" };
 					Assert.True(DeviceCtrl.IsSuccess(camera.UploadPropertyLanguage(IPAddress.Loopback, device.HttpPort, device.FtpPort, User, Pass, file, ref info)));
 					Assert.Equal(File.ReadAllBytes(file), device.ReadFile("/" + Path.GetFileName(file)));
+					// A failed send switches the FTP server that it opened off again.
+					Assert.False(DeviceCtrl.IsSuccess(camera.UploadPropertyLanguage(IPAddress.Loopback, device.HttpPort, 1, User, Pass, file, ref info)));
+					Assert.False(device.FtpOpen);
 					File.Delete(file);
 
 					int count = 1;
