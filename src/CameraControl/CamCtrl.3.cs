@@ -344,7 +344,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             }
 
                             // ビジー以外はリトライしても無駄なので、ファームアップロード失敗とする。
-                            if (outHttpState != (int)HttpStatusCode.InternalServerError)
+                            if (outHttpState != (int)HttpStatusCode.InternalServerError || retryCount >= 5)
                             {
                                 // CGIアクセスに失敗したらファームアップロードに失敗
                                 SharedInstance.AppLog.Write(string.Format("CGI Err: Uri:{0:s} cgi:{1:s} httpState:{2:d} httpRes:{3:s} .NetErrText{4:s}", this.HttpCtrl.UriText, "upload", outHttpState, outHttpRes, this.HttpCtrl.LastOsError));
