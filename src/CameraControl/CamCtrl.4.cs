@@ -342,6 +342,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                                     );
 
                 if (!DeviceCtrl.IsSuccess(nRet2)) {
+                    if (false==niInfoF.CanAccessFtp) {
+                        SetFTPserver(ipAddr, 0);
+                    }
                     return nRet2;
                 }
 
@@ -402,6 +405,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                                         ref baMac,                      //MACアドレス
                                         ref baSerialNumber              //製造番号
                                         );
+                }
+
+                if (!DeviceCtrl.IsSuccess(nRet)) {
+                    return nRet;
                 }
 
                 string sPathGT = Path.Combine(strWinSavePath, "ViewingData");
