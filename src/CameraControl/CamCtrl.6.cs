@@ -114,6 +114,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // The base GetFTPInfo, GetSetdata_Mask and GetCamEvr all return 5007/5017.
                     // This method therefore succeeds only in a derived class that overrides all
                     // three.
+                    if (false == camNwInfo.CanAccessFtp)
+                    {
+                        SetFTPserver(ipAddr, 0);
+                    }
                     return iretValue;
                 }
 
@@ -205,6 +209,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 else
                 {
                     iretValue = CreatePCSFile_MultiVer2(strWinSavePath, strWinSaveFileName, ref setData, ref numList, ref addList, ref sizeList, ref evrList);
+                }
+                if (DeviceCtrl.IsSuccess(iretValue) == false)
+                {
+                    return iretValue;
                 }
 
                 // ファイル出力先パス生成
