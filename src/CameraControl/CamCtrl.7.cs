@@ -449,11 +449,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // The body size accumulates over entries. Each entry adds its sizeData
                             // length + image length - 1 + numData length, so two entries with
                             // 4-byte size data, 500-byte images and 2-byte counts give 505 + 505 =
-                            // 1010. An entry without an image resets header04 and header05 to 0,
-                            // and later entries start the sum again from 0.
+                            // 1010. An entry without an image adds nothing and keeps the sum
+                            // reached so far.
                             datOnBodyConNumSize = binaryOneConSizeData.Length + binaryOneConCamImgData.Length - 1 + (tempsize.Length + datOnBodyConNumSize);
                         }
-                        else
+                        else if (0 == intNumCnt)
                         {
                             datOneConNumSize = 0;
                             datOnBodyConNumSize = 0;
@@ -589,8 +589,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                     if (intNumCnt != 0)
                     {
-                        // Entries are written in list order, skipping null arrays. Entries that
-                        // reset the size fields in the first loop are still written here.
+                        // Entries are written in list order, skipping null arrays. Entries
+                        // without image data are still written here.
                         for (Int32 j = 0; j < numDataList.Count; j++)
                         {
                             binaryOneConAdd = (byte[])(addDataList)[j];
@@ -755,7 +755,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             datOneConNumSize = datChildHeaderSize + cbsetHeaderSize;
                             datOnBodyConNumSize = binaryOneConSizeData.Length + binaryOneConCamImgData.Length - 1 + (tempsize.Length + datOnBodyConNumSize);
                         }
-                        else
+                        else if (0 == intNumCnt)
                         {
                             datOneConNumSize = 0;
                             datOnBodyConNumSize = 0;
