@@ -282,7 +282,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     conn.Disconnect();
 
                     //クローズ処理
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                    }
 
                     // The code set by the finally block on a close failure does not replace this
                     // value, because the return value is taken before finally runs.
@@ -299,7 +302,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
 
                         //ファイルアップロード実行
-                        retVal = conn.UploadFile(strFileDataAll[index], conffiles[index]);
+                        retVal = conn.UploadFile(conffiles[index], System.IO.Path.GetFileName(conffiles[index]));
                         if (!conn.IsSuccess(retVal))//失敗した時
                         {
                             SharedInstance.AppLog.Write(string.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", ConvertIp.ToString(ipAddr.GetAddressBytes()), retVal));
@@ -307,7 +310,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             conn.Disconnect();
 
                             //クローズ処理
-                            ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                            if (!camNwInfo.CanAccessFtp)
+                            {
+                                ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                            }
 
                             return DeviceCtrl.MakeDllRetCode((int)EFailFactor.SubmitRequestFail, retVal);
                         }
@@ -377,7 +383,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         // Directory.Delete is non-recursive here, so it works only when the
                         // per-address folder is empty.
-                        Directory.Delete(tmpFileFolder);
+                        try
+                        {
+                            Directory.Delete(tmpFileFolder);
+                        }
+                        catch (IOException)
+                        {
+                            // The folder is left in place while other files remain in it.
+                        }
                     }
                 }
 
@@ -469,6 +482,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // of 120; with "\n" at 132 the length is 132 - 2 - 120 = 10.
                         paramPos = retVal + CamCtrl.SET_H264_MULTI_ADDR_ST1_TBL[iParamIndex].Length + 2;
                         paramLen = (strSetData.IndexOf("\n", paramPos) - 2) - (paramPos);
+                        if (paramLen < 0)
+                        {
+                            // Last line without a newline: the value ends at the closing quote.
+                            paramLen = strSetData.IndexOf("\"", paramPos) - paramPos;
+                        }
                         strParam = strSetData.Substring(paramPos, paramLen);
 
                         //設定ファイルの値を情報に追加
@@ -496,6 +514,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                         paramPos = tmpInsertPosition + CamCtrl.SET_H264_MULTI_ADDR_ST2_TBL[iParamIndex].Length + 2;
                         paramLen = (strSetData.IndexOf("\n", paramPos) - 2) - (paramPos);
+                        if (paramLen < 0)
+                        {
+                            // Last line without a newline: the value ends at the closing quote.
+                            paramLen = strSetData.IndexOf("\"", paramPos) - paramPos;
+                        }
                         strParam = strSetData.Substring(paramPos, paramLen);
 
                         //設定ファイルの値を情報に追加
