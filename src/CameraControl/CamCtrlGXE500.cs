@@ -244,9 +244,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     if (ProtocolFtpExt.RetStateFileUnavailable != nRet)
                     {
+                        pFtp.Disconnect();
                         throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5013, nRet));
                     }
-                    pFtp.Disconnect();
                 }
 
                 // The setup file goes up before any .conf file. If it fails, nothing else is
@@ -258,7 +258,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         ConvertIp.ToString(ipAddr.GetAddressBytes()),
                         nRet));
                     pFtp.Disconnect();
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, pHttpPort, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, pHttpPort, string.Empty);
+                    }
                     return DeviceCtrl.MakeDllRetCode(7046, nRet);
                 }
 
@@ -275,14 +278,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             true, 
                             CultureInfo.CurrentCulture))
                     {
-                        nRet = pFtp.UploadFile(strFileDataAll[i], listUseStrFileDataPath[i]);
+                        nRet = pFtp.UploadFile(listUseStrFileDataPath[i], Path.GetFileName(listUseStrFileDataPath[i]));
                         if (!pFtp.IsSuccess(nRet))
                         {
                             SharedInstance.AppLog.Write(string.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}",
                                 ConvertIp.ToString(ipAddr.GetAddressBytes()),
                                 nRet));
                             pFtp.Disconnect();
-                            ClosePort(DeviceCtrl.UriSchemes.Ftp, pHttpPort, string.Empty);
+                            if (!camNwInfo.CanAccessFtp)
+                            {
+                                ClosePort(DeviceCtrl.UriSchemes.Ftp, pHttpPort, string.Empty);
+                            }
                             return DeviceCtrl.MakeDllRetCode(7046, nRet);
                         }
                     }
@@ -334,7 +340,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (!string.IsNullOrEmpty(strFilePath) && true == File.Exists(strFilePath))
                 {
                     File.Delete(strFilePath);
-                    if (true == Directory.Exists(strSaveDir))
+                    if (true == Directory.Exists(strSaveDir) && Directory.GetFileSystemEntries(strSaveDir).Length == 0)
                     {
                         Directory.Delete(strSaveDir);
                     }
@@ -501,6 +507,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             var strConfFileList = new List<string>();
             string[] strUploadFiles = null;
             CamNetworkInfo camNwInfo = null;
+            bool bFtpServerEnabled = false;
             try
             {
                 if (null == ipAddr)
@@ -562,6 +569,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             throw new AdminConsoleException(nRetCode);
                         }
+                        bFtpServerEnabled = true;
                     }
 
                     byte[] getContent = null;
@@ -577,6 +585,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     if (!camNwInfo.CanAccessFtp)
                     {
                         // FTPサーバーをディセーブルに戻す
+                        bFtpServerEnabled = false;
                         nRetCode = SetFTPserver(ipAddr, 0);
                         if (!DeviceCtrl.IsSuccess(nRetCode))
                         {
@@ -601,6 +610,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 Debug.WriteLine(e.ToString());
                 nRetCode = DeviceCtrl.MakeDllRetCode(5006, 5002);
+            }
+            finally
+            {
+                if (bFtpServerEnabled)
+                {
+                    SetFTPserver(ipAddr, 0);
+                }
             }
             return nRetCode;
         }
@@ -961,16 +977,21 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // Only an occurrence that begins a line counts. A "BWC" elsewhere is skipped
                     // by moving one character on and searching again, and the loop stops at the
                     // first line-start match.
-                    if (strSetData.Substring(idxCount - 1, 1) == "\n")
+                    if (idxCount == 0 || strSetData.Substring(idxCount - 1, 1) == "\n")
                     {
                         //BWC value
                         var idx0 = idxCount + 5;
                         var idx1 = strSetData.IndexOf("\n", idx0);
+                        if (idx1 < 0)
+                        {
+                            // Last line without a newline: the value ends at the closing quote.
+                            idx1 = strSetData.IndexOf("\"", idx0) + 2;
+                        }
                         // The value starts five characters after the "B" of "BWC" and ends two
                         // characters before the next newline. Example: "BWC" at index 10 gives
                         // idx0 = 15; with the newline at 22 the length is 22 - (2 + 15) = 5, so
-                        // characters 15 to 19 are taken. With no later newline, idx1 is -1,
-                        // Substring throws, and the catch below returns the generic failure code.
+                        // characters 15 to 19 are taken. On the last line, with no later newline,
+                        // the value ends at the closing quote.
                         var strBwcValue = strSetData.Substring(idx0, idx1 - (2 + idx0));
                         nSetParted += 1;
 
@@ -992,6 +1013,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     //SPEED value
                     var idx0 = idxCount + 7;
                     var idx1 = strSetData.IndexOf("\n", idx0);
+                    if (idx1 < 0)
+                    {
+                        // Last line without a newline: the value ends at the closing quote.
+                        idx1 = strSetData.IndexOf("\"", idx0) + 2;
+                    }
                     // This is the same slicing as for BWC, with a seven-character offset. "SPEED"
                     // at 30 gives idx0 = 37, and a newline at 43 gives length 43 - (2 + 37) = 4.
                     // Unlike BWC, the first occurrence anywhere in the text is taken, not only one
@@ -1272,9 +1298,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     if (ProtocolFtpExt.RetStateFileUnavailable != nRetCode)
                     {
+                        pFtp.Disconnect();
                         throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5013, nRetCode));
                     }
-                    pFtp.Disconnect();
                 }
 
                 // 0～　FTP情報件数分　アップロード
@@ -1290,14 +1316,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             true,
                             CultureInfo.CurrentCulture))
                     {
-                        nRetCode = pFtp.UploadFile(strFileDataAll[i], listUseStrFileDataPath[i]);
+                        nRetCode = pFtp.UploadFile(listUseStrFileDataPath[i], Path.GetFileName(listUseStrFileDataPath[i]));
                         if (!pFtp.IsSuccess(nRetCode))
                         {
                             SharedInstance.AppLog.Write(string.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}",
                                 ConvertIp.ToString(ipAddr.GetAddressBytes()),
                                 nRetCode));
                             pFtp.Disconnect();
-                            ClosePort(DeviceCtrl.UriSchemes.Ftp, pHttpPort, string.Empty);
+                            if (!camNwInfo.CanAccessFtp)
+                            {
+                                ClosePort(DeviceCtrl.UriSchemes.Ftp, pHttpPort, string.Empty);
+                            }
                             return DeviceCtrl.MakeDllRetCode(7046, nRetCode);
                         }
                     }

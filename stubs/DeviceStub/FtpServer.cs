@@ -197,8 +197,8 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 						string folder = Path.GetDirectoryName(m_Device.DiskPath(path));
 						if (!Directory.Exists(folder))
 						{
-							// A client's own path as the name (CamCtrlGXE500 sends its .conf files so): the
-							// file goes into the current folder under its last name.
+							// A client's own local path as the name (a full path rather than a bare file
+							// name): the file goes into the current folder under its last name.
 							path = Device.ResolvePath(s.Cwd, arg.Substring(arg.LastIndexOfAny(new[] { '/', '\\' }) + 1));
 						}
 						byte[] data = ReceiveData(s, "150 Opening BINARY mode data connection for " + arg + ".");
