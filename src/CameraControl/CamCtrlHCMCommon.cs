@@ -389,9 +389,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
             //Get管理者情報
             string strCgi;
-            // The name and password go into the query without encoding, so they must not contain
-            // &, = or #.
-            strCgi = string.Format("/Set?Func=Admin&Kind=1&Mode=3&ID={0}&Pass={1}", userName, password);
+            // The name and password are URL-encoded (CP/932) before they go into the query.
+            strCgi = string.Format("/Set?Func=Admin&Kind=1&Mode=3&ID={0}&Pass={1}",
+                HttpUtility.UrlEncode(userName, Encoding.GetEncoding(932)),
+                HttpUtility.UrlEncode(password, Encoding.GetEncoding(932)));
             webResult = http.HttpGet(strCgi, StdProtocolCommon.ResponseTypes.HTTP_BODY);
             if (!http.IsSuccess(webResult.StatusCode))
                 //HTTP通信エラー

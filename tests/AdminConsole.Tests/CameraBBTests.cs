@@ -44,11 +44,11 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 			{
 				string device = Address + ":" + camera.HttpPort;
 				var output = new StringWriter();
-				Assert.Equal(0, Run(output, "cam-bb-admin", device, "bbadmin", "bbpass", "158"));
+				Assert.Equal(0, Run(output, "cam-bb-admin", device, "bbadmin", "bb&pass", "158"));
 				Assert.Contains("administrator to register: yes", output.ToString());
 				Assert.Contains("administrator registered: yes", output.ToString());
 				Assert.Equal(401, new ProtocolHttp(IPAddress.Parse(Address), camera.HttpPort).HttpGet("/Get?Func=Network&Kind=1").StatusCode);
-				var http = new ProtocolHttp(IPAddress.Parse(Address), camera.HttpPort, "bbadmin", "bbpass");
+				var http = new ProtocolHttp(IPAddress.Parse(Address), camera.HttpPort, "bbadmin", "bb&pass");
 				Assert.Contains("Mode:2\r\nIP:127.0.0.9\r\nNetmask:255.255.255.0", http.HttpGet("/Get?Func=Network&Kind=1").ResponseString);
 				Assert.Equal(1, Run(new StringWriter(), "cam-bb-admin", device, "bbadmin", "wrong", "158"));
 			}
