@@ -200,7 +200,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 int iHttpPortNo = m_nHttpPortNo;
                 ProtocolHttp httpClient = new ProtocolHttp(ipAddr, iHttpPortNo, strUserName, strPassword);
 
-                iMax = strCGIName.Length;
+                iMax = (null == strCGIName) ? 0 : strCGIName.Length;
                 i = 0;
 
                 // Steps go out strictly in list order. The first failed step returns at once,
@@ -375,6 +375,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     else
                     {
                         ftpClient.Disconnect();
+                        iRet = ftpClient.Connect();
+                        if (false == ftpClient.IsSuccess(iRet))
+                        {
+                            throw new AdminConsoleException(MakeDllRetCode(ERR_CLASS_FTP_CONNECT, iRet));
+                        }
                     }
                 }
                 iRet = ftpClient.UploadFile(filename, NewSetupFileName);
@@ -386,8 +391,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     ftpClient.Disconnect();
                     
                     // On a failed upload the FTP port close is requested here before returning,
-                    // whatever the origin of camNwInfo.
-                    this.ClosePort(DeviceCtrl.UriSchemes.Ftp, httpClient, string.Empty);
+                    // whatever the origin of camNwInfo, but only when FTP was not reachable before.
+                    if (false == camNwInfo.CanAccessFtp)
+                    {
+                        this.ClosePort(DeviceCtrl.UriSchemes.Ftp, httpClient, string.Empty);
+                    }
                     return DeviceCtrl.MakeDllRetCode(ERR_CLASS_FTP_UPLOAD, iRet);
                 }
                 ftpClient.Disconnect();
@@ -439,7 +447,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if ((false == String.IsNullOrEmpty(filename)) && (true == File.Exists(filename)))
                 {
                     File.Delete(filename);
-                    if (true == Directory.Exists(foldername))
+                    if (true == Directory.Exists(foldername) && Directory.GetFileSystemEntries(foldername).Length == 0)
                     {
                         Directory.Delete(foldername);
                     }
@@ -498,7 +506,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 int iHttpPortNo = m_nHttpPortNo;
                 ProtocolHttp httpClient = new ProtocolHttp(ipAddr, iHttpPortNo, strUserName, strPassword);
 
-                iMax = strCGIName.Length;
+                iMax = (null == strCGIName) ? 0 : strCGIName.Length;
                 i = 0;
 
                 while (i < iMax)
@@ -612,7 +620,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 int iHttpPortNo = m_nHttpPortNo;
                 ProtocolHttp httpClient = new ProtocolHttp(ipAddr, iHttpPortNo, strUserName, strPassword);
 
-                iMax = strCGIName.Length;
+                iMax = (null == strCGIName) ? 0 : strCGIName.Length;
                 i = 0;
 
                 while (i < iMax)
@@ -1154,6 +1162,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // 3 - 2 = 1 and the value is "2".
                         iOffset = ivalue + SET_BASIC_502_TBL[j].Length + 2;
                         iEnd = strSetData.IndexOf("\n", iOffset) - 2 - iOffset;
+                        if (iEnd < 0)
+                        {
+                            // Last line without a newline: the value ends at the closing quote.
+                            iEnd = strSetData.IndexOf("\"", iOffset) - iOffset;
+                        }
                         data = strSetData.Substring(iOffset, iEnd);
                         if (SET_BASIC_502_TBL[j] == "OSDNAME")
                         {
@@ -1205,7 +1218,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // Only a match that starts a line counts. A "BW," found inside a
                             // longer key is passed over by searching again one character further
                             // on.
-                            ivaleu1 = strSetData.Substring(ivalue - 1, 1);
+                            ivaleu1 = (0 == ivalue) ? cgevn[0].ToString() : strSetData.Substring(ivalue - 1, 1);
                             if (ivaleu1 == cgevn[0].ToString())
                             {
                                 // The offset is +1 rather than +2 because the comma is already
@@ -1214,6 +1227,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 iOffset = ivalue + IMAGE_ADJUST_502_TBL[j].Length + 1;
 
                                 iEnd = strSetData.IndexOf("\n", iOffset) - 2 - iOffset;
+                                if (iEnd < 0)
+                                {
+                                    // Last line without a newline: the value ends at the closing quote.
+                                    iEnd = strSetData.IndexOf("\"", iOffset) - iOffset;
+                                }
                                 ivaleu2 = strSetData.Substring(iOffset, iEnd);
                                 strCGIlist.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_502_TBL[j], ivaleu2));
                                 break;
@@ -1229,6 +1247,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         iOffset = ivalue + IMAGE_ADJUST_502_TBL[j].Length + 2;
                         iEnd = strSetData.IndexOf("\n", iOffset) - 2 - iOffset;
+                        if (iEnd < 0)
+                        {
+                            // Last line without a newline: the value ends at the closing quote.
+                            iEnd = strSetData.IndexOf("\"", iOffset) - iOffset;
+                        }
                         ivaleu3 = strSetData.Substring(iOffset, iEnd);
                         strCGIlist.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_502_TBL[j], ivaleu3));
                     } // if
@@ -1264,6 +1287,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         iOffset = ivalue + PRIVACYMODE_502_TBL[j].Length + 2;
                         iEnd = strSetData.IndexOf("\n", iOffset) - 2 - iOffset;
+                        if (iEnd < 0)
+                        {
+                            // Last line without a newline: the value ends at the closing quote.
+                            iEnd = strSetData.IndexOf("\"", iOffset) - iOffset;
+                        }
                         ivaleu5 = strSetData.Substring(iOffset, iEnd);
                         strCGIlist.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_502_TBL[j], ivaleu5));
                     } // if
@@ -1289,6 +1317,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // being combined with other parameters.
                     iOffset = ivalue + 4 + 2;
                     iEnd = strSetData.IndexOf("\n", iOffset) - 2 - iOffset;
+                    if (iEnd < 0)
+                    {
+                        // Last line without a newline: the value ends at the closing quote.
+                        iEnd = strSetData.IndexOf("\"", iOffset) - iOffset;
+                    }
                     ivaleu4 = strSetData.Substring(iOffset, iEnd);
 
                     j2 = j2 + 1;
@@ -1308,6 +1341,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         iOffset = ivalue + VMDAREA_502_TBL[j].Length + 2;
                         iEnd = strSetData.IndexOf("\n", iOffset) - 2 - iOffset;
+                        if (iEnd < 0)
+                        {
+                            // Last line without a newline: the value ends at the closing quote.
+                            iEnd = strSetData.IndexOf("\"", iOffset) - iOffset;
+                        }
                         if (0 == iEnd)
                         {
                             iEnd = 2;
@@ -1333,6 +1371,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     iCGIhttpMethod = iCGIHttpMethodlist.ToArray();
                     strCGIName = strCGIlist2.ToArray();
                     strCGIParm = strCGIlist3.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new Int32[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }
                 iRet = DeviceCtrl.MakeDllRetCode(RET_CLASS_SUCCESS, RET_DETAIL_OK);
             }
@@ -1405,11 +1449,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         break;
                     }
-                    ivaleu = strSetData.Substring(ivalue - 1, 1);
+                    ivaleu = (0 == ivalue) ? "\n" : strSetData.Substring(ivalue - 1, 1);
                     if (ivaleu == "\n")
                     {
                         iOffset = ivalue + ("BWC".Length + 2);
                         iEnd = strSetData.IndexOf("\n", iOffset) - 2 - iOffset;
+                        if (iEnd < 0)
+                        {
+                            // Last line without a newline: the value ends at the closing quote.
+                            iEnd = strSetData.IndexOf("\"", iOffset) - iOffset;
+                        }
                         data = strSetData.Substring(iOffset, iEnd);
                         j2 = j2 + 1;
                         iCGIHttpMethodlist.Add(CGI_METHOD_POST);
@@ -1429,6 +1478,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     iOffset = ivalue + ("SPEED".Length + 2);
                     iEnd = strSetData.IndexOf("\n", iOffset) - 2 - iOffset;
+                    if (iEnd < 0)
+                    {
+                        // Last line without a newline: the value ends at the closing quote.
+                        iEnd = strSetData.IndexOf("\"", iOffset) - iOffset;
+                    }
                     ivaleu = strSetData.Substring(iOffset, iEnd);
 
                     // camNwInfo must be non-null whenever the text has a SPEED line; a null lands
@@ -1444,7 +1498,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 } // if
 
-                // As in the Setdata1 builder, the ref arrays are left untouched when nothing was
+                // As in the Setdata1 builder, empty arrays are returned when nothing was
                 // queued.
                 if (j2 > 0)
                 {
@@ -1452,6 +1506,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIName = strCGIlist2.ToArray();
                     strCGIParm = strCGIlist3.ToArray();
                     breboot = breboot2.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new Int32[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
+                    breboot = new bool[0];
                 }
                 iRet = DeviceCtrl.MakeDllRetCode(RET_CLASS_SUCCESS, RET_DETAIL_OK);
 
