@@ -137,9 +137,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
       // 一部対象外とする処理を実装する。
       //*****
       PropCamera camProp = (PropCamera)deviceProperty;
-      // Unlike CamCtrlNP24x, property 59 is not checked. A command to enable or disable area 1 is
-      // sent whenever the flag is set.
-      if (false == camProp.UploadTargetFlag[59])
+      // Unlike CamCtrlNP24x, property 59's flag and value are not checked. Area 1's state
+      // (property 60, item 0) is sent whenever property 60 is marked for upload.
+      if (false == camProp.UploadTargetFlag[60])
       {   // アップロード対象ではない
           return 0;
       }
