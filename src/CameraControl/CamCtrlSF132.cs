@@ -517,6 +517,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
 
                     ftp.Disconnect();
+
+                    ret = ftp.Connect();
+                    if (false == ftp.IsSuccess(ret))
+                    {
+                        throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.eErrClasses.ErrClsFtpConn, ret));
+                    }
                 }
 
                 // アップロード呼び出し
@@ -532,7 +538,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     ftp.Disconnect();
 
                     // ポートクローズ (FTP)
-                    this.ClosePort(DeviceCtrl.UriSchemes.Ftp, ph);
+                    if (false == camNwInfo.CanAccessFtp)
+                    {
+                        this.ClosePort(DeviceCtrl.UriSchemes.Ftp, ph);
+                    }
                     int rsltErrDllRtnCd = DeviceCtrl.MakeDllRetCode(DeviceCtrl.eErrClasses.ErrClsFtpUpload, ret);
 
                     MethodRet = rsltErrDllRtnCd;
@@ -588,16 +597,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
 
-                // The local copy and its folder are removed whatever the outcome. Directory.Delete
-                // is not recursive, so any other file left in the folder makes it throw from this
-                // finally block, past the catch handlers.
+                // The local copy is removed whatever the outcome, and its folder too when nothing
+                // else is left in it.
                 if ((!string.IsNullOrEmpty(targetFolder + saveFileName))
                     && (true == File.Exists(targetFolder + saveFileName)))
                 {
                     File.Delete(targetFolder + saveFileName);
 
                     // ディレクトリ（フォルダ）の削除
-                    if (true == Directory.Exists(targetFolder))
+                    if (true == Directory.Exists(targetFolder) && Directory.GetFileSystemEntries(targetFolder).Length == 0)
                     {
                         Directory.Delete(targetFolder);
                     }
@@ -1055,6 +1063,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
 
                         objFtp.Disconnect();
+
+                        ret = objFtp.Connect();
+                        if (false == objFtp.IsSuccess(ret))
+                        {
+                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.eErrClasses.ErrClsFtpConn, ret));
+                        }
                     }
                 }
                 #endregion
@@ -1440,6 +1454,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // used, and it is sent alone to set_basic.
                     int tempCtrlDataIdxKeyword = ctrlDataPos + "UPSIDEDOWN,\"".Length;
                     int iTblShotterLength = strSetData.IndexOf("\n", tempCtrlDataIdxKeyword) - (tempCtrlDataIdxKeyword + 2);
+                    if (iTblShotterLength < 0)
+                        iTblShotterLength = strSetData.IndexOf("\"", tempCtrlDataIdxKeyword) - tempCtrlDataIdxKeyword;
                     string udValue;
                     udValue = strSetData.Substring(tempCtrlDataIdxKeyword, iTblShotterLength);
                     // add work
@@ -1466,9 +1482,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             if (ctrlDataPos < 0)
                                 break;
 
-                            // A match at index 0 has no character before it, so Substring(-1, 1)
-                            // throws and the method returns ErrUnknown.
-                            string ctrlDataIdxKeyword = strSetData.Substring(ctrlDataPos - 1, 1);
+                            // A match at index 0 has no character before it and counts as the
+                            // start of a line.
+                            string ctrlDataIdxKeyword = (ctrlDataPos == 0) ? "\n" : strSetData.Substring(ctrlDataPos - 1, 1);
                             if (ctrlDataIdxKeyword == "\n")
                             {
                                 // The comma is already part of the key, so +1 skips only the
@@ -1476,6 +1492,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // for the other keys.
                                 int tempCtrlDataIdxKeyword = ctrlDataPos + IMAGE_ADJUST_132_TBL[idx].Length + 1;
                                 int iTblLength = strSetData.IndexOf("\n", tempCtrlDataIdxKeyword) - (tempCtrlDataIdxKeyword + 2);
+                                if (iTblLength < 0)
+                                    iTblLength = strSetData.IndexOf("\"", tempCtrlDataIdxKeyword) - tempCtrlDataIdxKeyword;
                                 string retStr;
                                 retStr = strSetData.Substring(tempCtrlDataIdxKeyword, iTblLength);
                                 tmpValue.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_132_TBL[idx], retStr));
@@ -1659,11 +1677,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                         int tempCtrlDataIdxKeyword = ctrlDataPos + PRIVACYMODE_132_TBL[idx].Length + 2;
                         int prcModeLength = strSetData.IndexOf("\n", tempCtrlDataIdxKeyword) - (tempCtrlDataIdxKeyword + 2);
+                        if (prcModeLength < 0)
+                            prcModeLength = strSetData.IndexOf("\"", tempCtrlDataIdxKeyword) - tempCtrlDataIdxKeyword;
 
                         string retStr;
-                        // This section has no end-of-text fallback. A privacy key on a last line
-                        // with no newline gives a negative length, so Substring throws and the
-                        // method returns ErrUnknown.
                         retStr = strSetData.Substring(tempCtrlDataIdxKeyword, prcModeLength);
                         tmpValue.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_132_TBL[idx], retStr));
 
@@ -1694,6 +1711,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                         int tempCtrlDataIdxKeyword = ctrlDataPos + VMDAREA_132_TBL[idx].Length + 2;
                         int vmdLength = strSetData.IndexOf("\n", tempCtrlDataIdxKeyword) - (tempCtrlDataIdxKeyword + 2);
+                        if (vmdLength < 0)
+                            vmdLength = strSetData.IndexOf("\"", tempCtrlDataIdxKeyword) - tempCtrlDataIdxKeyword;
                         if (vmdLength == 0)
                         {
                             vmdLength = 2;
@@ -1720,14 +1739,19 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 #endregion
 
                 #region 配列への格納
-                // When no section matched, the ref arrays are left as the caller passed them,
-                // which is null from UploadSetdata1. Setdata3ParamToUpload differs: it hands back
-                // empty arrays.
+                // When no section matched, empty arrays are handed back, as
+                // Setdata3ParamToUpload does.
                 if (cgiCnt > 0)
                 {
                     iCGIhttpMethod = _iCGIhttpMethod.ToArray();
                     strCGIName = _strCGIName.ToArray();
                     strCGIParm = _strCGIParm.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }
                 #endregion
 
@@ -1800,14 +1824,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     if (loopCnt < 0)
                         break;
 
-                    string strIdxKey = strSetData.Substring(loopCnt - 1, 1);
+                    string strIdxKey = (loopCnt == 0) ? "\n" : strSetData.Substring(loopCnt - 1, 1);
 
                     // BWC counts only at the start of a line, and any other match moves the search
-                    // on by one character. As with BW, a match at index 0 throws.
+                    // on by one character. As with BW, a match at index 0 counts as a line start.
                     if (strIdxKey == "\n")
                     {
                         int tempPosIdxKeyword = loopCnt + "BWC,\"".Length;
                         iTblLength = strSetData.IndexOf("\n", tempPosIdxKeyword) - (tempPosIdxKeyword + 2);
+                        if (iTblLength < 0)
+                            iTblLength = strSetData.IndexOf("\"", tempPosIdxKeyword) - tempPosIdxKeyword;
                         string bwValue = strSetData.Substring(tempPosIdxKeyword, iTblLength);
 
                         // add work
@@ -1833,6 +1859,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     int tempPosIdxKeyword = loopCnt + "SPEED,\"".Length;
                     iTblLength = strSetData.IndexOf("\n", tempPosIdxKeyword) - (tempPosIdxKeyword + 2);
+                    if (iTblLength < 0)
+                        iTblLength = strSetData.IndexOf("\"", tempPosIdxKeyword) - tempPosIdxKeyword;
                     string speedValue = strSetData.Substring(tempPosIdxKeyword, iTblLength);
                     // Sending the speed brings a reboot wait (its flag is true below), so it is
                     // skipped when the value matches what the camera reports. camNwInfo must not
@@ -1852,13 +1880,20 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 #endregion
 
                 #region 配列への格納
-                // If neither key is found, the ref arrays stay as they were passed in.
+                // If neither key is found, empty arrays are handed back.
                 if (cgiCnt > 0)
                 {
                     iCGIhttpMethod = _iCGIhttpMethod.ToArray();
                     strCGIName = _strCGIName.ToArray();
                     strCGIParm = _strCGIParm.ToArray();
                     breboot = _breboot.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
+                    breboot = new bool[0];
                 }
                 #endregion
                 #endregion
@@ -1996,6 +2031,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // the newline position drops the closing quote and \r.
                         int cgicnt = ctrlDataPos + CamCtrl.SET_H264_MULTI_ADDR_ST1_TBL[val].Length + 2;
                         int iTblLength = strSetData.IndexOf("\n", cgicnt) - (cgicnt + 2);
+                        if (iTblLength < 0)
+                            iTblLength = strSetData.IndexOf("\"", cgicnt) - cgicnt;
                         string retStr = strSetData.Substring(cgicnt, iTblLength);
 
                         // add work
@@ -2020,6 +2057,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         int cgicnt = ctrlDataPos + CamCtrl.SET_H264_MULTI_ADDR_ST2_TBL[val].Length + 2;
                         int iTblLength = strSetData.IndexOf("\n", cgicnt) - (cgicnt + 2);
+                        if (iTblLength < 0)
+                            iTblLength = strSetData.IndexOf("\"", cgicnt) - cgicnt;
                         string retStr = strSetData.Substring(cgicnt, iTblLength);
 
                         // add work
