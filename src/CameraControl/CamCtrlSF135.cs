@@ -324,7 +324,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 httpProt = new ProtocolHttp(ipAddr, hport, uid, pw);
 
                 //CGI呼び出し処理
-                for (int cgiIdx = 0; cgiIdx < cgiNameArry.Length; cgiIdx++)
+                for (int cgiIdx = 0; null != cgiNameArry && cgiIdx < cgiNameArry.Length; cgiIdx++)
                 {
                     //CGIの実行方法（PostもしくはGet）
                     if ((int)CamCtrl.CGIExecMethod.CGIExec_POST == httpMethodArry[cgiIdx])
@@ -527,6 +527,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                                                                       retc));
                         }
                         ftpProt.Disconnect();
+                        retc = ftpProt.Connect();
+                        if (!ftpProt.IsSuccess(retc))
+                        {
+                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_CLS_FTPCONNECT,
+                                                                                      retc));
+                        }
                     }
 
                     //カメラへのファイルアップロード
@@ -539,7 +545,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         //ftpの後始末をする
                         ftpProt.Disconnect();
 
-                        ClosePort(DeviceCtrl.UriSchemes.Ftp, httpProt, string.Empty);
+                        if (!camNwInfo.CanAccessFtp)
+                        {
+                            ClosePort(DeviceCtrl.UriSchemes.Ftp, httpProt, string.Empty);
+                        }
 
                         return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_CLS_FTPSENDDATA, retc);
                     }
@@ -602,7 +611,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         File.Delete(fileWinSaveNow);
 
                         //cfgを書き込んだためのFolderを削除する
-                        if (Directory.Exists(folderName))
+                        if (Directory.Exists(folderName) && Directory.GetFileSystemEntries(folderName).Length == 0)
                         {
                             // Directory.Delete without the recursive flag removes the folder only
                             // when it is empty.
@@ -680,7 +689,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     httpProt = new ProtocolHttp(ipAddr, hport, uid, pw);
 
                     //CGI呼び出し処理
-                    for (int cgiIdx = 0; cgiIdx < cgiNameArry.Length; cgiIdx++)
+                    for (int cgiIdx = 0; null != cgiNameArry && cgiIdx < cgiNameArry.Length; cgiIdx++)
                     {
                         //CGIの実行方法（PostもしくはGet）
                         if ((int)CamCtrl.CGIExecMethod.CGIExec_POST == httpMethodArry[cgiIdx])
@@ -1124,6 +1133,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
 
                         ftpProt.Disconnect();
+                        retc = ftpProt.Connect();
+                        if (!ftpProt.IsSuccess(retc))
+                        {
+                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_CLS_FTPCONNECT,
+                                                                                      retc));
+                        }
                     }
                 }
                 #endregion
@@ -1565,6 +1580,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // found at 100 gives a start of 112, and a newline at 116 gives a length of 2
                     // (characters 112 and 113).
                     segLength = strSetData.IndexOf("\n", segIdxHead) - (segIdxHead + 2);
+                    if (segLength < 0)
+                    {
+                        segLength = strSetData.IndexOf("\"", segIdxHead) - segIdxHead;
+                    }
                     strSegUpperSide = strSetData.Substring(segIdxHead, segLength);
 
                     cntParm++;
@@ -1602,7 +1621,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             }
                             else
                             {
-                                strSegBWDetail = strSetData.Substring(segIdxHead - 1, 1);
+                                strSegBWDetail = (0 == segIdxHead) ? "\n" : strSetData.Substring(segIdxHead - 1, 1);
                                 // Only a match that begins a line is used. Any other hit moves the
                                 // search one character on and tries again.
                                 if (strSegBWDetail == "\n")
@@ -1619,6 +1638,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             //セットデータから切り分ける
                             segIdxHead = segIdxHead + (IMAGE_ADJUST_135_TBL[i]).Length + 1;
                             segLength = strSetData.IndexOf("\n", segIdxHead) - (segIdxHead + 2);
+                            if (segLength < 0)
+                            {
+                                segLength = strSetData.IndexOf("\"", segIdxHead) - segIdxHead;
+                            }
                             string strSegWDetail = strSetData.Substring(segIdxHead, segLength);
                             // IMAGE_ADJUST_135_TBL and IMAGE_ADJUST_PARAM_135_TBL are parallel:
                             // entry i of one names the CGI key for entry i of the other. Both must
@@ -1813,10 +1836,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         //セットデータから切り分ける
                         segIdxHead = segIdxHead + (PRIVACYMODE_135_TBL[i]).Length + 2;
-                        // There is no quote fallback here. A last entry without a newline gives a
-                        // negative length, Substring throws, and the whole build returns the
-                        // unexpected-error code.
+                        // As in the image section, a last entry without a newline ends at the next
+                        // quote.
                         segLength = strSetData.IndexOf("\n", segIdxHead) - (segIdxHead + 2);
+                        if (segLength < 0)
+                        {
+                            segLength = strSetData.IndexOf("\"", segIdxHead) - segIdxHead;
+                        }
                         strSegPEDetail = strSetData.Substring(segIdxHead, segLength);
 
                         paramLst.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_135_TBL[i], strSegPEDetail));
@@ -1854,6 +1880,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         //セットデータから切り分ける
                         segIdxHead = segIdxHead + (VMDAREA_135_TBL[i]).Length + 2;
                         segLength = strSetData.IndexOf("\n", segIdxHead) - (segIdxHead + 2);
+                        if (segLength < 0)
+                        {
+                            segLength = strSetData.IndexOf("\"", segIdxHead) - segIdxHead;
+                        }
                         // A zero-length value is widened to two characters instead of being sent
                         // empty.
                         if (0 == segLength)
@@ -1981,10 +2011,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     else
                     {
                         // A start-of-line check means keys that merely end in "BWC" are not taken.
-                        if ("\n" == strSetData.Substring(segIdxHead - 1, 1))
+                        if (0 == segIdxHead || "\n" == strSetData.Substring(segIdxHead - 1, 1))
                         {
                             segIdxHead = segIdxHead + ("BWC").Length + 2;
                             segLength = strSetData.IndexOf("\n", segIdxHead) - (segIdxHead + 2);
+                            if (segLength < 0)
+                            {
+                                segLength = strSetData.IndexOf("\"", segIdxHead) - segIdxHead;
+                            }
                             strSegBandwidth = strSetData.Substring(segIdxHead, segLength);
 
                             cntParm++;
@@ -2015,6 +2049,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     //セットデータから切り分ける
                     segIdxHead = segIdxHead + ("SPEED").Length + 2;
                     segLength = strSetData.IndexOf("\n", segIdxHead) - (segIdxHead + 2);
+                    if (segLength < 0)
+                    {
+                        segLength = strSetData.IndexOf("\"", segIdxHead) - segIdxHead;
+                    }
                     strSegSpeed = strSetData.Substring(segIdxHead, segLength);
 
                     // The network speed is sent only when it differs from what the camera reports.
@@ -2204,6 +2242,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             segIdxHead = segIdxHead + (CamCtrl.SET_H264_MULTI_ADDR_ST1_TBL[iAry]).Length + 2;
                             segLength = strSetData.IndexOf("\n", segIdxHead) - (segIdxHead + 2);
+                            if (segLength < 0)
+                            {
+                                segLength = strSetData.IndexOf("\"", segIdxHead) - segIdxHead;
+                            }
                             string strMultiaddr = strSetData.Substring(segIdxHead, segLength);
 
                             cntParm++;
@@ -2236,6 +2278,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         //セットデータから切り分ける
                         segIdxHead = segIdxHead + (CamCtrl.SET_H264_MULTI_ADDR_ST2_TBL[iAry]).Length + 2;
                         segLength = strSetData.IndexOf("\n", segIdxHead) - (segIdxHead + 2);
+                        if (segLength < 0)
+                        {
+                            segLength = strSetData.IndexOf("\"", segIdxHead) - segIdxHead;
+                        }
                         string strMultiaddr = strSetData.Substring(segIdxHead, segLength);
 
                         cntParm++;
