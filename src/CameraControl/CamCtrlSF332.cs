@@ -327,8 +327,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 http = new ProtocolHttp(ipAddr, httpPortNo, userName, password);
 
-                // If the parse step found no keys, strCgiName is still null here. The exception
-                // path then returns RET_ERR_COMMAND with RET_ERR_INTERNAL.
                 int numOfCgiPara = strCgiName.Length;
                 for (int i = 0; i < numOfCgiPara; i++)
                 {
@@ -509,11 +507,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (!ftp.IsSuccess(ret))
                 {
                     SharedInstance.AppLog.Write(string.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", ConvertIp.ToString(ipAddr.GetAddressBytes()), ret));
-                    // On upload failure the port is closed here before returning. The finally
-                    // block still runs and closes it only if m_OpenedPortStateArry still marks FTP
-                    // open.
+                    // On upload failure the port is closed here before returning, when FTP was
+                    // not reachable before. The finally block still runs and closes it only if
+                    // m_OpenedPortStateArry still marks FTP open.
                     ftp.Disconnect();
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                    }
                     return DeviceCtrl.MakeDllRetCode(7046, ret);
                 }
 
@@ -566,9 +567,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (!string.IsNullOrEmpty(uploadFilePath) && true == File.Exists(uploadFilePath))
                 {
                     // The work file is always removed so the next call writes fresh data. The
-                    // per-IP folder is removed with a non-recursive Directory.Delete.
+                    // per-IP folder is removed with a non-recursive Directory.Delete when it is
+                    // empty.
                     File.Delete(uploadFilePath);
-                    if (true == Directory.Exists(workFolder))
+                    if (true == Directory.Exists(workFolder) && Directory.GetFileSystemEntries(workFolder).Length == 0)
                     {
                         Directory.Delete(workFolder);
                     }
@@ -633,7 +635,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 http = new ProtocolHttp(ipAddr, httpPortNo, userName, password);
 
-                int numOfCgiPara = strCgiName.Length;
+                int numOfCgiPara = (null == strCgiName) ? 0 : strCgiName.Length;
                 for (int i = 0; i < numOfCgiPara; i++)
                 {
                     if (1 == icgiHttpMethod[i])  //HttpMethod:POST
@@ -1134,7 +1136,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // other character is skipped by the ++jj below, and the search goes
                             // on. The trailing comma keeps BWLEVEL and BWTIME from matching this
                             // key.
-                            string sSs = strSetData.Substring(jj - 1, 1);
+                            string sSs = (0 == jj) ? "\n" : strSetData.Substring(jj - 1, 1);
 
                             if ("\n" == sSs)
                             {
@@ -1143,10 +1145,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // ipos = jj + 3 + 1, which lands on '1'.
                                 ipos = jj + IMAGE_ADJUST_332_TBL[ii].Length + 1;
                                 // The "- 2" drops the two characters before "\n", the closing
-                                // quote and '\r'. If no "\n" follows, length goes negative,
-                                // Substring throws, and the catch below returns RET_ERR_COMMAND
-                                // with RET_ERR_INTERNAL.
+                                // quote and '\r'. If no "\n" follows, the value ends at the
+                                // closing quote.
                                 length = strSetData.IndexOf("\n", ipos) - 2 - ipos;
+                                if (length < 0)
+                                {
+                                    length = strSetData.IndexOf("\"", ipos) - ipos;
+                                }
                                 string strvalue = strSetData.Substring(ipos, length);
                                 CGIParm.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_332_TBL[ii], strvalue));
                                 break;
@@ -1168,6 +1173,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // 13 - 2 - 10 = 1, giving "5".
                             ipos = jj + IMAGE_ADJUST_332_TBL[ii].Length + 2;
                             length = strSetData.IndexOf("\n", ipos) - 2 - ipos;
+                            if (length < 0)
+                            {
+                                length = strSetData.IndexOf("\"", ipos) - ipos;
+                            }
                             string strvalue = strSetData.Substring(ipos, length);
                             CGIParm.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_332_TBL[ii], strvalue));
                         }
@@ -1208,6 +1217,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         ipos = jj + PRIVACYMODE_332_TBL[ii].Length + 2;
                         length = strSetData.IndexOf("\n", ipos) - 2 - ipos;
+                        if (length < 0)
+                        {
+                            length = strSetData.IndexOf("\"", ipos) - ipos;
+                        }
                         string strvalue = strSetData.Substring(ipos, length);
                         CGIParm.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_332_TBL[ii], strvalue));
                     }
@@ -1235,6 +1248,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         ipos = jj + VMDAREA_332_TBL[ii].Length + 2;
                         length = strSetData.IndexOf("\n", ipos) - 2 - ipos;
+                        if (length < 0)
+                        {
+                            length = strSetData.IndexOf("\"", ipos) - ipos;
+                        }
                         // An empty value (length 0) is not sent as empty; the two characters
                         // starting at ipos are taken instead.
                         if (0 == length)
@@ -1257,14 +1274,19 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     CGIParm.Clear();
                 }
 
-                // When none of the tables matched, the ref arrays are left as the caller passed
-                // them.
+                // When none of the tables matched, empty arrays are handed back.
                 if (iCount > 0)
                 {
                     // 結果を配列にコピーする
                     iCGIhttpMethod = iCGIhttpMethod_tmp.ToArray();
                     strCGIName = strCGIName_tmp.ToArray();
                     strCGIParm = strCGIParm_tmp.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }
 
                 retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.SUCCESS, DeviceCtrl.SUCCESS);
@@ -1345,13 +1367,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // BWC is accepted only at the start of a line, and only the first such line is
                     // used (break below). A BWC elsewhere in a line moves the search on by one
                     // character.
-                    if ((strSetData.Substring(ipos - 1, 1)) == "\n")
+                    if (0 == ipos || (strSetData.Substring(ipos - 1, 1)) == "\n")
                     {
                         const int endSearch_Valstr = 5;
                         // 5 = "BWC" (3) + comma + opening quote. For `BWC,"2048"\r\n` at 0, value
                         // = 5, the newline is at 11, and length = 11 - 2 - 5 = 4, giving "2048".
                         int value = ipos + endSearch_Valstr;
                         length = strSetData.IndexOf("\n", value) - 2 - value;
+                        if (length < 0)
+                        {
+                            length = strSetData.IndexOf("\"", value) - value;
+                        }
                         string strValue = strSetData.Substring(value, length);
 
                         iCount = iCount + 1;
@@ -1378,6 +1404,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     const int endSearch_Valstr = 7;
                     int value = ipos + endSearch_Valstr;
                     length = strSetData.IndexOf("\n", value) - 2 - value;
+                    if (length < 0)
+                    {
+                        length = strSetData.IndexOf("\"", value) - value;
+                    }
                     string strValue = strSetData.Substring(value, length);
 
                     // 現在の設定から変わった場合のみ設定する
