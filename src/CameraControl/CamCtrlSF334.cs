@@ -274,7 +274,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 // The loop count comes from strCGIName, so the method and parameter arrays must be
                 // at least as long.
-                int MAX_CNT = strCGIName.Length;
+                int MAX_CNT = (null == strCGIName) ? 0 : strCGIName.Length;
                 for (int Idx = 0; Idx < MAX_CNT; Idx++)
                 {
                     if (1 == iCGIhttpMethod[Idx])
@@ -455,7 +455,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     AcCommon.SharedInstance.AppLog.Write(String.Format(null, "Err: Upload the setup file. IP:{0:s} ret:={1:d}", aryLogArgs1));
 
                     ftporg.Disconnect();
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                    }
                     nRet = DeviceCtrl.MakeDllRetCode(RET_SETUPFILE_UPLOAD_FAILURE, nRet);
                     goto Bailout;
                 }
@@ -514,7 +517,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (!string.IsNullOrEmpty(strFileName) && File.Exists(strFileName))
                 {
                     File.Delete(strFileName);
-                    if (Directory.Exists(sFolderName))  // フォルダが存在すれば
+                    if (Directory.Exists(sFolderName) && Directory.GetFileSystemEntries(sFolderName).Length == 0)  // フォルダが存在すれば
                     {
                         Directory.Delete(sFolderName);  // フォルダを削除
                     }
@@ -579,7 +582,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 int nHttpPortNo = m_nHttpPortNo;
                 ProtocolHttp http = new ProtocolHttp(ipAddr, nHttpPortNo, strAdminUserName, strAdminPassword);
 
-                int MAX_CNT = strCGIName.Length;
+                int MAX_CNT = (null == strCGIName) ? 0 : strCGIName.Length;
                 for (int Idx = 0; Idx < MAX_CNT; Idx++)
                 {
                     if (1 == iCGIhttpMethod[Idx])
@@ -1081,10 +1084,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                             if (p1 < 0) break;
 
-                            // A hit at position 0 makes p1 - 1 negative, and Substring throws. The
-                            // catch below then reports RET_EXCEPTION_FAILURE, so the setup text
-                            // must not start with this key.
-                            strWorkStringMINE3 = strSetData.Substring(p1 - 1, 1);
+                            // A hit at position 0 has no character before it and counts as a
+                            // line start.
+                            strWorkStringMINE3 = (0 == p1) ? "\n" : strSetData.Substring(p1 - 1, 1);
                             if (strWorkStringMINE3 == "\n")
                             {
                                 // 行頭の場合だけ数値を取得する
@@ -1093,6 +1095,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                                 // 改行文字(\r\n)を２文字取得しているため、-2している
                                 p3 = strSetData.IndexOf("\n", p2) - 2 - p2;
+                                if (p3 < 0)
+                                {
+                                    p3 = strSetData.IndexOf("\"", p2) - p2;
+                                }
 
                                 // "BW," already includes the comma, so only 1 is added to skip the
                                 // opening quote. Example: BW,"2"\r\n found at 200 gives p2 = 204;
@@ -1133,9 +1139,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                         // 改行文字(\r\n)を２文字取得しているため、-2している
                         p3 = strSetData.IndexOf("\n", p2) - 2 - p2;
+                        if (p3 < 0)
+                        {
+                            p3 = strSetData.IndexOf("\"", p2) - p2;
+                        }
 
-                        // If no \n follows the key, IndexOf returns -1, the length goes negative
-                        // and Substring throws. The call then ends with RET_EXCEPTION_FAILURE.
+                        // If no \n follows the key, the value ends at the closing quote.
                         strWorkStringMINE2 = strSetData.Substring(p2, p3);
 
                         workList.Add(IMAGE_ADJUST_PARAM_334_TBL[Idx] + "=" + strWorkStringMINE2);
@@ -1185,6 +1194,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                         // 改行文字(\r\n)を２文字取得しているため、-2している
                         p3 = strSetData.IndexOf("\n", p2) - 2 - p2;
+                        if (p3 < 0)
+                        {
+                            p3 = strSetData.IndexOf("\"", p2) - p2;
+                        }
 
                         strWorkStringMINE2 = strSetData.Substring(p2, p3);
 
@@ -1222,6 +1235,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                         // 改行文字(\r\n)を２文字取得しているため、-2している
                         p3 = strSetData.IndexOf("\n", p2) - 2 - p2;
+                        if (p3 < 0)
+                        {
+                            p3 = strSetData.IndexOf("\"", p2) - p2;
+                        }
 
                         // A computed length of zero is replaced by a fixed length of two
                         // characters starting at p2.
@@ -1244,14 +1261,20 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 #endregion
 
-                // When no key at all is found, the ref arrays are left exactly as the caller
-                // passed them and the result is still success.
+                // When no key at all is found, empty arrays are handed back and the result is
+                // still success.
                 if (0 < cgilnum)
                 {
                     // The three arrays are index-aligned: entry i of each describes one request.
                     iCGIhttpMethod = breserv.ToArray();
                     strCGIName = work.ToArray();
                     strCGIParm = workListcgi.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }
 
                 nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.cAcRetComplete, DeviceCtrl.cAcRetComplete);
@@ -1340,9 +1363,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                     if (p1 < 0) break;
 
-                    // As with BW, a hit at position 0 makes Substring throw and the call ends with
-                    // RET_EXCEPTION_FAILURE.
-                    strWorkStringMINE3 = strSetData.Substring(p1 - 1, 1);
+                    // As with BW, a hit at position 0 counts as a line start.
+                    strWorkStringMINE3 = (0 == p1) ? "\n" : strSetData.Substring(p1 - 1, 1);
                     if (strWorkStringMINE3 == "\n")
                     {
                         // 行頭の場合だけ数値を取得する
@@ -1351,6 +1373,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                         // 改行文字(\r\n)を２文字取得しているため、-2している
                         p3 = strSetData.IndexOf("\n", p2) - 2 - p2;
+                        if (p3 < 0)
+                        {
+                            p3 = strSetData.IndexOf("\"", p2) - p2;
+                        }
 
                         // Same layout as in Setdata1ParamToUpload. Example: BWC,"512"\r\n found at
                         // 50 gives p2 = 55; the \n sits at 60, so p3 = 60 - 2 - 55 = 3 and the
@@ -1389,6 +1415,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                     // 改行文字(\r\n)を２文字取得しているため、-2している
                     p3 = strSetData.IndexOf("\n", p2) - 2 - p2;
+                    if (p3 < 0)
+                    {
+                        p3 = strSetData.IndexOf("\"", p2) - p2;
+                    }
 
                     strWorkStringMINE2 = strSetData.Substring(p2, p3);
 
