@@ -283,7 +283,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 int i;
                 // Requests run in the order they were built. The first failure returns at once,
                 // and requests already sent are not undone.
-                int iCGICount = strCGIName.Length;
+                int iCGICount = (null == strCGIName) ? 0 : strCGIName.Length;
                 for (i = 0; i < iCGICount; i++)
                 {
                     // POST方式なら
@@ -463,6 +463,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     //550はFTPエラー戻り値、ファイルが存在しない場合発呼
                     //Setupファイル保存場所を探す
                     protocolFtpEx.Disconnect();
+                    protocolFtpEx = new ProtocolFtpExt(ipAddr, this.FtpPortNo, this.AdminUserName, this.AdminPassword);
+                    retFunctionResult = protocolFtpEx.Connect();
+                    if (!protocolFtpEx.IsSuccess(retFunctionResult))
+                    {
+                        throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(eDllErrCode.eFtpConnect, retFunctionResult));
+                    }
                 }
 
                 // The same name is used for the local file and for the remote file in
@@ -474,7 +480,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     SharedInstance.AppLog.Write(string.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", errLogParams));
                     
                     protocolFtpEx.Disconnect();
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, protocol, string.Empty);
+                    if (false == camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, protocol, string.Empty);
+                    }
 
                     return DeviceCtrl.MakeDllRetCode(eDllErrCode.eFtpUploadWebData, retFunctionResult);
                 }
@@ -519,14 +528,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     // The local copy is removed on success and failure alike, so the next call
                     // builds it again from getsyscfgData instead of reusing this one.
-                    // Directory.Delete is not recursive and succeeds only when the folder is then
-                    // empty.
+                    // Directory.Delete is not recursive, so the folder is removed only when it is
+                    // then empty.
                     if (File.Exists(fileName) == true)
                     {
                         // ファイルを削除
                         File.Delete(fileName);
                         //保存パスを削除
-                        if (Directory.Exists(newFileName) == true)
+                        if (Directory.Exists(newFileName) == true && Directory.GetFileSystemEntries(newFileName).Length == 0)
                         {
                             Directory.Delete(newFileName);
                         }
@@ -590,7 +599,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 ProtocolHttp protocol = new ProtocolHttp(ipAddr, HttpPortNo, AdminUserName, AdminPassword);
 
                 int i;
-                int iCGICount = strCGIName.Length;
+                int iCGICount = (null == strCGIName) ? 0 : strCGIName.Length;
                 for (i = 0; i < iCGICount; i++)
                 {
                     // POST方式なら
@@ -818,6 +827,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         //550はFTPエラー戻り値、ファイルが存在しない場合発呼
                         //Systemファイル保存場所を探す
                         protocolFtpEx.Disconnect();
+                        protocolFtpEx = new ProtocolFtpExt(ipAddr, this.FtpPortNo, this.AdminUserName, this.AdminPassword);
+                        retFunctionResult = protocolFtpEx.Connect();
+                        if (!protocolFtpEx.IsSuccess(retFunctionResult))
+                        {
+                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(eDllErrCode.eFtpConnect, retFunctionResult));
+                        }
                     }
                 }
 
@@ -1081,13 +1096,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             {
                                 break;
                             }
-                            str = strSetData.Substring((int)(iSetDataLength - 1), 1);
+                            str = (iSetDataLength == 0) ? "\n" : strSetData.Substring((int)(iSetDataLength - 1), 1);
                             if (str == "\n")
                             {
                                 // The comma is already part of the keyword, so +1 skips only the
                                 // opening quote.
                                 iScanBgnPos = (iSetDataLength + IMAGE_ADJUST_336_TBL[i].Length) + 1;
                                 iScanLength = strSetData.IndexOf("\n", iScanBgnPos) - (2 + iScanBgnPos);
+                                if (iScanLength < 0)
+                                {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                                    iScanLength = strSetData.IndexOf("\"", iScanBgnPos) - iScanBgnPos;
+                                }
                                 str2 = strSetData.Substring(iScanBgnPos, iScanLength);
                                 strCGIParmTmp.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_336_TBL[i], str2));
                                 break;
@@ -1108,6 +1127,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // p+13, so the length is (p+13) - (2 + p+10) = 1 and the value is 3.
                             iScanBgnPos = (iSetDataLength + IMAGE_ADJUST_336_TBL[i].Length) + 2;
                             iScanLength = strSetData.IndexOf("\n", iScanBgnPos) - (2 + iScanBgnPos);
+                            if (iScanLength < 0)
+                            {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                                iScanLength = strSetData.IndexOf("\"", iScanBgnPos) - iScanBgnPos;
+                            }
                             str3 = strSetData.Substring(iScanBgnPos, iScanLength);
                             strCGIParmTmp.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_336_TBL[i], str3));
                         }
@@ -1157,6 +1180,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         iScanBgnPos = (iSetDataLength + PRIVACYMODE_336_TBL[i].Length) + 2;
                         iScanLength = strSetData.IndexOf("\n", iScanBgnPos) - (2 + iScanBgnPos);
+                        if (iScanLength < 0)
+                        {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                            iScanLength = strSetData.IndexOf("\"", iScanBgnPos) - iScanBgnPos;
+                        }
                         str4 = strSetData.Substring(iScanBgnPos, iScanLength);
                         strCGIParmTmp.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_336_TBL[i], str4));
                     }
@@ -1187,6 +1214,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         iScanBgnPos = (iSetDataLength + VMDAREA_336_TBL[i].Length) + 2;
                         iScanLength = strSetData.IndexOf("\n", iScanBgnPos) - (2 + iScanBgnPos);
+                        if (iScanLength < 0)
+                        {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                            iScanLength = strSetData.IndexOf("\"", iScanBgnPos) - iScanBgnPos;
+                        }
                         if (iScanLength == 0)
                         {
                             iScanLength = 2;
@@ -1298,7 +1329,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         break;
                     }
-                    if (strSetData.Substring((int)(iSetDataLength - 1), 1) != "\n")
+                    if (iSetDataLength != 0 && strSetData.Substring((int)(iSetDataLength - 1), 1) != "\n")
                     {
                         iSetDataLength++;
                     }
@@ -1308,6 +1339,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // is cut the same way as in Setdata1ParamToUpload.
                         iScanBgnPos = iSetDataLength + 5;
                         iScanLength = strSetData.IndexOf("\n", iScanBgnPos) - (2 + iScanBgnPos);
+                        if (iScanLength < 0)
+                        {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                            iScanLength = strSetData.IndexOf("\"", iScanBgnPos) - iScanBgnPos;
+                        }
                         bandwidth = strSetData.Substring(iScanBgnPos, iScanLength);
                         iCGIParmCnt++;
                         iCGIhttpMethodTmp.Add(1);
@@ -1326,6 +1361,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // +7 is the length of SPEED plus the comma and the opening quote.
                     iScanBgnPos = iSetDataLength + 7;
                     iScanLength = strSetData.IndexOf("\n", iScanBgnPos) - (2 + iScanBgnPos);
+                    if (iScanLength < 0)
+                    {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                        iScanLength = strSetData.IndexOf("\"", iScanBgnPos) - iScanBgnPos;
+                    }
                     scanSpeed = strSetData.Substring(iScanBgnPos, iScanLength);
                     // The speed is queued only when it differs from the camera's current speed,
                     // because this request is followed by a reboot wait. camNwInfo must be

@@ -103,6 +103,13 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 						Assert.Equal("Gate " + target.Item1, read.GetValue(1, 0));
 					}
 				}
+				// Settings that change nothing (the line speed as it is, no bandwidth line) send nothing.
+				using (CamCtrl sf336 = CreateCamera(137, "1.25", np502))
+				{
+					var network = new CamNetworkInfo();
+					Assert.True(DeviceCtrl.IsSuccess(network.DownloadNetworkInfo(sf336.HttpCtrl)));
+					Assert.True(DeviceCtrl.IsSuccess(sf336.UploadSetdata2(IPAddress.Loopback, "SPEED,\"" + network.GetNetworkSpeed + "\"\r\n", network)));
+				}
 			}
 			finally
 			{
