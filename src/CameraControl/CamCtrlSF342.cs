@@ -524,7 +524,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					SharedInstance.AppLog.Write(string.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", ConvertIp.ToString(ipAddr.GetAddressBytes()), nRet));
 					lpFTPDataExt.Disconnect();		// ポート閉じ
 
-					ClosePort(DeviceCtrl.UriSchemes.Ftp, protocolhttp, string.Empty);
+					if (!camNwInfo.CanAccessFtp)
+					{
+						ClosePort(DeviceCtrl.UriSchemes.Ftp, protocolhttp, string.Empty);
+					}
 
 					return DeviceCtrl.MakeDllRetCode( (int)DeviceCtrl.RetKinds.RetFtpUploadErr, nRet);
 				}
@@ -587,7 +590,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				{
 					// The file is deleted first, because the folder can only be removed after it.
 					File.Delete(szFileName);
-					if (Directory.Exists(szWork) == true)
+					if ((Directory.Exists(szWork) == true) && (Directory.GetFileSystemEntries(szWork).Length == 0))
 					{
 						Directory.Delete(szWork);
 					}
@@ -1221,7 +1224,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 							idx = strSetData.IndexOf(IMAGE_ADJUST_342_TBL[icgi_idx], idx);
 							if (idx < 0) break;
 
-							var checkdata = strSetData.Substring(idx - 1, 1);
+							var checkdata = (idx == 0) ? "\n" : strSetData.Substring(idx - 1, 1);
 							if (checkdata == "\n")
 							{
 								// The key plus one character (the opening quote) is skipped.
@@ -1229,6 +1232,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 								// iLen = 8-2-4 = 2, giving "on".
 								idy = idx + IMAGE_ADJUST_342_TBL[icgi_idx].Length + 1;
 								iLen = strSetData.IndexOf("\n", idy) - 2 - idy;
+								if (iLen < 0)
+								{
+									iLen = strSetData.IndexOf("\"", idy) - idy;
+								}
 
 								var segdata = strSetData.Substring(idy, iLen);
 								_strlist.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_342_TBL[icgi_idx], segdata));
@@ -1412,9 +1419,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					if (idx >= 0)
 					{
 						idy = idx + PRIVACYMODE_342_TBL[icgi_idx].Length + 2;
-						// Privacy zone values need an LF after them; there is no quote fallback
-						// here.
+						// With no LF after the value, as for a last entry, the value ends at the
+						// next double quote instead.
 						iLen = strSetData.IndexOf("\n", idy) - 2 - idy;
+						if (iLen < 0)
+						{
+							iLen = strSetData.IndexOf("\"", idy) - idy;
+						}
 
 						strWork = strSetData.Substring(idy, iLen);
 
@@ -1445,6 +1456,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 						idy = idx + VMDAREA_342_TBL[icgi_idx].Length + 2;
 						iLen = strSetData.IndexOf("\n", idy) - 2 - idy;
+						if (iLen < 0)
+						{
+							iLen = strSetData.IndexOf("\"", idy) - idy;
+						}
 						// A computed length of zero is widened to two characters.
 						if (iLen == 0)
 						{
@@ -1551,13 +1566,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						break;
 					}
 
-					var checkdata = strSetData.Substring(idx - 1, 1);
+					var checkdata = (idx == 0) ? "\n" : strSetData.Substring(idx - 1, 1);
 					if (checkdata == "\n")
 					{
 						// 5 skips "BWC," plus the opening quote. Example `\nBWC,"1024"\r\n`: idy =
 						// idx+5 and the LF is at idx+11, so iLen = 4, giving "1024".
 						idy = idx + 5;
 						iLen = strSetData.IndexOf("\n", idy) - 2 - idy;
+						if (iLen < 0)
+						{
+							iLen = strSetData.IndexOf("\"", idy) - idy;
+						}
 
 						var segdata = strSetData.Substring(idy, iLen);
 
@@ -1588,6 +1607,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				{
 					idy = idx + 7;
 					iLen = strSetData.IndexOf("\n", idy) - 2 - idy;
+					if (iLen < 0)
+					{
+						iLen = strSetData.IndexOf("\"", idy) - idy;
+					}
 
 					// The value is compared as a string with GetNetworkSpeed. When they are equal,
 					// no command is queued and no reboot wait follows.
