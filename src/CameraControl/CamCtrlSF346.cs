@@ -799,11 +799,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             {
                                 break;
                             }
-                            str6 = strSetData.Substring(num2 - 1, 1);
+                            str6 = (0 == num2) ? "\n" : strSetData.Substring(num2 - 1, 1);
                             if ("\n" == str6)
                             {
                                 num3 = (num2 + IMAGE_ADJUST_346_TBL[index].Length) + 1;
                                 num4 = strSetData.IndexOf("\n", num3) + (-2 - num3);
+                                if (0 > num4)
+                                {
+                                    num4 = strSetData.IndexOf("\"", num3) - num3;
+                                }
                                 str10 = strSetData.Substring(num3, num4);
                                 list.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_346_TBL[index], str10));
                                 break;
@@ -950,6 +954,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         num3 = (num2 + PRIVACYMODE_346_TBL[index].Length) + 2;
                         num4 = strSetData.IndexOf("\n", num3) + (-2 - num3);
+                        if (0 > num4)
+                        {
+                            num4 = strSetData.IndexOf("\"", num3) - num3;
+                        }
                         str11 = strSetData.Substring(num3, num4);
                         list.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_346_TBL[index], str11));
                     }
@@ -969,6 +977,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     num3 = num2 + 6;
                     num4 = strSetData.IndexOf("\n", num3) + (-2 - num3);
+                    if (0 > num4)
+                    {
+                        num4 = strSetData.IndexOf("\"", num3) - num3;
+                    }
                     str7 = strSetData.Substring(num3, num4);
                     num++;
                     list2.Add(1);
@@ -987,6 +999,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         num3 = (num2 + VMDAREA_346_TBL[index].Length) + 2;
                         num4 = strSetData.IndexOf("\n", num3) + (-2 - num3);
+                        if (0 > num4)
+                        {
+                            num4 = strSetData.IndexOf("\"", num3) - num3;
+                        }
                         if (0 == num4)
                         {
                             num4 = 2;
@@ -1060,12 +1076,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         break;
                     }
-                    if ("\n" == strSetData.Substring(index - 1, 1))
+                    if ((0 == index) || ("\n" == strSetData.Substring(index - 1, 1)))
                     {
                         // Skips the key "BWC" plus two characters (3 + 2 = 5). For SPEED it is 5 +
                         // 2 = 7, and for CLBW 4 + 2 = 6.
                         int length = index + 5;
                         int num3 = strSetData.IndexOf("\n", length) + (-2 - length);
+                        if (0 > num3)
+                        {
+                            num3 = strSetData.IndexOf("\"", length) - length;
+                        }
                         string str = strSetData.Substring(length, num3);
                         num2++;
                         list.Add(1);
@@ -1081,6 +1101,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     int startIndex = index + 7;
                     int count = strSetData.IndexOf("\n", startIndex) + (-2 - startIndex);
+                    if (0 > count)
+                    {
+                        count = strSetData.IndexOf("\"", startIndex) - startIndex;
+                    }
                     str2 = strSetData.Substring(startIndex, count);
                     // The network speed is uploaded only when it differs from what camNwInfo
                     // reports, so camNwInfo must not be null once a SPEED entry is found. A null
@@ -1218,7 +1242,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     ext.Disconnect();
                     // This path returns directly. The finally block still runs, disconnecting if
                     // needed and deleting the local setup file.
-                    base.ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        base.ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                    }
                     return DeviceCtrl.MakeDllRetCode(0x1b86, index);
                 }
                 else
@@ -1258,13 +1285,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         num = DeviceCtrl.MakeDllRetCode(0x1394, num2);
                     }
                 }
-                // The local copy and its per-address folder are removed after every attempt.
-                // Directory.Delete without recursion only removes an empty folder and throws
-                // otherwise.
+                // The local copy is removed after every attempt, and its per-address folder too
+                // when nothing else is left in it (Directory.Delete is not recursive).
                 if (!(string.IsNullOrEmpty(strSetupFileName) || !File.Exists(strSetupFileName)))
                 {
                     File.Delete(strSetupFileName);
-                    if (flag == Directory.Exists(path))
+                    if ((flag == Directory.Exists(path)) && (0 == Directory.GetFileSystemEntries(path).Length))
                     {
                         Directory.Delete(path);
                     }
@@ -1305,7 +1331,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 string userName = base.m_strAdminUserName;
                 port = base.m_nHttpPortNo;
                 ProtocolHttp http = new ProtocolHttp(ipAddr, port, userName, str5);
-                int length = strArray.Length;
+                int length = (null != strArray) ? strArray.Length : 0;
                 for (int i = 0; i < length; i++)
                 {
                     // Method code 1 posts the parameters as the request body. Any other code sends
@@ -1387,7 +1413,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 string userName = base.m_strAdminUserName;
                 port = base.m_nHttpPortNo;
                 ProtocolHttp http = new ProtocolHttp(ipAddr, port, userName, str5);
-                int length = strArray.Length;
+                int length = (null != strArray) ? strArray.Length : 0;
                 for (int i = 0; i < length; i++)
                 {
                     if (1 == numArray[i])
