@@ -385,9 +385,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     SharedInstance.AppLog.Write(String.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", AcCommon.ConvertIp.ToString(ipAddr.GetAddressBytes()), nRes));
                     cFTP.Disconnect();
-                    // On upload failure the FTP port is closed here, before the 7046 class is
-                    // returned.
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, cHttp, String.Empty);
+                    // On upload failure the FTP port is closed here when FTP was off on the
+                    // camera, before the 7046 class is returned.
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, cHttp, String.Empty);
+                    }
                     nRes = DeviceCtrl.MakeDllRetCode(7046, nRes);
                     goto END_FUNC;
                 }
@@ -440,14 +443,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                     }
                 }
-                // The folder is deleted only when the temporary file existed, and Directory.Delete
-                // without the recursive flag needs the folder to be empty.
+                // The folder is deleted only when the temporary file existed and the folder is
+                // then empty, as Directory.Delete without the recursive flag needs.
                 if (!String.IsNullOrEmpty(tempFileName))
                 {
                     if (System.IO.File.Exists(tempFileName) == true)
                     {
                         System.IO.File.Delete(tempFileName);
-                        if (System.IO.Directory.Exists(tempDirName) == true)
+                        if (System.IO.Directory.Exists(tempDirName) == true && System.IO.Directory.GetFileSystemEntries(tempDirName).Length == 0)
                         {
                             System.IO.Directory.Delete(tempDirName);
                         }
@@ -1200,7 +1203,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 if (iIdx >= 0)
                                 {
                                     //もしSETDATA途中で該当文字列を発見した場合は、先頭にあるかどうかを探す
-                                    sTMP = strSetData.Substring(iIdx - 1, 1);
+                                    sTMP = (iIdx == 0) ? "\n" : strSetData.Substring(iIdx - 1, 1);
                                     if (sTMP == "\n")
                                     {
                                         //行頭で見つかれば、「BW」をパラメータ名とする
@@ -1210,6 +1213,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                         // In the example the newline sits at n+7, so iEnd = n+7 -
                                         // (2 + n+4) = 1 and the value is "1".
                                         iEnd = strSetData.IndexOf("\n", iStart) - (2 + iStart);
+                                        if (iEnd < 0)
+                                        {
+                                            //最後が改行でないとき、ダブルクォーテーションまでを取り出す
+                                            iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                                        }
                                         sSTR = strSetData.Substring(iStart, iEnd);
 
                                         // Each key table and its CGI table are matched by
@@ -1401,10 +1409,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     iIdx = strSetData.IndexOf(PRIVACYMODE_102_TBL[iCnt], 0);
                     if (iIdx >= 0)
                     {
-                        // Privacy values have no double-quote fallback. A key whose line has no
-                        // later newline gives a negative length, and the whole method fails.
+                        // As for the other keys, a line with no later newline ends at the next
+                        // double quote.
                         iStart = iIdx + PRIVACYMODE_102_TBL[iCnt].Length + 2;
                         iEnd = strSetData.IndexOf("\n", iStart) - (2 + iStart);
+                        if (iEnd < 0)
+                        {
+                            //最後が改行でないとき、ダブルクォーテーションまでを取り出す
+                            iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                        }
                         strPrivacyValue = strSetData.Substring(iStart, iEnd);
 
                         strParmList.Add(String.Format("{0}={1}", PRIVACYMODE_PARAM_102_TBL[iCnt], strPrivacyValue));
@@ -1431,6 +1444,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         iStart = iIdx + VMDAREA_102_TBL[iCnt].Length + 2;
                         iEnd = strSetData.IndexOf("\n", iStart) - (2 + iStart);
+                        if (iEnd < 0)
+                        {
+                            //最後が改行でないとき、ダブルクォーテーションまでを取り出す
+                            iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                        }
                         // A zero-length value is replaced by the two characters starting at
                         // iStart, which are sent as they stand.
                         if (iEnd == 0)
@@ -1542,20 +1560,25 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 while (iIdx <= strSetData.Length)
                 {
                     // Only a BWC at the start of a line counts, and only the first such line is
-                    // used. A BWC at index 0 has no preceding character, and Substring then
-                    // throws.
+                    // used. A BWC at index 0 is at the start of the text and counts as a line
+                    // start.
                     iIdx = strSetData.IndexOf("BWC", iIdx);
                     if (iIdx < 0)
                     {
                         break;
                     }
-                    else if (strSetData.Substring(iIdx - 1, 1) == "\n")
+                    else if (iIdx == 0 || strSetData.Substring(iIdx - 1, 1) == "\n")
                     {
                         iStart = iIdx + 5;
                         // Adding 5 skips BWC, the comma and the opening quote. For BWC,"512"\r\n
                         // at index n the newline is at n+10, so the length is n+10 - (n+5+2) = 3
                         // and the value is "512".
                         iEnd = strSetData.IndexOf("\n", iStart) - (iStart + 2);
+                        if (iEnd < 0)
+                        {
+                            //最後が改行でないとき、ダブルクォーテーションまでを取り出す
+                            iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                        }
                         strBandwidth = strSetData.Substring(iStart, iEnd);
                         iNo++;
 
@@ -1579,11 +1602,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     iStart = iIdx + 7;
 
                     iEnd = strSetData.IndexOf("\n", iStart) - (2 + iStart);
+                    if (iEnd < 0)
+                    {
+                        //最後が改行でないとき、ダブルクォーテーションまでを取り出す
+                        iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                    }
                     sSpeed = strSetData.Substring(iStart, iEnd);
 
-                    // camNwInfo must not be null when the text has a SPEED line. A null makes this
-                    // comparison throw, and the method returns the network/argument error.
-                    if (sSpeed != camNwInfo.GetNetworkSpeed)//取得済みのスピードと違っていたら
+                    // When camNwInfo is null the current speed is unknown, so the speed is sent.
+                    if (null == camNwInfo || sSpeed != camNwInfo.GetNetworkSpeed)//取得済みのスピードと違っていたら
                     {
                         iNo++;
 
