@@ -320,8 +320,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //-----------------------------------------------------------------
                 int cgiCount = strCGIName.Length;
                 // Requests run in list order, and the first failure logs and returns, so later
-                // requests are not sent. When the builder left strCGIName null, the Length above
-                // throws and the generic catch returns an internal error.
+                // requests are not sent.
                 for (int cgiNo = 0; cgiNo < cgiCount; cgiNo++)
                 {
                     // HTTPメソッド取得
@@ -454,7 +453,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						{
 							idxStrSetData = strSetData.IndexOf(IMAGE_ADJUST_304_TBL[idxOfBaseTable], idxStrSetData);
 							if (0 > idxStrSetData) break;
-							if ("\n" == strSetData.Substring(idxStrSetData - 1, 1))
+							if (0 == idxStrSetData || "\n" == strSetData.Substring(idxStrSetData - 1, 1))
 							{
 								// "BW," already contains the comma, so only one more character is
 								// skipped. The total offset equals that of the other keys: the key
@@ -463,6 +462,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 								// Worked example: with the key at 40, the value starts at
 								// 40+3+1=44. A newline at 48 gives a length of 48-2-44=2.
 								lenStrTargetValue = (strSetData.IndexOf("\n", idxStrTargetKyeWord)) - 2 - idxStrTargetKyeWord;
+								if (0 > lenStrTargetValue)
+								{
+									//戻り句がない場合は固定長で取得
+									lenStrTargetValue = (strSetData.IndexOf("\"", idxStrTargetKyeWord) - idxStrTargetKyeWord);
+								}
 								strCGI_value = strSetData.Substring(idxStrTargetKyeWord, lenStrTargetValue);
 								//カンマ付きで取るので;=を付加しない
 								cgiParams.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_304_TBL[idxOfBaseTable], strCGI_value));
@@ -488,6 +492,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 							// value is "1".
 							idxStrTargetKyeWord = idxStrSetData + IMAGE_ADJUST_304_TBL[idxOfBaseTable].Length + 2;
 							lenStrTargetValue = (strSetData.IndexOf("\n", idxStrTargetKyeWord)) - 2 - idxStrTargetKyeWord;
+							if (0 > lenStrTargetValue)
+							{
+								//戻り句がない場合は固定長で取得
+								lenStrTargetValue = (strSetData.IndexOf("\"", idxStrTargetKyeWord) - idxStrTargetKyeWord);
+							}
 							strCGI_value = strSetData.Substring(idxStrTargetKyeWord, lenStrTargetValue);
 							cgiParams.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_304_TBL[idxOfBaseTable], strCGI_value));
 						}
@@ -632,6 +641,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 						idxStrTargetKyeWord = idxStrSetData + PRIVACYMODE_304_TBL[i].Length + 2;
 						lenStrTargetValue = (strSetData.IndexOf("\n", idxStrTargetKyeWord)) - 2 - idxStrTargetKyeWord;
+						if (0 > lenStrTargetValue)
+						{
+							//戻り句がない場合は固定長で取得
+							lenStrTargetValue = (strSetData.IndexOf("\"", idxStrTargetKyeWord) - idxStrTargetKyeWord);
+						}
 						strCGI_value = strSetData.Substring(idxStrTargetKyeWord, lenStrTargetValue);
 						cgiParams.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_304_TBL[i], strCGI_value));
 					}
@@ -657,6 +671,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 						idxStrTargetKyeWord = idxStrSetData + VMDAREA_304_TBL[i].Length + 2;
 						lenStrTargetValue = (strSetData.IndexOf("\n", idxStrTargetKyeWord)) - 2 - idxStrTargetKyeWord;
+						if (0 > lenStrTargetValue)
+						{
+							//戻り句がない場合は固定長で取得
+							lenStrTargetValue = (strSetData.IndexOf("\"", idxStrTargetKyeWord) - idxStrTargetKyeWord);
+						}
 						// A zero length is widened to two characters. An empty value therefore
 						// still sends the two characters that are otherwise dropped before the
 						// newline.
@@ -678,13 +697,19 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					cgiParams.Clear();
 				}
 
-				// The ref arrays are replaced only when at least one group produced requests.
-				// Otherwise they keep whatever the caller passed in.
+				// The ref arrays are filled when at least one group produced requests. Otherwise
+				// they are set to empty arrays.
 				if (0 < invokeCgiCnt)
 				{
 					iCGIhttpMethod = ilCGIhttpMethod.ToArray();
 					strCGIName = lstrCGIName.ToArray();
 					strCGIParm = lstrCGIParm.ToArray();
+				}
+				else
+				{
+					iCGIhttpMethod = new int[0];
+					strCGIName = new string[0];
+					strCGIParm = new string[0];
 				}
 
 				// Success is reported even when none of the keys were found.
@@ -801,7 +826,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(
 							(int)DeviceCtrl.eRetCode.RET_ERR_FTP_CHANGE_DIRECTORY, ret));
 					}
-					ftp.Disconnect();
 				}
 
 				// セットアップファイルアップロード
@@ -814,7 +838,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					SharedInstance.AppLog.Write(string.Format(
 						"Err: Upload the setup file. IP:{0:s} ret:={1:d}", logArray));
 					ftp.Disconnect();
-					ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+					if (!camNwInfo.CanAccessFtp)
+					{
+						ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+					}
 					return DeviceCtrl.MakeDllRetCode(
 						(int)DeviceCtrl.eRetCode.RET_ERR_UPLOAD_SETUP_FILE, ret);
 				}
@@ -867,9 +894,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				if (!string.IsNullOrEmpty(setupFilePath) && File.Exists(setupFilePath))
 				{
 					// The temporary file is deleted on every path. Directory.Delete is not
-					// recursive and throws if anything else remains in the folder.
+					// recursive, so the folder is removed only when nothing else remains in it.
 					File.Delete(setupFilePath);
-					if (Directory.Exists(setupFolderPath))
+					if (Directory.Exists(setupFolderPath) && Directory.GetFileSystemEntries(setupFolderPath).Length == 0)
 					{
 						Directory.Delete(setupFolderPath);
 					}
@@ -924,7 +951,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //-----------------------------------------------------------------
                 // 設定値毎にCGI実行
                 //-----------------------------------------------------------------
-                int cgiCount = strCGIName.Length;
+                int cgiCount = (null == strCGIName) ? 0 : strCGIName.Length;
                 // Requests run in list order, and the first failure logs and returns, so later
                 // requests, including a speed change, are not sent.
                 for (int cgiNo = 0; cgiNo < cgiCount; cgiNo++)
@@ -1057,12 +1084,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				{
 					idxStrSetData = strSetData.IndexOf("BWC", idxStrSetData);
 					if (0 > idxStrSetData) break;
-					if ("\n" == strSetData.Substring(idxStrSetData - 1, 1))
+					if (0 == idxStrSetData || "\n" == strSetData.Substring(idxStrSetData - 1, 1))
 					{
 						// 3 is the length of "BWC", and 2 skips the two characters after it, the
 						// same as for the other keys.
 						int idxStrTargetKyeWord = idxStrSetData + 3 + 2;
 						lenStrTargetValue = (strSetData.IndexOf("\n", idxStrTargetKyeWord)) - 2 - idxStrTargetKyeWord;
+						if (0 > lenStrTargetValue)
+						{
+							//戻り句がない場合は固定長で取得
+							lenStrTargetValue = (strSetData.IndexOf("\"", idxStrTargetKyeWord) - idxStrTargetKyeWord);
+						}
 						string strCGI_value = strSetData.Substring(idxStrTargetKyeWord, lenStrTargetValue);
 
 						invokeCgiCnt++;
@@ -1085,6 +1117,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					// other keys.
 					int idxStrTargetKyeWord = idxStrSetData + 4 + 3;
 					lenStrTargetValue = (strSetData.IndexOf("\n", idxStrTargetKyeWord)) - 2 - idxStrTargetKyeWord;
+					if (0 > lenStrTargetValue)
+					{
+						//戻り句がない場合は固定長で取得
+						lenStrTargetValue = (strSetData.IndexOf("\"", idxStrTargetKyeWord) - idxStrTargetKyeWord);
+					}
 					string strCGI_value = strSetData.Substring(idxStrTargetKyeWord, lenStrTargetValue);
 					// Speed is sent only when it differs from the camera's current speed.
 					// camNwInfo must therefore be non-null whenever the data holds SPEED;
@@ -1274,7 +1311,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 							throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(
 								(int)DeviceCtrl.eRetCode.RET_ERR_FTP_CHANGE_DIRECTORY, ret));
 						}
-						ftp.Disconnect();
 					}
 				}
 
