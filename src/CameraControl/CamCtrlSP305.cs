@@ -467,13 +467,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     SharedInstance.AppLog.Write(string.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", oParm3));
 
                     ex.Disconnect();
-                    // This failure path closes the FTP port even when the caller passed camNwInfo
-                    // and the port was not opened by this call.
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, eHttpdload, string.Empty);
+                    // This failure path closes the FTP port only when FTP was off on the camera.
+                    if (false == camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, eHttpdload, string.Empty);
+                    }
 
                     // The early return still runs the finally block. That block disconnects,
-                    // deletes the local file and folder, and may replace the result with a
-                    // port-close error.
+                    // deletes the local file and the emptied folder, and may replace the result
+                    // with a port-close error.
                     return DeviceCtrl.MakeDllRetCode((int)eDllRetErrClass.Ftp_Upload_Error, iRet);
                 }
 
@@ -521,11 +523,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (false == string.IsNullOrEmpty(transferFileName) && true == File.Exists(transferFileName))
                 {
                     // Directory.Delete without the recursive flag removes the folder only when it
-                    // is empty. An IOException raised here in finally is not caught by the catch
-                    // blocks above, and it leaves the method.
+                    // is empty, so it is called only then.
                     File.Delete(transferFileName);
                     // フォルダの削除
-                    if (true == Directory.Exists(ftpUploadFolerPath))
+                    if (true == Directory.Exists(ftpUploadFolerPath) && 0 == Directory.GetFileSystemEntries(ftpUploadFolerPath).Length)
                     {
                         Directory.Delete(ftpUploadFolerPath);
                     }
@@ -585,7 +586,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 ProtocolHttp ePttdupload = new ProtocolHttp(ipAddr, iHttpPortNo, strUserName, strPasswd);
                 // breboot, iCGIhttpMethod, strCGIName and strCGIParm must have the same length.
                 // breboot[i] tells whether command i restarts the camera.
-                int iSeqCount = strCGIName.Length;
+                int iSeqCount = (null == strCGIName) ? 0 : strCGIName.Length;
                 for (int i = 0; i < iSeqCount; i++)
                 {
                     if (1 == iCGIhttpMethod[i])
@@ -1139,7 +1140,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             }
 
                             // 先頭バイトが、'\n'(0A)があれば
-                            string strBW = strSetData.Substring((iSearchPos - 1), 1);
+                            string strBW = (0 == iSearchPos) ? "\n" : strSetData.Substring((iSearchPos - 1), 1);
                             if ("\n" == strBW)
                             {
                                 // 白黒切替項目があれば取得
@@ -1151,9 +1152,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // '\n' minus two, minus iStart. For "BW," found at 100, iStart is
                                 // 100 + 3 + 1 = 104; with the newline at 107 the length is 107 - 2
                                 // - 104 = 1, so only the character at 104 is taken. If no '\n'
-                                // follows, IndexOf returns -1, the length goes negative, Substring
-                                // throws and the generic catch returns the Cgi_Error/ELSE code.
+                                // follows, IndexOf returns -1, the length goes negative, and the
+                                // value then ends at the next double quote.
                                 iEnd = strSetData.IndexOf("\n", iStart) + ((-2) - iStart);
+                                if (iEnd < 0)
+                                {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                                    iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                                }
                                 string strLumlev = strSetData.Substring(iStart, iEnd);
                                 listnameValueStr.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_305_TBL[procCount], strLumlev));
                                 break;
@@ -1181,6 +1186,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // 208 - 2 - 205 = 1.
                             iStart = iSearchPos + IMAGE_ADJUST_305_TBL[procCount].Length + extraLength;
                             iEnd = strSetData.IndexOf("\n", iStart) + ((-2) - iStart);
+                            if (iEnd < 0)
+                            {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                                iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                            }
                             string strValue = strSetData.Substring(iStart, iEnd);
                             listnameValueStr.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_305_TBL[procCount], strValue));
                         }
@@ -1232,6 +1241,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         const int extraLength = 2;
                         iStart = iSearchPos + PRIVACYMODE_305_TBL[procCount].Length + extraLength;         // name,=dataで区切り文字に*1
                         iEnd = strSetData.IndexOf("\n", iStart) + ((-2) - iStart);
+                        if (iEnd < 0)
+                        {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                            iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                        }
                         string strPvZone = strSetData.Substring(iStart, iEnd);
                         listnameValueStr.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_305_TBL[procCount], strPvZone));
                     }
@@ -1268,9 +1281,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         const int extraLength = 2;
                         iStart = iSearchPos + VMDAREA_305_TBL[procCount].Length + extraLength;          // name,=dataで区切り文字に*1
                         iEnd = strSetData.IndexOf("\n", iStart) + ((-2) - iStart);
+                        if (iEnd < 0)
+                        {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                            iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                        }
                         // When the newline lies exactly two characters after iStart, the length is
-                        // 0. It is widened to 2, so those two characters are read as the value. A
-                        // negative length is left as it is and throws.
+                        // 0. It is widened to 2, so those two characters are read as the value.
                         if (0 == iEnd)
                         {
                             iEnd = 2;
@@ -1297,6 +1313,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     iCGIhttpMethod = iHttpMethod.ToArray();
                     strCGIName = listcgiName.ToArray();
                     strCGIParm = listcgiParm.ToArray();
+                }
+                else
+                {// 対象なし
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }
                 #endregion
                 iRet = DeviceCtrl.MakeDllRetCode((int)eDllRetErrClass.Client_Internal_Error, (int)eDllRetClientInternalError.WOK);
@@ -1372,7 +1394,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
 
                     // 先頭バイトが、'\n'(0A)があれば
-                    string strBW = strSetData.Substring((iSearchPos - 1), 1);
+                    string strBW = (0 == iSearchPos) ? "\n" : strSetData.Substring((iSearchPos - 1), 1);
                     if ("\n" == strBW)
                     {
                         // Bandwidth項目があれば取得
@@ -1385,6 +1407,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // the same rule as elsewhere: next '\n' minus two, minus iStart.
                         int iStart = iSearchPos + extraLength;
                         int iEnd = strSetData.IndexOf("\n", iStart) + ((-2) - iStart);
+                        if (iEnd < 0)
+                        {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                            iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                        }
                         string strBW_BandWidth = strSetData.Substring(iStart, iEnd);
                         nGet++;
                         iHttpMethod.Add(1);
@@ -1416,6 +1442,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // "SPEED" at 40 gives iStart 47; a newline at 51 gives a 2-character value.
                     int iStart = iSearchPos + extraLength;
                     int iEnd = strSetData.IndexOf("\n", iStart) + ((-2) - iStart);
+                    if (iEnd < 0)
+                    {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                        iEnd = strSetData.IndexOf("\"", iStart) - iStart;
+                    }
                     string strNw_Speed = strSetData.Substring(iStart, iEnd);
 
                     // camNwInfo must not be null when the text contains SPEED, because its current
