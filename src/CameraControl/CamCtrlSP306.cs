@@ -194,10 +194,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strUserName,
                     strPassword);
 
-                // strCGIName is null when the set data held no recognised tag. The resulting
-                // exception reaches the general catch, so such data yields ERR_HTTP with
-                // ERR_SYSTEM.
-                int iMax = strCGIName.Length;
+                // A derived builder can leave strCGIName null when the set data held no
+                // recognised tag. Nothing is sent then and success is returned.
+                int iMax = (null == strCGIName) ? 0 : strCGIName.Length;
                 // Commands go out in array order. The first failing command ends the loop with an
                 // error code, and the commands before it stay applied on the camera.
                 for (int ix1 = 0; ix1 < iMax; ix1++)
@@ -380,7 +379,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5013, iRes));
                     }	// end if 
-                    pftp.Disconnect();
                 }	// end if
 
                 // 設定ファイルをカメラにアップ
@@ -394,7 +392,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     SharedInstance.AppLog.Write(string.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", oArray));
 
                     pftp.Disconnect();
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, phttp, string.Empty);
+                    if (false == camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, phttp, string.Empty);
+                    }	// end if
                     return DeviceCtrl.MakeDllRetCode(7046, iRes);
                 }	// end if 
 
@@ -442,13 +443,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 #endregion
 
                 #region (e)ホルダー内のファイルを削除
-                // The local file and its folder are removed on every path. Directory.Delete
-                // without recursion throws if the folder still holds anything else, and that
-                // exception leaves the finally block.
+                // The local file is removed on every path, and its folder too when nothing else
+                // is left in it.
                 if ((false == string.IsNullOrEmpty(strFilePath)) && (true == File.Exists(strFilePath)))
                 {
                     File.Delete(strFilePath);
-                    if (true == Directory.Exists(strFilePathDir))
+                    if ((true == Directory.Exists(strFilePathDir)) && (Directory.GetFileSystemEntries(strFilePathDir).Length == 0))
                     {
                         Directory.Delete(strFilePathDir);
                     }	// end if
@@ -514,7 +514,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strUserName,
                     strPassword);
 
-                int iMax = strCGIName.Length;
+                int iMax = (null == strCGIName) ? 0 : strCGIName.Length;
                 for (int ix1 = 0; ix1 < iMax; ix1++)
                 {
                     if (1 == iCGIhttpMethod[ix1])
@@ -760,7 +760,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5013, iRes));
                         }	// end if 
-                        pftp.Disconnect();
                     }	// end if
                 }	// end if
 
@@ -1062,14 +1061,18 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             break;
                         }
 
-                        // A match at position 0 has no preceding character, so Substring throws
-                        // and the general catch turns it into an error code.
-                        strWk = strSetData.Substring(ix2 - 1, 1);
+                        // A match at position 0 has no preceding character and counts as a line
+                        // start.
+                        strWk = (0 == ix2) ? "\n" : strSetData.Substring(ix2 - 1, 1);
                         if(strWk == "\n"){
                             ix3 = ix2 + IMAGE_ADJUST_306_TBL[ix1].Length+1;
                         
                             // CGIパラメータ値格納
                             icount = strSetData.IndexOf("\n",ix3)  - 2 - ix3; // -2　は、改行分*同上および \r*同上
+                            if (0 > icount)
+                            {
+                                icount = strSetData.IndexOf("\"", ix3) - ix3;
+                            }	// end if
                             strBWMode = strSetData.Substring(ix3, icount);
                             strCGIParmlist.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_306_TBL[ix1], strBWMode));
                             break;
@@ -1091,8 +1094,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         
                         // CGIパラメータ値格納
                         icount = strSetData.IndexOf("\n",ix3)  - 2 - ix3; // -2　は、改行分*同上および \r*同上
-                        // If no "\n" follows the tag, icount is negative and Substring throws.
-                        // Every tagged value must therefore end with a line break.
+                        // If no "\n" follows the tag (the last line), icount is negative and the
+                        // value runs to the closing quote instead.
+                        if (0 > icount)
+                        {
+                            icount = strSetData.IndexOf("\"", ix3) - ix3;
+                        }	// end if
                         strShtmp = strSetData.Substring(ix3, icount);
                         strCGIParmlist.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_306_TBL[ix1], strShtmp));
                     }	// end if
@@ -1142,6 +1149,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         
                         // CGIパラメータ値格納
                         icount = strSetData.IndexOf("\n",ix3)  - 2 - ix3; // -2　は、改行分*同上および \r*同上
+                        if (0 > icount)
+                        {
+                            icount = strSetData.IndexOf("\"", ix3) - ix3;
+                        }	// end if
                         strPrvMask = strSetData.Substring(ix3, icount);
                         strCGIParmlist.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_306_TBL[ix1], strPrvMask));
                     }	// end if
@@ -1175,6 +1186,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     
                     // CGIパラメータ値格納
                     icount = strSetData.IndexOf("\n",ix3)  - 2 - ix3; // -2　は、改行分*同上および \r*同上
+                    if (0 > icount)
+                    {
+                        icount = strSetData.IndexOf("\"", ix3) - ix3;
+                    }	// end if
                     strTemp = strSetData.Substring(ix3, icount);
                         
                     // CGIセットリストに詰め込む（back_focus）
@@ -1201,6 +1216,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         
                         // CGIパラメータ値格納
                         icount = strSetData.IndexOf("\n", ix3) - 2 - ix3; // -2　は、改行分*同上および \r*同上
+                        if (0 > icount)
+                        {
+                            icount = strSetData.IndexOf("\"", ix3) - ix3;
+                        }	// end if
                         
                         // An empty value is widened to two characters, so the two characters right
                         // after the tag prefix are sent instead of nothing.
@@ -1227,13 +1246,18 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }	// end if
                 #endregion
                 // idx counts sections, not entries, and is only compared with zero. With no
-                // recognised tag, the three output arrays are left as passed in, which is null
-                // from UploadSetdata1.
+                // recognised tag, empty arrays are handed back.
                 if (0 < idx)
                 {
                     iCGIhttpMethod = strCGIhttpMethod.ToArray();
                     strCGIName = strTargetCgi.ToArray();
                     strCGIParm = strUploadParm.ToArray();
+                }	// end if
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }	// end if
 
                 iRes = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
@@ -1308,13 +1332,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         break;
                     }
 
-                    strWk = strSetData.Substring(ix2 - 1, 1);
+                    strWk = (0 == ix2) ? "\n" : strSetData.Substring(ix2 - 1, 1);
                     if(strWk == "\n"){
                         // 5 is the length of "BWC" plus two. Only the first line-start match is
                         // queued, as bandwidth=value, with no reboot wait.
                         ix3 = ix2 + 5;
 
                         icount = strSetData.IndexOf("\n",ix3)  - 2 - ix3; // -2　は、改行分*同上および \r*同上
+                        if (0 > icount)
+                        {
+                            icount = strSetData.IndexOf("\"", ix3) - ix3;
+                        }	// end if
                         strBWMode = strSetData.Substring(ix3, icount);
                         
                         // CGIセットリストに詰め込む
@@ -1343,6 +1371,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     
                     // CGIパラメータ値格納
                     icount = strSetData.IndexOf("\n",ix3)  - 2 - ix3; // -2　は、改行分*同上および \r*同上
+                    if (0 > icount)
+                    {
+                        icount = strSetData.IndexOf("\"", ix3) - ix3;
+                    }	// end if
                     strSpuprate = strSetData.Substring(ix3, icount);
 
                     // camNwInfo must be non-null whenever SPEED is present, or this throws and the
