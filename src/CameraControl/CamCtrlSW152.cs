@@ -312,7 +312,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 // プロトコル制御準備
                 ProtocolHttp objProHttp = new ProtocolHttp(ipAddr, intHttpPortNo, strAdminUserName, strAdminPassword);
-                for (int i = 0; i < strCGINameTbl.Length; ++i)
+                for (int i = 0; null != strCGINameTbl && i < strCGINameTbl.Length; ++i)
                 {
                     // Method 1 is a POST with the parameters in the body; any other value is a GET
                     // with name?parameters.
@@ -531,7 +531,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // FTP切断
                     objPrtFtpEx.Disconnect();
                     // FTPポート閉塞
-                    this.ClosePort(DeviceCtrl.UriSchemes.Ftp, objProHttp, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        this.ClosePort(DeviceCtrl.UriSchemes.Ftp, objProHttp, string.Empty);
+                    }
                     // The finally block still runs after this return, so the port close there may
                     // be tried again.
                     return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_CLS_FTP_FILE_UPLOAD, iRetbyDLLfunctions);
@@ -589,10 +592,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (!string.IsNullOrEmpty(strFilePath) && File.Exists(strFilePath) == true)
                 {
                     // The temp file is deleted even if it existed before the call, and the
-                    // per-address folder is removed after it.
+                    // per-address folder is removed after it when nothing else is left in it.
                     File.Delete(strFilePath);
 
-                    if (Directory.Exists(strSaveFolderPath) == true)
+                    if (Directory.Exists(strSaveFolderPath) == true && Directory.GetFileSystemEntries(strSaveFolderPath).Length == 0)
                     {
                         Directory.Delete(strSaveFolderPath);
                     }
@@ -1522,6 +1525,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // at e + 12. It ends two characters before the next newline.
                     c = e + 12;
                     n = strSetData.IndexOf("\n", c) - c - 2;
+                    if (n < 0)
+                    {
+                        n = strSetData.IndexOf("\"", c) - c;
+                    }
                     string value = strSetData.Substring(c, n); // 値部分文字列
                     iCgi = 1;
                     iCGIhttpMethod2.Add((int)0x01);
@@ -1537,9 +1544,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     e = 0;
                     c = 0;
                     n = 0;
-                    // "BW," is accepted only where the character before it is a newline. The same
-                    // three characters inside another key or inside a value are passed over, and
-                    // the search resumes one character later.
+                    // "BW," is accepted only at the text start or where the character before it is
+                    // a newline. The same three characters inside another key or inside a value
+                    // are passed over, and the search resumes one character later.
                     if (IMAGE_ADJUST_152_TBL[i] == "BW,")
                     {
                         while (e <= strSetData.Length)
@@ -1549,7 +1556,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             {
                                 break;
                             }
-                            string strByHandSpanOld = strSetData.Substring((e - 1), 1);
+                            string strByHandSpanOld = (e == 0) ? "\n" : strSetData.Substring((e - 1), 1);
                             // 文頭かの判定
                             if (strByHandSpanOld == "\n") 
                             {
@@ -1557,6 +1564,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // skipped. For BW,"on" the value starts at e + 4.
                                 c = e + (IMAGE_ADJUST_152_TBL[i].Length) + 1;      // "="の検索対象文字列の開始位置
                                 n = strSetData.IndexOf("\n", c) - c - 2;      // 次の改行の手前までの文字数
+                                if (n < 0)
+                                {
+                                    n = strSetData.IndexOf("\"", c) - c;
+                                }
                                 string value = strSetData.Substring(c, n); // 値部分文字列
 
                                 strCGIParmArray.Add(string.Format("{0}={1}",
@@ -1731,10 +1742,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     if (e >= 0)
                     {
                         c = e + (PRIVACYMODE_152_TBL[i].Length) + 2;      // "="の検索対象文字列の開始位置
-                        // There is no quote fallback here. If no newline follows, the negative
-                        // length makes Substring throw, and the whole conversion returns the
-                        // internal-error code.
                         n = strSetData.IndexOf("\n", c) - c - 2;      // 次の改行の手前までの文字数
+                        if (n < 0)
+                        {
+                            n = strSetData.IndexOf("\"", c) - c;
+                        }
                         string value = strSetData.Substring(c, n); // 値部分文字列
 
                         // PRIVACYMODE_152_TBL and PRIVACYMODE_PARAM_152_TBL pair by index and must
@@ -1765,6 +1777,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         c = e + (VMDAREA_152_TBL[i].Length) + 2;      // "="の検索対象文字列の開始位置
                         n = strSetData.IndexOf("\n", c) - c - 2;      // 次の改行の手前までの文字数
+                        if (n < 0)
+                        {
+                            n = strSetData.IndexOf("\"", c) - c;
+                        }
                         // A zero-length span takes two characters instead: the two that the -2
                         // above would otherwise drop.
                         if (n == 0)
@@ -1885,7 +1901,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         break;
                     }
-                    string strByHand = strSetData.Substring((rdstart - 1), 1);
+                    string strByHand = (rdstart == 0) ? "\n" : strSetData.Substring((rdstart - 1), 1);
                     // 文頭かの判定
                     if (strByHand == "\n") 
                     {
@@ -1893,6 +1909,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // BW, above, only a match at the start of a line counts.
                         c = rdstart + 5;
                         int n = strSetData.IndexOf("\n", c) - c - 2;
+                        if (n < 0)
+                        {
+                            n = strSetData.IndexOf("\"", c) - c;
+                        }
                         string value = strSetData.Substring(c, n); // 値部分文字列
                         ++intRegCGICnt; // 1発で終わる文字列の場合:1 複数行の場合、行数
                         iCGIhttpMethod2.Add((int)0x01);
@@ -1919,6 +1939,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     //情報の書き換えのみ
                     {
                         int n = strSetData.IndexOf("\n", e) - e - 2;      // 次の改行の手前までの文字数
+                        if (n < 0)
+                        {
+                            n = strSetData.IndexOf("\"", e) - e;
+                        }
                         string value = strSetData.Substring(e, n); // 値部分文字列
                         // camNwInfo must not be null once a SPEED line exists. The speed request
                         // is queued only when it differs from the camera's current speed. Because
@@ -1935,14 +1959,21 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
 
-                // The arrays are set only when something was queued; otherwise the ref arrays keep
-                // their incoming values.
+                // The arrays are filled when something was queued; otherwise they are set to
+                // empty arrays, so the upload loop runs zero times.
                 if (intRegCGICnt > 0)
                 {
                     iCGIhttpMethod = iCGIhttpMethod2.ToArray();
                     strCGIName = strCGIName2.ToArray();
                     strCGIParm = strCGIParm2.ToArray();
                     breboot = breboot2.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
+                    breboot = new bool[0];
                 }
 
                 // 正常終了
@@ -2118,6 +2149,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             int iSt = c + (SET_H264_MULTI_ADDR_ST1_TBL[e].Length) + 2;      // "="の検索対象文字列の開始位置
                             int dataLen = strSetData.IndexOf("\n", iSt) - iSt - 2;      // 次の改行の手前までの文字数
+                            if (dataLen < 0)
+                            {
+                                dataLen = strSetData.IndexOf("\"", iSt) - iSt;
+                            }
                             string value = strSetData.Substring(iSt, dataLen); // 値部分文字列
 
                             ++ansCgi; // 1発で終わる文字列の場合:1 複数行の場合、行数
@@ -2148,6 +2183,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // no check on the character that follows it.
                         c = n + (SET_H264_MULTI_ADDR_ST2_TBL[e].Length) + 2;      // "="の検索対象文字列の開始位置
                         int dataLen = strSetData.IndexOf("\n", c) - c - 2;      // 次の改行の手前までの文字数
+                        if (dataLen < 0)
+                        {
+                            dataLen = strSetData.IndexOf("\"", c) - c;
+                        }
                         string value = strSetData.Substring(c, dataLen); // 値部分文字列
 
                         ++ansCgi; // 1発で終わる文字列の場合:1 複数行の場合、行数
