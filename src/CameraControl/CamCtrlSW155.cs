@@ -291,7 +291,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 int nHttpPortNo = m_nHttpPortNo;
 
                 protocolHttp = new ProtocolHttp(ipAddr, nHttpPortNo, strAdminUserName, strAdminPassword);
-                int nCGICount = strCGIName.Length;
+                int nCGICount = (null == strCGIName) ? 0 : strCGIName.Length;
                 for (int ii = 0; ii < nCGICount; ii++)
                 {
                     // Method type 1 is a POST with the parameters as the body. Any other value is
@@ -522,9 +522,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // ファイルをアップロードできていない場合は、切断してエラーを返す
                     protocolFtpExt.Disconnect();
                     // カメラのFTPのクローズ
-                    this.ClosePort(DeviceCtrl.UriSchemes.Ftp, protocolHttp, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        this.ClosePort(DeviceCtrl.UriSchemes.Ftp, protocolHttp, string.Empty);
+                    }
                     // The finally block still runs after this return and removes the work file and
-                    // folder.
+                    // the folder when it is empty.
                     return (DeviceCtrl.MakeDllRetCode(
                         (int)DeviceCtrl.eRefErrId.ErrFtpUploadFailed,
                         nRetCd));
@@ -586,10 +589,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     File.Delete(strFilePath);
 
                     //  フォルダ削除
-                    if (true == Directory.Exists(strWorkFolder))
+                    if ((true == Directory.Exists(strWorkFolder)) && (Directory.GetFileSystemEntries(strWorkFolder).Length == 0))
                     {
-                        // The folder is removed only after its file, and only when the file
-                        // existed.
+                        // The folder is removed only after its file, only when the file existed,
+                        // and only when nothing else is left in it.
                         Directory.Delete(strWorkFolder);
                     }
                 }
@@ -1571,6 +1574,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     nStartIndex = nStartIndex + 12;
                     nLength = strSetData.IndexOf("\n", nStartIndex) - 2 - nStartIndex;
+                    if (nLength < 0)
+                    {
+                        nLength = strSetData.IndexOf("\"", nStartIndex) - nStartIndex;
+                    }
                     String UpsideDown = strSetData.Substring(nStartIndex, nLength);
                     nUploadCGI++;
                     // Type 1 means the entry is sent by HttpPost, with the parameters as the body.
@@ -1591,7 +1598,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     nLength = 0;
 
                     // "BW," carries its comma so it matches only a whole key. A hit counts only
-                    // when the character before it is "\n". Any other hit, such as letters inside
+                    // at the text start or when the character before it is "\n". Any other hit, such as letters inside
                     // a longer key or value, is skipped by searching again one character further
                     // on. The nStartIndex > Length guard ends the search at the end of the text.
                     if (CamCtrlSW155.IMAGE_ADJUST_155_TBL[nArrayIndex] == "BW,")
@@ -1607,7 +1614,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             {
                                 break;
                             }
-                            strLogText = strSetData.Substring(nStartIndex - 1, 1);
+                            strLogText = (nStartIndex == 0) ? "\n" : strSetData.Substring(nStartIndex - 1, 1);
                             if (strLogText == "\n")
                             {
                                 // The comma is already part of the key, so +1 skips only the
@@ -1615,6 +1622,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // next "\n".
                                 nIndex = nStartIndex + CamCtrlSW155.IMAGE_ADJUST_155_TBL[nArrayIndex].Length + 1;
                                 nLength = strSetData.IndexOf("\n", nIndex) - (2 + nIndex);
+                                if (nLength < 0)
+                                {
+                                    nLength = strSetData.IndexOf("\"", nIndex) - nIndex;
+                                }
                                 strNgTime = strSetData.Substring(nIndex, nLength);
                                 toUpload.Add(
                                     string.Format("{0}={1}",
@@ -1798,6 +1809,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         nIndex = nStartIndex + CamCtrlSW155.PRIVACYMODE_155_TBL[nArrayIndex].Length + 2;
                         nLength = strSetData.IndexOf("\n", nIndex) - (2 + nIndex);
+                        if (nLength < 0)
+                        {
+                            nLength = strSetData.IndexOf("\"", nIndex) - nIndex;
+                        }
                         strLogText = strSetData.Substring(nIndex, nLength);
                         toUpload.Add(
                             string.Format("{0}={1}",
@@ -1832,6 +1847,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         nIndex = nStartIndex + CamCtrlSW155.VMDAREA_155_TBL[nArrayIndex].Length + 2;
                         nLength = strSetData.IndexOf("\n", nIndex) - (2 + nIndex);
+                        if (nLength < 0)
+                        {
+                            nLength = strSetData.IndexOf("\"", nIndex) - nIndex;
+                        }
                         // A computed length of zero is widened to two characters before the slice
                         // is taken.
                         if (nLength == 0)
@@ -1939,11 +1958,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                     else
                     {
-                        if (strSetData.Substring(nStartIndex - 1, 1) == "\n")
+                        if (nStartIndex == 0 || strSetData.Substring(nStartIndex - 1, 1) == "\n")
                         {
                             // 一つ見つけてあとは関係ないので抜ける
                             nIndex = nStartIndex + 5;
                             nLength = strSetData.IndexOf("\n", nIndex) - 2 - nIndex;
+                            if (nLength < 0)
+                            {
+                                nLength = strSetData.IndexOf("\"", nIndex) - nIndex;
+                            }
                             strLogText = strSetData.Substring(nIndex, nLength);
                             nCount++;
                             cgiTypeUpload.Add(1);
@@ -1967,6 +1990,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     nIndex = nStartIndex + 7;
                     nLength = strSetData.IndexOf("\n", nIndex) - 2 - nIndex;
+                    if (nLength < 0)
+                    {
+                        nLength = strSetData.IndexOf("\"", nIndex) - nIndex;
+                    }
                     strNgTime = strSetData.Substring(nIndex, nLength);
                     // Speed is sent only when it differs from the camera's current speed. It is
                     // flagged true so UploadSetdata2 waits for the reboot before the next request.
@@ -1990,6 +2017,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIName = cgiNameUpload.ToArray();
                     strCGIParm = otherUpload.ToArray();
                     breboot = rebootUpload.ToArray();
+                }
+                else
+                {
+                    // 何も送りません
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
+                    breboot = new bool[0];
                 }
 
                 // 問題なくおわった。
@@ -2152,6 +2187,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 int nParseIndex = nStartIndex +
                                     CamCtrl.SET_H264_MULTI_ADDR_ST1_TBL[processIndex].Length + 2;
                                 int nParseLength = strSetData.IndexOf("\n", nParseIndex) - 2 - nParseIndex;
+                                if (nParseLength < 0)
+                                {
+                                    nParseLength = strSetData.IndexOf("\"", nParseIndex) - nParseIndex;
+                                }
                                 strLogText = strSetData.Substring(nParseIndex, nParseLength);
 
                                 nCount++;
@@ -2181,6 +2220,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         nStartIndex = nIndex + CamCtrl.SET_H264_MULTI_ADDR_ST2_TBL[nCurIndex].Length + 2;
                         nLength = strSetData.IndexOf("\n", nStartIndex) - 2 - nStartIndex;
+                        if (nLength < 0)
+                        {
+                            nLength = strSetData.IndexOf("\"", nStartIndex) - nStartIndex;
+                        }
                         strValue = strSetData.Substring(nStartIndex, nLength);
 
                         nCount++;
