@@ -228,6 +228,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 iRet = base.UploadSetdata1(ipAddr, strSetData);
                 if (!DeviceCtrl.IsSuccess(iRet))
                 {
+                    CamEvr_HiOff(ipAddr);
+                    throw new AdminConsoleException(iRet);
+                }
+
+                // EEPROM HiアドレスアクセスフラグをOffにする。
+                iRet = CamEvr_HiOff(ipAddr);
+                if (!DeviceCtrl.IsSuccess(iRet))
+                {
                     throw new AdminConsoleException(iRet);
                 }
 
@@ -477,10 +485,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         // The value runs from two characters after the key to two characters
                         // before the next line feed. For the line OSDPOSI,"1" ending in CR LF this
-                        // gives 1. If no line feed follows, the length is negative, Substring
-                        // throws and the method returns 5006/5002.
+                        // gives 1. If no line feed follows, the value runs up to the next double
+                        // quote instead.
                         index = posIndex + SET_BASIC_396_TBL[row].Length + 2;
                         length = strSetData.IndexOf("\n", index) - index - 2;
+                        if (length < 0)
+                        {
+                            length = strSetData.IndexOf("\"", index) - index;
+                        }
                         strValue = strSetData.Substring(index, length);
 
                         // Only the trimmed copy is tested. A name with text is sent exactly as
@@ -522,6 +534,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         index = posIndex + SET_CAMFUNC_396_TBL[row].Length + 2;
                         length = strSetData.IndexOf("\n", index) - index - 2;
+                        if (length < 0)
+                        {
+                            length = strSetData.IndexOf("\"", index) - index;
+                        }
                         strValue = strSetData.Substring(index, length);
 
                         lstCGIParms.Add(string.Format("{0}={1}", SET_CAMFUNC_PARAM_396_TBL[row], strValue));
@@ -563,11 +579,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             if (posIndex < 0) break;
                             
                             // 行頭の"BW,"のみを対象とする
-                            string bwflg = strSetData.Substring(posIndex-1, 1);
+                            string bwflg = (posIndex == 0) ? "\n" : strSetData.Substring(posIndex-1, 1);
                             if (bwflg == "\n")
                             {
                                 index = posIndex + IMAGE_ADJUST_355_TBL[row].Length + 1;//検索位置の算出。
                                 length = strSetData.IndexOf("\n", index) - index - 2;//カメラ性能（4桁⇒ 引数[False時]値に対応）の桁数算出。
+                                if (length < 0)
+                                {
+                                    length = strSetData.IndexOf("\"", index) - index;//カメラ性能（4桁⇒ 引数[False時]値に対応）の桁数算出。
+                                }
                                 strValue = strSetData.Substring(index, length);//カメラ性能（4桁）の値
 
                                 lstCGIParms.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_355_TBL[row], strValue));//CGIパラメータとして処理内容を格納。
@@ -773,6 +793,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             index = posIndex + VMDAREA_396_TBL[row].Length + 2;
                             length = strSetData.IndexOf("\n", index) - index - 2;
+                            if (length < 0)
+                            {
+                                length = strSetData.IndexOf("\"", index) - index;
+                            }
                             // An empty value gives a length of 0, so two characters from the value
                             // position are taken instead.
                             if (0 == length)
