@@ -374,8 +374,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5013, iRet));
                     }
-
-                    ftpSvrCtrl.Disconnect();    // エラーを無視
+                    // エラーを無視
                 }
 
                 // 設定ファイル(ローカル環境上にある機器からアップロードしたファイル)をカメラへアップロード
@@ -385,8 +384,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     SharedInstance.AppLog.Write(string.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", ConvertIp.ToString(ipAddr.GetAddressBytes()), iRet));
                     ftpSvrCtrl.Disconnect();    // エラーを無視
 
-                    // FTPポートは機器保護のために閉じます・・・
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, cProtocol, string.Empty);
+                    // FTPポートが元々閉じていた場合は、機器保護のために閉じます・・・
+                    if (false == camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, cProtocol, string.Empty);
+                    }
 
                     return DeviceCtrl.MakeDllRetCode(7046, iRet);
                 }
@@ -434,13 +436,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
 
-                // The local file and the work folder are removed on every exit, including the
-                // early return after a failed upload.
+                // The local file is removed on every exit, including the early return after a
+                // failed upload, and the work folder when nothing else is left in it.
                 if (false == string.IsNullOrEmpty(strCreateFilePath) && File.Exists(strCreateFilePath))
                 {
                     // アップロード(ローカル環境上にある機器からアップロードしたファイル)して使用したファイルの場合も削除します
                     File.Delete(strCreateFilePath);
-                    if (Directory.Exists(strWorkFolder))
+                    if (Directory.Exists(strWorkFolder) && (Directory.GetFileSystemEntries(strWorkFolder).Length == 0))
                     {
                         Directory.Delete(strWorkFolder);
                     }
@@ -1172,13 +1174,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // A hit counts only when the character before it is a newline, meaning
                             // the key starts a line. Otherwise the search resumes one character
                             // further on.
-                            strSetHex = strSetData.Substring(iIdx - 1, 1);
+                            strSetHex = (iIdx == 0) ? "\n" : strSetData.Substring(iIdx - 1, 1);
                             if (strSetHex == "\n")
                             {
 
                                 iCntCols = iIdx + IMAGE_ADJUST_105_TBL[i].Length + 1;
 
                                 int len = strSetData.IndexOf("\n", iCntCols) - 2 - iCntCols;
+                                if (len < 0)
+                                {
+                                    len = strSetData.IndexOf("\"", iCntCols) - iCntCols;
+                                }
 
                                 strReturn = strSetData.Substring(iCntCols, len);
 
@@ -1354,6 +1360,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         iCntCols = iIdx + PRIVACYMODE_105_TBL[i].Length + 2;
 
                         int len = strSetData.IndexOf("\n", iCntCols) - 2 - iCntCols;
+                        if (len < 0)
+                        {
+                            len = strSetData.IndexOf("\"", iCntCols) - iCntCols;
+                        }
 
                         strSetMaskArea = strSetData.Substring(iCntCols, len);
 
@@ -1383,6 +1393,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         iCntCols = iIdx + VMDAREA_105_TBL[i].Length + 2;
 
                         int len = strSetData.IndexOf("\n", iCntCols) - 2 - iCntCols;
+                        if (len < 0)
+                        {
+                            len = strSetData.IndexOf("\"", iCntCols) - iCntCols;
+                        }
 
                         if (len == 0)
                         {
@@ -1412,6 +1426,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     iCGIhttpMethod = cgiIndexClassList.ToArray();
                     strCGIName = cgiNameList.ToArray();
                     strCGIParm = cgiParmList.ToArray();
+                }
+                else
+                {	// 対象なし。
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }
 
                 iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
@@ -1491,13 +1511,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         break;
                     }
-                    string strSetHex = strSetData.Substring(iIdx - 1, 1);
+                    string strSetHex = (iIdx == 0) ? "\n" : strSetData.Substring(iIdx - 1, 1);
                     if (strSetHex == "\n")
                     {
                         // Same key,"value"\r\n layout as in setup data 1: skip the comma and
                         // quote, drop the closing quote and carriage return.
                         int iParamBegin = iIdx + "BWC".Length + 2;
                         int iParamEnd = strSetData.IndexOf("\n", iParamBegin) - 2 - iParamBegin;
+                        if (iParamEnd < 0)
+                        {
+                            iParamEnd = strSetData.IndexOf("\"", iParamBegin) - iParamBegin;
+                        }
 
                         strReturn1 = strSetData.Substring(iParamBegin, iParamEnd);
 
@@ -1517,6 +1541,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     int iParamBegin = iIdx + "SPEED".Length + 2;
                     int iParamEnd = strSetData.IndexOf("\n", iParamBegin) - 2 - iParamBegin;
+                    if (iParamEnd < 0)
+                    {
+                        iParamEnd = strSetData.IndexOf("\"", iParamBegin) - iParamBegin;
+                    }
 
                     strReturn1 = strSetData.Substring(iParamBegin, iParamEnd);
 
@@ -1541,6 +1569,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIName = cgiNameList.ToArray();
                     strCGIParm = cgiParmList.ToArray();
                     breboot = breootList.ToArray();
+                }
+                else
+                {	// 対象なし。
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
+                    breboot = new bool[0];
                 }
 
                 iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
