@@ -238,7 +238,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 // When the caller supplies network info, no download happens and no port is
                 // opened. openPort then stays false, so the finally block will not close the FTP
-                // port either.
+                // port either; a failed upload still closes it when FTP was originally off.
                 if (null == camNwInfo)  // カメラにネットワーク情報のアップロードを指示されていない時のみ、ダウンロードする必要がある。
                 {
                     openPort = true;
@@ -292,7 +292,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					ftp.Disconnect();
 					// This return skips the reboot wait. The finally block still runs, so the
 					// local file is deleted.
-					ClosePort(DeviceCtrl.UriSchemes.Ftp, pri, string.Empty);
+					if (!camNwInfo.CanAccessFtp)
+					{
+						ClosePort(DeviceCtrl.UriSchemes.Ftp, pri, string.Empty);
+					}
 					return DeviceCtrl.MakeDllRetCode((int)ProcAreaNumber.UPLOAD_SEND_FTP, ret);
 				}
 				ftp.Disconnect();
@@ -347,7 +350,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					if(File.Exists(lsFileName))
 					{
 						File.Delete(lsFileName);
-						if(Directory.Exists(lsSaveFolderName))
+						if(Directory.Exists(lsSaveFolderName) && (Directory.GetFileSystemEntries(lsSaveFolderName).Length == 0))
 						{
 							Directory.Delete(lsSaveFolderName);
 						}
@@ -742,6 +745,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 						istNum = iIndex + SET_BASIC_396_TBL[i].Length + 2;
 						ieNum = strSetData.IndexOf("\n", istNum) - 2 - istNum;
+						if(ieNum < 0)
+						{
+							ieNum = strSetData.IndexOf("\"", istNum) - istNum;
+						}
 						strParam = strSetData.Substring(istNum, ieNum);
 
 						#region 16文字制限
@@ -788,7 +795,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 							iIndex = strSetData.IndexOf(IMAGE_ADJUST_355_TBL[i], istNum);
 							if (iIndex >= 0)
 							{
-								string strBwLvl = strSetData.Substring(iIndex - 1, 1);
+								string strBwLvl = (iIndex == 0) ? "\n" : strSetData.Substring(iIndex - 1, 1);
 								if (strBwLvl == "\n")
 								{
 									// The start is +1 rather than +2 because the comma is already
@@ -796,6 +803,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 									// match that does not start a line.
 									istNum = iIndex + IMAGE_ADJUST_355_TBL[i].Length + 1;
 									ieNum = strSetData.IndexOf("\n", istNum) - 2 - istNum;
+									if(ieNum < 0)
+									{
+										ieNum = strSetData.IndexOf("\"", istNum) - istNum;
+									}
 									strParam = strSetData.Substring(istNum, ieNum);
 
 									lSetCgiParm.Add( string.Format("{0}={1}", IMAGE_ADJUST_PARAM_355_TBL[i], strParam) );
@@ -973,6 +984,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 						istNum = iIndex + PRIVACYMODE_355_TBL[i].Length + 2;
 						ieNum = strSetData.IndexOf("\n", istNum) - 2 - istNum;
+						if(ieNum < 0)
+						{
+							ieNum = strSetData.IndexOf("\"", istNum) - istNum;
+						}
 
 						strParam = strSetData.Substring(istNum, ieNum);
 
@@ -996,6 +1011,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				{
 					int istNum = iIndex + "CLBW".Length + 2;
 					int ieNum = strSetData.IndexOf("\n", istNum) - 2 - istNum;
+					if(ieNum < 0)
+					{
+						ieNum = strSetData.IndexOf("\"", istNum) - istNum;
+					}
 
 					strBW = strSetData.Substring(istNum, ieNum);
 
@@ -1012,6 +1031,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				{
 					int istNum = iIndex + "DISTCOMP".Length + 2;
 					int ieNum = strSetData.IndexOf("\n", istNum) - 2 - istNum;
+					if(ieNum < 0)
+					{
+						ieNum = strSetData.IndexOf("\"", istNum) - istNum;
+					}
 
 					strDISTCOMP = strSetData.Substring(istNum, ieNum);
 					nCGICnt++;
@@ -1033,6 +1056,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 						istNum = iIndex + VMDAREA_355_TBL[i].Length + 2;
 						ieNum = strSetData.IndexOf("\n", istNum) - 2 - istNum;
+						if(ieNum < 0)
+						{
+							ieNum = strSetData.IndexOf("\"", istNum) - istNum;
+						}
 						if(ieNum == 0)
 						{
 							// An empty value would give a zero length, so two characters are taken
@@ -1055,13 +1082,19 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					lSetCgiParm.Clear();
 				}
 
-				// The ref arrays are replaced only when at least one CGI was built. Otherwise the
-				// caller keeps whatever arrays it passed in.
+				// The ref arrays are filled when at least one CGI was built. Otherwise empty
+				// arrays are handed back.
 				if(0 < nCGICnt)
 				{
 					iCGIhttpMethod = liCGIhttpMethod.ToArray();
 					strCGIName = lstrCGIName.ToArray();
 					strCGIParm = lstrCGIParm.ToArray();
+				}
+				else
+				{
+					iCGIhttpMethod = new int[0];
+					strCGIName = new string[0];
+					strCGIParm = new string[0];
 				}
 
 				ret = DeviceCtrl.MakeDllRetCode((int)ProcAreaNumber.COMMON, (int)ResultNumber.SUCCESS);
@@ -1146,6 +1179,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						{
 							int istIndex = iIndex + CamCtrl.SET_H264_MULTI_ADDR_ST1_TBL[iH264ParamCnt].Length + 2;
 							ieLength = strSetData.IndexOf("\n", istIndex) - 2 - istIndex;
+							if(ieLength < 0)
+							{
+								ieLength = strSetData.IndexOf("\"", istIndex) - istIndex;
+							}
 							string strH264Param = strSetData.Substring(istIndex, ieLength);	//取出し
 							retCGICnt++;
 							iCGIhttpMethodList.Add((int)HttpMethodType.GET_METHOD);
@@ -1171,6 +1208,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 					    istIndex = iIndex + CamCtrl.SET_H264_MULTI_ADDR_ST2_TBL[iH264ParamCnt].Length + 2;
 					    ieIndex = strSetData.IndexOf("\n", istIndex) - 2 - istIndex;
+						if(ieIndex < 0)
+						{
+							ieIndex = strSetData.IndexOf("\"", istIndex) - istIndex;
+						}
 						string strH264Param = strSetData.Substring(istIndex, ieIndex);	//取出し
 						retCGICnt++;
 						iCGIhttpMethodList.Add((int)HttpMethodType.GET_METHOD);
