@@ -355,7 +355,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //
                 // カメラ設定アップロードする
                 //
-                int cgiParmCount = cgiNameTable.Length;
+                int cgiParmCount = (null == cgiNameTable) ? 0 : cgiNameTable.Length;
                 for (int i = 0; i < cgiParmCount; i ++)
                 {
                     // A method value of 1 means POST with the parameters as the body. Any other
@@ -550,6 +550,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     else
                     {
                         ftpUtil.Disconnect();
+                        funcRet = ftpUtil.Connect();
+                        if (!ftpUtil.IsSuccess(funcRet))
+                        {
+                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.eDllRetCode.DLL_ERR_FTP_CONNECT, funcRet));
+                        }
                     }
                 }
                 // The remote file name is the same as the local temp file name, NewSetupFileName.
@@ -561,7 +566,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         "Err: Upload the setup file. IP:{0:s} ret:={1:d}",
                         logArgs));
                     ftpUtil.Disconnect();
-                    this.ClosePort(DeviceCtrl.UriSchemes.Ftp, httpUtil, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        this.ClosePort(DeviceCtrl.UriSchemes.Ftp, httpUtil, string.Empty);
+                    }
                                         
                     // This early return still runs the finally block, which deletes the temp file
                     // and folder.
@@ -624,11 +632,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     if (System.IO.File.Exists(endProcessFile))
                     {
                         // The folder is removed only after the file was found and deleted.
-                        // Directory.Delete is called without recursion, so the folder must be
-                        // empty by then.
+                        // Directory.Delete is called without recursion, so the folder is
+                        // removed only when it is empty by then.
                         System.IO.File.Delete(endProcessFile);
                         // tmpフォルダをあるかチェック
-                        if (System.IO.Directory.Exists(savePath))
+                        if (System.IO.Directory.Exists(savePath) && (System.IO.Directory.GetFileSystemEntries(savePath).Length == 0))
                         {
                             System.IO.Directory.Delete(savePath);
                         }
@@ -695,7 +703,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //
                 // カメラ設定アップロードする
                 //
-                int cgiParmCount = cgiNameTable.Length;
+                int cgiParmCount = (null == cgiNameTable) ? 0 : cgiNameTable.Length;
                 for (int i = 0; i < cgiParmCount; i ++)
                 {
                     if (1 == cgiMethod[i])
@@ -912,6 +920,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         else
                         {
                             ftpUtil.Disconnect();
+                            funcRet = ftpUtil.Connect();
+                            if (!ftpUtil.IsSuccess(funcRet))
+                            {
+                                throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.eDllRetCode.DLL_ERR_FTP_CONNECT, funcRet));
+                            }
                         }
                     }
                 }
@@ -1183,11 +1196,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             sourceIndex = strSetData.IndexOf(IMAGE_ADJUST_355_TBL[arrayCount], sourceIndex);
                             if (sourceIndex < 0)
                                 break;
-                            string str = strSetData.Substring(sourceIndex - 1, 1);
+                            string str = (sourceIndex == 0) ? "\n" : strSetData.Substring(sourceIndex - 1, 1);
                             if (str == "\n")
                             {
                                 fromIndex = sourceIndex + IMAGE_ADJUST_355_TBL[arrayCount].Length + 1;
                                 parmIndex = strSetData.IndexOf("\n", fromIndex) - 2 - fromIndex;
+                                if (parmIndex < 0)
+                                    parmIndex = strSetData.IndexOf("\"", fromIndex) - fromIndex;
                                 string adustStaStr = strSetData.Substring(fromIndex, parmIndex);
                                 strSrcCloumn.Add
                                 (
@@ -1361,13 +1376,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     sourceIndex = 0;
                     fromIndex = 0;
                     parmIndex = 0;
-                    // The layout is the same as for the image-quality keys, but with no fallback
+                    // The layout is the same as for the image-quality keys, with the same fallback
                     // when no "\n" follows the value.
                     sourceIndex = strSetData.IndexOf(PRIVACYMODE_355_TBL[arrayCount], 0);
                     if (sourceIndex >= 0)
                     {
                         fromIndex = sourceIndex + PRIVACYMODE_355_TBL[arrayCount].Length + 2;
                         parmIndex = strSetData.IndexOf("\n", fromIndex) - 2 - fromIndex;
+                        if (parmIndex < 0)
+                            parmIndex = strSetData.IndexOf("\"", fromIndex) - fromIndex;
                         string privStr = strSetData.Substring(fromIndex, parmIndex);
                         strSrcCloumn.Add
                         (
@@ -1400,6 +1417,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // alone to back_focus as cl_bw.
                     fromIndex = parmIndex + 6;
                     sourceIndex = strSetData.IndexOf("\n", fromIndex) - 2 - fromIndex;
+                    if (sourceIndex < 0)
+                        sourceIndex = strSetData.IndexOf("\"", fromIndex) - fromIndex;
                     string clWc = strSetData.Substring(fromIndex, sourceIndex);
                     funcRet = funcRet + 1;
                     httpGetOrPost.Add(1);
@@ -1420,6 +1439,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         fromIndex = sourceIndex + VMDAREA_355_TBL[arrayCount].Length + 2;
                         parmIndex = strSetData.IndexOf("\n", fromIndex) - 2 - fromIndex;
+                        if (parmIndex < 0)
+                            parmIndex = strSetData.IndexOf("\"", fromIndex) - fromIndex;
                         if (parmIndex == 0)
                             parmIndex = 2;
                         string vmdStr = strSetData.Substring(fromIndex, parmIndex);
@@ -1521,13 +1542,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // "BWC" is accepted only at the start of a line, so "BWC" at the end of
                     // another key is skipped. The first accepted line is used and the loop stops
                     // there.
-                    string str = strSetData.Substring(sourceIndex - 1, 1);
+                    string str = (sourceIndex == 0) ? "\n" : strSetData.Substring(sourceIndex - 1, 1);
                     if (str == "\n")
                     {
                         // The value starts five characters after the key, past "BWC", the
                         // separator and the quote. A line BWC,"8" followed by CR LF gives "8".
                         fromIndex = sourceIndex + 5;
                         parmIndex = strSetData.IndexOf("\n",fromIndex) - 2 -fromIndex;
+                        if (parmIndex < 0)
+                            parmIndex = strSetData.IndexOf("\"", fromIndex) - fromIndex;
                         string bandStr = strSetData.Substring(fromIndex, parmIndex);
                         funcRet = funcRet + 1;
                         httpGetOrPost.Add(1);
@@ -1547,6 +1570,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // Seven characters skip "SPEED" plus the separator and quote.
                     fromIndex = sourceIndex + 7;
                     parmIndex = strSetData.IndexOf("\n", fromIndex) - 2 - fromIndex;
+                    if (parmIndex < 0)
+                        parmIndex = strSetData.IndexOf("\"", fromIndex) - fromIndex;
                     string spdStr = strSetData.Substring(fromIndex, parmIndex);
                     // The speed request is queued only when the value differs from the camera's
                     // current speed, so an unchanged speed causes no reboot. camNwInfo must not be
