@@ -252,6 +252,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             string strText = string.Empty;
 
             DateTime nowTime = DateTime.Now;
+            bool bHiOn = false;
             // The camera Hi-address flag is set before any CGI in the list is sent.
             try
             {
@@ -261,6 +262,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     throw new AdminConsoleException(ret);
                 }
+                bHiOn = true;
 
                 // CGIパラメータに変換
                 ret = Setdata1ParamToUpload(strSetData, ref iCGIhttpMethod, ref strCGIName, ref strCGIParm);
@@ -318,6 +320,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             finally
             {
+                // EEPROM HiアドレスアクセスフラグをOFF
+                if (bHiOn) CamEvr_HiOff(ipAddr);
+
                 string resultStr;
                 // debugFlg is always true, so "OK" means ret was a success code.
                 if (debugFlg == DeviceCtrl.IsSuccess(ret))
@@ -452,7 +457,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     AcCommon.SharedInstance.AppLog.Write(String.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", ConvertIp.ToString(ipAddr.GetAddressBytes()), ret));
                     aExtFtp.Disconnect();
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, aHttp, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, aHttp, string.Empty);
+                    }
                     return DeviceCtrl.MakeDllRetCode(DeviceCtrl.RET_ERR_UPLOAD_FTP_SETUP_FILE, ret);
                 }
 
@@ -506,9 +514,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // ファイル削除。
                 if (!string.IsNullOrEmpty(upSetupFilePath) && File.Exists(upSetupFilePath))
                 {
-                    // The temporary file and its per-IP folder are removed on every exit path.
+                    // The temporary file is removed on every exit path, and its per-IP folder
+                    // when nothing else is left in it.
                     File.Delete(upSetupFilePath);
-                    if (Directory.Exists(writeDataPath)) { Directory.Delete(writeDataPath); }
+                    if (Directory.Exists(writeDataPath) && (Directory.GetFileSystemEntries(writeDataPath).Length == 0)) { Directory.Delete(writeDataPath); }
                 }
 
                 string resultStr;
@@ -1168,9 +1177,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // after the key plus the comma and quote, and stops 2 characters before
                         // the LF. For example, ZOOM,"2" CR LF gives "2".
                         st = idx + SET_CAMFUNC_396_TBL[n].Length + 2;
-                        // With no LF after the key, size goes negative and Substring throws. The
-                        // catch turns that into RET_ERR_SETTING_DATA, and nothing is sent.
+                        // With no LF after the key, the value runs to the closing quote.
                         size = strSetData.IndexOf("\n", st) - 2 - st;
+                        if (size < 0)
+                        {
+                            size = strSetData.IndexOf("\"", st) - st;
+                        }
                         valData = strSetData.Substring(st, size);
                         cgiParmTbl.Add(string.Format("{0}={1}", SET_CAMFUNC_PARAM_396_TBL[n], valData));
                     }
@@ -1193,6 +1205,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         st = idx + SET_BASIC_396_TBL[n].Length + 2;
                         size = strSetData.IndexOf("\n", st) - 2 - st;
+                        if (size < 0)
+                        {
+                            size = strSetData.IndexOf("\"", st) - st;
+                        }
                         valData = strSetData.Substring(st, size);
 
                         // カメラタイトルが空の場合は既定値を設定
@@ -1235,12 +1251,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                             // Only a match at the start of a line counts, so "BW," inside other
                             // text is skipped and the search moves on by one character.
-                            if (strSetData.Substring(idx - 1, 1) == "\n")
+                            if (idx == 0 || strSetData.Substring(idx - 1, 1) == "\n")
                             {
                                 // "BW," already contains the comma, so only the opening quote is
                                 // skipped. For example, BW,"1" CR LF gives "1".
                                 st = idx + IMAGE_ADJUST_396_TBL[n].Length + 1;
                                 size = strSetData.IndexOf("\n", st) - 2 - st;
+                                if (size < 0)
+                                {
+                                    size = strSetData.IndexOf("\"", st) - st;
+                                }
                                 valData = strSetData.Substring(st, size);
                                 cgiParmTbl.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_396_TBL[n], valData));
                                 break;
@@ -1383,6 +1403,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         st = idx + VMDAREA_396_TBL[n].Length + 2;
                         size = strSetData.IndexOf("\n", st) - 2 - st;
+                        if (size < 0)
+                        {
+                            size = strSetData.IndexOf("\"", st) - st;
+                        }
                         if (size == 0)
                         {
                             size = 2;
@@ -1482,12 +1506,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                     // As with "BW,", only a "BWC" at the start of a line is used, and only the
                     // first such line.
-                    if (strSetData.Substring(idx - 1, 1) == "\n")
+                    if (idx == 0 || strSetData.Substring(idx - 1, 1) == "\n")
                     {
                         // The 5 skipped characters are "BWC" plus the comma and quote. For
                         // example, BWC,"v" CR LF gives v.
                         st = idx + 5;
                         size = strSetData.IndexOf("\n", st) - 2 - st;
+                        if (size < 0)
+                        {
+                            size = strSetData.IndexOf("\"", st) - st;
+                        }
                         string strBandwidth = strSetData.Substring(st, size);
 
                         cgiCount++;
@@ -1507,6 +1535,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // The 7 skipped characters are "SPEED" plus the comma and quote.
                     st = idx + 7;
                     size = strSetData.IndexOf("\n", st) - 2 - st;
+                    if (size < 0)
+                    {
+                        size = strSetData.IndexOf("\"", st) - st;
+                    }
                     string strSpeed = strSetData.Substring(st, size);
                     // The speed is sent only when it differs from the value in camNwInfo.
                     // camNwInfo must therefore be non-null whenever SPEED is present.
@@ -1871,7 +1903,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
                 //http request 送信
-                var res5 = Http.HttpGet("/cgi-bin/get_alarm", ProtocolHttp.ResponseTypes.ResponseStrings); //func_setting_alarm キーワード（var iResolution =）
+                var res5 = Http.HttpGet("/cgi-bin/get_alarm", ProtocolHttp.ResponseTypes.ResponseStrings); //func_setting_alarm キーワード（var sResolution =）
                 if (!Http.IsSuccess(res5.StatusCode))
                 {
                     throw new AdminConsoleException(res5.StatusCode);
