@@ -369,13 +369,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 								break;
 							}
 
-							strPrmBk = strSetData.Substring(iFindPos-1, 1);
+							strPrmBk = (iFindPos == 0) ? "\n" : strSetData.Substring(iFindPos-1, 1);
 							// 直前の文字が"\n"なら、行頭なので正解
 							if(strPrmBk == "\n"){
 
 								// 該当箇所の分折項目追加
 								iStartPos = iFindPos + IMAGE_ADJUST_355_TBL[i].Length + 1;
 								iStrLnth = strSetData.IndexOf("\n", iStartPos) - (iStartPos + 2);
+								if (iStrLnth < 0)
+								{// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+									iStrLnth = strSetData.IndexOf("\"", iStartPos) - iStartPos;
+								}
 								strBWLevel = strSetData.Substring(iStartPos, iStrLnth);
 
 								// 後分折項目
@@ -563,6 +567,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						// 該当箇所の分折項目追加
 						iStartPos = iFindPos + PRIVACYMODE_355_TBL[k].Length + 2;			// 「~,」がなくなったので、マイナス1
 						iStrLnth = strSetData.IndexOf("\n", iStartPos) - (iStartPos + 2);	// 「前後2バイトマイナス」は同じ
+						if (iStrLnth < 0)
+						{// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+							iStrLnth = strSetData.IndexOf("\"", iStartPos) - iStartPos;
+						}
 						strPrmBk = strSetData.Substring(iStartPos, iStrLnth);
 
 						// 後分折項目
@@ -596,6 +604,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					// 該当箇所の分折項目追加
 					iStartPos = iFindPos + "CLBW".Length + 2;
 					iStrLnth = strSetData.IndexOf("\n", iStartPos) - (iStartPos + 2);
+					if (iStrLnth < 0)
+					{// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+						iStrLnth = strSetData.IndexOf("\"", iStartPos) - iStartPos;
+					}
 					strStrBcdDat = strSetData.Substring(iStartPos, iStrLnth);
 
 					intCgiParmCntWKR++;
@@ -626,6 +638,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						// 該当箇所の分折項目追加
 						iStartPos = iFindPos + VMDAREA_355_TBL[m].Length + 2;			// 「~,」がなくなったので、マイナス1
 						iStrLnth = strSetData.IndexOf("\n", iStartPos) - (iStartPos + 2);	// 「前後2バイトマイナス」は同じ
+						if (iStrLnth < 0)
+						{// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+							iStrLnth = strSetData.IndexOf("\"", iStartPos) - iStartPos;
+						}
 						if (iStrLnth == 0)
 						{
 							iStrLnth = 2;
