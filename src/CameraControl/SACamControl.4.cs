@@ -134,8 +134,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             else
             {/* 全て終了 */
-                upDownLoadExe.Stop_UpDownLoadExe();
-                upDownLoadExe.Dispose();
+                if (upDownLoadExe != null) upDownLoadExe.Stop_UpDownLoadExe();
+                if (upDownLoadExe != null) upDownLoadExe.Dispose();
                 Timer1.Enabled = false;
                 InitialSACamControl();
             }
