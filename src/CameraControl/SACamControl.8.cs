@@ -319,7 +319,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 
 			//振替ファイルもこのフォルダに作成する
 			int i = 0;
-			// An exception stops the loop and is only logged. The method still returns true, and
+			// An exception stops the loop, is logged and ends with false, and
 			// missing source files are skipped without a log entry.
 			try {
 				for(i = 0 ; i < setfname.Length ; i++) {
@@ -353,6 +353,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 				ex = ex3;
 				SaCamStdafx2.ssFileWrite(no,
 					"★ " + ex + " :" + setfname[i]);
+				return false;
 			}
 
 			return true;
