@@ -496,10 +496,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					}
 				}
 			}
-			// These writes use cam_ptr before any capacity check. With 256 jobs already queued
-			// they throw IndexOutOfRangeException, before the nested overload can return its
-			// queue-full code.
+			// These writes use cam_ptr, so the queue-full code is returned before them when 256
+			// jobs are already queued.
 			nPtr = cam_ptr;
+			if (nPtr >= 256) {
+				return MakeDllRetCode(5006, 5014);
+			}
 			xstrPath[nPtr] = sPath;
 			xnFtpPortNo[cam_ptr] = nFtpPortNo;
 			
@@ -572,10 +574,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			// Cleared so that a SARecControl passed by an earlier call is not reused.
 			xsaRecControl = null;
 			
-			// The result of StartUploadCameraPropertyExe is discarded. This overload always
-			// reports success.
-			StartUploadCameraPropertyExe(callbackUploadx);
-			return MakeDllRetCode(5000, 5000);
+			// The result of StartUploadCameraPropertyExe is returned to the caller.
+			return StartUploadCameraPropertyExe(callbackUploadx);
 		}
 		
 		/// ******************************************************************

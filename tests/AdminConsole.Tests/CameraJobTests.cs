@@ -162,6 +162,19 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 		}
 
 		[Fact]
+		public void UploadQueueRefusesACameraPastItsLastSlot()
+		{
+			using (SACamControl control = new SACamControl())
+			{
+				for (int i = 0; i < 256; i++)
+				{
+					Assert.True(DeviceCtrl.IsSuccess(control.UploadCameraProperty(10, 0x0100007F, 80, 21, User, Pass, "setup.csv")));
+				}
+				Assert.Equal(DeviceCtrl.MakeDllRetCode(5006, 5014), control.UploadCameraProperty(10, 0x0100007F, 80, 21, User, Pass, "setup.csv"));
+			}
+		}
+
+		[Fact]
 		public void CommonCgisOfAnEncoderAreSentPerAddress()
 		{
 			Device device = StartCamera("NT304", "127.0.21.4");
