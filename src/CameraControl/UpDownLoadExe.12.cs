@@ -419,8 +419,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                         // For "NAME=CamA\r\n" at index 0, nameStart is 5, nameEnd is 9 and the
                         // copied text is "CamA". The copy is limited to 50.
-                        nameStart = infoText.IndexOf("NAME=", 0) + 5;
-                        nameEnd = infoText.IndexOf("\r\n", nameStart);
+                        int namePos = infoText.IndexOf("NAME=", 0);
+                        nameStart = (namePos >= 0) ? namePos + 5 : -1;
+                        nameEnd = (nameStart >= 0) ? infoText.IndexOf("\r\n", nameStart) : -1;
                         if (((nameStart >= 0) && (nameEnd >= 0)) && (nameStart < nameEnd))
                         {
                             Lorvolin.Bus.AdminConsole.AcDocument.SaCamStdafx2.ssCharCopy(ref Lorvolin.Bus.AdminConsole.AcDocument.SaCamStdafx2.camType[c], infoText.Substring(nameStart, nameEnd - nameStart), 50);
@@ -470,8 +471,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.ChangeModeNo(c, nextMode, 0);
                             break;
                         }
-                        // This is reached when the NAME= text gives no non-empty value before the
-                        // line break.
+                        // This is reached when there is no NAME= line, or it gives no non-empty
+                        // value before the line break.
                         Lorvolin.Bus.AdminConsole.AcDocument.SaCamStdafx2.ether_cam[c].error = (DeviceCtrl.MakeDllRetCode(0x1b5a, 0x1391));
                         this.ChangeModeNo(c, -1, 0);
                     }
@@ -576,9 +577,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                         if (this.st_mode != 0)
                         {
-                            // Runs only when st_mode is non-zero. Convert.ToUInt32 throws if
-                            // giSpeed[c] is not a plain unsigned number.
-                            Lorvolin.Bus.AdminConsole.AcDocument.CamNF302Ext.put_giSpeed_302(c, (int)System.Convert.ToUInt32(this.giSpeed[c], (IFormatProvider)null));
+                            // Runs only when st_mode is non-zero. If giSpeed[c] is not a plain
+                            // unsigned number, 0 is stored.
+                            uint speed;
+                            UInt32.TryParse(this.giSpeed[c], out speed);
+                            Lorvolin.Bus.AdminConsole.AcDocument.CamNF302Ext.put_giSpeed_302(c, (int)speed);
                         }
                         this.Stop_Thrd(c);
                         this.ChangeModeNo(c, 5, 0);
@@ -773,12 +776,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             {
                                 // File.Delete does not throw when the file is missing. Copy then
                                 // overwrites. Any exception, such as a missing downloaded file,
-                                // goes to mode 8 with no error code set.
+                                // records 5007 and goes to mode 8.
                                 File.Delete(this.FILEPATH[c] + this.SetUpNEW_PC[c]);
                                 File.Copy(local_file, this.FILEPATH[c] + this.SetUpNEW_PC[c], true);
                             }
                             catch (Exception)
                             {
+                                Lorvolin.Bus.AdminConsole.AcDocument.SaCamStdafx2.ether_cam[c].error = (DeviceCtrl.MakeDllRetCode(0x1b58, 0x138f));
                                 this.ChangeModeNo(c, 8, 0);
                                 return 0;
                             }
