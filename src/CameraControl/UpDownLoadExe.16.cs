@@ -7,6 +7,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 {
     public partial class UpDownLoadExe: System.IDisposable
     {
+        // True on a slot whose image settings post has reached the second part.
+        private readonly bool[] m_ImageAdjustPart2 = new bool[SaCamStdafx2.CAMERA_MAX];
 
         /// <summary>
         /// Reads the camera settings one item at a time over HTTP GET. Sub-step 0 starts a request,
@@ -130,7 +132,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         return 0;
                     }
                     pos = str.IndexOf("class=\"CssTdLJ\">", pos + 1);
-                    if (pos < 0)
+                    if (pos < 0 || str.IndexOf("<", pos + 16) < 0)
                     {
                         SaCamStdafx2.ssFileWrite(c, mode[c] + ".  > " + str);
                         if (timeout_timer[c] == 0)
@@ -574,13 +576,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             if (r == 0)
             {
                 Stop_Thrd(c);
-                // retry also picks the payload. 0 sends the first part, 1 the second, and 2 or
-                // more the first again.
+                // retry 0 starts with the first part. The second part is sent once the first
+                // has succeeded, and retries resend the part that failed.
                 if (retry[c] == 0)
                 {
+                    m_ImageAdjustPart2[c] = false;
                     str = CamNP502Ext.get_image_adjust1(c);
                 }
-                else if (retry[c] == 1)
+                else if (m_ImageAdjustPart2[c])
                 {
                     str = CamNP502Ext.get_image_adjust2(c);
                 }
@@ -633,11 +636,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     ppp.ssAckData();
                     Stop_Thrd(c);
-                    // After a success with retry 0, retry becomes 1, and sub-step 2 waits 2 before
-                    // sub-step 0 sends the second part. A success at any other retry value ends
+                    // After a success on the first part, retry becomes 1, and sub-step 2 waits 2
+                    // before sub-step 0 sends the second part. A success on the second part ends
                     // the step.
-                    if (retry[c] == 0)
+                    if (!m_ImageAdjustPart2[c])
                     {
+                        m_ImageAdjustPart2[c] = true;
                         retry[c] = 1;
                         timeout_timer[c] = 2;
                         this.ChangeModeNo(c, 11, 2);
@@ -670,8 +674,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         else
                         {
                             SaCamStdafx2.ssFileWrite(c, mode[c] + ".  > HTTP POST /cgi-bin/image_adjust ③ エラー retry " + retry[c]);
-                            // Failures raise the same counter that picks the payload, so the
-                            // resend can carry a different part from the one that failed.
+                            // Failures raise the retry count, and the resend carries the
+                            // same part as the one that failed.
                             retry[c]++;
                             timeout_timer[c] = 2;
                             Stop_Thrd(c);
