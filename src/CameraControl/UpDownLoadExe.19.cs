@@ -91,12 +91,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                             try
                             {
                                 // If either file operation fails, the stage ends at 8 with no log
-                                // line and no error code recorded.
+                                // line and error 5007 recorded.
                                 System.IO.File.Delete(filePath_new);
                                 System.IO.File.Copy(filePath_old, filePath_new, true);
                             }
                             catch (System.Exception)
                             {
+                                SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7000, 5007);
                                 ChangeModeNo(c, 8, 0);
                                 return 0;
                             }
@@ -301,7 +302,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                             }
                             //機種名、本体ID
                             p_s = msg.IndexOf("class=\"CssTdLJ\">", p_s + 1);
-                            if (p_s < 0)
+                            if (p_s < 0 || msg.IndexOf("<", p_s + 16) < 0)
                             {
                                 SaCamStdafx2.ssFileWrite(c, mode[c] + ".  > " + msg);
                                 if (timeout_timer[c] == 0)
