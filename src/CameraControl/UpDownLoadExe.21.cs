@@ -22,8 +22,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             int ret1;
             int nCount = 0;
 
-            // Counts the checked units that are starting (mode 0) or are in any mode other than -1
-            // and 1. That count decides the return value.
+            // Counts the checked units that are starting (mode 0) or are in any mode other than -1,
+            // -2 and 1. That count decides the return value.
             for (i = 0; i < kiki_num; i++)
             {
                 if (((SaCamStdafx2.ether_cam)[i]).check == true)
@@ -46,6 +46,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             break;
                         //identify
                         case -1:
+                            break;
+                        //finished
+                        case -2:
                             break;
                         //また何かやっているか弾く
                         case 1:
