@@ -72,10 +72,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 				CamNT304Ext.put_ucCrspSpeed_304(c, 1);
 			}
 			
-			// This stores the parsed text, not the clamped rate chosen above. Convert.ToUInt32
-			// throws FormatException for non-numeric text and OverflowException for a negative
-			// number; null parses as 0.
-			CamNT304Ext.put_giSpeed_304(c, (int)Convert.ToUInt32(giSpeed[c])) ;
+			// This stores the parsed text, not the clamped rate chosen above. Text that does not
+			// parse as an unsigned number, including a negative number, stores the clamped rate;
+			// null parses as 0.
+			uint speedVal = 0;
+			if (giSpeed[c] != null && !UInt32.TryParse(giSpeed[c], out speedVal)) {
+				speedVal = (uint)CamNT304Ext.get_ucCrspSpeed_304(c);
+			}
+			CamNT304Ext.put_giSpeed_304(c, (int)speedVal) ;
 
 			// Reading the flag back leaves iFtpServer as exactly "0" or "1".
 			if (CamNT304Ext.get_sysD304_uhFtpserver(c) == 0) {
