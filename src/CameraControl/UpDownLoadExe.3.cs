@@ -148,7 +148,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             else
                             {
                                 iCfound = iAck.IndexOf("class=\"CssTdLJ\">", iCfound + 1);//3つ目の データを探す
-                                if (iCfound < 0)
+                                if (iCfound < 0 || iAck.IndexOf("<", iCfound + 16) < 0)
                                 {
                                     SaCamStdafx2.ssFileWrite(c, mode[c] + ".  > " + iAck);
                                     if (timeout_timer[c] == 0)
