@@ -215,9 +215,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             }
                             catch (Exception)
                             {
-                                // The copy failure goes to mode 6 without setting
-                                // ether_cam[c].error. The FTP setting is still put back, but no
-                                // error code is recorded for this failure.
+                                // The copy failure records an error code and goes to mode 6,
+                                // so the FTP setting is still put back.
+                                SaCamStdafx2.ssFileWrite(c, mode[c] + ".  > FTP GET \"NF284setup.dat\" ファイルコピー エラー");
+                                SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((uint)eErrCode, (uint)SetUpErrorCode.ERROR_SETUP_5007);
                                 ChangeModeNo(c, 6, 0);
                                 return 0;
                             }             
