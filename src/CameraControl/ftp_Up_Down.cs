@@ -96,21 +96,22 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 	        // CheckStatusCode reflects PutFile runs only.
 	        int nStatusCode=0;
 
-            cFtp = new ProtocolFtp(Host, 21);
-            cFtp.UserName = user;
-            cFtp.Password = pass;
+            ProtocolFtp ftp = new ProtocolFtp(Host, 21);
+            cFtp = ftp;
+            ftp.UserName = user;
+            ftp.Password = pass;
             // Timeouts are in milliseconds: 10 s to send and 20 s to receive.
-            cFtp.TimeoutSend = 10000;
-            cFtp.TimeoutRecv = 20000;
-            cFtp.UsePassive = true;
-            cFtp.UseBinary = true;
+            ftp.TimeoutSend = 10000;
+            ftp.TimeoutRecv = 20000;
+            ftp.UsePassive = true;
+            ftp.UseBinary = true;
 
             if (up_down_mode == 1)
             {
-                rc = cFtp.GetFile(DriveS, Source, DriveD, Dest, ref nStatusCode);
+                rc = ftp.GetFile(DriveS, Source, DriveD, Dest, ref nStatusCode);
                 Debug.WriteLine("■■■ GetFile()の戻り =[" + rc + "]");
                 SaCamStdafx2.ssFileWrite(cc, "      □ GetFile(" + Source + ")の戻り =[" + rc + "]");
-                if (!cFtp.IsSuccess(rc))
+                if (!ftp.IsSuccess(rc))
                 {
                     Debug.WriteLine("■■■ GetFile()の戻りがエラーだった");
                     exe_code = (int)eExeCode.recCamCtrlError;
@@ -128,11 +129,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             else
             {
-                rc = cFtp.PutFile(DriveD, Dest, DriveS, Source, ref nStatusCode);
+                rc = ftp.PutFile(DriveD, Dest, DriveS, Source, ref nStatusCode);
                 this.nStatusCode = nStatusCode;
                 Debug.WriteLine("■■■ PutFile()の戻り =[" + rc + "]");
                 SaCamStdafx2.ssFileWrite(cc, "      □ PutFile(" + Dest + ")の戻り =[" + rc + "]");
-                if (!cFtp.IsSuccess(rc))
+                if (!ftp.IsSuccess(rc))
                 {
                     Debug.WriteLine("■■■ PutFile()の戻りがエラーだった");
                     exe_code = (int)eExeCode.recCamCtrlError;
@@ -172,12 +173,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 	        int i, rc;
             string buf;
 
-            pFtpExt = new ProtocolFtpExt();
-            pFtpExt.UseBinary = true;
+            ProtocolFtpExt ftp = new ProtocolFtpExt();
+            pFtpExt = ftp;
+            ftp.UseBinary = true;
 
-            rc = pFtpExt.Connect(ConvertIp.ToInt(Host), user, pass);
+            rc = ftp.Connect(ConvertIp.ToInt(Host), user, pass);
 
-            if (!pFtpExt.IsSuccess(rc))
+            if (!ftp.IsSuccess(rc))
             {
                 exe_code = (int)eExeCode.recCamCtrlError;
                 if (f_Lock == true)
@@ -187,18 +189,23 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 return;
             }
-            pFtpExt.ChangeDirectory(DriveS); 
+            ftp.ChangeDirectory(DriveS); 
             if (up_down_mode == 1)
             {
                 for (i = 0; i < FTPFILETBL_3x4.Length; i++)
                 {
+                    if (pFtpExt == null)
+                    {
+                        ftp.Disconnect();
+                        return;
+                    }
                     nt304_ct = i;
                     // The local name is DriveD + cc + table name with no separator added. For
                     // example "work\\" with cc 3 and "cam.ini" gives "work\\3cam.ini".
-                    rc = pFtpExt.DownloadFile(FTPFILETBL_3x4[i], DriveD + Convert.ToString(cc) + FTPFILETBL_3x4[i]);
+                    rc = ftp.DownloadFile(FTPFILETBL_3x4[i], DriveD + Convert.ToString(cc) + FTPFILETBL_3x4[i]);
                     Debug.WriteLine("■■■ DownloadFile()の戻り =[" + rc + "]");
                     SaCamStdafx2.ssFileWrite(cc, "      □ DownloadFile(" + FTPFILETBL_3x4[i] + ")の戻り =[" + rc + "]");
-                    if (!pFtpExt.IsSuccess(rc))
+                    if (!ftp.IsSuccess(rc))
                     {
                         // A failed AVMDAREA_ or AVMDPOLY_ entry is logged and skipped. Any other
                         // failure disconnects and ends the run as recCamCtrlError.
@@ -209,7 +216,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         else
                         {
                             SaCamStdafx2.ssFileWrite(cc, "      □ 失敗");
-                            pFtpExt.Disconnect();
+                            ftp.Disconnect();
                             exe_code = (int)eExeCode.recCamCtrlError;
                             if (f_Lock == true)
                             {
@@ -225,6 +232,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 for (i = 0; i < FTPFILETBL_3x4.Length; i++)
                 {
+                    if (pFtpExt == null)
+                    {
+                        ftp.Disconnect();
+                        return;
+                    }
                     nt304_ct = i;
                     // "interfaces" and "essnmp.conf" are never uploaded, and entries with no local
                     // file are skipped without logging.
@@ -237,10 +249,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         for (int count = 0; ; count++)
                         {
                             buf = FTPFILETBL_3x4[i];
-                            rc = pFtpExt.UploadFile(DriveD + Convert.ToString(cc) + buf, buf);
+                            rc = ftp.UploadFile(DriveD + Convert.ToString(cc) + buf, buf);
                             Debug.WriteLine("■■■ UploadFile()の戻り =[" + rc + "]");
                             SaCamStdafx2.ssFileWrite(cc, "      □ UploadFile(" + FTPFILETBL_3x4[i] + ")の戻り =[" + rc + "]");
-                            if (pFtpExt.IsSuccess(rc))
+                            if (ftp.IsSuccess(rc))
                             {
                                 break;
                             }
@@ -250,7 +262,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 if (count >= 3)
                                 {
                                     SaCamStdafx2.ssFileWrite(cc, "      □ 失敗");
-                                    pFtpExt.Disconnect();
+                                    ftp.Disconnect();
                                     exe_code = (int)eExeCode.recCamCtrlError;
                                     if (f_Lock == true)
                                     {
