@@ -264,11 +264,13 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         #region ファイル操作
 
         /// <summary>
-        /// Changes the current directory of the device (e.g. "C:\" or "/config").
+        /// Changes the current directory of the device (e.g. "C:\" or "/config"). A refusal returns
+        /// the bare reply, which the callers compare with 550 (no such folder).
         /// </summary>
         public int ChangeDirectory(string directory)
         {
-            return Expect(Command("CWD " + directory), ResponseCodes.FILE_ACTION_OK);
+            int reply = Command("CWD " + directory);
+            return (0 < reply && (int)ResponseCodes.FILE_ACTION_OK != reply) ? reply : Expect(reply, ResponseCodes.FILE_ACTION_OK);
         }
 
         /// <summary>
@@ -367,12 +369,18 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
 
         /// <summary>
         /// A passive-mode transfer: PASV, data connection, the command, the data, the final reply.
+        /// A closed session (the camera closes it on a refused folder change, and the callers then
+        /// disconnect and go on) is connected again first.
         /// </summary>
         private int Transfer(string command, Action<NetworkStream> move)
         {
             if (!IsConnected)
             {
-                return DeviceCtrl.MakeDllRetCode(ErrClassFtp, (int)ErrCauses.NotConnected);
+                int connected = Connect();
+                if (!IsSuccess(connected))
+                {
+                    return connected;
+                }
             }
             int reply = Command("PASV");
             int ret = Expect(reply, ResponseCodes.ENTERING_PASSIVE_MODE);

@@ -133,7 +133,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 					Assert.True(DeviceCtrl.IsSuccess(device.OpenPort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty)));
 					Assert.True(ftp.IsSuccess(ftp.Connect()));
 					Assert.True(ftp.IsConnected);
-					Assert.Equal(ProtocolFtpExt.CTRLRESPONSE_CWD_UNAVAILABLE, DeviceCtrl.GetDllErrDetail(ftp.ChangeDirectory("/no_such_dir")));
+					Assert.Equal(ProtocolFtpExt.CTRLRESPONSE_CWD_UNAVAILABLE, ftp.ChangeDirectory("/no_such_dir"));
 					Assert.True(ftp.IsSuccess(ftp.ChangeDirectory(@"C:\")));
 
 					File.WriteAllText(Path.Combine(dir, "up.dat"), "[system]\r\nTITLE,\"ftp\"\r\n");
@@ -149,6 +149,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 					Assert.True(File.Exists(Path.Combine(dir, "conf", "system.conf")));
 					ftp.Disconnect();
 					Assert.False(ftp.IsConnected);
+					Assert.True(ftp.IsSuccess(ftp.UploadFile(Path.Combine(dir, "up.dat"), "np502setup.dat")));
 
 					ret = new ProtocolFtpExt(IPAddress.Loopback, camera.FtpPort, User, "wrong").Connect();
 					Assert.Equal(ProtocolCommon.ErrClassFtp, DeviceCtrl.GetDllErrClass(ret));
