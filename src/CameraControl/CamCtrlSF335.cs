@@ -422,7 +422,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         ConvertIp.ToString(ipAddr.GetAddressBytes()), ret));
 
                     proFtp.Disconnect();
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, proHttp, string.Empty);
+                    if (false == camNwInfo.CanAccessFtp)
+                    { ClosePort(DeviceCtrl.UriSchemes.Ftp, proHttp, string.Empty); }
                     return DeviceCtrl.MakeDllRetCode(DeviceCtrl.RtnCodeFtpCtrlSetupUpload, ret);
                 }
                 //FTP操作の終わり
@@ -475,10 +476,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     // This cleanup runs on every path, whether or not the upload succeeded.
                     File.Delete(fullPathFileName);
-                    if (true == Directory.Exists(fullPath))
+                    if ((true == Directory.Exists(fullPath)) && (0 == Directory.GetFileSystemEntries(fullPath).Length))
                     {
-                        // Directory.Delete is non-recursive here, so it throws if anything else is
-                        // left in the per-address folder.
+                        // Directory.Delete is non-recursive here, so the per-address folder is
+                        // removed only when nothing else is left in it.
                         Directory.Delete(fullPath);
                     }
                 }
@@ -534,7 +535,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 int webPortNo = m_nHttpPortNo;
                 proHttp = new ProtocolHttp(ipAddr, webPortNo, webUserName, webPassword);
 
-                var cnt = strCGIName.Length;
+                var cnt = (null == strCGIName) ? 0 : strCGIName.Length;
                 for (int i = 0; i < cnt; i++)
                 {
                     if (1 == iCGIhttpMethod[i])
@@ -990,7 +991,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             { break; }
                             // Only a match at the start of a line counts, that is, one preceded by
                             // '\n'. Otherwise the search resumes one character further on.
-                            sStr = strSetData.Substring(posHead - 1, 1);
+                            sStr = (0 == posHead) ? "\n" : strSetData.Substring(posHead - 1, 1);
                             //見つかった場合はX番目が\nであるかを確認する
                             if ("\n" == sStr)
                             {
@@ -1002,6 +1003,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // E.g. with the value starting at 15 and '\n' at 20, 3 characters
                                 // (15 to 17) are taken.
                                 lineNum1 = strSetData.IndexOf("\n", valLen) + (-2 - valLen);	// -2は、末尾の\r\nを省く
+                                if (lineNum1 < 0)
+                                {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                                    lineNum1 = strSetData.IndexOf("\"", valLen) - valLen;
+                                }
                                 sVal = strSetData.Substring(valLen, lineNum1);
 
                                 cgiParamRow.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_335_TBL[index], sVal));
@@ -1021,6 +1026,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         valLen = posHead + IMAGE_ADJUST_335_TBL[index].Length + 2;		// 2はセパレータ分
                         lineNum1 = strSetData.IndexOf("\n", valLen) + (-2 - valLen);		// -2は、末尾の\r\nを省く
+                        if (lineNum1 < 0)
+                        {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                            lineNum1 = strSetData.IndexOf("\"", valLen) - valLen;
+                        }
                         sVal = strSetData.Substring(valLen, lineNum1);
 
                         cgiParamRow.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_335_TBL[index], sVal));
@@ -1055,6 +1064,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         valLen = posHead + PRIVACYMODE_335_TBL[index].Length + 2;	// 2はセパレータ分
                         lineNum1 = strSetData.IndexOf("\n", valLen) + (-2 - valLen);	// -2は、末尾の\r\nを省く
+                        if (lineNum1 < 0)
+                        {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                            lineNum1 = strSetData.IndexOf("\"", valLen) - valLen;
+                        }
                         sVal = strSetData.Substring(valLen, lineNum1);
 
                         cgiParamRow.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_335_TBL[index], sVal));
@@ -1082,6 +1095,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         valLen = posHead + VMDAREA_335_TBL[index].Length + 2;		// 2はセパレータ分
                         lineNum1 = strSetData.IndexOf("\n", valLen) + (-2 - valLen);	// -2は、末尾の\r\nを省く
+                        if (lineNum1 < 0)
+                        {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                            lineNum1 = strSetData.IndexOf("\"", valLen) - valLen;
+                        }
                         if (0 == lineNum1) { lineNum1 = 2; }
                         sVal = strSetData.Substring(valLen, lineNum1);
 
@@ -1096,13 +1113,19 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     cgiParamRow.Clear();
                 }
 
-                // The outputs are assigned only when at least one command was built. Otherwise
-                // they keep whatever the caller passed in.
+                // The outputs are assigned from the lists. When no command was built they are
+                // set to empty arrays.
                 if (0 < iCGIhttpMethodList.Count)
                 {
                     iCGIhttpMethod = iCGIhttpMethodList.ToArray();
                     strCGIName = strCGINameList.ToArray();
                     strCGIParm = strCGIParmList.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }
 
                 ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.RtnCodeSuccess, DeviceCtrl.RtnCodeSuccess);
@@ -1116,7 +1139,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 WriteAppLog(ex);
                 // Any exception from parsing ends here as error 5006 with an unknown detail, e.g.
-                // a key line with no '\n' after it.
+                // a key line with neither '\n' nor a closing quote after it.
                 ret = DeviceCtrl.MakeDllRetCode(5006, DeviceCtrl.RtnCodeUnknown);
             }
             finally
@@ -1178,12 +1201,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     if (index < 0)
                     { break; }
                     //BWCの直前が\nであるかを確認する
-                    if ("\n" == strSetData.Substring(index - 1, 1))
+                    if (0 == index || "\n" == strSetData.Substring(index - 1, 1))
                     {
                         // The value starts five characters after the start of "BWC" and ends two
                         // characters before the next '\n'.
                         posHead = index + 5;	// 行頭の'BWC,'は５文字
                         lineNum1 = strSetData.IndexOf("\n", posHead) + (-2 - posHead);
+                        if (lineNum1 < 0)
+                        {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                            lineNum1 = strSetData.IndexOf("\"", posHead) - posHead;
+                        }
                         sVal = strSetData.Substring(posHead, lineNum1);
 
                         ++cmdCnt;
@@ -1210,6 +1237,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // The value starts seven characters after the start of "SPEED".
                     valLen = posHead + 7;	//１番目のカンマ迄の文字数分
                     lineNum1 = strSetData.IndexOf("\n", valLen) + (-2 - valLen);	// -2は、末尾の\r\nを省く
+                    if (lineNum1 < 0)
+                    {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+                        lineNum1 = strSetData.IndexOf("\"", valLen) - valLen;
+                    }
                     sAryNW = strSetData.Substring(valLen, lineNum1);
 
                     // The speed command is sent only when the value differs from the camera's
