@@ -189,7 +189,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			int[] iCGIhttpMethod = null;
 			try
 			{
-				// When no key is found, strCGINames stays null, the loop runs zero times and the
+				// When no key is found, strCGINames is empty, the loop runs zero times and the
 				// result is Ok.
 				iRetcode = Setdata1ParamToUpload(strSetData, ref iCGIhttpMethod, ref strCGINames, ref strCGIParms);
 				if (!DeviceCtrl.IsSuccess(iRetcode))
@@ -332,8 +332,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				strWinSetupFileName = strWinSavePath + @"\" + NewSetupFileName;
 
 				// An existing local file is uploaded as is and not rewritten from getsyscfgData.
-				// Null data gives an empty file. The finally block removes both the file and its
-				// folder.
+				// Null data gives an empty file. The finally block removes the file and, when it
+				// is then empty, its folder.
 				if (!File.Exists(strWinSetupFileName))
 				{
 					setupfileStream = new FileStream(strWinSetupFileName, FileMode.Create, FileAccess.ReadWrite);
@@ -417,7 +417,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					aTemplates = new object[] { ConvertIp.ToString(ipAddr.GetAddressBytes()), iRetcode };
 					SharedInstance.AppLog.Write(String.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", aTemplates));
 					ftp.Disconnect();
-					ClosePort(DeviceCtrl.UriSchemes.Ftp, httpResource, String.Empty);
+					if (false == camNwInfo.CanAccessFtp)
+					{
+						ClosePort(DeviceCtrl.UriSchemes.Ftp, httpResource, String.Empty);
+					}
 					return DeviceCtrl.MakeDllRetCode((int)RetCodeTbl.Err_AccessSetupUpload, iRetcode);
 				}
 
@@ -475,7 +478,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // Directory.Delete needs the folder empty.
                     File.Delete(strWinSetupFileName);
 
-					if (true == Directory.Exists(strWinSavePath))
+					if ((true == Directory.Exists(strWinSavePath)) && (0 == Directory.GetFileSystemEntries(strWinSavePath).Length))
 					{
 						Directory.Delete(strWinSavePath);
 					}
@@ -1138,7 +1141,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 								}
 								else
 								{
-									strTemp4 = strSetData.Substring(iPos1 - 1 , 1);
+									strTemp4 = (0 == iPos1) ? "\n" : strSetData.Substring(iPos1 - 1 , 1);
 									if("\n" == strTemp4)
 									{
 										// For "\nBW,\"2\"\r\n" the key is at 1, so iPos2 = 1 + 3 +
@@ -1147,6 +1150,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 										// used.
 										iPos2 = iPos1 + IMAGE_ADJUST_302_TBL[i].Length + 1;
 										ilen = strSetData.IndexOf("\n", iPos2) - iPos2 - 2;
+										if(0 > ilen)
+										{// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+											ilen = strSetData.IndexOf("\"", iPos2) - iPos2;
+										}
 										strTemp3 = strSetData.Substring(iPos2 , ilen);
 										strTemp2 = string.Format("{0}={1}", IMAGE_ADJUST_PARAM_302_TBL[i], strTemp3);
 										listParms.Add(strTemp2);
@@ -1167,10 +1174,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 							// 1, so iPos2 = 1 + 3 + 2 = 6 and ilen = 9 - 6 - 2 = 1. That gives
 							// "1", sent as "sd=1".
 							iPos2 = iPos1 + IMAGE_ADJUST_302_TBL[i].Length + 2;
-							// If no "\n" follows the key, IndexOf returns -1, ilen goes negative
-							// and Substring throws. The general catch then reports Err_AccessSetup
-							// with Err_NoDefined.
+							// If no "\n" follows the key, IndexOf returns -1 and ilen goes negative;
+							// the value then ends at the next double quote.
 							ilen = strSetData.IndexOf("\n", iPos2) - iPos2 - 2;
+							if(0 > ilen)
+							{// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+								ilen = strSetData.IndexOf("\"", iPos2) - iPos2;
+							}
 
 							strTemp3 = strSetData.Substring(iPos2 , ilen);
 							strTemp2 = string.Format("{0}={1}", IMAGE_ADJUST_PARAM_302_TBL[i], strTemp3);
@@ -1224,6 +1234,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 						iPos2 = iPos1 + PRIVACYMODE_302_TBL[i].Length + 2;
 						ilen = strSetData.IndexOf("\n", iPos2) - iPos2 - 2;
+						if(0 > ilen)
+						{// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+							ilen = strSetData.IndexOf("\"", iPos2) - iPos2;
+						}
 
 						strTemp3 = strSetData.Substring(iPos2 , ilen);
 						strTemp2 = string.Format("{0}={1}", PRIVACYMODE_PARAM_302_TBL[i], strTemp3);
@@ -1255,6 +1269,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 						iPos2 = iPos1 + VMDAREA_302_TBL[i].Length + 2;
 						ilen = strSetData.IndexOf("\n", iPos2) - iPos2 - 2;
+						if(0 > ilen)
+						{// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+							ilen = strSetData.IndexOf("\"", iPos2) - iPos2;
+						}
 						// A zero length means nothing lies between the two skipped characters on
 						// each side. Two characters are taken instead, so the parameter does not
 						// go out empty. For example, iPos2 = 10 with "\n" at 12 gives
@@ -1286,12 +1304,18 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				// Ret Value
                 if(0 < iCgiCount)
                 {
-					// When no group found any key, the output arrays keep the caller's values.
-					// UploadSetdata1 passes null, sends nothing and still returns Ok.
+					// When no group found any key, the output arrays are set empty.
+					// UploadSetdata1 then sends nothing and still returns Ok.
 					iCGIhttpMethod = httpMethods.ToArray();
 					strCGIName = listCgiNames.ToArray();
 					strCGIParm = listCgiParms.ToArray();
                 }
+				else
+				{
+					iCGIhttpMethod = new int[0];
+					strCGIName = new string[0];
+					strCGIParm = new string[0];
+				}
 				//
 				// Normal end
 				//
@@ -1366,7 +1390,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         string strDelimiter;
 						// Only a "BWC" at the start of a line counts, and only the first such
 						// match is used.
-						strDelimiter = strSetData.Substring(iPos1 - 1 , 1);
+						strDelimiter = (0 == iPos1) ? "\n" : strSetData.Substring(iPos1 - 1 , 1);
 						if("\n"== strDelimiter)
 						{
 						    int isiPos2;
@@ -1380,6 +1404,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 							
 							//終りの改行TAGの手前までの長さ
 							ilsLen = strSetData.IndexOf("\n", isiPos2) - isiPos2 - 2;
+							if(0 > ilsLen)
+							{// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+								ilsLen = strSetData.IndexOf("\"", isiPos2) - isiPos2;
+							}
 							strGetText = strSetData.Substring(isiPos2 , ilsLen);
 							
 							iCgiCount++;
@@ -1413,6 +1441,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						// taken.
 						iiPos2 = iPos1 + 7;
 						ina = strSetData.IndexOf("\n", iiPos2) - iiPos2 - 2;
+						if(0 > ina)
+						{// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
+							ina = strSetData.IndexOf("\"", iiPos2) - iiPos2;
+						}
 						strTemp3 = strSetData.Substring(iiPos2 , ina);
 
 						// The speed CGI is queued only when it differs from the speed camNwInfo
