@@ -499,6 +499,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // before the next line feed. If "ZOOM" is found at 100, the value starts
                         // at 106, and a line feed at 110 gives a length of 110 - (2 + 106) = 2.
                         iFindLen = strSetData.IndexOf("\n", iFindIdxBak) - (2 + iFindIdxBak);
+                        if (iFindLen < 0)
+                        {
+                            iFindLen = strSetData.IndexOf("\"", iFindIdxBak) - (0 + iFindIdxBak);
+                        }
                         strBuffTmp = strSetData.Substring(iFindIdxBak, iFindLen);
                         CamFuncList.Add((SET_CAMFUNC_PARAM_384_TBL[i] + "=" + strBuffTmp));
                     }
@@ -547,7 +551,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             }
 
                             // 行頭に存在するかチェックし、存在しなければ、もう一度探しに行く
-                            strBuffTmp = strSetData.Substring(iFindIdx - 1, 1);
+                            strBuffTmp = (0 == iFindIdx) ? "\n" : strSetData.Substring(iFindIdx - 1, 1);
                             if (strBuffTmp == "\n")
                             {
                                 // The comma is already part of the table name, so Length + 1
@@ -556,6 +560,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // the match.
                                 iFindIdxBak = iFindIdx + IMAGE_ADJUST_384_TBL[i].Length + 1;
                                 iFindLen = strSetData.IndexOf("\n", iFindIdxBak) - (2 + iFindIdxBak);
+                                if (iFindLen < 0)
+                                {
+                                    iFindLen = strSetData.IndexOf("\"", iFindIdxBak) - (0 + iFindIdxBak);
+                                }
                                 strBuffTmp = strSetData.Substring(iFindIdxBak, iFindLen);
                                 ImageFuncList.Add((IMAGE_ADJUST_PARAM_384_TBL[i] + "=" + strBuffTmp));
                                 break;
@@ -744,6 +752,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             iFindIdxBak = iFindIdx + VMDAREA_384_TBL[i].Length + 2;
                             iFindLen = strSetData.IndexOf("\n", iFindIdxBak) - (2 + iFindIdxBak);
+                            if (iFindLen < 0)
+                            {
+                                iFindLen = strSetData.IndexOf("\"", iFindIdxBak) - (0 + iFindIdxBak);
+                            }
 
                             // An empty value, where the line feed sits exactly two characters
                             // after the value start, is sent as those two characters instead.
@@ -871,6 +883,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     //文字列数 :設定値名 :+  :=
                     paramSindex = pos + SET_H264_MULTI_ADDR_ST1_TBL[i].Length + 2;
                     len = strSetData.IndexOf("\n", paramSindex) - (2 + paramSindex);
+                    if (len < 0)
+                    {
+                        len = strSetData.IndexOf("\"", paramSindex) - (0 + paramSindex);
+                    }
                     string buff2 = strSetData.Substring(paramSindex, len);
 
                     ++added;
@@ -901,6 +917,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     //文字列数 :設定値名 :+  :=
                     paramSindex = pos + SET_H264_MULTI_ADDR_ST2_TBL[i].Length + 2;
                     len = strSetData.IndexOf("\n", paramSindex) - (2 + paramSindex);
+                    if (len < 0)
+                    {
+                        len = strSetData.IndexOf("\"", paramSindex) - (0 + paramSindex);
+                    }
                     string buff2 = strSetData.Substring(paramSindex, len);
 
                     ++added;
