@@ -180,7 +180,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             {
                                 // A match counts only when the character before it is "\n";
                                 // otherwise the search resumes one character further on.
-                                strParameter = strSetData.Substring(point - 1, 1);
+                                strParameter = (point == 0) ? "\n" : strSetData.Substring(point - 1, 1);
                                 if (strParameter == "\n") //先頭文字を探す
                                 {
                                     // The comma is already part of the key here, so only one
@@ -190,6 +190,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                     // For example, with the value starting at 14 and the next "\n"
                                     // at 18, the length is 2, so characters 14 and 15 are taken.
                                     length = strSetData.IndexOf("\n", pt) - 2 - pt;//String.Lenght - (Str[pt]に対しての最終文字)
+                                    if (length < 0)
+                                    {
+                                        length = strSetData.IndexOf("\"", pt) - pt;
+                                    }
                                     strParameter = strSetData.Substring(pt, length);
                                     paramTable.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_355_TBL[i], strParameter));//-2は行末の":"と"<CR>"のこと
                                     break;
@@ -350,10 +354,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     point = strSetData.IndexOf(PRIVACYMODE_355_TBL[i], 0);
                     if (point >= 0)
                     {
-                        // Unlike the image-adjust keys, there is no double-quote fallback here, so
-                        // a value without a newline after it ends in the general catch below.
+                        // As for the image-adjust keys, a value without a newline after it is
+                        // taken up to the next double quote.
                         pt = point + PRIVACYMODE_355_TBL[i].Length + 2;//IMAGE_ADJUST_355_TBL[i]の長さ＋カレントPointの位置(IndexOfの引数は行頭改行をインデックス付けしていないので1つ進める)＋1(= : BW,以外)
                         length = strSetData.IndexOf("\n", pt) - 2 - pt;//String.Lenght - (Str[pt]に対しての最終文字)
+                        if (length < 0)
+                        {
+                            length = strSetData.IndexOf("\"", pt) - pt;
+                        }
                         strParameter = strSetData.Substring(pt, length);
                         paramTable.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_355_TBL[i], strParameter));//-2は行末の":"と"<CR>"のこと
                     }
@@ -380,6 +388,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         pt = point + VMDAREA_355_TBL[i].Length + 2;//IMAGE_ADJUST_355_TBL[i]の長さ＋カレントPointの位置(IndexOfの引数は行頭改行をインデックス付けしていないので1つ進める)＋1(= : BW,以外)
                         length = strSetData.IndexOf("\n", pt) - 2 - pt;//String.Lenght - (Str[pt]に対しての最終文字)
+                        if (length < 0)
+                        {
+                            length = strSetData.IndexOf("\"", pt) - pt;
+                        }
                         // An empty value is replaced by the two characters just before the
                         // newline.
                         if(length == 0)
@@ -405,6 +417,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     iCGIhttpMethod = wklstHttpMethod.ToArray();
                     strCGIName = wklstCGIName.ToArray();
                     strCGIParm = wklstCGIParm.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }
                 // The success code is returned even when no group produced any request.
                 ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
