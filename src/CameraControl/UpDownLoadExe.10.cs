@@ -291,10 +291,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                                 if (st_mode != 0) {
                                     // The link speed is stored only when st_mode is nonzero.
-                                    // giSpeed[c] must convert to an unsigned number or
-                                    // Convert.ToUInt32 throws, and a value above int.MaxValue
-                                    // turns negative in the int cast.
-                                    CamNT304Ext.put_giSpeed_304(c, (int)Convert.ToUInt32(giSpeed[c], null));
+                                    // Text in giSpeed[c] that is not an unsigned number stores 0,
+                                    // and a value above int.MaxValue turns negative in the int
+                                    // cast.
+                                    uint speed;
+                                    UInt32.TryParse(giSpeed[c], out speed);
+                                    CamNT304Ext.put_giSpeed_304(c, (int)speed);
                                 }
 
                                 Stop_Thrd(c);
@@ -666,7 +668,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             i = sAck.IndexOf("class=\"CssTdLJ\">", i + 1);
 
                             // 項目が見えなかった場合
-                            if (i < 0) {
+                            if (i < 0 || sAck.IndexOf("<", i + 16) < 0) {
                                 if (timeout_timer[c] == 0) {
                                     SaCamStdafx2.ssFileWrite(c, mode[c] + ".  > d_GET_cgi_cam_evr ⑦ エラー ");
                                     SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7004, 5003);	// (7004)5003
@@ -687,8 +689,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // 項目の値を取り出す
                             i += 16;
                             // The marker class="CssTdLJ"> is 16 characters long, so i now points
-                            // at the value, which runs to the next '<'. If no '<' follows, ic is
-                            // negative and Substring throws.
+                            // at the value, which runs to the next '<'. A reply with no '<' after
+                            // the third marker was already handled above as a bad reply.
                             ic = sAck.IndexOf("<", i) - i;
                             sAck = sAck.Substring(i, ic);
 
