@@ -154,7 +154,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // reply with fewer than three markers is handled as a bad reply.
                             i = buf.IndexOf(("class=\"CssTdLJ\">"), (i + 1));
 
-                            if (i < 0)
+                            if (i < 0 || buf.IndexOf("<", i + 16) < 0)
                             {
                                 SaCamStdafx2.ssFileWrite(c, mode[c] + ".  > " + buf);
 
