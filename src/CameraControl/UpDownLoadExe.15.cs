@@ -131,8 +131,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // Takes the text between "NAME=" and the next CRLF, capped at 50
                                 // characters. For "NAME=X1\r\n", siTop points just past '=' and
                                 // camType gets "X1".
-                                siTop = cAckData.IndexOf("NAME=", 0) + 5;
-                                siEnd = cAckData.IndexOf("\r\n", siTop);
+                                siTop = cAckData.IndexOf("NAME=", 0);
+                                if (siTop >= 0) siTop += 5;
+                                siEnd = (siTop >= 0) ? cAckData.IndexOf("\r\n", siTop) : -1;
                                 if (siTop >= 0 && siEnd >= 0 && siTop < siEnd)
                                 {
                                     SaCamStdafx2.ssCharCopy(ref SaCamStdafx2.camType[c], cAckData.Substring(siTop, siEnd - siTop), 50);
@@ -291,10 +292,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 return 0;
                             }
                             // The speed value is only stored through CamNP502Ext when st_mode is
-                            // non-zero. Convert.ToUInt32 throws if giSpeed[c] does not convert to
-                            // an unsigned value.
+                            // non-zero. If giSpeed[c] does not convert to an unsigned value, 0 is
+                            // stored.
                             if (st_mode != 0)
-                                CamNP502Ext.put_giSpeed_502(c, (int)Convert.ToUInt32(giSpeed[c]));
+                            {
+                                uint speed;
+                                UInt32.TryParse(giSpeed[c], out speed);
+                                CamNP502Ext.put_giSpeed_502(c, (int)speed);
+                            }
 
                             Stop_Thrd(c);       // 子スレッド停止
                             ChangeModeNo(c, 5, 0);  // POST /cgi-bin/set_server へ
@@ -482,14 +487,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             }
                             catch (Exception)
                             {
-                                // A failed delete or copy ends at mode 9 without setting an error
-                                // code.
+                                // A failed delete or copy records 5007 and ends at mode 9.
+                                SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7000, 5007);
                                 ChangeModeNo(c, 9, 0);
                                 return 0;
                             }
 
                             // An unsupported version still gets its file downloaded and copied
-                            // before the run stops, again without setting an error code.
+                            // before the run stops, without setting an error code.
                             if (versionChecked[c] == false)
                             {
                                 SaCamStdafx2.ssFileWrite(c, mode[c] + ".  > FTP GET の直後で非対応バージョン終了");
@@ -577,7 +582,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // This runs after the setdata parse, so with st_mode non-zero the
                                 // stored speed is whatever giSpeed[c] holds at this point,
                                 // replacing the one stored in mode 4.
-                                CamNP502Ext.put_giSpeed_502(c, (int)Convert.ToUInt32(giSpeed[c]));
+                                uint speed;
+                                UInt32.TryParse(giSpeed[c], out speed);
+                                CamNP502Ext.put_giSpeed_502(c, (int)speed);
                             }
                             Stop_Thrd(c);               // 子スレッド停止
 
