@@ -624,8 +624,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             // Adding 5 to the position of "NAME=" points just past the '='. For
                             // "NAME=ABC\r\n" the substring is "ABC", copied with a limit of 50.
-                            n5 = tmp.IndexOf("NAME=", 0) + 5;
-                            n3 = tmp.IndexOf("\r\n", n5);
+                            n5 = tmp.IndexOf("NAME=", 0);
+                            if (n5 >= 0) n5 += 5;
+                            n3 = (n5 >= 0) ? tmp.IndexOf("\r\n", n5) : -1;
                             if ((n5 >= 0) && (n3 >= 0) && (n5 < n3))
                             {
                                 SaCamStdafx2.ssCharCopy(ref SaCamStdafx2.camType[c], tmp.Substring(n5, n3 - n5), 50);
@@ -779,9 +780,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                     if (this.st_mode != 0)
                     {
-                        // Convert.ToUInt32 throws if giSpeed[c] is not a non-negative decimal
-                        // number, and a value above int.MaxValue turns negative in the int cast.
-                        Ns950Settings.put_giSpeed_950(c, (int)Convert.ToUInt32(this.giSpeed[c], null));
+                        // If giSpeed[c] is not a non-negative decimal number, 0 is stored, and a
+                        // value above int.MaxValue turns negative in the int cast.
+                        uint speed;
+                        UInt32.TryParse(this.giSpeed[c], out speed);
+                        Ns950Settings.put_giSpeed_950(c, (int)speed);
                     }
                     this.Stop_Thrd(c);
                     this.ChangeModeNo(c, 5, 0);
