@@ -324,8 +324,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // start points just past "NAME=" and end at the next CRLF. For
                             // example, "NAME=NS202\r\n" at index 0 gives start 5, end 10 and a
                             // 5-character type.
-                            start = resInfo.IndexOf("NAME=", 0) + 5;
-                            end = resInfo.IndexOf("\r\n", start);
+                            start = resInfo.IndexOf("NAME=", 0);
+                            if (start >= 0) start += 5;
+                            end = (start >= 0) ? resInfo.IndexOf("\r\n", start) : -1;
                             if (start >= 0 && end >= 0 && start < end)
                             {
                                 SaCamStdafx2.ssCharCopy(ref SaCamStdafx2.camType[c], resInfo.Substring(start, end - start), 50);
@@ -472,9 +473,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 break;
                             }
                             // giSpeed is parsed as an unsigned decimal and then cast to int. Text
-                            // that is not a number makes ToUInt32 throw here.
+                            // that is not a number stores 0.
                             if(st_mode != 0)
-                                Ns202CameraExtensions.put_giSpeed_202(c, (int)System.Convert.ToUInt32(giSpeed[c],null));
+                            {
+                                uint speed;
+                                UInt32.TryParse(giSpeed[c], out speed);
+                                Ns202CameraExtensions.put_giSpeed_202(c, (int)speed);
+                            }
                             Stop_Thrd(c);
                             ChangeModeNo(c, 5, 0);
                         } 
@@ -656,7 +661,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             }
                             catch (Exception)
                             {
-                                // A failed copy goes to mode 8 without setting an error code.
+                                // A failed copy records 5007 and goes to mode 8.
+                                SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7000, 5007);
                                 ChangeModeNo(c, 8, 0);
                                 return 0;
                             }
