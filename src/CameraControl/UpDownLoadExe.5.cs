@@ -275,7 +275,9 @@ public partial class UpDownLoadExe : IDisposable
 				}
 
 				if(st_mode != 0) {
-					CamNS244Ext.put_giSpeed_244(c, (int)Convert.ToUInt32(giSpeed[c]));
+					uint speed;
+					UInt32.TryParse(giSpeed[c], out speed);
+					CamNS244Ext.put_giSpeed_244(c, (int)speed);
 				}
 				Stop_Thrd(c);
 				ChangeModeNo(c, 4 , 0);
@@ -464,8 +466,8 @@ public partial class UpDownLoadExe : IDisposable
 				Stop_Thrd(c);
 
 				// The file just fetched is copied over the file named by SetUpNEW_PC[c].
-				// File.Delete does nothing for a missing file. A failed delete or copy goes to
-				// mode 6 without setting an error code.
+				// File.Delete does nothing for a missing file. A failed delete or copy records
+				// 5007 and goes to mode 6.
 				string path_new = FILEPATH[c]+SetUpOLD_PC[c];
 				string path_old = FILEPATH[c]+SetUpNEW_PC[c];
 
@@ -474,6 +476,7 @@ public partial class UpDownLoadExe : IDisposable
 					System.IO.File.Copy(path_new, path_old, true);
 				}
 				catch(Exception) {
+					SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7000,5007);
 					ChangeModeNo(c, 6 , 0);
 					return(0);
 				}
