@@ -545,11 +545,12 @@ SaCamStdafx2.ssFileWrite( c, mode[c].ToString()+ ".  > NP24x_cgi_set_time 通信
 						return( 0 );
 					}
 					
-					cc = ss_getinfo.IndexOf( "NAME=" ,0) + 5;
+					cc = ss_getinfo.IndexOf( "NAME=" ,0);
+					if ( cc >= 0 ) cc += 5;
 					// The two characters just before CRLF are dropped from the name. If "NAME=" is
 					// at index 10, cc is 15; with CRLF at 25, i is 23 and the name has 8
 					// characters.
-					i  = ss_getinfo.IndexOf( "\r\n",cc) - 2;
+					i  = ( cc >= 0 ) ? ss_getinfo.IndexOf( "\r\n",cc) - 2 : -1;
 					
 					if (cc >= 0 && i >= 0 && cc < i) {
 						SaCamStdafx2.ssCharCopy(ref SaCamStdafx2.camType[c], ss_getinfo.Substring(cc, i - cc), 50);
@@ -659,10 +660,12 @@ SaCamStdafx2.ssFileWrite( c, mode[c].ToString()+ ".  > HTTP GET /admin/setup_net
 						return( 0 );
 					}else{
                         if (st_mode != 0){
-                            // Convert.ToUInt32 throws unless giSpeed[c] is decimal digits within
-                            // the UInt32 range. A value above Int32.MaxValue wraps negative in the
-                            // int cast.
-                            CamNF284Ext.put_giSpeed_284(c, (int)Convert.ToUInt32(giSpeed[c]));       //車内側 速度データＳＡＶＥ
+                            // Unless giSpeed[c] is decimal digits within the UInt32 range, 0 is
+                            // stored. A value above Int32.MaxValue wraps negative in the int
+                            // cast.
+                            uint speed;
+                            UInt32.TryParse(giSpeed[c], out speed);
+                            CamNF284Ext.put_giSpeed_284(c, (int)speed);       //車内側 速度データＳＡＶＥ
                         }
 					    Stop_Thrd( c );
 					    ChangeModeNo( c, 4, 0 );
