@@ -404,7 +404,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					// call.
 					if (st_mode != (int)SaCamStdafx2.eCamStart.START_Normal)/*通常時はハンドルが用意されてないのでエラーになる*/
 					{
-						CamNP1000Ext.put_Z_giSpeed_100(c,(int)System.Convert.ToUInt32(giSpeed[c]));	/* 設定値 Zone0 の時だけ本当は必要 */
+						uint speed;
+						UInt32.TryParse(giSpeed[c], out speed);
+						CamNP1000Ext.put_Z_giSpeed_100(c,(int)speed);	/* 設定値 Zone0 の時だけ本当は必要 */
 					}
 					Stop_Thrd(c);	/* null_send_Timer関数を止める */
 					ChangeModeNo(c, (int)SaCamStdafx2.eCamStart.START_GetSetupNetwork_OK,0);
