@@ -422,6 +422,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             bool bRet = DEFINE.ON;
             int iRet = 0;
             CamNetworkInfo camNetInfo = null;
+            bool bFtpServerOn = false;
 
             string strFtpPortNo = null;
 
@@ -609,6 +610,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             {
                                 throw new AdminConsoleException(iRet);
                             }
+                            bFtpServerOn = true;
                         }
 
                         //****************************** init_end.binのフォーマット 開始 ******************************
@@ -652,11 +654,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         if (0 <= nTail)
                         {
                             nHead = nTail + 6;
-                            // If no "\n" follows the head, IndexOf returns -1 and the length is
-                            // negative. Substring then throws, and the method ends with 5006/5002.
-                            // If the text is not a number, this step is skipped and the upload
-                            // continues.
+                            // If no "\n" follows the head, the length is taken up to the closing
+                            // quote instead. If the text is not a number, this step is skipped and
+                            // the upload continues.
                             nTail = strSetData.IndexOf("\n", nHead) - nHead - 2;
+                            if (nTail < 0)
+                            {
+                                nTail = strSetData.IndexOf("\"", nHead) - nHead;
+                            }
                             strFtpPortNo = strSetData.Substring(nHead, nTail);
                             int nftpport = -1;
                             if (DEFINE.ON == int.TryParse(strFtpPortNo, out nftpport))
@@ -667,6 +672,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 {
                                     throw new AdminConsoleException(iRet);
                                 }
+                                bFtpServerOn = false;
                             }
                         }
                         //setdatex.tmp : SETDATAファイルのアップロード
@@ -715,11 +721,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // release builds.
                 Debug.WriteLine(ae.ToString());
                 iRet = ae.ErrorCode;
+                //FTPサーバを有効にしたままなら切り戻し
+                if (bFtpServerOn) SetFTPserver(ipAddr, 0);
             }
             catch (Exception er)
             {
                 Debug.WriteLine(er.ToString());
                 iRet = DeviceCtrl.MakeDllRetCode(5006, 5002);
+                if (bFtpServerOn) SetFTPserver(ipAddr, 0);
             }
 
             //最終処理
