@@ -183,9 +183,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         List<string> parmList    = new List<string>();
 
         // strCGIName and strCGIParm are indexed by the length of iCGIhttpMethod, so they must be
-        // at least as long. A shorter or null array throws, and the method ends with the 5006/5002
-        // code.
-        for (int nCnt = 0; nCnt < iCGIhttpMethod.Length; nCnt++)
+        // at least as long. A shorter array throws, and the method ends with the 5006/5002 code.
+        // A null iCGIhttpMethod copies nothing.
+        for (int nCnt = 0; (null != iCGIhttpMethod) && (nCnt < iCGIhttpMethod.Length); nCnt++)
         {
           httpList    .Add(iCGIhttpMethod[nCnt]);
           nameList    .Add(strCGIName[nCnt]);
@@ -207,11 +207,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           {
             // The value starts two characters past the end of the key and stops two characters
             // before the next newline. With an 8-character key at 10, the value starts at 20. A
-            // newline at 31 gives 31 - 2 - 20 = 9 characters. If no newline follows, the length
-            // goes negative, Substring throws, and the method returns the 5006/5002 code with the
-            // arrays left as they were.
+            // newline at 31 gives 31 - 2 - 20 = 9 characters. If no newline follows, the value
+            // runs up to the closing quote instead.
             nParamCnt = nStart + SET_FOCUSDISTANCE_TBL[nCnt].Length + 2;
             nLength = strSetData.IndexOf("\n", nParamCnt) - 2 - nParamCnt;
+            if (nLength < 0)
+            {
+              nLength = strSetData.IndexOf("\"", nParamCnt) - nParamCnt;
+            }
             strSetParm = strSetData.Substring(nParamCnt, nLength);
 
             #region sw-338 用　ここから
@@ -268,7 +271,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
               // Only a "FOG," that directly follows a newline is taken as the fog item. Any other
               // hit is text inside some other item, so the search resumes just past that hit.
-              string strLeftString = strSetData.Substring(nStart - "\n".Length, "\n".Length);
+              string strLeftString = (nStart == 0) ? "\n" : strSetData.Substring(nStart - "\n".Length, "\n".Length);
               if (strLeftString != "\n")
               {
                 nStart = nStart + SET_FOG_TBL[nCnt].Length;
@@ -280,6 +283,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
               // newline at 52 then gives a length of 52 - 2 - 45 = 5.
               nParamCnt = nStart + SET_FOG_TBL[nCnt].Length + 1;
               nLength = strSetData.IndexOf("\n", nParamCnt) - 2 - nParamCnt;
+              if (nLength < 0)
+              {
+                nLength = strSetData.IndexOf("\"", nParamCnt) - nParamCnt;
+              }
               strSetParm = strSetData.Substring(nParamCnt, nLength);
 
               listSetParm.Add(string.Format("{0}={1}", SET_FOG_PARAM_TBL[nCnt], strSetParm));
@@ -421,7 +428,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         List<string> nameList    = new List<string>();
         List<string> parmList    = new List<string>();
 
-        for (int nCnt = 0; nCnt < iCGIhttpMethod.Length; nCnt++)
+        for (int nCnt = 0; (null != iCGIhttpMethod) && (nCnt < iCGIhttpMethod.Length); nCnt++)
         {
           httpList    .Add(iCGIhttpMethod[nCnt]);
           nameList    .Add(strCGIName[nCnt]);
@@ -455,7 +462,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
               // Only a "FOG," right after a newline is taken; other hits are skipped, and the
               // search goes on past them.
-              string strLeftString = strSetData.Substring(nStart - "\n".Length, "\n".Length);
+              string strLeftString = (nStart == 0) ? "\n" : strSetData.Substring(nStart - "\n".Length, "\n".Length);
               if (strLeftString != "\n")
               {
                 nStart = nStart + SET_FOG_TBL[nCnt].Length;
@@ -465,6 +472,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
               // The value starts one character after "FOG,", not two as in the general path.
               nParamCnt = nStart + SET_FOG_TBL[nCnt].Length + 1;
               nLength = strSetData.IndexOf("\n", nParamCnt) - 2 - nParamCnt;
+              if (nLength < 0)
+              {
+                nLength = strSetData.IndexOf("\"", nParamCnt) - nParamCnt;
+              }
               strSetParm = strSetData.Substring(nParamCnt, nLength);
 
               listSetParm.Add(string.Format("{0}={1}", SET_FOG_PARAM_TBL[nCnt], strSetParm));
@@ -594,7 +605,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         List<string> nameList    = new List<string>();
         List<string> parmList    = new List<string>();
 
-        for (int nCnt = 0; nCnt < iCGIhttpMethod.Length; nCnt++)
+        for (int nCnt = 0; (null != iCGIhttpMethod) && (nCnt < iCGIhttpMethod.Length); nCnt++)
         {
           httpList    .Add(iCGIhttpMethod[nCnt]);
           nameList    .Add(strCGIName[nCnt]);
@@ -614,9 +625,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           if (nStart >= 0)
           {
             // Value offsets are two past the key and two before the next newline. With no newline
-            // after the key, Substring throws and the 5006/5002 code is returned.
+            // after the key, the value runs up to the closing quote instead.
             nParamCnt = nStart + SET_FOCUSDISTANCE_TBL[nCnt].Length + 2;
             nLength = strSetData.IndexOf("\n", nParamCnt) - 2 - nParamCnt;
+            if (nLength < 0)
+            {
+              nLength = strSetData.IndexOf("\"", nParamCnt) - nParamCnt;
+            }
             strSetParm = strSetData.Substring(nParamCnt, nLength);
 
             #region sw-338 用　ここから
@@ -718,7 +733,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         List<string> nameList    = new List<string>();
         List<string> parmList    = new List<string>();
 
-        for (int nCnt = 0; nCnt < iCGIhttpMethod.Length; nCnt++)
+        for (int nCnt = 0; (null != iCGIhttpMethod) && (nCnt < iCGIhttpMethod.Length); nCnt++)
         {
           httpList    .Add(iCGIhttpMethod[nCnt]);
           nameList    .Add(strCGIName[nCnt]);
@@ -752,7 +767,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
               
               // Only a "FOG," directly after a newline counts as the item; other hits are stepped
               // over.
-              string strLeftString = strSetData.Substring(nStart - "\n".Length, "\n".Length);
+              string strLeftString = (nStart == 0) ? "\n" : strSetData.Substring(nStart - "\n".Length, "\n".Length);
               if (strLeftString != "\n")
               {
                 nStart = nStart + SET_FOG_316L_TBL[nCnt].Length;
@@ -762,6 +777,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
               // One character past the key here, against two in the general path below.
               nParamCnt = nStart + SET_FOG_316L_TBL[nCnt].Length + 1;
               nLength = strSetData.IndexOf("\n", nParamCnt) - 2 - nParamCnt;
+              if (nLength < 0)
+              {
+                nLength = strSetData.IndexOf("\"", nParamCnt) - nParamCnt;
+              }
               strSetParm = strSetData.Substring(nParamCnt, nLength);
 
               listSetParm.Add(string.Format("{0}={1}", SET_FOG_PARAM_316L_TBL[nCnt], strSetParm));
@@ -891,7 +910,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         List<string> nameList    = new List<string>();
         List<string> parmList    = new List<string>();
 
-        for (int nCnt = 0; nCnt < iCGIhttpMethod.Length; nCnt++)
+        for (int nCnt = 0; (null != iCGIhttpMethod) && (nCnt < iCGIhttpMethod.Length); nCnt++)
         {
           httpList    .Add(iCGIhttpMethod[nCnt]);
           nameList    .Add(strCGIName[nCnt]);
@@ -925,7 +944,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
               // Only an "HLC," directly after a newline is the item; a hit inside other text is
               // stepped over.
-              string strLeftString = strSetData.Substring(nStart - "\n".Length, "\n".Length);
+              string strLeftString = (nStart == 0) ? "\n" : strSetData.Substring(nStart - "\n".Length, "\n".Length);
               if (strLeftString != "\n")
               {
                 nStart = nStart + SET_HLC_TBL[nCnt].Length;
@@ -935,6 +954,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
               // The value starts one character past "HLC,", against two in the general path.
               nParamCnt = nStart + SET_HLC_TBL[nCnt].Length + 1;
               nLength = strSetData.IndexOf("\n", nParamCnt) - 2 - nParamCnt;
+              if (nLength < 0)
+              {
+                nLength = strSetData.IndexOf("\"", nParamCnt) - nParamCnt;
+              }
               strSetParm = strSetData.Substring(nParamCnt, nLength);
 
               listSetParm.Add(string.Format("{0}={1}", SET_HLC_PARAM_TBL[nCnt], strSetParm));
