@@ -270,8 +270,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // Start time for the elapsed-time line written in finally.
             DateTime dt = DateTime.Now;
             // retCode first counts the request groups queued. The count only decides whether the
-            // output arrays are replaced, and it is then overwritten with the success code. When
-            // no tag is found, the caller's arrays are left as they were passed in.
+            // output arrays are filled, and it is then overwritten with the success code. When
+            // no tag is found, empty arrays are handed back.
             int retCode = 0;
             try
             {
@@ -301,6 +301,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // the line feed at 16, the length is 16 - 2 - 12 = 2.
                         iFlg = ret + SET_BASIC_396_TBL[i].Length + 2;
                         iLen = strSetData.IndexOf("\n", iFlg) - 2 - iFlg;
+                        if (iLen < 0)
+                        {
+                            iLen = strSetData.IndexOf("\"", iFlg) - iFlg;
+                        }
                         strGetData = strSetData.Substring(iFlg, iLen);
 
                         if (SET_BASIC_396_TBL[i] == "OSDNAME")
@@ -352,7 +356,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             }
                             // A match counts only when the character before it is a line feed;
                             // otherwise the search resumes one character further on.
-                            string strSetDatas = strSetData.Substring(ret - 1, 1);
+                            string strSetDatas = (0 == ret) ? "\n" : strSetData.Substring(ret - 1, 1);
                             if ("\n" == strSetDatas)
                             {
                                 // The tag already includes the comma, so only one more character
@@ -360,6 +364,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // 50 + 3 + 1 = 54.
                                 iFlg = ret + IMAGE_ADJUST_355_TBL[i].Length + 1;
                                 iLen = strSetData.IndexOf("\n", iFlg) - 2 - iFlg;
+                                if (iLen < 0)
+                                {
+                                    iLen = strSetData.IndexOf("\"", iFlg) - iFlg;
+                                }
                                 string strChk = strSetData.Substring(iFlg, iLen);
                                 listCgiParm.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_355_TBL[i], strChk));
                                 break;
@@ -534,6 +542,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         iFlg = ret + PRIVACYMODE_355_TBL[i].Length + 2;
                         iLen = strSetData.IndexOf("\n", iFlg) - 2 - iFlg;
+                        if (iLen < 0)
+                        {
+                            iLen = strSetData.IndexOf("\"", iFlg) - iFlg;
+                        }
                         strGetData = strSetData.Substring(iFlg, iLen);
 
                         //プライバシーマスクパラメータ設定
@@ -559,6 +571,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // every tag.
                     iFlg = ret + 10;
                     iLen = strSetData.IndexOf("\n", iFlg) - 2 - iFlg;
+                    if (iLen < 0)
+                    {
+                        iLen = strSetData.IndexOf("\"", iFlg) - iFlg;
+                    }
                     strGetData = strSetData.Substring(iFlg, iLen);
 
                     // The compression setting goes as a request of its own with a single comp
@@ -580,6 +596,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         iFlg = ret + VMDAREA_355_TBL[i].Length + 2;
                         iLen = strSetData.IndexOf("\n", iFlg) - 2 - iFlg;
+                        if (iLen < 0)
+                        {
+                            iLen = strSetData.IndexOf("\"", iFlg) - iFlg;
+                        }
                         // An empty value is widened to the two characters that are normally cut
                         // off before the line feed, so this parameter is never sent with nothing
                         // after the equals sign.
@@ -612,6 +632,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIName = listCGIName.ToArray();
                     strCGIParm = listCGIParm.ToArray();   
                 }
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
+                }
 
                 //設定値反映成功
                 retCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
@@ -632,10 +658,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //想定外のエラー
                 //======================
                 WriteAppLog(ex);
-                // This branch is reached by a null input. It is also reached by a negative
-                // Substring length, for example a tag with no line feed after it in the basic,
-                // privacy-mask, compression or VMD sections. In these cases the output arrays are
-                // left unassigned and this fixed error code is returned.
+                // This branch is reached, for example, by a null input. The output arrays are
+                // then left unassigned and this fixed error code is returned.
                 retCode = DeviceCtrl.MakeDllRetCode(5006, 5002);
             }
             finally
