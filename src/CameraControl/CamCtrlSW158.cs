@@ -198,6 +198,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // example, an 8-character name at offset 100 with the next line feed at
                         // 114 gives valStart 110 and length 2.
                         valLength = strSetData.IndexOf("\n", valStart) - 2 - valStart; //UPSIDEDOWN= )の長さ(改行コードは除く)
+                        if (valLength < 0)
+                        {
+                            valLength = strSetData.IndexOf("\"", valStart) - valStart;
+                        }
                         tmpStr = strSetData.Substring(valStart, valLength);
 
                         if (setBasicTbl[i] == "OSDNAME")
@@ -244,7 +248,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             }
 
                             //直前の文字が改行（\n）であることを確認
-                            tmpStr = strSetData.Substring(startPos - 1, 1);
+                            tmpStr = (startPos == 0) ? "\n" : strSetData.Substring(startPos - 1, 1);
                             // A match is taken only when the character before it is a line feed.
                             // Otherwise the search resumes one character later.
                             if (tmpStr == "\n")
@@ -253,6 +257,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // character is skipped here, where the other items skip two.
                                 valStart = startPos + imageAdjustTbl[i].Length + 1; //1=の値の開始位置
                                 valLength = strSetData.IndexOf("\n", valStart) - 2 - valStart; //1)の長さ(改行コードは除く)
+                                if (valLength < 0)
+                                {
+                                    valLength = strSetData.IndexOf("\"", valStart) - valStart;
+                                }
                                 tmpStr = strSetData.Substring(valStart, valLength);
 
                                 //カメラ側CGIパラメータ作成
@@ -422,6 +430,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         valStart = startPos + privacyTbl[i].Length + 2; //PRVULX1=の値の開始位置
                         valLength = strSetData.IndexOf("\n", valStart) - 2 - valStart; //PRVULX1=)の長さ(改行コードは除く)
+                        if (valLength < 0)
+                        {
+                            valLength = strSetData.IndexOf("\"", valStart) - valStart;
+                        }
                         tmpStr = strSetData.Substring(valStart, valLength);
 
                         //カメラ側CGIパラメータ作成
@@ -447,6 +459,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // rule the table items follow.
                     valStart = startPos + 10; //DISTCOMP=の値の開始位置
                     valLength = strSetData.IndexOf("\n", valStart) - 2 - valStart; //DISTCOMP=の長さ(改行コードは除く)
+                    if (valLength < 0)
+                    {
+                        valLength = strSetData.IndexOf("\"", valStart) - valStart;
+                    }
                     tmpStr = strSetData.Substring(valStart, valLength);
 
                     //カメラ側CGIパラメータ作成
@@ -469,6 +485,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         valStart = startPos + vmdareaTbl[i].Length + 2; //VMDULX1=の値の開始位置
                         valLength = strSetData.IndexOf("\n", valStart) - 2 - valStart; //VMDULX1=)の長さ(改行コードは除く)
+                        if (valLength < 0)
+                        {
+                            valLength = strSetData.IndexOf("\"", valStart) - valStart;
+                        }
                         // An empty value is not sent as empty. Two characters from valStart are
                         // taken instead.
                         if (valLength == 0)
