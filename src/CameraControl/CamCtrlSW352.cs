@@ -200,7 +200,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 ProtocolHttp http = new ProtocolHttp(ipAddr, protNo, userName, password);
 
                 // パラメータ数分CGIを呼び出す
-                int len = strCGIName.Length;
+                int len = (null == strCGIName) ? 0 : strCGIName.Length;
                 // Requests are sent strictly in list order. The first failure returns immediately
                 // and the remaining entries are never sent. The finally block still logs the
                 // timing.
@@ -382,7 +382,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             new object[] { AcCommon.ConvertIp.ToString(ipAddr.GetAddressBytes()), iRet }));
 
                     ft.Disconnect();
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                    }
 
                     return DeviceCtrl.MakeDllRetCode(
                     (int)DeviceCtrl.eDllRetCode.RETCD_FTP_UP_ERR, iRet);
@@ -431,13 +434,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                     }
                 }
-                // The temporary file and its per-address folder are removed on every path, so the
-                // next call writes them again. Directory.Delete without recursion only removes an
-                // empty folder.
+                // The temporary file is removed on every path, so the next call writes it again,
+                // and its per-address folder too when nothing else is left in it.
                 if ((!(string.IsNullOrEmpty(setupFile))) && (File.Exists(setupFile)))
                 {
                     File.Delete(setupFile);
-                    if (Directory.Exists(strFolderName))
+                    if (Directory.Exists(strFolderName) && (Directory.GetFileSystemEntries(strFolderName).Length == 0))
                     {
                         Directory.Delete(strFolderName);
                     }
@@ -493,7 +495,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 ProtocolHttp http = new ProtocolHttp(ipAddr, protNo, userName, password);
 
                 // パラメータ数分CGIを呼び出す
-                int len = strCGIName.Length;
+                int len = (null == strCGIName) ? 0 : strCGIName.Length;
                 // Same sending rules as UploadSetdata1, plus a reboot wait after any entry flagged
                 // in breboot. breboot must have an entry for every CGI name.
                 for (int idx = 0; idx < len; idx++)
@@ -1009,7 +1011,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 break;
                             }
                             //行頭判定
-                            strTmp = strSetData.Substring(iPos1 - 1, 1);
+                            strTmp = (iPos1 == 0) ? "\n" : strSetData.Substring(iPos1 - 1, 1);
                             if (strTmp == "\n")
                             {
                                 //検索したキーワードがある
@@ -1020,6 +1022,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // at p+4, the LF is at p+7, and the length is 7-2-4 = 1, which
                                 // gives "1".
                                 iPos3 = strSetData.IndexOf("\n", iPos2) - 2 - iPos2 ;
+                                if (iPos3 < 0)
+                                {
+                                    iPos3 = strSetData.IndexOf("\"", iPos2) - iPos2;
+                                }
 
                                 strTmp1 = strSetData.Substring(iPos2, iPos3);
 
@@ -1212,9 +1218,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         //値を取得
                         iPos2 = iPos1 + PRIVACYMODE_352_TBL[i].Length + 2;
-                        // Unlike the image-adjust keys, there is no fallback to a closing quote
-                        // here, so a newline must follow each privacy value.
                         iPos3 = strSetData.IndexOf("\n", iPos2) - 2 - iPos2;
+                        if (iPos3 < 0)
+                        {
+                            iPos3 = strSetData.IndexOf("\"", iPos2) - iPos2;
+                        }
 
                         strTmp6 = strSetData.Substring(iPos2, iPos3);
                        
@@ -1245,6 +1253,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     //値を取得
                     iPos2 = iPos1 + 6;
                     iPos3 = strSetData.IndexOf("\n", iPos2) - 2 - iPos2;
+                    if (iPos3 < 0)
+                    {
+                        iPos3 = strSetData.IndexOf("\"", iPos2) - iPos2;
+                    }
 
                     strTmp7 = strSetData.Substring(iPos2, iPos3);
 
@@ -1272,6 +1284,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         //値を取得
                         iPos2 = iPos1 + VMDAREA_352_TBL[i].Length + 2;
                         iPos3 = strSetData.IndexOf("\n", iPos2) - 2 - iPos2;
+                        if (iPos3 < 0)
+                        {
+                            iPos3 = strSetData.IndexOf("\"", iPos2) - iPos2;
+                        }
                         //最低一つのVMDエリアの値を送信
                         if (0 == iPos3)
                         {
@@ -1387,13 +1403,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
 
                     //行頭判定
-                    strTmp = strSetData.Substring(iPos1 - 1, 1);
+                    strTmp = (iPos1 == 0) ? "\n" : strSetData.Substring(iPos1 - 1, 1);
 
                     if (strTmp == "\n")
                     {
                         //値を取得
                         iPos2 = iPos1 + 5;
                         iPos3 = strSetData.IndexOf("\n", iPos2) - 2 - iPos2;
+                        if (iPos3 < 0)
+                        {
+                            iPos3 = strSetData.IndexOf("\"", iPos2) - iPos2;
+                        }
 
                         strTmp1 = strSetData.Substring(iPos2, iPos3);
 
@@ -1417,6 +1437,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     //値を取得
                     iPos2 = iPos1 + 7;
                     iPos3 = strSetData.IndexOf("\n", iPos2) - 2 - iPos2;
+                    if (iPos3 < 0)
+                    {
+                        iPos3 = strSetData.IndexOf("\"", iPos2) - iPos2;
+                    }
 
                     strTmp2 = strSetData.Substring(iPos2, iPos3);
                     //現在値と設定値が異なる場合のみCGIにて送信する
