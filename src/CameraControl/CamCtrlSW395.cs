@@ -577,7 +577,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     SharedInstance.AppLog.Write(string.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", ConvertIp.ToString(ipAddr.GetAddressBytes()), result));
 
                     protFtp.Disconnect();
-                    this.ClosePort(DeviceCtrl.UriSchemes.Ftp, prot, string.Empty);
+                    if (camNwInfo.CanAccessFtp == false)
+                    {
+                        this.ClosePort(DeviceCtrl.UriSchemes.Ftp, prot, string.Empty);
+                    }
 
                     return DeviceCtrl.MakeDllRetCode(7046, result);
                 }
@@ -636,10 +639,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         File.Delete(strWinFilePath);
 
-                        if (Directory.Exists(strWinFileFolderPath) == true)
+                        if (Directory.Exists(strWinFileFolderPath) == true && Directory.GetFileSystemEntries(strWinFileFolderPath).Length == 0)
                         {
-                            // Directory.Delete is non-recursive and throws if the folder still
-                            // holds other files.
+                            // Directory.Delete is non-recursive, so the folder is removed only
+                            // when nothing else is left in it.
                             Directory.Delete(strWinFileFolderPath);
                         }
                     }
@@ -1316,9 +1319,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // and the opening quote, and the -2 here drops the closing quote and CR.
                         // Example: ZOOM,"1" at index 10 gives idx1 = 16; with the LF at 19, len =
                         // 19 - 2 - 16 = 1. If no LF follows, IndexOf gives -1 and len goes
-                        // negative. Substring then throws, and the catch returns the
-                        // upload-failure code for the whole set.
+                        // negative, and the value then runs to the next double quote instead.
                         len = strSetData.IndexOf("\n", idx1) + (-2 - idx1);
+                        if (len < 0)
+                        {
+                            len = strSetData.IndexOf("\"", idx1) - idx1;
+                        }
                         strParm = strSetData.Substring(idx1, len);
 
                         strParm = string.Format("{0}={1}", SET_CAMFUNC_PARAM_395_TBL[iIdx], strParm);
@@ -1353,6 +1359,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                         idx1 = idx + SET_BASIC_395_TBL[iIdx].Length + 2;
                         len = strSetData.IndexOf("\n", idx1) + (-2 - idx1);      // -2 は末尾の引用符とCR
+                        if (len < 0)
+                        {
+                            len = strSetData.IndexOf("\"", idx1) - idx1;
+                        }
                         sTmp = strSetData.Substring(idx1, len);
 
                         if (SET_BASIC_395_TBL[iIdx] == "OSDNAME")
@@ -1405,9 +1415,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             }
 
                             // This reads the character before the match. A match at position 0 has
-                            // no such character, so Substring(-1, 1) throws, and the whole build
-                            // ends with the upload-failure code.
-                            str2 = strSetData.Substring(idx - 1, 1);
+                            // no such character and counts as a line start.
+                            str2 = (idx == 0) ? "\n" : strSetData.Substring(idx - 1, 1);
                             if (str2 == "\n")
                             {
                                 // The offset is +1 here, not +2, because the table key already
@@ -1416,6 +1425,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // with length 1.
                                 idx1 = idx + IMAGE_ADJUST_395_TBL[iIdx].Length + 1;
                                 len = strSetData.IndexOf("\n", idx1) + (-2 - idx1);      // -2 は末尾の引用符とCR
+                                if (len < 0)
+                                {
+                                    len = strSetData.IndexOf("\"", idx1) - idx1;
+                                }
                                 str1 = strSetData.Substring(idx1, len);
 
                                 strParm = string.Format("{0}={1}", IMAGE_ADJUST_PARAM_395_TBL[iIdx], str1);
@@ -1612,6 +1625,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         idx1 = idx + VMDAREA_395_TBL[iIdx].Length + 2;
                         len = strSetData.IndexOf("\n", idx1) + (-2 - idx1);      // -2 は末尾の引用符とCR
+                        if (len < 0)
+                        {
+                            len = strSetData.IndexOf("\"", idx1) - idx1;
+                        }
 
                         if (len == 0)
                         {
@@ -1733,12 +1750,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         break;
                     }
 
-                    str2 = strSetData.Substring(idx - 1, 1);
+                    str2 = (idx == 0) ? "\n" : strSetData.Substring(idx - 1, 1);
                     if (str2 == "\n")
                     {
                         // +5 skips the three letters BWC plus the comma and the opening quote.
                         idx1 = idx + 5;
                         len = strSetData.IndexOf("\n", idx1) + (-2 - idx1);      // -2 は末尾の引用符とCR
+                        if (len < 0)
+                        {
+                            len = strSetData.IndexOf("\"", idx1) - idx1;
+                        }
                         str1 = strSetData.Substring(idx1, len);
 
                         nParmIndex++;
@@ -1761,6 +1782,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // +7 skips SPEED plus the comma and the opening quote.
                     idx1 = idx + 7;
                     len = strSetData.IndexOf("\n", idx1) + (-2 - idx1);      // -2 は末尾の引用符とCR
+                    if (len < 0)
+                    {
+                        len = strSetData.IndexOf("\"", idx1) - idx1;
+                    }
                     str = strSetData.Substring(idx1, len);
                     // camNwInfo must not be null when SPEED is present; otherwise the dereference
                     // throws and the method returns the upload-failure code. A speed equal to the
