@@ -330,7 +330,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					// FTP disconnect
 					ftpProtocol.Disconnect();
 
-					ClosePort(DeviceCtrl.UriSchemes.Ftp, httpProtocol, string.Empty);
+					if (camNwInfo.CanAccessFtp == false)
+					{
+						ClosePort(DeviceCtrl.UriSchemes.Ftp, httpProtocol, string.Empty);
+					}
 
 					return DeviceCtrl.MakeDllRetCode(7046, nRet);
 				}
@@ -375,12 +378,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					}
 				}
 
-				// The local copy and its per-address folder are removed whatever the outcome, and
-				// the folder only after its file.
+				// The local copy is removed whatever the outcome, and its per-address folder after
+				// it when nothing else is left in the folder.
 				if (false == string.IsNullOrEmpty(strWinSavePath) && true == File.Exists(strWinSavePath))
 				{
 					File.Delete(strWinSavePath);
-					if (true == Directory.Exists(strPcWorkPath))
+					if (true == Directory.Exists(strPcWorkPath) && Directory.GetFileSystemEntries(strPcWorkPath).Length == 0)
 					{
 						Directory.Delete(strPcWorkPath);
 					}
@@ -429,7 +432,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
 				ProtocolHttp httpProtocol = new ProtocolHttp(ipAddr, HttpPortNo, adminName, adminPass);
 
-				int nCGIcnt = arryCGINames.Length;
+				int nCGIcnt = (null == arryCGINames) ? 0 : arryCGINames.Length;
 				for (int i = 0; i < nCGIcnt; i++)
 				{
 					if ((int)DeviceCtrl.eCgiHttpMethod.Post == arryCGIhttpMethod[i])
@@ -975,6 +978,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						// 0 + 4 + 2 = 6 and the newline is at 9, so index2 = 9 - 2 - 6 = 1 and the
 						// value is "2".
 						index2 = strSetData.IndexOf("\n", index1) + (-2 - index1);
+						if (index2 < 0)
+						{
+							index2 = strSetData.IndexOf("\"", index1) - index1;
+						}
 						strNew = strSetData.Substring(index1, index2);
 
 						multitemp.Add(string.Format("{0}={1}", SET_CAMFUNC_PARAM_384_TBL[wObjectCount], strNew));
@@ -1000,6 +1007,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 						index1 = index + SET_BASIC_384_TBL[wObjectCount].Length + 2;
 						index2 = strSetData.IndexOf("\n", index1) + (-2 - index1);
+						if (index2 < 0)
+						{
+							index2 = strSetData.IndexOf("\"", index1) - index1;
+						}
 						strWork = strSetData.Substring(index1, index2);
 
 						// an empty camera title is replaced by the default title
@@ -1034,9 +1045,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					// "BW," must be at the start of a line
 					if (IMAGE_ADJUST_384_TBL[wObjectCount] == "BW,")
 					{
-						// Only a match whose preceding character is a newline is taken. Other
-						// matches are stepped past one character at a time until IndexOf returns
-						// -1.
+						// Only a match at the text start or whose preceding character is a newline
+						// is taken. Other matches are stepped past one character at a time until
+						// IndexOf returns -1.
 						while (index <= strSetData.Length)
 						{
 							index = strSetData.IndexOf(IMAGE_ADJUST_384_TBL[wObjectCount], index);
@@ -1044,13 +1055,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 							{
 								break;
 							}
-							string dbgBuf = strSetData.Substring(index - 1, 1);
+							string dbgBuf = (index == 0) ? "\n" : strSetData.Substring(index - 1, 1);
 							if (dbgBuf == "\n")
 							{
 								// The comma is part of the keyword "BW,", so only one more
 								// character is skipped instead of two.
 								index1 = index + IMAGE_ADJUST_384_TBL[wObjectCount].Length + 1;
 								index2 = strSetData.IndexOf("\n", index1) + (-2 - index1);
+								if (index2 < 0)
+								{
+									index2 = strSetData.IndexOf("\"", index1) - index1;
+								}
 								strWork = strSetData.Substring(index1, index2);
 
 								multitemp.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_384_TBL[wObjectCount], strWork));
@@ -1209,6 +1224,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						{
 							index1 = index + VMDAREA_384_TBL[wObjectCount].Length + 2;
 							index2 = strSetData.IndexOf("\n", index1) + (-2 - index1);
+							if (index2 < 0)
+							{
+								index2 = strSetData.IndexOf("\"", index1) - index1;
+							}
 							// An empty value, with the newline exactly two characters after
 							// index1, would give length 0, so two characters are taken instead.
 							if (index2 == 0)
@@ -1311,13 +1330,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					{
 						break;
 					}
-					string tmpBWC = strSetData.Substring(index - 1, 1);
+					string tmpBWC = (index == 0) ? "\n" : strSetData.Substring(index - 1, 1);
 					if (tmpBWC == "\n")
 					{
 						// BWC is three characters, so +5 skips it plus two more. The value then
 						// ends two characters before the newline, as with the other keywords.
 						index1 = index + 5;
 						index2 = strSetData.IndexOf("\n", index1) + (-2 - index1);
+						if (index2 < 0)
+						{
+							index2 = strSetData.IndexOf("\"", index1) - index1;
+						}
 						strWork = strSetData.Substring(index1, index2);
 
 						nCGICount++;
@@ -1338,6 +1361,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					// SPEED is five characters, so +7 skips it plus two.
 					index1 = index + 7;
 					index2 = strSetData.IndexOf("\n", index1) + (-2 - index1);
+					if (index2 < 0)
+					{
+						index2 = strSetData.IndexOf("\"", index1) - index1;
+					}
 					strWork = strSetData.Substring(index1, index2);
 					// A speed equal to the camera's current one is not sent, so no restart wait
 					// follows. A null camNwInfo here ends in 5006/5002 through the catch.
@@ -1352,8 +1379,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				}
 
 				// When neither keyword produced a request, the output arrays stay as passed in.
-				// UploadSetdata2 passes null, so arryCGINames.Length then throws and its catch
-				// returns 5006/5002.
+				// UploadSetdata2 passes null and then sends nothing.
 				if (nCGICount > 0)
 				{
 					iCGIhttpMethod = cgihttpMethod.ToArray();
