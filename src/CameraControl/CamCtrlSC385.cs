@@ -476,9 +476,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         "Err: Upload the setup file. IP:{0:s} ret:={1:d}", objArry));
                     proFtp.Disconnect();
 
-                    // This path closes the FTP port whether or not this call opened it. The
+                    // This path closes the FTP port when FTP was not accessible beforehand. The
                     // finally block may then try to close it again.
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, proHttp, string.Empty);
+                    if (!camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, proHttp, string.Empty);
+                    }
 
                     return DeviceCtrl.MakeDllRetCode(7046, iRetc);
                 }
@@ -531,10 +534,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (!string.IsNullOrEmpty(tmpfile) && File.Exists(tmpfile))
                 {
                     File.Delete(tmpfile);
-                    if (Directory.Exists(tmpfolder))
+                    if (Directory.Exists(tmpfolder) && (Directory.GetFileSystemEntries(tmpfolder).Length == 0))
                     {
-                        // Directory.Delete without the recursive flag needs the folder to be empty
-                        // by this point.
+                        // Directory.Delete without the recursive flag needs the folder to be empty,
+                        // so a folder that still holds anything is left in place.
                         Directory.Delete(tmpfolder);
                     }
                 }
@@ -586,7 +589,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // 機器への送信([/cgi-bin]から始まる文字列)の作成・CGI送信 ⇒ 値書込み
                 string userName = m_strAdminUserName; string password = m_strAdminPassword; int httpPortNo = m_nHttpPortNo;
                 ProtocolHttp proHttp = new ProtocolHttp(ipAddr, httpPortNo, userName, password);
-                int iCGICount = aryCGIName.Length;
+                int iCGICount = (null == aryCGIName) ? 0 : aryCGIName.Length;
                 WebResult wHttpState = null;
 
                 for (int i = 0; i < iCGICount; i++)
@@ -1211,6 +1214,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             iStart = subIndex + SET_CAMFUNC_385_TBL[i].Length + 2;
                             // 対象値(内容)の長さ算出＝次行"\n"までの長さ-2byte
                             iLength = strSetData.IndexOf("\n", iStart) - iStart - 2;
+                            if (iLength < 0)
+                            {
+                                iLength = strSetData.IndexOf("\"", iStart) - iStart;
+                            }
                             // 対象値(内容)取得
                             string strSetValue = strSetData.Substring(iStart, iLength);
 
@@ -1243,6 +1250,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             iStart = subIndex + SET_BASIC_385_TBL[i].Length + 2;
                             iLength = strSetData.IndexOf("\n", iStart) - iStart - 2;
+                            if (iLength < 0)
+                            {
+                                iLength = strSetData.IndexOf("\"", iStart) - iStart;
+                            }
                             string strSetValue = strSetData.Substring(iStart, iLength);
 
                             // An OSDNAME that is blank after trimming is sent as sixteen '+'
@@ -1290,14 +1301,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                     break;
                                 }
                                 // The character before the match must be '\n'. A match at offset 0
-                                // makes Substring(-1) throw, and the method returns the
-                                // internal-error code.
-                                string bw = strSetData.Substring((subIndex - 1), 1);
+                                // counts as the start of a line.
+                                string bw = (subIndex == 0) ? "\n" : strSetData.Substring((subIndex - 1), 1);
                                 if (bw == "\n")
                                 {
                                     // 項目ごとの実体取得処理
                                     iStart = subIndex + IMAGE_ADJUST_385_TBL[i].Length + 1;
                                     iLength = strSetData.IndexOf("\n", iStart) - iStart - 2;
+                                    if (iLength < 0)
+                                    {
+                                        iLength = strSetData.IndexOf("\"", iStart) - iStart;
+                                    }
                                     string strSetValue = strSetData.Substring(iStart, iLength);
                                     // 受け渡しリスト追加
                                     alParams.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_385_TBL[i], strSetValue));
@@ -1478,6 +1492,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             iStart = subIndex + VMDAREA_385_TBL[i].Length + 2;
                             iLength = strSetData.IndexOf("\n", iStart) - iStart - 2;
+                            if (iLength < 0)
+                            {
+                                iLength = strSetData.IndexOf("\"", iStart) - iStart;
+                            }
                             // An empty value takes the two characters at the value position
                             // instead of sending an empty string.
                             if (iLength == 0)
@@ -1580,15 +1598,18 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         break;
                     }
 
-                    // A match at offset 0 makes Substring(-1) throw, and the internal-error code
-                    // is returned.
-                    string bw = strSetData.Substring((subIndex - 1), 1); // 行頭の項目のみ対象とする
+                    // A match at offset 0 counts as the start of a line.
+                    string bw = (subIndex == 0) ? "\n" : strSetData.Substring((subIndex - 1), 1); // 行頭の項目のみ対象とする
                     if (bw == "\n")
                     {
                         // 5 is the three characters of "BWC" plus two, which is the same offset
                         // rule as the other keys.
                         iStart = subIndex + 5;
                         iLength = strSetData.IndexOf("\n", iStart) - iStart - 2;
+                        if (iLength < 0)
+                        {
+                            iLength = strSetData.IndexOf("\"", iStart) - iStart;
+                        }
                         string strSetValue = strSetData.Substring(iStart, iLength);
 
                         // 受け渡しリスト追加
@@ -1611,6 +1632,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     iStart = subIndex + 7;
                     iLength = strSetData.IndexOf("\n", iStart) - iStart - 2;
+                    if (iLength < 0)
+                    {
+                        iLength = strSetData.IndexOf("\"", iStart) - iStart;
+                    }
                     string strSetValue = strSetData.Substring(iStart, iLength);
                     // camNwInfo must not be null whenever SPEED is present, since its current
                     // speed is compared here. The command is sent only when the value differs from
