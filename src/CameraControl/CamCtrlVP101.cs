@@ -359,7 +359,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     SharedInstance.AppLog.Write(String.Format("Err: Upload the setup file. IP:{0:s} ret:={1:d}", ConvertIp.ToString(ipAddr.GetAddressBytes()), nRet));
 
                     onvifFtp.Disconnect();
-                    ClosePort(DeviceCtrl.UriSchemes.Ftp, httpProc, "");
+                    if (false == camNwInfo.CanAccessFtp)
+                    {
+                        ClosePort(DeviceCtrl.UriSchemes.Ftp, httpProc, "");
+                    }
 
                     // The finally block still runs after this return.
                     return DeviceCtrl.MakeDllRetCode((int)AcAppConst.RETURN_VALUE.NG_TX_OVER_FTP, nRet);
@@ -414,13 +417,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
 
                 // The temporary file and its per-IP folder are removed in every outcome, but only
-                // when the file exists. The folder removal is not recursive.
+                // when the file exists. The folder removal is not recursive, so the folder is
+                // removed only when nothing else is left in it.
                 if (false == string.IsNullOrEmpty(strFilePath))
                 {
                     if (true == File.Exists(strFilePath))
                     {
                         File.Delete(strFilePath);
-                        if (true == Directory.Exists(strSaveFolderName))
+                        if ((true == Directory.Exists(strSaveFolderName)) && (Directory.GetFileSystemEntries(strSaveFolderName).Length == 0))
                         {
                             Directory.Delete(strSaveFolderName);                            
                         }
@@ -654,9 +658,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     point_count = 0;
 
                     // The key "BW," already carries its comma, so only the opening quote is
-                    // skipped after it. A match counts only when the character before it is a
-                    // newline, so the key must start a line. Any other hit is passed over by
-                    // moving one character on.
+                    // skipped after it. A match counts only at the text start or when the
+                    // character before it is a newline, so the key must start a line. Any other
+                    // hit is passed over by moving one character on.
                     if (IMAGE_ADJUST_355_TBL[index] == "BW,")
                     {
                         while (start_pos <= strSetData.Length)
@@ -667,11 +671,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 break;
                             }
                             // Targetが完全一致であることを確認
-                            priava_line = strSetData.Substring(start_pos - 1, 1);
+                            priava_line = (start_pos == 0) ? "\n" : strSetData.Substring(start_pos - 1, 1);
                             if (priava_line == "\n")
                             {
                                 point_count = start_pos + IMAGE_ADJUST_355_TBL[index].Length + 1;
                                 end_pos = strSetData.IndexOf("\n", point_count) - 2 - point_count;
+                                if (end_pos < 0)
+                                {
+                                    end_pos = strSetData.IndexOf("\"", point_count) - point_count;
+                                }
                                 pickup_data = strSetData.Substring(point_count, end_pos);
                                 // Only the first line-start match is used.
                                 listString.Add(String.Format("{0}={1}", IMAGE_ADJUST_PARAM_355_TBL[index], pickup_data));
@@ -843,10 +851,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     if (start_pos >= 0)
                     {
                         point_count = start_pos + PRIVACYMODE_355_TBL[index].Length + 2;
-                        // Privacy keys have no quote fallback. A value with no newline after it
-                        // gives a negative length and Substring throws, so the whole method
-                        // returns NG_SET_CAMERA_CFG with NG_SYSTEM_ERROR.
                         end_pos = strSetData.IndexOf("\n", point_count) - 2 - point_count;
+                        if (end_pos < 0)
+                        {
+                            end_pos = strSetData.IndexOf("\"", point_count) - point_count;
+                        }
 
                         pickup_data = strSetData.Substring(point_count, end_pos);
                         listString.Add(String.Format("{0}={1}", PRIVACYMODE_PARAM_355_TBL[index], pickup_data));
@@ -874,6 +883,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         point_count = start_pos + VMDAREA_355_TBL[index].Length + 2;
                         end_pos = strSetData.IndexOf("\n", point_count) - 2 - point_count;
+                        if (end_pos < 0)
+                        {
+                            end_pos = strSetData.IndexOf("\"", point_count) - point_count;
+                        }
                         // A zero-length value is read instead as two characters from the same
                         // start.
                         if (end_pos == 0)
@@ -902,6 +915,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     iCGIhttpMethod = list_iCGIhttpMethod.ToArray();
                     strCGIName = list_strCGIName.ToArray();
                     strCGIParm = list_strCGIParm.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }
 
                 nRet = DeviceCtrl.MakeDllRetCode((int)AcAppConst.RETURN_VALUE.OK, (int)AcAppConst.RETURN_VALUE.OK);
@@ -975,6 +994,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // accepted match is used.
                             point_count = start_pos + CamCtrl.SET_H264_MULTI_ADDR_ST1_TBL[index].Length + 2;
                             end_pos = strSetData.IndexOf("\n", point_count) - 2 - point_count;
+                            if (end_pos < 0)
+                            {
+                                end_pos = strSetData.IndexOf("\"", point_count) - point_count;
+                            }
                             String pickup_data = strSetData.Substring(point_count, end_pos);
 
                             nCgiCount++;
@@ -999,6 +1022,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         point_count = start_pos + CamCtrl.SET_H264_MULTI_ADDR_ST2_TBL[index].Length + 2;
                         end_pos = strSetData.IndexOf("\n", point_count) - 2 - point_count;
+                        if (end_pos < 0)
+                        {
+                            end_pos = strSetData.IndexOf("\"", point_count) - point_count;
+                        }
                         String pickup_data = strSetData.Substring(point_count, end_pos);
 
                         nCgiCount++;
