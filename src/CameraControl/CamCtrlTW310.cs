@@ -137,19 +137,22 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                     indexLength = 0;
 
                     // The table entry includes the comma, so "BW" alone would not also match
-                    // "BWLEVEL" or "BWTIME". A match only counts when a newline comes right before
-                    // it.
+                    // "BWLEVEL" or "BWTIME". A match only counts at the start of the text or when a
+                    // newline comes right before it.
                     if (IMAGE_ADJUST_TW310_TBL[iIdx] == "BW,") {
                         while (iFndIdx <= strSetData.Length) {
                             iFndIdx = strSetData.IndexOf(IMAGE_ADJUST_TW310_TBL[iIdx], iFndIdx);
                             if (iFndIdx < 0) break;
 
-                            WWF_DUM1 = strSetData.Substring(iFndIdx - 1, 1);
+                            WWF_DUM1 = (iFndIdx == 0) ? "\n" : strSetData.Substring(iFndIdx - 1, 1);
                             if (WWF_DUM1 == "\n") {
                                 // The key already contains the comma, so only one more character
                                 // is skipped here. Other keys skip two.
                                 indexStart = iFndIdx + IMAGE_ADJUST_TW310_TBL[iIdx].Length + 1;
                                 indexLength = strSetData.IndexOf("\n", indexStart) - indexStart - 2;
+                                if (indexLength < 0) {
+                                    indexLength = strSetData.IndexOf("\"", indexStart) - indexStart;
+                                }
                                 WWF_DUM2 = strSetData.Substring(indexStart, indexLength);
                                 myCGIparamList.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_TW310_TBL[iIdx], WWF_DUM2));
                                 break;
@@ -164,11 +167,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                         if (iFndIdx >= 0) {
                             // The value starts two characters after the key and stops two
                             // characters before the next newline. For example, "WDR" found at 10
-                            // gives a start of 15. If there is no newline after it, the negative
-                            // length makes Substring throw, and the general catch turns that into
-                            // the failure code.
+                            // gives a start of 15. If there is no newline after it, the length
+                            // comes out negative and the value ends at the next double quote
+                            // instead.
                             indexStart = iFndIdx + IMAGE_ADJUST_TW310_TBL[iIdx].Length + 2;
                             indexLength = strSetData.IndexOf("\n", indexStart) - indexStart - 2;
+                            if (indexLength < 0) {
+                                indexLength = strSetData.IndexOf("\"", indexStart) - indexStart;
+                            }
                             WWF_DUM2 = strSetData.Substring(indexStart, indexLength);
                             myCGIparamList.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_TW310_TBL[iIdx], WWF_DUM2));
                         }
