@@ -331,9 +331,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // 終端改行or終端の"を検索
                         iNameLength = (strSetData.IndexOf("\n", iNameStart) - 2) - iNameStart;
 
-                        // This loop has no fallback: if no LF follows the value, the length goes
-                        // negative, Substring throws, and the general catch returns
-                        // INNER_PROC_ERR.
+                        // If no LF follows the value, the length goes negative, so the value
+                        // instead runs up to the next double quote.
+                        if (iNameLength < 0)
+                        {
+                            iNameLength = (strSetData.IndexOf("\"", iNameStart) - iNameStart);
+                        }
                         strValue = strSetData.Substring(iNameStart, iNameLength);
 
                         // The CGI name comes from the same index of the parallel table, so both
@@ -364,8 +367,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     iNameStart = 0;
                     iNameLength = 0;
                     // BW, carries its separator in the name, so its value starts one character
-                    // after it rather than two. A hit counts only when the character before it is
-                    // LF, that is, at the start of a line.
+                    // after it rather than two. A hit counts only at the text start or when the
+                    // character before it is LF, that is, at the start of a line.
                     if (IMAGE_ADJUST_384_TBL[i] == "BW,")
                     {
                         while (iPos <= strSetData.Length)
@@ -374,12 +377,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             iPos = strSetData.IndexOf(IMAGE_ADJUST_384_TBL[i], iPos);
                             if (iPos >= 0)
                             {
-                                if (strSetData.Substring(iPos - 1, 1) == "\n")
+                                if (iPos == 0 || strSetData.Substring(iPos - 1, 1) == "\n")
                                 {
                                     // 開始の"を検索
                                     iNameStart = iPos + IMAGE_ADJUST_384_TBL[i].Length + 1;
                                     // 終端改行or終端の"を検索
                                     iNameLength = (strSetData.IndexOf("\n", iNameStart) - 2) - iNameStart;
+                                    if (iNameLength < 0)
+                                    {
+                                        iNameLength = (strSetData.IndexOf("\"", iNameStart) - iNameStart);
+                                    }
                                     strValue3 = strSetData.Substring(iNameStart, iNameLength);
                                     ltParams.Add(string.Format("{0}={1}",
                                         IMAGE_ADJUST_PARAM_384_TBL[i], strValue3));
@@ -584,6 +591,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                             // 終端改行or終端の"を検索
                             iNameLength = (strSetData.IndexOf("\n", iNameStart) - 2) - iNameStart;
+                            if (iNameLength < 0)
+                            {
+                                iNameLength = (strSetData.IndexOf("\"", iNameStart) - iNameStart);
+                            }
                             if (iNameLength == 0)
                             {
                                 iNameLength = 2;
