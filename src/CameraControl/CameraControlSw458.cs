@@ -537,6 +537,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // = 4 characters long.
                         iLength = (idataStart + SET_CAMFUNC_384_TBL[j].Length + 2);
                         idataLength = strSetData.IndexOf("\n", iLength) - (2 + iLength);
+                        if (idataLength < 0)
+                        {
+                            idataLength = strSetData.IndexOf("\"", iLength) - iLength;
+                        }
 
                         // 処理
                         strResult_setAd = strSetData.Substring(iLength, idataLength);
@@ -597,6 +601,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 // skipped, not two as for the other keys.
                                 iLength = (idataStart + IMAGE_ADJUST_355_TBL[i].Length + 1);
                                 idataLength = strSetData.IndexOf("\n", iLength) - (2 + iLength);
+                                if (idataLength < 0)
+                                {
+                                    idataLength = strSetData.IndexOf("\"", iLength) - iLength;
+                                }
 
                                 // 処理
 
@@ -795,10 +803,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     if (-1 < idataStart)
                     {
                         iLength = (idataStart + PRIVACYMODE_355_TBL[j].Length + 2);
-                        // Unlike the image groups, there is no quote fallback here. A key with no
-                        // later newline gives a negative length, Substring throws, and the method
-                        // returns 5006/5002.
                         idataLength = strSetData.IndexOf("\n", iLength) - (2 + iLength);
+                        if (idataLength < 0)
+                        {
+                            idataLength = strSetData.IndexOf("\"", iLength) - iLength;
+                        }
 
                         // 処理
                         strResult_setPrivmd = strSetData.Substring(iLength, idataLength);
@@ -829,6 +838,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         iLength = (idataStart + VMDAREA_355_TBL[j].Length + 2);
                         idataLength = strSetData.IndexOf("\n", iLength) - (2 + iLength);
+                        if (idataLength < 0)
+                        {
+                            idataLength = strSetData.IndexOf("\"", iLength) - iLength;
+                        }
 
                         // 処理
 
@@ -857,7 +870,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIPureParmList.Clear();
                 }
 
-                // If no key was found, the ref arrays are left as passed in and success is still
+                // If no key was found, empty arrays are handed back and success is still
                 // returned.
                 if (0 < strCgiCnt)
                 {
@@ -867,6 +880,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIName = strCGINameList.ToArray();
                     // 送信パラメータの格納 
                     strCGIParm = strCGIParmList.ToArray();
+                }
+                else
+                {
+                    iCGIhttpMethod = new int[0];
+                    strCGIName = new string[0];
+                    strCGIParm = new string[0];
                 }
 
                 // 結果コード
