@@ -19,7 +19,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         #region 定数
 
         /// <summary>
-        /// Error class of the HTTP client (CamCtrl.5.cs retries class 2023 with detail 14/15).
+        /// Error class of the HTTP client (CamCtrl.CgiTablesAndWaits.cs retries class 2023 with detail 14/15).
         /// </summary>
         public const int ErrClassHttp = 2023;
 
@@ -53,7 +53,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
 
         /// <summary>
         /// Details of a failure where the device gave no reply code. The retryable ones are the
-        /// values CamCtrl.2.cs retries (3, 4, 8, 14, 15).
+        /// values CamCtrl.EasySettingLanguageUpload.cs retries (3, 4, 8, 14, 15).
         /// </summary>
         public enum ErrCauses
         {

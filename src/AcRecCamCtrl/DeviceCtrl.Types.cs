@@ -501,7 +501,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         }
 
         /// <summary>
-        /// Property ids the camera CGI-text builders read: title 1 (CamCtrl.4.cs sets it), the
+        /// Property ids the camera CGI-text builders read: title 1 (CamCtrl.DownloadProperty.cs sets it), the
         /// alarm notice table 101 (PropCamera's AlarmNoticeComputer, AlarmNoticeInformation items).
         /// </summary>
         public enum CamUploadType
@@ -2034,7 +2034,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         public static class iDevCtrl
         {
             /// <summary>
-            /// Property ids of a camera's administrator and address (CamCtrl.4.cs stores the address under 6).
+            /// Property ids of a camera's administrator and address (CamCtrl.DownloadProperty.cs stores the address under 6).
             /// </summary>
             public enum CamIndex
             {

@@ -42,7 +42,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 
 		/// <summary>
 		/// The camera's setup files that the legacy engine fetches: system.cfg, NP1000's
-		/// np1000setup.dat (UpDownLoadExe.21.cs set_FTP_file) and NT304/NT314's /config/system.cfg.
+		/// np1000setup.dat (UpDownLoadExe.FtpCommandFiles.cs set_FTP_file) and NT304/NT314's /config/system.cfg.
 		/// </summary>
 		private static readonly string[] m_SettingFiles = { "/C/system.cfg", "/C/np1000setup.dat", "/config/system.cfg" };
 
@@ -117,7 +117,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			SetPageVar("sPriority", "\"0\"");
 			SetPageVar("skind", "\"0\"");
 			SetPageVar("sMaskArea", "\"0000000000000000\"");
-			// Read through CamCgi.SetBASIC...Language and CamCgi.SetCALARM...Regaddr (CamCtrl.2.cs:828, CamCtrl.3.cs:27).
+			// Read through CamCgi.SetBASIC...Language and CamCgi.SetCALARM...Regaddr (CamCtrl.EasySettingLanguageUpload.cs, CamCtrl.SetupUploadAndFirmware.cs).
 			SetPageVar("giLanguage", "1");
 			SetPageVar("giAlarmNotice", "0");
 			m_Users.Clear();
@@ -298,7 +298,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 			{
 				StringBuilder sb = new StringBuilder();
 				sb.AppendFormat("<html><head><title>{0}</title>\r\n<script type=\"text/javascript\">\r\n", title);
-				// The title is the rest of the line after "var sTitle " (CamCtrl.4.cs DownloadProperty).
+				// The title is the rest of the line after "var sTitle " (CamCtrl.DownloadProperty.cs DownloadProperty).
 				sb.AppendFormat("var sTitle {0}\r\n", m_Title);
 				foreach (string name in m_PageVarNames)
 				{
@@ -774,7 +774,7 @@ namespace Lorvolin.Bus.AdminConsole.DeviceStub
 				case "initial":
 					{
 						string cmd = request.Get("cmd") ?? string.Empty;
-						// cmd=reset restarts as cmd=restart does (sent after an upload, UpDownLoadExe.11.cs).
+						// cmd=reset restarts as cmd=restart does (sent after an upload, UpDownLoadExe.NT3x4Upload.cs).
 						if ("restart" == cmd || "reset" == cmd)
 						{
 							HttpResponse reply = Ok(cmd);
