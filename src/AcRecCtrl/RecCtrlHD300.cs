@@ -117,11 +117,11 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         /// <param name="firmwareVersion">Version of OS firmware</param>
         /// <returns>Process results. Success with an empty version because HD300 does not acquire the OS version</returns>
         /// <remarks>Ver2.10 Add Class<br/>
-        /// Ver2.21 OSバージョンの取得処理を変更（NDと同一に）し正常終了のリザルトを返却するように変更 BugNo.100
+        /// Ver2.21 OSバージョンの取得処理を変更（NDと同一に）し正常終了のリザルトを返却するように変更
         /// </remarks>
         public override int GetCurrentFirmwareOSVersion(IPAddress ipAddr, int nHttpPortNo, string strUser, string strPass, ref string firmwareVersion)
         {
-            // Ver2.21 BugNo.100 Start += 2 lines
+            // Ver2.21 Start += 2 lines
             firmwareVersion = string.Empty;
             return DeviceCtrl.MakeDllRetCode(DeviceCtrl.DeviceResultSucceed, DeviceCtrl.DeviceResultSucceed);
         }
@@ -445,7 +445,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         /// <param name="osVersionUpFileName"></param>
         /// <returns></returns>
         /// <remarks>Ver2.4 Add Class<br/>
-        /// Ver2.20 受信終了直後の処理で結果がタイムアウトエラーになるため、Timeout値の調整を追加 BugNo.63
+        /// Ver2.20 受信終了直後の処理で結果がタイムアウトエラーになるため、Timeout値の調整を追加
         /// </remarks>
         protected override int UpdateFirmwareOS(IPAddress iPAddr, int nHttpPortNo, string strUserName, string strPassword, string osVersionUpFileName)
         {

@@ -100,7 +100,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         }
 
         /**
-         * D3706：画質設定TOP画面:一部設定漏れの不具合
+         * 画質設定TOP画面:一部設定漏れの不具合
          */
         protected override int CreateCgiTextJpeg(SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
         {
@@ -173,7 +173,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
          * ALARM設定 CGI文を作成：Motion detect/Alarm duration
          * ALARM設定 CGI文を作成：Auto Contrast Level
          * ALARM設定 CGI文を作成：Alarm Input
-         * D4034：カメラと保存される設定値が違う不具合（メールのファイルタイプが反映されない）
+         * カメラと保存される設定値が違う不具合（メールのファイルタイプが反映されない）
          */
         protected override int CreateCgiTextVmdAlarm(SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
         {
@@ -206,8 +206,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
     /**
      * HCM5xxクラス
-     * D3706:画質設定TOP画面:一部設定漏れの不具合
-     * D4037:D4034の波及不具合の修正（メールのファイルタイプが反映されない）
+     * 画質設定TOP画面:一部設定漏れの不具合
+     * 波及不具合の修正（メールのファイルタイプが反映されない）
      */
     public class CamCtrlHCM5xx : CamCtrlHCM3xx
     {
@@ -296,7 +296,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         }
 
         /**
-         * D3706：画質設定TOP画面:一部設定漏れの不具合
+         * 画質設定TOP画面:一部設定漏れの不具合
          */
         protected override int CreateCgiTextJpeg(SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
         {
@@ -358,7 +358,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
          * ALARM設定 CGI文を作成：Motion detect/Alarm duration
          * ALARM設定 CGI文を作成：Auto Contrast Level
          * ALARM設定 CGI文を作成：Alarm Input
-         * D4034：カメラと保存される設定値が違う不具合（メールのファイルタイプが反映されない）
+         * カメラと保存される設定値が違う不具合（メールのファイルタイプが反映されない）
          */
         protected override int CreateCgiTextVmdAlarm(SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
         {

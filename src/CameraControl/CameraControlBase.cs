@@ -1140,8 +1140,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		/// <param name="iCGIhttpMethodList">HTTPメソッドの種類 Get/Post配列</param>
 		/// <param name="strCGINameList">CGI名配列</param>
 		/// <param name="strCGIParmList">CGIパラメタ配列</param>
-		/// <param name="brebootList">CGI応答後にリセットが必要かの情報リスト append in OTLB02635</param> 
-		/// <param name="mergeFlg"> OTLB03447 </param> 
+		/// <param name="brebootList">CGI応答後にリセットが必要かの情報リスト</param> 
+		/// <param name="mergeFlg"></param> 
 		/// <returns>成功=0x5000/エラーコード</returns>
 		protected override int Setdata3ParamMergeFlgToUpload(string strSetData, 
 			List<int> iCGIhttpMethodList, List<string> strCGINameList, List<string> strCGIParmList,
@@ -1155,11 +1155,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			// this call.
 			if( (mergeFlg & 1L) != 0 )
 			{
-				#region H264  OTLB03447 (合併設定合理化)対応によるCGI設定処理分離
+				#region H264 (合併設定合理化)対応によるCGI設定処理分離
 
 				int ieLength;
 			   	//改定済みの「基本設定1~3」(base param)
-				int iH264ParamCnt = 0;			// OTLB03447 
+				int iH264ParamCnt = 0;
 			    for (iH264ParamCnt=0; iH264ParamCnt < CamCtrl.SET_H264_MULTI_ADDR_ST1_TBL.Length; iH264ParamCnt++)
 			    {
 					if(0 > strSetData.Length)
@@ -1220,7 +1220,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						brebootList.Add(	false);
 					}
 				}
-				#endregion //H264  OTLB03447 (合併設定合理化)対応によるCGI設定処理分離
+				#endregion //H264 (合併設定合理化)対応によるCGI設定処理分離
 			}
 			return retCGICnt;
 		}

@@ -232,12 +232,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 					}
 					break;
 
-				case	17:		// アップ寄与度及びスカウターモード #204注意 /cgi_bin/setup_cam/bandwidth
+				case	17:		// アップ寄与度及びスカウターモード /cgi_bin/setup_cam/bandwidth
 					if (NS20x_u_cgi_set_bandwidth(c, 100) < 0) {
 						return(0);
 					}
 					break;
-				case	18:		// ネットワーク設定情報の設定　#81注意！！
+				case	18:		// ネットワーク設定情報の設定
 					// In every model the network settings step is numbered just before a ping wait
 					// and the time set. Keep that order when adding or renumbering steps.
 					if (NS20x_cgi_set_network(c, 100) < 0) {
@@ -251,8 +251,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 					}
 					break;
 
-				case	20:		// CAM_INFの日付をカメラの時刻に設定 #99保留
-					if (NS20x_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち #265
+				case	20:		// CAM_INFの日付をカメラの時刻に設定
+					if (NS20x_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち
 						return(0);
 					}
 					break;
@@ -378,7 +378,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 				}
 				break;
 
-			case	18:					/* ネットワーク設定情報の設定 #81注意！！*/
+			case	18:					/* ネットワーク設定情報の設定*/
 				if (NT3x4_cgi_set_network(c, 100) < 0) {
 					return(0);
 				}
@@ -391,7 +391,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 				break;
 
 			case	20:					/* CAM_INFの日付をカメラの時刻に設定 */
-				if (NT3x4_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち #265
+				if (NT3x4_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち
 					return(0);
 				}
 				break;
@@ -464,12 +464,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 						return (0);
 					}
 					break;
-				case	10:		//	アップ版献及びスカウターモード #204注意　/cgi_bin/setup_cam/bandwidth
+				case	10:		//	アップ版献及びスカウターモード　/cgi_bin/setup_cam/bandwidth
 					if (NP24x_u_cgi_set_bandwidth(c, 300) < 0) {
 						return (0);
 					}
 					break;
-				case	11:		//	ネットワーク設定情報の設定　#81注意！！
+				case	11:		//	ネットワーク設定情報の設定
 					if (NP24x_cgi_set_network(c, 300) < 0) {
 						return (0);
 					}
@@ -479,8 +479,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 						return (0);
 					}
 					break;
-				case	13:		// CAM_INFの日付をカメラの時刻に設定 #99保留
-					if (NP24x_cgi_set_time(c, 300) < 0) {		// デフォルト200ms 30s待ち #265
+				case	13:		// CAM_INFの日付をカメラの時刻に設定
+					if (NP24x_cgi_set_time(c, 300) < 0) {		// デフォルト200ms 30s待ち
 						return (0);
 					}
 					break;
@@ -560,12 +560,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 						return (0);
 					}
 					break;
-				case	12:		//	アップ献度及びスカウターモード #204注意　/cgi_bin/setup_cam/bandwidth
+				case	12:		//	アップ献度及びスカウターモード　/cgi_bin/setup_cam/bandwidth
 					if (NP10x_cgi_set_bandwidth(c, 100) < 0) {
 						return (0);
 					}
 					break;
-				case	13:		//	ネットワーク設定情報の設定　#81注意！！
+				case	13:		//	ネットワーク設定情報の設定
 					if (NP10x_cgi_set_network(c, 100) < 0) {
 						return (0);
 					}
@@ -576,8 +576,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 						return (0);
 					}
 					break;
-				case	15:		// CAM_INFの日付をカメラの時刻に設定 #99保留
-					if (NP10x_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち #265
+				case	15:		// CAM_INFの日付をカメラの時刻に設定
+					if (NP10x_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち
 						return (0);
 					}
 					break;
@@ -648,12 +648,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 						return (0);
 					}
 					break;
-				case	10:	/** アップ献度及びスカウターモード #204注意　/cgi_bin/setup_cam/bandwidth */
+				case	10:	/** アップ献度及びスカウターモード　/cgi_bin/setup_cam/bandwidth */
 					if (NF28x_u_cgi_set_bandwidth(c, 100) < 0) {
 						return (0);
 					}
 					break;
-				case	11:	/** ネットワーク設定情報の設定　#81注意！！ */
+				case	11:	/** ネットワーク設定情報の設定 */
 					if (NF28x_cgi_set_network(c, 100) < 0) {
 						return (0);
 					}
@@ -663,8 +663,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 						return (0);
 					}
 					break;
-				case	13:	/** CAM_INFの日付をカメラの時刻に設定 #99保留 */
-					if (NF28x_cgi_set_time(c, 200) < 0) {		// デフォルト200ms 30s待ち #265
+				case	13:	/** CAM_INFの日付をカメラの時刻に設定 */
+					if (NF28x_cgi_set_time(c, 200) < 0) {		// デフォルト200ms 30s待ち
 						return (0);
 					}
 					break;
@@ -762,12 +762,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 						return (0);
 					}
 					break;
-				case	16:	/** アップ献度及びスカウターモード #204注意　/cgi_bin/setup_cam/bandwidth */
+				case	16:	/** アップ献度及びスカウターモード　/cgi_bin/setup_cam/bandwidth */
 					if (NF30x_u_cgi_set_bandwidth(c, 100) < 0) {
 						return (0);
 					}
 					break;
-				case	17:	/** ネットワーク設定情報の設定　#81注意！！*/
+				case	17:	/** ネットワーク設定情報の設定*/
 					if (NF30x_cgi_set_network(c, 100) < 0) {
 						return (0);
 					}
@@ -777,8 +777,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 						return (0);
 					}
 					break;
-				case	19:	/** CAM_INFの日付をカメラの時刻に設定 #99保留 */
-					if (NF30x_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち #265
+				case	19:	/** CAM_INFの日付をカメラの時刻に設定 */
+					if (NF30x_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち
 						return (0);
 					}
 					break;
@@ -905,12 +905,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 						return (0);
 					}
 					break;
-				case	22:	/** #204注意　/cgi_bin/setup_cam/xml_alm */
+				case	22:	/**　/cgi_bin/setup_cam/xml_alm */
 					if (NP50x_u_cgi_xml_alm(c, 100) < 0) {
 						return (0);
 					}
 					break;
-				case	23:	/** ネットワーク設定情報の設定 #81注意！！*/
+				case	23:	/** ネットワーク設定情報の設定*/
 					if (NP50x_cgi_set_network(c, 100) < 0) {
 						return (0);
 					}
@@ -920,8 +920,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 						return (0);
 					}
 					break;
-				case	25:	/** CAM_INFの日付をカメラの時刻に設定 #99保留 */
-					if (NP50x_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち #265
+				case	25:	/** CAM_INFの日付をカメラの時刻に設定 */
+					if (NP50x_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち
 						return (0);
 					}
 					break;
@@ -1026,13 +1026,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 					}
 					break;
 
-				case	16:		// アップ寄与度及びスカウターモード #204注意 /cgi_bin/setup_cam/bandwidth
+				case	16:		// アップ寄与度及びスカウターモード /cgi_bin/setup_cam/bandwidth
 					if (NS95x_u_cgi_set_bandwidth(c, 100) < 0) {
 						return(0);
 					}
 					break;
 
-				case	17:		// ネットワーク設定情報の設定　#81注意！！
+				case	17:		// ネットワーク設定情報の設定
 					if (NS95x_cgi_set_network(c, 100) < 0) {
 						return(0);
 					}
@@ -1044,8 +1044,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 					}
 					break;
 
-				case	19:		// CAM_INFの日付をカメラの時刻に設定 #99保留
-					if (NS95x_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち #265
+				case	19:		// CAM_INFの日付をカメラの時刻に設定
+					if (NS95x_cgi_set_time(c, 200) < 0) {	// デフォルト200ms 30s待ち
 						return(0);
 					}
 					break;
