@@ -1,4 +1,4 @@
-// The first commit's files import this namespace (using Lorvolin.Bus.AdminConsole.AcApplicationCtrl;) but use
+// The program's files import this namespace (using Lorvolin.Bus.AdminConsole.AcApplicationCtrl;) but use
 // none of its types; the declaration makes the import resolve.
 namespace Lorvolin.Bus.AdminConsole.AcApplicationCtrl
 {

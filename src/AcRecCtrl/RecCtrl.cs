@@ -98,7 +98,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 
 		#region Model numbers
 		/// <summary>
-		/// Model numbers of the recorders that no first-commit constant names (the HD300 family
+		/// Model numbers of the recorders that no other constant names (the HD300 family
 		/// is 4 to 9, ND200/ND300/ND300A/ND400 are DeviceCtrl.REC_*_MODEL).
 		/// </summary>
 		public const int REC_NV200_MODEL = 220;
