@@ -994,7 +994,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 string strbuf = string.Copy(webRes.ResponseString);
                 int pos = 0;
 
-                Encoding utf16 = Encoding.UTF8;
+                Encoding utf8 = Encoding.UTF8;
 
                 // アドレスの取得（BigEndianで返す）
                 pos = strbuf.IndexOf("class=\"CssTdLJ\">", 0);
@@ -1036,8 +1036,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 string strTmp = strbuf.Substring(start, endindex);
 
                 // resData holds the UTF-8 bytes of the third cell's text.
-                resData = new byte[utf16.GetByteCount(strTmp)];
-                resData = utf16.GetBytes(strTmp);
+                resData = new byte[utf8.GetByteCount(strTmp)];
+                resData = utf8.GetBytes(strTmp);
 
                 // numData is always 1, in BitConverter order {0x01, 0x00}.
                 ushort num = (ushort)Int16.Parse(string.Format("01"), System.Globalization.NumberStyles.AllowHexSpecifier);

@@ -688,7 +688,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             int num = default;
             bool flag = true;
             int index = 0;
-            Encoding uTF8 = Encoding.UTF8;
+            Encoding utf8 = Encoding.UTF8;
             byte[] bytes = null;
             byte[] sourceArray = null;
             DateTime now = DateTime.Now;
@@ -703,7 +703,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 string s = string.Copy(result.ResponseString);
                 index = 0;
-                uTF8 = Encoding.UTF8;
+                utf8 = Encoding.UTF8;
                 // 14 is the length of "var sMaskArea=". The value runs from just after the "=" up
                 // to the next ";".
                 index = s.IndexOf("var sMaskArea=", 0);
@@ -714,8 +714,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // Setdata1ParamToUpload skips two characters after the key and, with no line break
                 // following, ends the value at the next quote.
                 string str = string.Format("CGI_IMAGE_ADJUST_MASKAREA,{0}", str3);
-                bytes = new byte[uTF8.GetByteCount(str)];
-                bytes = uTF8.GetBytes(str);
+                bytes = new byte[utf8.GetByteCount(str)];
+                bytes = utf8.GetBytes(str);
                 // Appends the UTF-8 text after the existing bytes. resData must not be null, or
                 // the general catch returns 0x138f/0x138a.
                 sourceArray = new byte[resData.Length + bytes.Length];

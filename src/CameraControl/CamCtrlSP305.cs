@@ -982,7 +982,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 WebResult webRet = null;
                 int startIndex = 0;
-                Encoding sjisEnc = Encoding.UTF8;
+                Encoding utf8Enc = Encoding.UTF8;
 
                 ProtocolHttp eHttpdload = new ProtocolHttp(ipAddr, HttpPortNo, AdminUserName, AdminPassword);
 
@@ -996,7 +996,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 string strReadData = string.Copy(webRet.ResponseString);
                 startIndex = 0;
 
-                sjisEnc = System.Text.Encoding.UTF8;
+                utf8Enc = System.Text.Encoding.UTF8;
 
                 // addrデータ作成 2バイトbigendian
                 startIndex = strReadData.IndexOf("class=\"CssTdLJ\">", startIndex);
@@ -1035,8 +1035,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 string strdata = strReadData.Substring(startIndex, getByteSize);
                 // The data text is converted to bytes with UTF-8, so the length of resData is its
                 // UTF-8 byte count. That count exceeds the character count for non-ASCII text.
-                byte[] data = new byte[sjisEnc.GetByteCount(strdata)];
-                data = sjisEnc.GetBytes(strdata);
+                byte[] data = new byte[utf8Enc.GetByteCount(strdata)];
+                data = utf8Enc.GetBytes(strdata);
                 resData = data;
 
                 // ナンバーデータ作成 固定1byte

@@ -988,7 +988,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 string regex = "var sMaskArea=";
                 int col = 0;
                 string strCamRetCols;
-                Encoding encdAscylWrite = Encoding.UTF8;
+                Encoding utf8 = Encoding.UTF8;
                 int idx;
                 int len;
                 String strMaskare;
@@ -1005,8 +1005,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 strCamRetCols = "CGI_IMAGE_ADJUST_MASKAREA," + strMaskare;
 
                 // 抽出データをバイナリ列に置き換える。
-                byte[] bethbuff = new byte[encdAscylWrite.GetByteCount(strCamRetCols)];
-                bethbuff = encdAscylWrite.GetBytes(strCamRetCols);
+                byte[] bethbuff = new byte[utf8.GetByteCount(strCamRetCols)];
+                bethbuff = utf8.GetBytes(strCamRetCols);
                 // No separator is inserted; the new bytes follow the existing resData directly.
                 byte[] retcols = new byte[resData.Length + bethbuff.Length];
 
