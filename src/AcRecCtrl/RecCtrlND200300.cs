@@ -283,7 +283,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 				{
 					SaRecStdAfx3.ssFileWrite( @"★時刻合わせ依頼あり");
 
-					if(!UploadSetClock( ipAddress, strAdminUser, strAdminPass, ref nSetClockRet, (System.ValueType)newCamera.SetClock ) )
+					if(!UploadSetClock( ipAddress, strAdminUser, strAdminPass, ref nSetClockRet, newCamera.SetClock) )
 					{
 						throw new AdminConsoleException( nSetClockRet );
 					}

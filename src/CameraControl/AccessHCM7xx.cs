@@ -733,7 +733,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     CamCtrl.eCamParamKinds.CamParmAlmNoticeEnable,
                     DeviceCtrl.eValueKinds.eValNumeric,
                     (index + 1),
-                    ((bool)val1.EnableAlarm) ? 1 : 0,
+                    val1.EnableAlarm ? 1 : 0,
                     ref strCGIParmSet);
 
                 if (DeviceCtrl.ErrSuccess != retCGIParamSet)

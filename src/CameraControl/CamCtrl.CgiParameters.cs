@@ -940,8 +940,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			#endregion
 
 			Dictionary<int, object> valTable = new Dictionary<int, object>();
-			valTable.Add(1, (string)"enable");
-			valTable.Add(0, (string)"disable");
+			valTable.Add(1, "enable");
+			valTable.Add(0, "disable");
 	
 			m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmVmdState, valTable);
 		}
@@ -977,7 +977,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			Dictionary<int, object> valTable = new Dictionary<int, object>();
 			
 			// 4 is the only key, so any other sensitivity value has no device value.
-			valTable.Add(4, (string)"mid");
+			valTable.Add(4, "mid");
 	
 			m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmVmdDetectSensitive, valTable);
 		}

@@ -498,7 +498,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             try
             {
                 if (null == ipAddr) { throw new ArgumentNullException("ipAddr"); }
-                if (null == (object)camera) { throw new ArgumentNullException("camera"); }
+                if (null == camera) { throw new ArgumentNullException("camera"); }
 
                 camera.GetItemValue(CameraBase.DeviceProperty.ADMIN_USER, ref objRetStr);
                 AdminUserName = (String)objRetStr;

@@ -420,7 +420,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
             // The three-argument overload passes no network info, so an override must accept a
             // null camNwInfo.
-            return this.GetFTPInfo(ipAddr, strWinSavePath, strWinSaveFileName, (CamNetworkInfo)null);
+            return this.GetFTPInfo(ipAddr, strWinSavePath, strWinSaveFileName, null);
         }
 
         /// <summary>

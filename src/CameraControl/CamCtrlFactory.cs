@@ -190,7 +190,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 bool bNT314 = DeviceCtrl.NT_314 <= nModelNo;
                 table.Add(new ModelRow(nModelNo, 0, () => bNT314 ? new CamCtrlNT314() : new CamCtrlNT304()));
-                table.Add(new ModelRow(nModelNo, VER_LATEST, () => bNT314 ? (CamCtrl)new CamCtrlNT314Latest() : new CamCtrlNT304Latest()));
+                table.Add(new ModelRow(nModelNo, VER_LATEST, () => bNT314 ? new CamCtrlNT314Latest() : new CamCtrlNT304Latest()));
             }
             return table.ToArray();
         }

@@ -73,7 +73,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <param name="strCGITexts">CGIパラメータ文字列</param>
         protected override int CreateCgiTextJpeg(SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
         {
-            const bool UPLOAD_ON = (bool)true;
+            const bool UPLOAD_ON = true;
             List<String> cgiParms;
             // A property object of any other type throws InvalidCastException here.
             PropCamera prop_camera = (PropCamera)deviceProperty;

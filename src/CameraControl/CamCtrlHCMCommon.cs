@@ -749,7 +749,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     if (m_detectedCameraHash.ContainsKey(strMacId))
                     {
                         //
-                        Debug.WriteLine(string.Format("工場出荷初期化後の起動待ち: Model:{0} 機器状態:0x{1}", ((BootpInfoDevice)m_detectedCameraHash[strMacId]).ModelName, m_detectedCameraHash[strMacId].Condition.GetHashCode()));
+                        Debug.WriteLine(string.Format("工場出荷初期化後の起動待ち: Model:{0} 機器状態:0x{1}", m_detectedCameraHash[strMacId].ModelName, m_detectedCameraHash[strMacId].Condition.GetHashCode()));
                         // A NoValue condition is accepted after a 60-second sleep, with no further
                         // poll. That sleep keeps the table locked, so callbacks for every camera
                         // block until it ends.
@@ -764,7 +764,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                             continue;
                         }
-                        Debug.WriteLine(string.Format("工場出荷初期化後の起動検出: Model:{0} 機器状態:0x{1}", ((BootpInfoDevice)m_detectedCameraHash[strMacId]).ModelName, m_detectedCameraHash[strMacId].Condition.GetHashCode()));
+                        Debug.WriteLine(string.Format("工場出荷初期化後の起動検出: Model:{0} 機器状態:0x{1}", m_detectedCameraHash[strMacId].ModelName, m_detectedCameraHash[strMacId].Condition.GetHashCode()));
                         detectCamera = m_detectedCameraHash[strMacId];
                         Monitor.Exit(m_detectedCameraHash);
                         break;
@@ -775,7 +775,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     //リアルタイム機器検出コールバックで見つからない場合は1000msのスリープを挟んで検索する。
                     Thread.Sleep(1000);
                     //Timeoutかどうか
-                } while (((TimeSpan)(DateTime.Now - dtFromDate)).TotalMilliseconds <= 180 * 1000);
+                } while ((DateTime.Now - dtFromDate).TotalMilliseconds <= 180 * 1000);
 
                 // The flag is cleared before the callback is removed, so any late call returns at
                 // the flag check without touching the table.
@@ -1109,11 +1109,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // A null httpState means the HTTP call returned OK but the Return code was NG. A null
             // provider formats with the current culture.
             if (httpState.HasValue)
-                SharedInstance.AppLog.Write(string.Format((IFormatProvider)null,
+                SharedInstance.AppLog.Write(string.Format(null,
                     "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}",
                     http.UriText, cgiText.CGIName, cgiText.CGIParm, httpState.Value, responseText, http.LastOsError));
             else
-                SharedInstance.AppLog.Write(string.Format((IFormatProvider)null,
+                SharedInstance.AppLog.Write(string.Format(null,
                     "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:200 OK httpRes:{3:s} .NetErrText{4:s}",
                     http.UriText, cgiText.CGIName, cgiText.CGIParm, responseText, http.LastOsError));
         }
@@ -1177,8 +1177,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				// and a fixed /24 mask.
 				if(strModeTemp == "2")//固定IPで表示するには、MODE == 2 を使用
 				{
-					strIpAddrTemp = GetKeywordString("IP:", (string)bbCameraHttpRes.ResponseString);
-					strMaskAddrTemp = GetKeywordString("Netmask:", (string)bbCameraHttpRes.ResponseString);
+					strIpAddrTemp = GetKeywordString("IP:", bbCameraHttpRes.ResponseString);
+					strMaskAddrTemp = GetKeywordString("Netmask:", bbCameraHttpRes.ResponseString);
 				}
 				else
 				{

@@ -1332,11 +1332,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // one.
             if (TrueFlg == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegTransmit))
             {
-                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegTransmit] = (object)wkTbl;
+                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegTransmit] = wkTbl;
             }
             else
             {
-                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegTransmit, (object)wkTbl);
+                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegTransmit, wkTbl);
             }
         }
 
@@ -1349,23 +1349,23 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
             Dictionary<int, object> wkTbl = new Dictionary<int, object>();
             // The values are the text sent to the camera, hence "7.5" as a string.
-            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f1, (object)"1");
-            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f3, (object)"3");
-            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f5, (object)"5");
-            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f7pt5, (object)"7.5");
-            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f10, (object)"10");
-            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f15, (object)"15");
-            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f20, (object)"20");
-            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f30, (object)"30");
+            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f1, "1");
+            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f3, "3");
+            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f5, "5");
+            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f7pt5, "7.5");
+            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f10, "10");
+            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f15, "15");
+            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f20, "20");
+            wkTbl.Add((int)DeviceCtrl.eMpegFramerate.f30, "30");
 
             // This replaces any entry already there, as for the transmission priority table.
             if (TrueFlg == m_DeviceValTable.ContainsKey((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate))
             {
-                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFramerate] = (object)wkTbl;
+                m_DeviceValTable[(int)CamCtrl.eCamParamKinds.CamParmMpegFramerate] = wkTbl;
             }
             else
             {
-                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate, (object)wkTbl);
+                m_DeviceValTable.Add((int)CamCtrl.eCamParamKinds.CamParmMpegFramerate, wkTbl);
             }
         }
 

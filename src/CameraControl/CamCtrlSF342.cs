@@ -1733,14 +1733,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			var EVtable = new Dictionary<int, Object>();
 
 			// Rates are kept as strings because index 3 holds "7.5", which is not an integer.
-			EVtable.Add(0, (string)"1");
-			EVtable.Add(1, (string)"3");
-			EVtable.Add(2, (string)"5");
-			EVtable.Add(3, (string)"7.5");
-			EVtable.Add(4, (string)"10");
-			EVtable.Add(5, (string)"15");
-			EVtable.Add(6, (string)"20");
-			EVtable.Add(7, (string)"30");
+			EVtable.Add(0, "1");
+			EVtable.Add(1, "3");
+			EVtable.Add(2, "5");
+			EVtable.Add(3, "7.5");
+			EVtable.Add(4, "10");
+			EVtable.Add(5, "15");
+			EVtable.Add(6, "20");
+			EVtable.Add(7, "30");
 
 			if (blret == m_DeviceValTable.ContainsKey((int)eCamParamKinds.CamParmMpegFramerate))
 			{

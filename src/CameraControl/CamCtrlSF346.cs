@@ -541,7 +541,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             finally
             {
                 string str = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
-                TimeSpan span = (TimeSpan)(DateTime.Now - now);
+                TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】カメラ部データ取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str));
             }
             return num;
@@ -673,7 +673,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
                 string str = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
-                TimeSpan span = (TimeSpan)(DateTime.Now - now);
+                TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】FTPサーバー設定情報取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str));
             }
             return num;
@@ -743,7 +743,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             finally
             {
                 string str5 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
-                TimeSpan span = (TimeSpan)(DateTime.Now - now);
+                TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】付加情報設定2のマスク値データ取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str5));
             }
             return num;
@@ -901,7 +901,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                         }
                                         num8--;
                                     }
-                                    builder.Append(string.Format((IFormatProvider)null, "{0:x2}", new object[] { num7 }));
+                                    builder.Append(string.Format(null, "{0:x2}", new object[] { num7 }));
                                 }
                             }
                             else
@@ -1044,7 +1044,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             finally
             {
                 string str12 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
-                TimeSpan span = (TimeSpan)(DateTime.Now - now);
+                TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】付加情報設定1パラメータ設定: {0}秒 結果:{1}", span.TotalSeconds, str12));
             }
             return num;
@@ -1142,7 +1142,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             finally
             {
                 string str3 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
-                TimeSpan span = (TimeSpan)(DateTime.Now - now);
+                TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】付加情報設定2パラメータ設定: {0}秒 結果:{1}", span.TotalSeconds, str3));
             }
             return num;
@@ -1238,7 +1238,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (!ext.IsSuccess(index))
                 {
                     object[] args = new object[] { ConvertIp.ToString(ipAddr.GetAddressBytes()), index };
-                    SharedInstance.AppLog.Write(string.Format((IFormatProvider)null, "Err: Upload the setup file. IP:{0:s} ret:={1:d}", args));
+                    SharedInstance.AppLog.Write(string.Format(null, "Err: Upload the setup file. IP:{0:s} ret:={1:d}", args));
                     ext.Disconnect();
                     // This path returns directly. The finally block still runs, disconnecting if
                     // needed and deleting the local setup file.
@@ -1296,7 +1296,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
                 string str2 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
-                TimeSpan span = (TimeSpan)(DateTime.Now - now);
+                TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】FTPデータ設定アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str2));
             }
             return num;
@@ -1344,7 +1344,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         if (!http.IsSuccess(num))
                         {
                             object[] objArray1 = new object[] { http.UriText, strArray[i], strArray2[i], num5, httpResponseString, http.LastOsError };
-                            SharedInstance.AppLog.Write(string.Format((IFormatProvider)null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray1));
+                            SharedInstance.AppLog.Write(string.Format(null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray1));
                             // The first failed request ends the upload. Requests already sent stay
                             // applied on the camera.
                             return DeviceCtrl.MakeDllRetCode(0x138e, num);
@@ -1357,7 +1357,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         if (!http.IsSuccess(result.StatusCode))
                         {
                             object[] objArray2 = new object[] { http.UriText, strArray[i], strArray2[i], result.StatusCode, result.ResponseString, http.LastOsError };
-                            SharedInstance.AppLog.Write(string.Format((IFormatProvider)null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray2));
+                            SharedInstance.AppLog.Write(string.Format(null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray2));
                             return DeviceCtrl.MakeDllRetCode(0x138e, result.StatusCode);
                         }
                     }
@@ -1379,7 +1379,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             finally
             {
                 string str3 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
-                TimeSpan span = (TimeSpan)(DateTime.Now - now);
+                TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】付加情報設定1アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str3));
             }
             return num;
@@ -1424,7 +1424,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         if (!http.IsSuccess(num))
                         {
                             object[] objArray1 = new object[] { http.UriText, strArray[i], strArray2[i], num5, httpResponseString, http.LastOsError };
-                            SharedInstance.AppLog.Write(string.Format((IFormatProvider)null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray1));
+                            SharedInstance.AppLog.Write(string.Format(null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray1));
                             return DeviceCtrl.MakeDllRetCode(0x138e, num);
                         }
                         // After a request marked for reboot, the next request is sent only once
@@ -1441,7 +1441,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         if (!http.IsSuccess(result.StatusCode))
                         {
                             object[] objArray2 = new object[] { http.UriText, strArray[i], strArray2[i], result.StatusCode, result.ResponseString, http.LastOsError };
-                            SharedInstance.AppLog.Write(string.Format((IFormatProvider)null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray2));
+                            SharedInstance.AppLog.Write(string.Format(null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray2));
                             return DeviceCtrl.MakeDllRetCode(0x138e, result.StatusCode);
                         }
                         if (flagArray[i] == flag)
@@ -1467,7 +1467,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             finally
             {
                 string str3 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
-                TimeSpan span = (TimeSpan)(DateTime.Now - now);
+                TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】付加情報設定2アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str3));
             }
             return num;

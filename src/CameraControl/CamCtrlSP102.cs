@@ -1818,11 +1818,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             //パラメータ設定値テーブル追加
             if (true == this.m_DeviceValTable.ContainsKey(CamCtrl.eDeviceParamKinds.DeviceParmMpegTransmit))
             {
-                this.m_DeviceValTable[CamCtrl.eDeviceParamKinds.DeviceParmMpegTransmit] = deviceValTable as Dictionary<int, object>;
+                this.m_DeviceValTable[CamCtrl.eDeviceParamKinds.DeviceParmMpegTransmit] = deviceValTable;
             }
             else
             {
-                this.m_DeviceValTable.Add(CamCtrl.eDeviceParamKinds.DeviceParmMpegTransmit, deviceValTable as Dictionary<int, object>);
+                this.m_DeviceValTable.Add(CamCtrl.eDeviceParamKinds.DeviceParmMpegTransmit, deviceValTable);
             }
 
         }
@@ -1849,11 +1849,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             //パラメータ設定値テーブル追加
             if (true == this.m_DeviceValTable.ContainsKey(CamCtrl.eDeviceParamKinds.DeviceParmMpegFramerate))
             {
-                this.m_DeviceValTable[CamCtrl.eDeviceParamKinds.DeviceParmMpegFramerate] = deviceValTable as Dictionary<int, object>;
+                this.m_DeviceValTable[CamCtrl.eDeviceParamKinds.DeviceParmMpegFramerate] = deviceValTable;
             }
             else
             {
-                this.m_DeviceValTable.Add(CamCtrl.eDeviceParamKinds.DeviceParmMpegFramerate, deviceValTable as Dictionary<int, object>);
+                this.m_DeviceValTable.Add(CamCtrl.eDeviceParamKinds.DeviceParmMpegFramerate, deviceValTable);
             }
 
         }

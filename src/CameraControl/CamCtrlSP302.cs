@@ -1451,7 +1451,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						// reports, because it is flagged to reboot the camera. camNwInfo must be
 						// non-null whenever SPEED is present. Otherwise the NullReferenceException
 						// is caught and reported as Err_AccessSetup.
-						if(strTemp3 != (string)camNwInfo.GetNetworkSpeed)
+						if(strTemp3 != camNwInfo.GetNetworkSpeed)
 						{
 							iCgiCount++;
 							httpMethods.Add((int)HttpMethodDiv.Post);

@@ -390,10 +390,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         int netStatus = -1;
                         string status = string.Empty;
                         result = prot.HttpPost(strCGIName[nIndex], string.Empty, strCGIParm[nIndex], ref netStatus, ref status);
-                        if (((ProtocolCommon)prot).IsSuccess(result) != true)
+                        if (prot.IsSuccess(result) != true)
                         {
                             SharedInstance.AppLog.Write(string.Format("CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", 
-                                prot.UriText, strCGIName[nIndex], strCGIParm[nIndex], netStatus, status, ((StdProtocolCommon)prot).LastOsError));
+                                prot.UriText, strCGIName[nIndex], strCGIParm[nIndex], netStatus, status, prot.LastOsError));
 
                             // The finally block still runs on this early return and writes the
                             // timing line.
@@ -405,10 +405,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         //----GETでアップロード(CGIのupdate=startの代わり)
                         fileUrl = string.Format("{0}?{1}", strCGIName[nIndex], strCGIParm[nIndex]);
                         webResult = prot.HttpGet(fileUrl, StdProtocolCommon.ResponseTypes.RECEIVE_RESPONSE_CHAR);
-                        if (((ProtocolCommon)prot).IsSuccess(webResult.StatusCode) != true)
+                        if (prot.IsSuccess(webResult.StatusCode) != true)
                         {
                             SharedInstance.AppLog.Write(string.Format("CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", 
-                                prot.UriText, strCGIName[nIndex], strCGIParm[nIndex], webResult.StatusCode, webResult.ResponseString, ((StdProtocolCommon)prot).LastOsError));
+                                prot.UriText, strCGIName[nIndex], strCGIParm[nIndex], webResult.StatusCode, webResult.ResponseString, prot.LastOsError));
 
                             return DeviceCtrl.MakeDllRetCode(DeviceCtrl.STR_DLLRET_UPLOAD_SETTINGS_FAIL, webResult.StatusCode);
                         }
@@ -722,10 +722,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         int netStatus = -1;
                         string status = string.Empty;
                         result = prot.HttpPost(strCGIName[nIndex], string.Empty, strCGIParm[nIndex], ref netStatus, ref status);
-                        if (((ProtocolCommon)prot).IsSuccess(result) != true)
+                        if (prot.IsSuccess(result) != true)
                         {
                             SharedInstance.AppLog.Write(string.Format("CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", 
-                                prot.UriText, strCGIName[nIndex], strCGIParm[nIndex], netStatus, status, ((StdProtocolCommon)prot).LastOsError));
+                                prot.UriText, strCGIName[nIndex], strCGIParm[nIndex], netStatus, status, prot.LastOsError));
                             return DeviceCtrl.MakeDllRetCode(DeviceCtrl.STR_DLLRET_UPLOAD_SETTINGS_FAIL, result);
                         }
                         else
@@ -744,10 +744,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         //---GETでアップロード(CGIのupdate=startの代わり)
                         fileUrl = string.Format("{0}?{1}", strCGIName[nIndex], strCGIParm[nIndex]);
                         webResult = prot.HttpGet(fileUrl, StdProtocolCommon.ResponseTypes.RECEIVE_RESPONSE_CHAR);
-                        if (((ProtocolCommon)prot).IsSuccess(webResult.StatusCode) != true)
+                        if (prot.IsSuccess(webResult.StatusCode) != true)
                         {
                             SharedInstance.AppLog.Write(string.Format("CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", 
-                                prot.UriText, strCGIName[nIndex], strCGIParm[nIndex], webResult.StatusCode, webResult.ResponseString, ((StdProtocolCommon)prot).LastOsError));
+                                prot.UriText, strCGIName[nIndex], strCGIParm[nIndex], webResult.StatusCode, webResult.ResponseString, prot.LastOsError));
                             return DeviceCtrl.MakeDllRetCode(DeviceCtrl.STR_DLLRET_UPLOAD_SETTINGS_FAIL, webResult.StatusCode);
                         }
                         else
@@ -1056,7 +1056,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 ProtocolHttp prot = new ProtocolHttp(ipAddr, this.m_nHttpPortNo, this.m_strAdminUserName, this.m_strAdminPassword);
                 webResult = prot.HttpGet("/cgi-bin/image_adjust?mask=start", StdProtocolCommon.ResponseTypes.RECEIVE_RESPONSE_CHAR);
-                if (((ProtocolCommon)prot).IsSuccess(webResult.StatusCode) != true)
+                if (prot.IsSuccess(webResult.StatusCode) != true)
                 {
                     throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5007, webResult.StatusCode));
                 }
@@ -1168,7 +1168,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 fileUrl = string.Format("/cgi-bin/cam_evr?mode=re&add={0}&size={1}", strAddress, strSize);
                 webResult = prot.HttpGet(fileUrl, StdProtocolCommon.ResponseTypes.RECEIVE_RESPONSE_CHAR);
-                if (((ProtocolCommon)prot).IsSuccess(webResult.StatusCode) != true)
+                if (prot.IsSuccess(webResult.StatusCode) != true)
                 {
                     throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5007, webResult.StatusCode));
                 }
@@ -2031,7 +2031,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // again. An HTTP failure throws AdminConsoleException with the status code, and this
             // method does not catch it.
             WebResult result = this.eq.HttpGet(@"/cgi-bin/setdata", StdProtocolCommon.ResponseTypes.RECEIVE_RESPONSE_CHAR);
-            if (false == ((ProtocolCommon)this.eq).IsSuccess(result.StatusCode))
+            if (false == eq.IsSuccess(result.StatusCode))
             {
                 throw new AdminConsoleException(result.StatusCode);
             }
@@ -2082,7 +2082,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //                              sResolution=="320"(320×240)----JPEG
                 //                              iResolution=="0"(最大)とすると、リサイズ対象
                 result = this.eq.HttpGet(@"/admin/setup_sdcard.html", StdProtocolCommon.ResponseTypes.RECEIVE_RESPONSE_CHAR);
-                if (false == ((ProtocolCommon)this.eq).IsSuccess(result.StatusCode))
+                if (false == eq.IsSuccess(result.StatusCode))
                 {
                     throw new AdminConsoleException(result.StatusCode);
                 }
@@ -2147,7 +2147,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //   iTimerCtr==1(タイマーFTP 有)、iResolution=320(320×240)ならNG
                 //   setup_tcftp.htmlについて
                 result = this.eq.HttpGet(@"/admin/setup_tcftp.html", StdProtocolCommon.ResponseTypes.RECEIVE_RESPONSE_CHAR);
-                if (false == ((ProtocolCommon)this.eq).IsSuccess(result.StatusCode))
+                if (false == eq.IsSuccess(result.StatusCode))
                 {
                     throw new AdminConsoleException(result.StatusCode);
                 }
@@ -2196,7 +2196,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //----[条件]1-3.アラームFTP送信設定
                 //   iFtpAlarm==1(アラームFTP 有)、sResolution=320(320×240)ならNG
                 result = this.eq.HttpGet(@"/cgi-bin/get_alarm", StdProtocolCommon.ResponseTypes.RECEIVE_RESPONSE_CHAR);
-                if (false == ((ProtocolCommon)this.eq).IsSuccess(result.StatusCode))
+                if (false == eq.IsSuccess(result.StatusCode))
                 {
                     throw new AdminConsoleException(result.StatusCode);
                 }
@@ -2243,7 +2243,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //----[条件]1-4.配信優先設定
                 //   priority==スピード配信(1)・active==jpeg(静止画撮像)ならNG
                 result = this.eq.HttpGet(@"/admin/setup_system.html", StdProtocolCommon.ResponseTypes.RECEIVE_RESPONSE_CHAR);
-                if (false == ((ProtocolCommon)this.eq).IsSuccess(result.StatusCode))
+                if (false == eq.IsSuccess(result.StatusCode))
                 {
                     throw new AdminConsoleException(result.StatusCode);
                 }

@@ -308,13 +308,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 //FTP状態を戻すのでcatch
 			catch(AdminConsoleException ae)
 			{
-				aceEx = (AdminConsoleException) ae;
+				aceEx = ae;
                 WriteAppLog(aceEx);
 				ret = aceEx.ErrorCode;
 			}
 			catch(Exception exce)
 			{
-				ex = (Exception) exce;
+				ex = exce;
                 WriteAppLog(ex);
 				ret = DeviceCtrl.MakeDllRetCode((int)ProcAreaNumber.UPLOAD_SEND_CAM, (int)ResultNumber.COMMON_EXCEPTION);
 			}
@@ -491,13 +491,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			}
 			catch(AdminConsoleException ae1)
 			{
-				aceEx = (AdminConsoleException) ae1;
+				aceEx = ae1;
                 WriteAppLog(aceEx);
 				ret = aceEx.ErrorCode;
 			}
 			catch(Exception exce)
 			{
-				ex = (Exception) exce;
+				ex = exce;
                 WriteAppLog(ex);
 				ret = DeviceCtrl.MakeDllRetCode((int)ProcAreaNumber.UPLOAD_GET_CAM, (int)ResultNumber.COMMON_EXCEPTION);
 			}
@@ -664,13 +664,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			}
 			catch(AdminConsoleException ae)
 			{
-				aceEx = (AdminConsoleException) ae;
+				aceEx = ae;
                 WriteAppLog(aceEx);
 				ret = aceEx.ErrorCode;
 			}
 			catch(Exception exce)
 			{
-				ex = (Exception) exce;
+				ex = exce;
                 WriteAppLog(ex);
 				ret = DeviceCtrl.MakeDllRetCode((int)ProcAreaNumber.UPLOAD_GET_CAM, (int)ResultNumber.COMMON_EXCEPTION);
 			}
@@ -1101,13 +1101,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			}
 			catch(AdminConsoleException ae)
 			{
-				aceEx = (AdminConsoleException) ae;
+				aceEx = ae;
                 WriteAppLog(aceEx);
 				ret = aceEx.ErrorCode;
 			}
 			catch(Exception exce)
 			{
-				ex = (Exception) exce;
+				ex = exce;
                 WriteAppLog(ex);
 				ret = DeviceCtrl.MakeDllRetCode((int)ProcAreaNumber.UPLOAD_SEND_CAM, (int)ResultNumber.COMMON_EXCEPTION);
 			}
@@ -1290,7 +1290,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			}
 			catch(AdminConsoleException ae)
 			{
-				aceEx = (AdminConsoleException) ae;
+				aceEx = ae;
                 WriteAppLog(aceEx);
 				// Here an AdminConsoleException is reported with the generic exception code, not
 				// its own ErrorCode.
@@ -1298,7 +1298,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			}
 			catch(Exception exce)
 			{
-				ex = (Exception) exce;
+				ex = exce;
                 WriteAppLog(ex);
 				ret = DeviceCtrl.MakeDllRetCode((int)ProcAreaNumber.UPLOAD_SEND_CAM, (int)ResultNumber.COMMON_EXCEPTION);
 			}

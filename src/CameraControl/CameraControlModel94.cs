@@ -331,7 +331,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					// 実行
 					wResult = cDrvHttp.HttpGet(strParm, StdProtocolCommon.ResponseTypes.PLAIN_TEXT);
 
-					if(!((ProtocolCommon)cDrvHttp).IsSuccess(wResult.StatusCode))
+					if(!cDrvHttp.IsSuccess(wResult.StatusCode))
 					{
 						throw new AdminConsoleException(MakeDllRetCode(5007, wResult.StatusCode));
 					}

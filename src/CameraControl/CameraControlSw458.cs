@@ -875,7 +875,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (0 < strCgiCnt)
                 {
                     // http通信属性の格納
-                    iCGIhttpMethod = (Int32[])iCgihttpMethodList.ToArray();
+                    iCGIhttpMethod = iCgihttpMethodList.ToArray();
                     // 送信 CGI名の格納
                     strCGIName = strCGINameList.ToArray();
                     // 送信パラメータの格納 

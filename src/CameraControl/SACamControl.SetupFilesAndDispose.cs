@@ -363,7 +363,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 		private void StopUpDownLoad() {
 
 			if (this.upDownLoadExe != null ) {
-				((UpDownLoadExe) upDownLoadExe).Stop_UpDownLoadExe();
+                upDownLoadExe.Stop_UpDownLoadExe();
 				if (upDownLoadExe != null) ((IDisposable) upDownLoadExe).Dispose();
 				this.upDownLoadExe = null;
 			}

@@ -156,7 +156,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           {
             if (this.timeout_timer[c] == 0)
             {
-              SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ". > FTP PUT \"ns950setup.dat\" ① エラー " + (object) 0);
+              SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ". > FTP PUT \"ns950setup.dat\" ① エラー " + 0);
               SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7001, 5003);
               this.Stop_Thrd(c);
               this.ChangeModeNo(c, 8, 0);
@@ -176,7 +176,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.timer_pause[c] = true;
             break;
           }
-          SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ". > FTP PUT \"ns950setup.dat\" ② エラー " + (object) num);
+          SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ". > FTP PUT \"ns950setup.dat\" ② エラー " + num);
           // Any result other than 0, 1 or 23 fails at once and records the FTP status code.
           SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7001, this.tEthe_ftp_Up_Down[c].CheckStatusCode());
           this.Stop_Thrd(c);
@@ -343,7 +343,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                   this.ChangeModeNo(c, -1, 0);
                   return 0;
                 }
-                SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ". > HTTP POST /cgi-bin/set_bandwidth  ③ エラー retry " + (object) num2);
+                SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ". > HTTP POST /cgi-bin/set_bandwidth  ③ エラー retry " + num2);
                 ++this.retry[c];
                 // A retry waits 8 counts in step 2, then step 0 posts again.
                 this.timeout_timer[c] = 8;
@@ -383,7 +383,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
               this.ChangeModeNo(c, -1, 0);
               return 0;
             }
-            SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ". > HTTP POST /cgi-bin/set_bandwidth  ④ エラー retry " + (object) num2);
+            SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ". > HTTP POST /cgi-bin/set_bandwidth  ④ エラー retry " + num2);
             ++this.retry[c];
             this.timeout_timer[c] = 8;
             this.Stop_Thrd(c);
@@ -742,8 +742,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         this.threads[c].Abort();
         if (this.tEthe_http_GET_xx[c] != null)
           this.tEthe_http_GET_xx[c].Dispose();
-        this.tEthe_http_GET_xx[c] = (http_GET_xx) null;
-        this.threads[c] = (Thread) null;
+        this.tEthe_http_GET_xx[c] = null;
+        this.threads[c] = null;
         this.end_net[c] = true;
       }
       if (this.tEthe_http_POST_x[c] != null)
@@ -752,8 +752,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         this.threads[c].Abort();
         if (this.tEthe_http_POST_x[c] != null)
           this.tEthe_http_POST_x[c].Dispose();
-        this.tEthe_http_POST_x[c] = (http_POST_x) null;
-        this.threads[c] = (Thread) null;
+        this.tEthe_http_POST_x[c] = null;
+        this.threads[c] = null;
         this.end_net[c] = true;
       }
       if (this.tEthe_http_POST_e1[c] != null)
@@ -762,8 +762,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         this.threads[c].Abort();
         if (this.tEthe_http_POST_e1[c] != null)
           this.tEthe_http_POST_e1[c].Dispose();
-        this.tEthe_http_POST_e1[c] = (http_POST_e1) null;
-        this.threads[c] = (Thread) null;
+        this.tEthe_http_POST_e1[c] = null;
+        this.threads[c] = null;
         this.end_net[c] = true;
       }
       if (this.tEthe_http_POST_e2[c] != null)
@@ -772,8 +772,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         this.threads[c].Abort();
         if (this.tEthe_http_POST_e2[c] != null)
           this.tEthe_http_POST_e2[c].Dispose();
-        this.tEthe_http_POST_e2[c] = (http_POST_e2) null;
-        this.threads[c] = (Thread) null;
+        this.tEthe_http_POST_e2[c] = null;
+        this.threads[c] = null;
         this.end_net[c] = true;
       }
       if (this.tEthe_ftp_Up_Down[c] != null)
@@ -782,8 +782,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         this.threads[c].Abort();
         if (this.tEthe_ftp_Up_Down[c] != null)
           this.tEthe_ftp_Up_Down[c].Dispose();
-        this.tEthe_ftp_Up_Down[c] = (ftp_Up_Down) null;
-        this.threads[c] = (Thread) null;
+        this.tEthe_ftp_Up_Down[c] = null;
+        this.threads[c] = null;
         this.end_net[c] = true;
       }
       if (this.tEthe_icmp_ping_x[c] == null)
@@ -792,8 +792,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
       this.threads[c].Abort();
       if (this.tEthe_icmp_ping_x[c] != null)
         this.tEthe_icmp_ping_x[c].Dispose();
-      this.tEthe_icmp_ping_x[c] = (icmp_ping_x) null;
-      this.threads[c] = (Thread) null;
+      this.tEthe_icmp_ping_x[c] = null;
+      this.threads[c] = null;
       this.end_net[c] = true;
     }
 
@@ -812,7 +812,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
       if (this.mode[c] != main_mode || this.stepModes[c] != sub_mode)
       {
         if (main_mode < 0)
-          SaCamStdafx2.ssFileWrite(c, string.Format((IFormatProvider) null, "★Finish !!", new object[0]));
+          SaCamStdafx2.ssFileWrite(c, string.Format(null, "★Finish !!", new object[0]));
       }
       this.mode[c] = main_mode;
       this.stepModes[c] = sub_mode;
