@@ -150,7 +150,7 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
 			camera.Version = version;
 			camera.DefaultInitial();
 			deviceProperty = camera;
-			return DeviceCtrl.MakeDllRetCode(5000, 5000);
+			return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 		}
 
 		/// <summary>

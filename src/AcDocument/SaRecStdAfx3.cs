@@ -74,7 +74,7 @@ namespace Lorvolin.Bus.AdminConsole.AcDocument
                     slots[i].addr = "";
                     slots[i].pass = "";
                     slots[i].path = "";
-                    slots[i].error = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    slots[i].error = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
                 m_ether_rec = slots;
             }

@@ -29,7 +29,7 @@ namespace Lorvolin.Bus.AdminConsole.AcFileIO
                 AcCommon.SharedInstance.AppLog.Write(ex.ToString());
                 return DeviceCtrl.MakeDllRetCode(5007, 5008);
             }
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         /// <summary>

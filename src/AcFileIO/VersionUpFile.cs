@@ -61,7 +61,7 @@ namespace Lorvolin.Bus.AdminConsole.AcFileIO
             }
             result = new ResultCheckFirmwareFileName();
             result.Version = version.Value;
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
     /// <summary>
     /// Base of the device protocol clients: the result codes they return and how to read them.
     /// A result is a DLL return code (DeviceCtrl.MakeDllRetCode): success is
-    /// MakeDllRetCode(5000, 5000); a failure carries the protocol's error class and, as detail,
+    /// MakeDllRetCode(ERR_NO, ERR_NO); a failure carries the protocol's error class and, as detail,
     /// the device's reply code (HTTP status, FTP reply) or a cause (ErrCauses) when no reply came.
     /// WebResult.StatusCode is the HTTP status itself (callers divide it by 100).
     /// </summary>
@@ -150,7 +150,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         /// </summary>
         protected static int Success()
         {
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace Lorvolin.Bus.AdminConsole.AcProtocol
         /// <summary>
         /// Success result of a request.
         /// </summary>
-        public static readonly int ERR_OK = DeviceCtrl.MakeDllRetCode(5000, 5000);
+        public static readonly int ERR_OK = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
         /// <summary>
         /// Characters of CreateRandString.

@@ -115,7 +115,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             // HTTPコンテンツ作成
             int ret = DeviceCtrl.SUCCESS;
 
-            ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             if (false == DeviceCtrl.IsSuccess(ret))
             {
                 return ret;
@@ -140,7 +140,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             httpContents.Add(new HttpContent(
                 ProtocolHttp.ContentType.Text, "HTML", "INIT"));
 
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
                 return DeviceCtrl.MakeDllRetCode(5005, 5020);
             }
 
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
             httpContents.Add(new HttpContent(
                 ProtocolHttp.ContentType.Text, "HTML", "INIT"));
 
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
     }

@@ -12,7 +12,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         {
             if (BinaryConvert.ResultMessages.Success == resultMessage)
             {
-                return MakeDllRetCode(5000, 5000);
+                return MakeDllRetCode(ERR_NO, ERR_NO);
             }
             return MakeDllRetCode(5007, (int)resultMessage);
         }

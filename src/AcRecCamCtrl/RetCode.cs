@@ -2,7 +2,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
 {
     /// <summary>
     /// Class and detail values of the camera control's own results (Ok, Ok is the success code
-    /// MakeDllRetCode(5000, 5000)).
+    /// MakeDllRetCode(ERR_NO, ERR_NO)).
     /// </summary>
     public enum RetCode
     {

@@ -113,7 +113,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     return DeviceCtrl.MakeDllRetCode(5020, wr.StatusCode);
                 }
             }
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         protected override int WaitForReboot()
@@ -121,7 +121,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             // A fixed 75-second wait with no check of the unit; this always reports success.
             System.Threading.Thread.Sleep(75000);
 
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
         
         #endregion // RecCtrlNJ300::Reboot

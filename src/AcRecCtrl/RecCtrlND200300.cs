@@ -166,7 +166,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 				new HttpContent(ProtocolHttp.ContentType.File, "SYS_FILE", strFirmDataFile, ProtocolHttp.EncryptType.NONE)
 				);
 
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
        }
 
 		/// <summary>

@@ -168,7 +168,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 firmwareVersions = strVersion.Split(new char[] { ',' });
             }
 
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
         #endregion
 
@@ -193,13 +193,13 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     return DeviceCtrl.MakeDllRetCode(5020, webResult.StatusCode);
                 }
             }
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         protected override int WaitForReboot()
         {
             Thread.Sleep(270000);  //4分30秒
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         #endregion
@@ -284,7 +284,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 extendUnitVersions[i] = String.Format("Built-in {0}", extendUnitVersions[i]);
             }
 
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
         #endregion
 
@@ -487,7 +487,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     return retCode;
                 }
 
-                retCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException ex)
             {

@@ -196,7 +196,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 "INIT",                                 // contentValue;
                 ProtocolHttp.EncryptType.None));        // encryptType
             
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         protected override int WaitForReboot()
         {
             Thread.Sleep(300000); 
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Lorvolin.Bus.AdminConsole.AcSettingCtrl
 		/// </summary>
 		public int ExecCGIs(DeviceCtrl.HttpMethods method, ProtocolHttp http, List<CGIText> cgiTexts, ref string responseData)
 		{
-			int nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+			int nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 			StringBuilder responses = new StringBuilder();
 			m_SendError = new List<int>();
 			for (int i = 0; i < cgiTexts.Count; i++)

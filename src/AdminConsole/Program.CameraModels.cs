@@ -213,7 +213,7 @@ namespace Lorvolin.Bus.AdminConsole
 			{
 				return 1;
 			}
-			int nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+			int nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 			if (5 < args.Length)
 			{
 				DeviceCtrl.StGetInfo getInfo = new DeviceCtrl.StGetInfo();
@@ -247,7 +247,7 @@ namespace Lorvolin.Bus.AdminConsole
 			string alarm = null;
 			bool bRead = camera.GetRegistAlarmInfo(ref alarm);
 			Console.WriteLine("alarm: {0}", alarm);
-			return PrintResult(bRead ? DeviceCtrl.MakeDllRetCode(5000, 5000) : DeviceCtrl.MakeDllRetCode(5007, 5002));
+			return PrintResult(bRead ? DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO) : DeviceCtrl.MakeDllRetCode(5007, 5002));
 		}
 
 		/// <summary>
@@ -262,7 +262,7 @@ namespace Lorvolin.Bus.AdminConsole
 			{
 				return 1;
 			}
-			int nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+			int nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 			if (7 < args.Length)
 			{
 				int nCount = 1;
@@ -335,7 +335,7 @@ namespace Lorvolin.Bus.AdminConsole
 			if (bS2 && DeviceCtrl.MakeDllRetCode(28000, 28000) == nRet)
 			{
 				Console.WriteLine("installed: {0} (class=28000 detail=28000)", Path.GetFileName(args[5]));
-				nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+				nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 			}
 			if (DeviceCtrl.IsSuccess(nRet) && 0 <= Array.IndexOf(args, "restart", 6))
 			{

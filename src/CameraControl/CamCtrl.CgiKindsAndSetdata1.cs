@@ -358,7 +358,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         // Reached only when every step above succeeded. Any exception replaces this code in the
         // catch blocks.
-        nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+        nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
       }
       catch (AdminConsoleException acEx)
@@ -539,7 +539,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           strCGIParm      = parmList.ToArray();
         }
 
-        nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+        nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
       }
       catch (AdminConsoleException acEx)
@@ -667,7 +667,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           strCGIParm      = parmList.ToArray();
         }
 
-        nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+        nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
       }
       catch (AdminConsoleException acEx)
@@ -844,7 +844,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           strCGIParm      = parmList.ToArray();
         }
 
-        nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+        nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
       }
       catch (AdminConsoleException acEx)
@@ -1021,7 +1021,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           strCGIParm      = parmList.ToArray();
         }
 
-        nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+        nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
       }
       catch (AdminConsoleException acEx)

@@ -153,7 +153,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                 }
 
                 m_CurSetupFileName = fileName = strSaveFileName;
-                nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
             } catch (AdminConsoleException ae) {
                 Debug.WriteLine(ae.ToString());
@@ -239,7 +239,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 
                 deviceProperty = newProperty;
 
-                nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
             } catch (AdminConsoleException e1) {
                 WriteAppLog(e1);
@@ -422,7 +422,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                 string strPath_AND_DAT = Path.Combine(strWinSavePath, $"{strWinSaveFileName}.dat");
 
                 FileCtrl.RemoveFile(strPath_AND_DAT);
-                nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             } catch (AdminConsoleException e1) {
                 SharedInstance.AppLog.Write(e1.ToString());
 

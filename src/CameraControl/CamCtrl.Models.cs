@@ -177,7 +177,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <returns>DLL return code; (5007, block) when the block has no address, (5007, HTTP status) on a failed read.</returns>
         protected int GetCamEvrV13(IPAddress ipAddr, ref byte[] numData, ref byte[] addData, ref byte[] sizeData, ref byte[] resData)
         {
-            int nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            int nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             try
             {
                 if (2 <= m_GetCamEvrProcCnt)

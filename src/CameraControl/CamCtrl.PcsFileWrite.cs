@@ -308,7 +308,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     header01 = null;
                     dataDatChild = null;
                     fileStream.Close();
-                    intRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    intRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
             }
             catch (AdminConsoleException ex)
@@ -635,7 +635,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     header02 = null;
                     header01 = null;
                     fileStream.Close();
-                    intRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    intRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
             }
             catch (AdminConsoleException ex)
@@ -934,7 +934,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     header02 = null;
                     header01 = null;
                     fileStream.Close();
-                    intRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    intRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
             }
             catch (AdminConsoleException ex)

@@ -236,7 +236,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 AcFileIO.FileCtrl.RemoveFile(strInfo);
 
                 // Every earlier failure returns directly, so the success code is set only here.
-                ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
                 #endregion CGI実施
             }
@@ -303,7 +303,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     throw (new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5007, ret)));
                 }
 
-                ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 // Returning from inside try still runs the finally block, so the timing line is
                 // written on every path.
                 return ret;
@@ -378,7 +378,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 else
                 {
-                    ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
                 return ret;
             }
@@ -465,7 +465,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     throw (new AdminConsoleException(DeviceCtrl.MakeDllRetCode(5007, httpRes.StatusCode)));
                 }
                 resData = httpRes.ResponseByteArray;
-                ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException aex)
             {
@@ -514,7 +514,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
 
             // The base version reports success without assigning resData.
-            return  DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return  DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             
         }
 
@@ -813,7 +813,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                     fs_pcsFile.Close();
 
-                    ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
             }
             catch (AdminConsoleException aexEnd)

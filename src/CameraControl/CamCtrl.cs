@@ -698,7 +698,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                         //****************************** init_end.binのフォーマット　終了 ******************************
 
-                        iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                        iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                     }
                     else
                     {
@@ -989,7 +989,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                     // Success is reported only after every group and item has been processed or
                     // skipped.
-                    iErrInfo = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    iErrInfo = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
                 else
                 {

@@ -147,7 +147,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         public override int UploadSetdata1(IPAddress ipAddr, string strSetData)
         {
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
         /// <summary>FTP情報アップロードに使用します。</summary>
@@ -300,7 +300,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // thread for at least 150 seconds.
                 WaitForReboot();
 
-                nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException ae)
             {
@@ -448,7 +448,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                     }
                 }
-                nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 return nRetCode;
             }
             catch (AdminConsoleException ae)
@@ -592,7 +592,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             throw new AdminConsoleException(nRetCode);
                         }
                     }
-                    nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                     return nRetCode;
                 }
                 else
@@ -790,7 +790,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     throw new AdminConsoleException(nRetCode);
                 }
                 pFtp.Disconnect();
-                nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException ae)
             {
@@ -856,7 +856,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             try
             {
                 //　データ構造なし
-                nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 return nRetCode;
             }
             catch (AdminConsoleException ae)
@@ -906,7 +906,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 var evr_num = BitConverter.GetBytes(short_num);
                 numData = evr_num;
 
-                nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 return nRetCode;
             }
             catch (AdminConsoleException ae)
@@ -1047,7 +1047,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIParm = listCgiParm.ToArray();
                     breboot = listReboot.ToArray();
                 }
-                nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 return nRetCode;
             }
             catch (AdminConsoleException ae)
@@ -1341,7 +1341,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     WaitForReboot();
                 }
 
-                nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException ae)
             {

@@ -66,7 +66,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 // Without the IVMDINFO marker, searched as ASCII, no camera request is made and
                 // resData is returned unchanged with the code a completed fetch gives.
-                return DeviceCtrl.MakeDllRetCode(5000, 5000);
+                return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
 
             try

@@ -201,7 +201,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						}
 					}
 				}
-				nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+				nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 			}
 			catch (AdminConsoleException ace)
 			{
@@ -343,7 +343,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				// wait for the camera to restart
 				WaitForReboot();
 
-                nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
 			}
 			catch (AdminConsoleException ace)
@@ -471,7 +471,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						}
 					}
 				}
-				nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+				nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 			}
 			catch (AdminConsoleException ace)
 			{
@@ -666,7 +666,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				}
 
 				ftpProtocol.Disconnect();
-				nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+				nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 			}
 			catch (AdminConsoleException ace)
 			{
@@ -772,7 +772,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					bttmp[resData.Length + i] = btAddWork[i];
 				}
 				resData = bttmp;
-				nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+				nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
 			}
 			catch (AdminConsoleException ace)
@@ -897,12 +897,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					ushort num = (ushort)(Int16.Parse(string.Format("{0}", 0x01), System.Globalization.NumberStyles.AllowHexSpecifier));
 					byte[] bt3 = System.BitConverter.GetBytes(num);
 					numData = bt3;
-					nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+					nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 				}
 				else
 				{
 					m_GetCamEvrProcFlg = false;
-					nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+					nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 					return nRet;
 				}
 
@@ -1259,7 +1259,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					strCGIName = cgiName.ToArray();
 					strCGIParm = cgiParm.ToArray();
 				}
-				nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+				nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 			}
 			catch (AdminConsoleException ace)
 			{
@@ -1388,7 +1388,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					breboot = cgiRsetFlg.ToArray();
 				}
 
-				nRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+				nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 			}
 			catch (AdminConsoleException ace)
 			{

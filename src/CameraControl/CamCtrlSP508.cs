@@ -640,7 +640,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
 
                 //設定値反映成功
-                retCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                retCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException ace)
             {

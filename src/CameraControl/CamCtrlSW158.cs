@@ -129,7 +129,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <returns>結果</returns>
         protected override int Setdata1ParamToUpload(string strSetData, ref int[] iCGIhttpMethod, ref string[] strCGIName, ref string[] strCGIParm)
         {
-            int iRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            int iRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             DateTime dt1 = System.DateTime.Now;
 
             try
@@ -525,7 +525,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
 
                 //戻り値結果
-                iRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException aex)
             {
@@ -574,7 +574,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             const string PRM_NAME_QUOTO = "\"";
 
             DateTime dt1 = System.DateTime.Now;
-            int iRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            int iRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             WebResult webResult = null;
             ProtocolHttp protocol = null;
 
@@ -689,7 +689,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                     numData = numBytes;
 
-                    iRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    iRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                     #endregion(PrivacyModeData)
                 }
                 else
@@ -700,7 +700,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     m_GetCamEvrProcFlg = false;
 
                     //取得回数上限オーバー
-                    iRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    iRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
                     return (iRetCode);
                 }

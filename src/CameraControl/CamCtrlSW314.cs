@@ -425,7 +425,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIParm = new string[0];
                 }
                 // The success code is returned even when no group produced any request.
-                ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException aex) {
                 WriteAppLog(aex);

@@ -400,13 +400,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     bdat = BitConverter.GetBytes((short)hex);
                     numData = bdat;
                                        
-                    iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);    
+                    iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);    
                 }
                 else
                 {
                     //カメラ部データ取得処理の完了フラグをFalseに
                     m_GetCamEvrProcFlg = false;
-                    iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                     return(iRet);
                 }
             }
@@ -836,7 +836,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
 
                 // Success is returned however many keys were found in the setup text.
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
             catch (AdminConsoleException admEx) //製品ラインアドミンが自分で定義したエラーの場合
             {   
@@ -878,7 +878,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// <returns>概略(3桁) + 詳細(5桁)</returns>
         protected override int UploadCamEvr2(IPAddress ipAddr, ref int idataNum, ref string[] strEEPROM, ref string[] strByte, ref string[] strCamEvr)
         {
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
 
@@ -930,7 +930,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 else
                 {
-                    iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
             }
             catch (AdminConsoleException ex)
@@ -1007,7 +1007,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 else
                 {
-                    iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
 
             }

@@ -233,7 +233,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
 
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exCtrl)
             {
@@ -397,7 +397,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 ftpSvrCtrl.Disconnect();
                 WaitForReboot();
 
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
             }
             catch (AdminConsoleException exCtrl)
@@ -538,7 +538,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
 
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exCtrl)
             {
@@ -645,7 +645,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
 
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exCtrl)
             {
@@ -893,7 +893,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
                 ftpSvrCtrl.Disconnect();
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
             }
             catch (AdminConsoleException exCtrl)
@@ -1021,7 +1021,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 resData = retcols;
 
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
             }
             catch (AdminConsoleException exCtrl)
@@ -1075,7 +1075,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 resData = null;
                 numData = null;
 
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exCtrl)
             {
@@ -1434,7 +1434,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIParm = new string[0];
                 }
 
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exCtrl)
             {
@@ -1578,7 +1578,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     breboot = new bool[0];
                 }
 
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exCtrl)
             {
@@ -1678,7 +1678,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIParm = new string[0];
                     breboot = new bool[0];
                 }
-                iRet = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                iRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exCtrl)
             {

@@ -106,7 +106,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
         /// <param name="strCGIParm"></param>
         /// <returns></returns>
         protected override int Setdata1ParamToUpload(string strSetData, ref int[] iCGIhttpMethod, ref string[] strCGIName, ref string[] strCGIParm) {
-            int ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            int ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             string MaskAreaValue = null;
             string decTmp = null;
             string WWF_DUM1 = null;
@@ -304,7 +304,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                     strCGIParm = strCGIParmList.ToArray();
                 }
 
-                ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }  catch (AdminConsoleException exTmp) {
                 myAcEx = exTmp;
                 WriteAppLog(myAcEx);
@@ -351,7 +351,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
         /// <param name="resData"></param>
         /// <returns></returns>
         protected override int GetSetdata_Mask(IPAddress ipAddr, ref byte[] resData) {
-            int ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            int ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             AdminConsoleException myAcEx = null;
             Exception ex = null;
             string strGet = null;
@@ -408,7 +408,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 
                 resData = NewresData;
 
-                ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }  catch (AdminConsoleException exTmp) {
                 myAcEx = exTmp;
                 WriteAppLog(myAcEx);
@@ -441,7 +441,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
         /// <param name="resData"></param>
         /// <returns></returns>
         protected override int GetCamEvr(IPAddress ipAddr, ref byte[] numData, ref byte[] addData, ref byte[] sizeData, ref byte[] resData) {
-            int ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            int ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             AdminConsoleException myAcEx = null;
             Exception ex = null;
 
@@ -454,7 +454,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
                 sizeData = null;
                 resData = null;
                 numData = null;
-                ret = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                ret = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }  catch (AdminConsoleException exTmp) {
                 myAcEx = exTmp;
                 WriteAppLog(myAcEx);

@@ -276,7 +276,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     #endregion
 
 
-                    r = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    r = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
 
                 }
                 else
@@ -285,7 +285,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                     m_GetCamEvrProcFlg = false;     //取得しない合図
 
-                    r = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    r = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                     // The finally block still runs on this return, so the skip is timed and logged
                     // too. The ref arrays are left as the caller passed them.
                     return r;

@@ -375,7 +375,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					numData = BitConverter.GetBytes(ushort.Parse("1", System.Globalization.NumberStyles.AllowHexSpecifier));
 
 					// 正常終了
-					ret = MakeDllRetCode(5000, 5000);
+					ret = MakeDllRetCode(ERR_NO, ERR_NO);
 					#endregion
 				}
 				else
@@ -385,7 +385,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					m_GetCamEvrProcFlg = false;
 
 					// 正常終了
-					ret = MakeDllRetCode(5000, 5000);
+					ret = MakeDllRetCode(ERR_NO, ERR_NO);
 				}
 			}
 			catch (AdminConsoleException Ae)

@@ -673,7 +673,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 					strCGIParm = cgiValuesWKR.ToArray();
 				}
 
-				ret = MakeDllRetCode(5000, 5000);
+				ret = MakeDllRetCode(ERR_NO, ERR_NO);
 				#endregion
 			}
 			catch (AdminConsoleException Ae)

@@ -63,7 +63,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             , ref byte[] sizeData
             , ref byte[] resData)
         {
-            int nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            int nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             bool result = true;
             DateTime dtStart = DateTime.Now;
 
@@ -168,13 +168,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     iConvert = BitConverter.GetBytes(iresult);
                     numData = iConvert;
 
-                    nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
                 else
                 {
                     this.m_GetCamEvrProcFlg = false;
 
-                    nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
             }
             catch (AdminConsoleException acEx)

@@ -329,7 +329,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             , ref byte[] sizeData
             , ref byte[] resData)
         {
-            int nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            int nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             bool result = true;
             DateTime dtStart = DateTime.Now;
 
@@ -439,13 +439,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // numData is the block index as two bytes in host order.
                     numData = iConvert;
 
-                    nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
                 else
                 {
                     this.m_GetCamEvrProcFlg = false;
 
-                    nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                    nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
             }
             catch (AdminConsoleException acEx)
@@ -496,7 +496,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // Builds, without sending anything, the list of CGI calls for a setup file text. Each
             // key table and its *_PARAM_ partner are matched by index, so entries must be added or
             // removed in pairs at the same position.
-            int nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            int nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             DateTime dtStart = DateTime.Now;
             string strResult;
 
@@ -889,7 +889,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
 
                 // 結果コード
-                nRetCode = DeviceCtrl.MakeDllRetCode(5000, 5000);
+                nRetCode = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException acEx)
             {
@@ -937,7 +937,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             , ref string[] strCamEvr)    //カメラ付加情報設定
         {
             // Nothing is uploaded here. The ref arguments stay unchanged and success is returned.
-            return DeviceCtrl.MakeDllRetCode(5000, 5000);
+            return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
         }
 
     }

@@ -41,7 +41,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             retCamInfo.Version = version_str;
             retCamInfo.Model = tmp_str;
             cameraVersion = retCamInfo;
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(ERR_NO, ERR_NO);
         }
         public int UpdateFirmware(int nCamModelNo, int nIPv4Addr, int nHttpPortNo, string strUserName, string strPassword, string strFirmDataFile, ref Lorvolin.Bus.AdminConsole.AcRecCamCtrl.DeviceCtrl.StGetInfo beforeGetinf)
         {
@@ -145,7 +145,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // Convert.ToUInt32 throws on non-numeric text. The unchecked cast turns values above
             // int.MaxValue negative.
             nState = (int)Convert.ToUInt32(tmp_int, null);
-            return MakeDllRetCode(5000, 5000);
+            return MakeDllRetCode(ERR_NO, ERR_NO);
         }
         public bool GetHttpResponse(Lorvolin.Bus.AdminConsole.AcCommon.InfoIpAddr InfoIpAddr, string strUserName, string strPassword, string sshttp, ref string sResponse, ref int nRet)
         {

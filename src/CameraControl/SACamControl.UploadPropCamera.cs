@@ -831,7 +831,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			// 対象カメラが処理中のときだけ開始のコールバックを行う
 			if (SaCamStdafx2.ether_cam[n].cam_inf != -1)
 			{
-			int err = DeviceCtrl.MakeDllRetCode(5000, 5000);	// 無事なのでDLL戻り値で正常値を作る。
+			int err = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);	// 無事なのでDLL戻り値で正常値を作る。
 			TargetDeviceInfo targetDeviceInfo = 
 				   new TargetDeviceInfo(SystemAdmin.eProgressDeviceStates.eProgress, err, 
 										(int)DeviceType, xnModelNo[n], xinfoIpAddr[n].IpAddr, xinfoIpAddr[n].MacAddr);

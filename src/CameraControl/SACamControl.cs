@@ -215,7 +215,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			propCamera.DefaultInitial();
 			
 			// Always succeeds. No camera is contacted.
-			return MakeDllRetCode(5000, 5000);
+			return MakeDllRetCode(ERR_NO, ERR_NO);
 		}
 		
 		/// ******************************************************************
@@ -255,7 +255,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				// Incremented only after every field of the slot has been written.
 				cam_ptr++;
 				
-				return MakeDllRetCode(5000, 5000);
+				return MakeDllRetCode(ERR_NO, ERR_NO);
 			}
 		}
 		
@@ -286,7 +286,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				xpropCamera[nPtr] = new AcDocument.PropCamera();
 				cam_ptr++;
 				
-				return MakeDllRetCode(5000, 5000);
+				return MakeDllRetCode(ERR_NO, ERR_NO);
 			}
 		}
 		
@@ -320,7 +320,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				xpropCamera[nPtr] = new AcDocument.PropCamera();
 				cam_ptr++;
 				
-				return MakeDllRetCode(5000, 5000);
+				return MakeDllRetCode(ERR_NO, ERR_NO);
 			}
 		}
 		
@@ -398,7 +398,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		public int UploadCameraIP(AcCommon.InfoIpAddr OldInfoIpAddr, AcCommon.InfoIpAddr NewInfoIpAddr)
 		{
 			// Returns success without contacting any device.
-			return MakeDllRetCode(5000, 5000);
+			return MakeDllRetCode(ERR_NO, ERR_NO);
 			/* 未使用時、仮で成功する。 */
 		}
 		
@@ -411,7 +411,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		public int UploadCameraIP(string strMacAddr, AcCommon.InfoIpAddr NewInfoIpAddr)
 		{
 			// Returns success without contacting any device.
-			return MakeDllRetCode(5000, 5000);
+			return MakeDllRetCode(ERR_NO, ERR_NO);
 		}
 		
 		/// ******************************************************************
@@ -442,7 +442,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			xpropCamera[nPtr] = propCamera;
 			
 			cam_ptr++;
-			return MakeDllRetCode(5000, 5000);
+			return MakeDllRetCode(ERR_NO, ERR_NO);
 		}
 		
 		/// ******************************************************************
@@ -511,7 +511,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			// cam_ptr, so xstrPath and xnFtpPortNo must be written first. Its return code is
 			// discarded.
 			UploadCameraProperty(nModelNo, infoIpAddr, strUserName, strPassword, tmpPropertyContainerExe);
-			return MakeDllRetCode(5000, 5000);
+			return MakeDllRetCode(ERR_NO, ERR_NO);
 		}
 		
 		/// ******************************************************************
@@ -674,7 +674,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			string time;
 			DateTime Time_dbg = DateTime.Now;
 			
-			nPrevCode = MakeDllRetCode(5000, 5000);
+			nPrevCode = MakeDllRetCode(ERR_NO, ERR_NO);
 			
 			rtn = nPrevCode;
 			
@@ -710,7 +710,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 						
 						if (fc_true == cdRequestHttp.IsSuccess(uiRet)) {
 							imageBitmap = new System.Drawing.Bitmap(imTempPictureUnitContainerExe);
-							rtn = MakeDllRetCode(5000, 5000);
+							rtn = MakeDllRetCode(ERR_NO, ERR_NO);
 						} else {
 							rtn = MakeDllRetCode(7040, nStatus);
 						}
@@ -752,7 +752,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			
 			object[] L_args;
 			
-			rtn = MakeDllRetCode(5000, 5000);
+			rtn = MakeDllRetCode(ERR_NO, ERR_NO);
 			
 			try
 			{
@@ -823,7 +823,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			object[] L_args;
 			object[] L_args2;
 			
-			rtn = MakeDllRetCode(5000, 5000);
+			rtn = MakeDllRetCode(ERR_NO, ERR_NO);
 			
 			try
 			{
@@ -879,7 +879,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		public int GetSnapshotCameraImage(AcCommon.InfoIpAddr InfoIpAddr, string pcszUser, string pcszPass, int nCamModel, int nImgCaptureQuality, ref byte[] byImageDataArry)
 		{
 			// Returns success without contacting the camera and without touching byImageDataArry.
-			return MakeDllRetCode(5000, 5000);
+			return MakeDllRetCode(ERR_NO, ERR_NO);
 		}
 		
 		/// ******************************************************************
@@ -918,7 +918,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		public int CameraFormatMedia(AcCommon.InfoIpAddr InfoIpAddr, string strUserName, string strPassword, int nMediaType)
 		{
 			// Returns success without contacting the camera.
-			return MakeDllRetCode(5000, 5000);
+			return MakeDllRetCode(ERR_NO, ERR_NO);
 		}
 		
 	}

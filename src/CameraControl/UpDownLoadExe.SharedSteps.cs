@@ -37,7 +37,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 return -1;
             }
             set_FTP_file(i);
-            SaCamStdafx2.ether_cam[i].error = DeviceCtrl.MakeDllRetCode(5000, 5000);
+            SaCamStdafx2.ether_cam[i].error = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             SaCamStdafx2.ssFileWrite(i, "★Start [" + IPAddress[i] + ":" + PORTnumber[i] + "]");
             ChangeModeNo(i, 2, 0);
             return 0;

@@ -141,7 +141,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl.MNOSwitch
                 }
 
                 // Reports success even when no row matched, which leaves macList empty.
-                return DeviceCtrl.MakeDllRetCode(5000, 5000);
+                return DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (Exception e)
             {
