@@ -51,7 +51,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // A transmit value of 0 leaves nothing else to send. Only the transmit parameter
                 // goes out, and every other flagged stream setting is ignored.
                 CGIText cgiText = new CGIText();
-                cgiText.CGIName = this.GetCgiName(9);
+                cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiMpeg2);
                 cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                 strCGITexts.Add(cgiText);
                 return 0;
@@ -151,7 +151,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // A flagged but unsupported delivery type ends the method here. Everything
                 // gathered so far is sent, and the port and multicast settings are skipped.
                 CGIText cgiText = new CGIText();
-                cgiText.CGIName = this.GetCgiName(9);
+                cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiMpeg2);
                 cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                 strCGITexts.Add(cgiText);
                 return 0;
@@ -241,7 +241,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             if(0 < cgiTextList.Count)
             {
                 CGIText cgiText = new CGIText();
-                cgiText.CGIName = this.GetCgiName(9);
+                cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiMpeg2);
                 cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                 strCGITexts.Add(cgiText);
             }
@@ -321,7 +321,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             if(0 < cgiTextList.Count)
             {
                 CGIText cgiText = new CGIText();
-                cgiText.CGIName = this.GetCgiName(10);
+                cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiAudio);
                 cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                 strCGITexts.Add(cgiText);
             }
@@ -356,7 +356,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             if (0 < cgiTextList.Count)
             {
                 CGIText cgiText = new CGIText();
-                cgiText.CGIName = this.GetCgiName(11);
+                cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiVmdAlarm);
                 cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                 strCGITexts.Add(cgiText);
             }
@@ -400,7 +400,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     if (0 < cgiTextList.Count)
                     {
                         CGIText cgiText = new CGIText();
-                        cgiText.CGIName = this.GetCgiName(13);
+                        cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiVmdAddInfo);
                         cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                         strCGITexts.Add(cgiText);
                     }
@@ -454,7 +454,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     // sd_memのコマンド
                     cgiText = new CGIText();
-                    cgiText.CGIName = this.GetCgiName(14);
+                    cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiSD);
                     cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                     strCGITexts.Add(cgiText);
 
@@ -546,7 +546,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             if(0 < cgiTextList.Count)
             {
                 CGIText cgiText = new CGIText();
-                cgiText.CGIName = this.GetCgiName(15);
+                cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiNTP);
                 cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                 // Only the time server command sets CGIhttpMethod, to 1. Every other command built
                 // here keeps the default.
@@ -615,7 +615,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // Only this command sets CGIType, and it uses 16, the same number as its name
                 // index.
                 cgiText.CGIType = 16;
-                cgiText.CGIName = this.GetCgiName(16);
+                cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiDate);
                 cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                 strCGITexts.Add(cgiText);
             }
@@ -680,7 +680,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             if(0 < cgiTextList.Count)
             {
                 CGIText cgiText = new CGIText();
-                cgiText.CGIName = this.GetCgiName(17);
+                cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiUser);
                 cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                 strCGITexts.Add(cgiText);
             }
@@ -715,7 +715,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (0 < cgiTextList.Count)
                 {
                     CGIText cgiText = new CGIText();
-                    cgiText.CGIName = this.GetCgiName(18);
+                    cgiText.CGIName = this.GetCgiName(eCGIKinds.CamCgiIpEasyValidTime);
                     cgiText.CGIParm = this.CombainCGIParms(cgiTextList);
                     strCGITexts.Add(cgiText);
                 }

@@ -200,7 +200,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				// The CGI is added only when at least one parameter was collected.
 				CGIText strCGIText = new CGIText();
 				// CGI 12 carries areas, states and sensitivity combined into one parameter string.
-				strCGIText.CGIName = GetCgiName(12);
+				strCGIText.CGIName = GetCgiName(eCGIKinds.CamCgiVmdArea);
 				strCGIText.CGIParm = CombainCGIParms(strAreaInfoList);
 				strCGITexts.Add(strCGIText);
 			}

@@ -142,7 +142,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			//CGIText作成
 			CGIText strCGIText = new CGIText();
 			// One CGI 11 text is always added, whatever the upload flags say.
-			strCGIText.CGIName = GetCgiName(11);
+			strCGIText.CGIName = GetCgiName(eCGIKinds.CamCgiVmdAlarm);
 			strCGIText.CGIParm = strAlarmInfo;
 			strCGITexts.Add(strCGIText);
 			return 0;

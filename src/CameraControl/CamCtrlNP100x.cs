@@ -286,7 +286,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			//VMD通知のAddInfo とAreaInfoを結合して、登録するCGIを作成
 			CGIText strCGIText = new CGIText();
 			// Unlike NF28x, CGI 12 is added even when no parameters were collected.
-			strCGIText.CGIName = GetCgiName(12);
+			strCGIText.CGIName = GetCgiName(eCGIKinds.CamCgiVmdArea);
 			strCGIText.CGIParm = CombainCGIParms(strAreaInfoList);
 			strCGITexts.Add(strCGIText);
 			return 0;

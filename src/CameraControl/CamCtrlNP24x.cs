@@ -194,7 +194,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             CGIText cgiText = new CGIText();
             // One CGI text is added even when no parameter was built above, so an enabled
             // detection always produces a command.
-            cgiText.CGIName = GetCgiName(12);
+            cgiText.CGIName = GetCgiName(eCGIKinds.CamCgiVmdArea);
             cgiText.CGIParm = CombainCGIParms(CGIParms);
             strCGITexts.Add(cgiText);
             return 0;

@@ -2068,7 +2068,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
 
             CGIText sendcgiStrvalue = new CGIText();
-            sendcgiStrvalue.CGIName = GetCgiName(5);
+            sendcgiStrvalue.CGIName = GetCgiName(eCGIKinds.CamCgiJpeg);
             sendcgiStrvalue.CGIParm = strAdminData;
             strCGITexts.Add(sendcgiStrvalue);
 
@@ -2081,7 +2081,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
 
             sendcgiStrvalue = new CGIText();
-            sendcgiStrvalue.CGIName = GetCgiName(19);
+            sendcgiStrvalue.CGIName = GetCgiName(eCGIKinds.CamCgiImageCaptureMode);
             sendcgiStrvalue.CGIParm = strAdminData;
             strCGITexts.Add(sendcgiStrvalue);
 
@@ -2225,7 +2225,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // The CGI is appended even when no parameter was produced, so it may carry an empty
             // parameter string.
             CGIText entryData2 = new CGIText();
-            entryData2.CGIName = GetCgiName(12);
+            entryData2.CGIName = GetCgiName(eCGIKinds.CamCgiVmdArea);
             entryData2.CGIParm = CombainCGIParms(strAry3);
             strCGITexts.Add(entryData2);
 

@@ -145,7 +145,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
       }
 
       CGIText cgiText = new CGIText();
-      cgiText.CGIName = GetCgiName(12);
+      cgiText.CGIName = GetCgiName(eCGIKinds.CamCgiVmdArea);
       // カメラ本体設定との整合性を取るために、1つ分しか設定しない
       if (true == (bool)(camProp.GetValue(60, 0)))
       {   // 変化検出を有効に設定

@@ -1777,7 +1777,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			if (0 != padiret) return padiret;
 
 			CGIText cmjpeg = new CGIText();
-			cmjpeg.CGIName = GetCgiName(5);
+			cmjpeg.CGIName = GetCgiName(eCGIKinds.CamCgiJpeg);
 			cmjpeg.CGIParm = camJpegRes;
 			strCGITexts.Add(cmjpeg);
 
@@ -1788,7 +1788,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			if (0 != padiret) return padiret;
 
 			CGIText cmMode = new CGIText();
-			cmMode.CGIName = GetCgiName(19);
+			cmMode.CGIName = GetCgiName(eCGIKinds.CamCgiImageCaptureMode);
 			cmMode.CGIParm = camJpegMode;
 			strCGITexts.Add(cmMode);
 			return 0;
@@ -1900,7 +1900,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			}
 
 			CGIText cmlist = new CGIText();
-			cmlist.CGIName = GetCgiName(12);
+			cmlist.CGIName = GetCgiName(eCGIKinds.CamCgiVmdArea);
 			cmlist.CGIParm = CombainCGIParms(paramList);
 			strCGITexts.Add(cmlist);
 

@@ -2060,7 +2060,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
             {
                 CGIText txt = new CGIText();
-                txt.CGIName = GetCgiName(5);
+                txt.CGIName = GetCgiName(eCGIKinds.CamCgiJpeg);
                 txt.CGIParm = strWrk;
                 strCGITexts.Add(txt);
             }
@@ -2076,7 +2076,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
             {
                 CGIText txt = new CGIText();
-                txt.CGIName = GetCgiName(19);
+                txt.CGIName = GetCgiName(eCGIKinds.CamCgiImageCaptureMode);
                 txt.CGIParm = strWrk;
                 strCGITexts.Add(txt);
             }
@@ -2229,7 +2229,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
 
             CGIText txt = new CGIText();
-            txt.CGIName = GetCgiName(12);
+            txt.CGIName = GetCgiName(eCGIKinds.CamCgiVmdArea);
             txt.CGIParm = CombainCGIParms(alParams);
             strCGITexts.Add(txt);
 

@@ -1767,7 +1767,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 return ret;
             }
             CGIText cgiText = new CGIText();
-            cgiText.CGIName = GetCgiName(5);
+            cgiText.CGIName = GetCgiName(eCGIKinds.CamCgiJpeg);
             cgiText.CGIParm = parms;
             strCGITexts.Add(cgiText);
             // /admin/image_mode.cgi
@@ -1778,7 +1778,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 return ret;
             }
             cgiText = new CGIText();
-            cgiText.CGIName = GetCgiName(19);
+            cgiText.CGIName = GetCgiName(eCGIKinds.CamCgiImageCaptureMode);
             cgiText.CGIParm = parms;
             strCGITexts.Add(cgiText);
             // 画像合成はない
@@ -1886,7 +1886,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // リターンCGI用
             CGIText cgiText = new CGIText();
             // The request is queued even when no parameter was produced.
-            cgiText.CGIName = GetCgiName(12);
+            cgiText.CGIName = GetCgiName(eCGIKinds.CamCgiVmdArea);
             cgiText.CGIParm = CombainCGIParms(parmList);
             strCGITexts.Add(cgiText);
 

@@ -2044,7 +2044,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				return iRet;
 			}
 			cgiText = new CGIText();
-			cgiText.CGIName = GetCgiName(5);
+			cgiText.CGIName = GetCgiName(eCGIKinds.CamCgiJpeg);
 			cgiText.CGIParm = strCGIParm;
 			strCGITexts.Add(cgiText);
 
@@ -2056,7 +2056,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 				return iRet;
 			}
 			cgiText = new CGIText();
-			cgiText.CGIName = GetCgiName(19);
+			cgiText.CGIName = GetCgiName(eCGIKinds.CamCgiImageCaptureMode);
 			cgiText.CGIParm = strCGIParm;
 			strCGITexts.Add(cgiText);
 
@@ -2238,7 +2238,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
 			// One CGI text is always added, even when no parameter was collected.
 			CGIText cgiText = new CGIText();
-			cgiText.CGIName = GetCgiName(12);
+			cgiText.CGIName = GetCgiName(eCGIKinds.CamCgiVmdArea);
 			cgiText.CGIParm = CombainCGIParms(cgiParmList);
 			strCGITexts.Add(cgiText);
 
