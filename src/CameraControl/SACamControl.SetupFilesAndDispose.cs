@@ -152,11 +152,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 					FileAttributes fileAttribute =
 						File.GetAttributes(strOutFileName);
 
-					// Clear bit 0x01 (ReadOnly). The copy can keep the read-only flag of the
+					// Clear ReadOnly. The copy can keep the read-only flag of the
 					// source, and a later File.Copy with overwrite onto a read-only file would
 					// fail.
 					fileAttribute = (FileAttributes)(
-						(int)fileAttribute & ~(int)0x01);
+						(int)fileAttribute & ~(int)FileAttributes.ReadOnly);
 
 					File.SetAttributes(strOutFileName,fileAttribute);
 				}else {
@@ -344,7 +344,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl {
 							File.GetAttributes(Outstem);
 
 						fileAttribute = (FileAttributes)(
-							(int)fileAttribute & ~(int)0x01);
+							(int)fileAttribute & ~(int)FileAttributes.ReadOnly);
 
 						File.SetAttributes(Outstem,fileAttribute);
 					}
