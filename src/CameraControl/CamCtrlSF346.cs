@@ -136,7 +136,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         protected override int CreateCgiTextVmdArea(SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
         {
-            bool flag = true;
             string cgiParm = null;
             PropCamera camera = (PropCamera)deviceProperty;
             if (!camera.UploadTargetFlag[0x3b])
@@ -153,7 +152,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // The maximum item count of property 0x3f also sets how many state entries (property
             // 60) are read below. This holds even when 0x3f itself is not supported.
             int num3 = camera.GetMaximumPropertyItemCount(0x3f);
-            if (flag == camera.IsSupportProperty(camera.ModelNo, 0x3f))
+            if (true == camera.IsSupportProperty(camera.ModelNo, 0x3f))
             {
                 cgiParm = null;
                 if (0 < num3)
@@ -197,7 +196,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
             }
-            if (flag == camera.IsSupportProperty(camera.ModelNo, 60))
+            if (true == camera.IsSupportProperty(camera.ModelNo, 60))
             {
                 cgiParm = null;
                 int num5 = 0;
@@ -222,7 +221,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 // Sensitivity is sent only when state (property 60) is also supported, and only
                 // item 0 is read.
-                if (flag == camera.IsSupportProperty(camera.ModelNo, 0x3d))
+                if (true == camera.IsSupportProperty(camera.ModelNo, 0x3d))
                 {
                     object obj3 = camera.GetValue(0x3d, 0);
                     if (null != obj3)
@@ -254,7 +253,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         protected override void CreateDeviceValTableMpegFramerate()
         {
-            bool flag = true;
             Dictionary<int, object> dic = new Dictionary<int, object>();
             dic.Add(0, "1");
             dic.Add(1, "3");
@@ -266,7 +264,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             dic.Add(7, "30");
             // Key 0x15 maps each setting index to a frame rate string, 0 → "1" through 7 → "30".
             // Any existing entry is replaced.
-            if (flag == base.m_DeviceValTable.ContainsKey(0x15))
+            if (true == base.m_DeviceValTable.ContainsKey(0x15))
             {
                 base.m_DeviceValTable[0x15] = dic;
             }
@@ -283,13 +281,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         protected override void CreateDeviceValTableMpegTransmissionPriority()
         {
-            bool flag = true;
             Dictionary<int, object> dic = new Dictionary<int, object>();
             dic.Add(0, 0);
             dic.Add(1, 1);
             // Key 15 holds the two transmission priority values 0 and 1. Any existing entry is
             // replaced.
-            if (flag == base.m_DeviceValTable.ContainsKey(15))
+            if (true == base.m_DeviceValTable.ContainsKey(15))
             {
                 base.m_DeviceValTable[15] = dic;
             }
@@ -307,7 +304,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         protected override int CreateCgiTextJpegImageCaptureMode(SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
         {
             int num;
-            bool flag = true;
             string cgiParm = null;
             PropCamera camera = (PropCamera)deviceProperty;
             if (!camera.UploadTargetFlag[0x15])
@@ -366,7 +362,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     throw new AdminConsoleException(http3.StatusCode);
                 }
                 upload_kBaud = this.FindKeywordByHtmlText(http3.ResponseString, "var giUseSd =");
-                if (flag == string.IsNullOrEmpty(upload_kBaud))
+                if (true == string.IsNullOrEmpty(upload_kBaud))
                 {
                     return 0x10;
                 }
@@ -378,14 +374,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (1 == num)
                 {
                     upload_kBaud = this.FindKeywordByHtmlText(http3.ResponseString, "var gsSdMode =");
-                    if (flag == string.IsNullOrEmpty(upload_kBaud))
+                    if (true == string.IsNullOrEmpty(upload_kBaud))
                     {
                         return 0x10;
                     }
                     if (0 <= upload_kBaud.IndexOf("local", StringComparison.CurrentCultureIgnoreCase))
                     {
                         upload_kBaud = this.FindKeywordByHtmlText(http3.ResponseString, "var sResolution =");
-                        if (flag == string.IsNullOrEmpty(upload_kBaud))
+                        if (true == string.IsNullOrEmpty(upload_kBaud))
                         {
                             return 0x10;
                         }
@@ -406,7 +402,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     throw new AdminConsoleException(http5.StatusCode);
                 }
                 upload_kBaud = this.FindKeywordByHtmlText(http5.ResponseString, "var iTimerCtr =");
-                if (flag == string.IsNullOrEmpty(upload_kBaud))
+                if (true == string.IsNullOrEmpty(upload_kBaud))
                 {
                     return 0x10;
                 }
@@ -417,7 +413,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (1 == num)
                 {
                     upload_kBaud = this.FindKeywordByHtmlText(http5.ResponseString, "var iResolution =");
-                    if (flag == string.IsNullOrEmpty(upload_kBaud))
+                    if (true == string.IsNullOrEmpty(upload_kBaud))
                     {
                         return 0x10;
                     }
@@ -437,7 +433,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     throw new AdminConsoleException(http7.StatusCode);
                 }
                 upload_kBaud = this.FindKeywordByHtmlText(http7.ResponseString, "var iFtpAlarm =");
-                if (flag == string.IsNullOrEmpty(upload_kBaud))
+                if (true == string.IsNullOrEmpty(upload_kBaud))
                 {
                     return 0x10;
                 }
@@ -448,7 +444,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (1 == num)
                 {
                     upload_kBaud = this.FindKeywordByHtmlText(http7.ResponseString, "var sResolution =");
-                    if (flag == string.IsNullOrEmpty(upload_kBaud))
+                    if (true == string.IsNullOrEmpty(upload_kBaud))
                     {
                         return 0x10;
                     }
@@ -468,7 +464,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     throw new AdminConsoleException(http9.StatusCode);
                 }
                 upload_kBaud = this.FindKeywordByHtmlText(http9.ResponseString, "var sPriority =");
-                if (flag == string.IsNullOrEmpty(upload_kBaud))
+                if (true == string.IsNullOrEmpty(upload_kBaud))
                 {
                     return 0x10;
                 }
@@ -480,7 +476,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     // With priority 1, any kind containing "jpeg" (in any case) blocks the switch.
                     kIND = this.FindKeywordByHtmlText(http9.ResponseString, "var skind =");
-                    if (flag == string.IsNullOrEmpty(kIND))
+                    if (true == string.IsNullOrEmpty(kIND))
                     {
                         return 0x10;
                     }
@@ -516,7 +512,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         protected override int GetCamEvr(IPAddress ipAddr, ref byte[] numData, ref byte[] addData, ref byte[] sizeData, ref byte[] resData)
         {
             int num = default;
-            bool flag = true;
             DateTime now = DateTime.Now;
             try
             {
@@ -540,7 +535,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             finally
             {
-                string str = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string str = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】カメラ部データ取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str));
             }
@@ -550,7 +545,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         protected override int GetFTPInfo(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, CamNetworkInfo camNwInfo)
         {
             int num = default;
-            bool flag = true;
             ProtocolFtpExt ext = null;
             LogInfoFtp ftp = null;
             int[] validFTPDLResults = null;
@@ -656,7 +650,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             finally
             {
-                if ((null != ext) && (flag == ext.IsConnected))
+                if ((null != ext) && (true == ext.IsConnected))
                 {
                     ext.Disconnect();
                 }
@@ -664,7 +658,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // (camNwInfo was null) and that info shows FTP not directly reachable. The slot-1
                 // open flag must also be set. A caller that passes camNwInfo keeps charge of the
                 // port. A failed close replaces the result code even after a successful download.
-                if ((((flag == canAccessFtp) && (null != camNwInfo)) && !camNwInfo.CanAccessFtp) && (flag == base.m_OpenedPortStateArry[1]))
+                if ((((true == canAccessFtp) && (null != camNwInfo)) && !camNwInfo.CanAccessFtp) && (true == base.m_OpenedPortStateArry[1]))
                 {
                     int num2 = base.ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
                     if (!DeviceCtrl.IsSuccess(num2))
@@ -672,7 +666,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         num = DeviceCtrl.MakeDllRetCode(0x1394, num2);
                     }
                 }
-                string str = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string str = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】FTPサーバー設定情報取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str));
             }
@@ -686,7 +680,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         protected override int GetSetdata_Mask(IPAddress ipAddr, ref byte[] resData)
         {
             int num = default;
-            bool flag = true;
             int index = 0;
             Encoding utf8 = Encoding.UTF8;
             byte[] bytes = null;
@@ -742,7 +735,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             finally
             {
-                string str5 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string str5 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】付加情報設定2のマスク値データ取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str5));
             }
@@ -756,7 +749,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         protected override int Setdata1ParamToUpload(string strSetData, ref int[] iCGIhttpMethod, ref string[] strCGIName, ref string[] strCGIParm)
         {
             int num = default;
-            bool flag = true;
             int num2 = 0;
             int num3 = 0;
             int num4 = 0;
@@ -1043,7 +1035,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             finally
             {
-                string str12 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string str12 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】付加情報設定1パラメータ設定: {0}秒 結果:{1}", span.TotalSeconds, str12));
             }
@@ -1056,7 +1048,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         protected override int Setdata2ParamToUpload(string strSetData, ref int[] iCGIhttpMethod, ref string[] strCGIName, ref string[] strCGIParm, ref bool[] breboot, CamNetworkInfo camNwInfo)
         {
             int num = default;
-            bool flag = true;
             int num2 = 0;
             List<int> list = new List<int>();
             int index = 0;
@@ -1141,7 +1132,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             finally
             {
-                string str3 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string str3 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】付加情報設定2パラメータ設定: {0}秒 結果:{1}", span.TotalSeconds, str3));
             }
@@ -1151,7 +1142,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         public override int UploadFTPInfo(IPAddress ipAddr, byte[] getsyscfgData, string[] strFileDataAll, CamNetworkInfo camNwInfo)
         {
             int num = default;
-            bool flag = true;
             ProtocolFtpExt ext = null;
             string path = null;
             string strSetupFileName = null;
@@ -1271,13 +1261,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             finally
             {
-                if ((null != ext) && (flag == ext.IsConnected))
+                if ((null != ext) && (true == ext.IsConnected))
                 {
                     ext.Disconnect();
                 }
                 // Same port rule as GetFTPInfo: the port is closed here only if this method
                 // fetched the network info itself.
-                if ((((flag == flag2) && (null != camNwInfo)) && !camNwInfo.CanAccessFtp) && (flag == base.m_OpenedPortStateArry[1]))
+                if ((((true == flag2) && (null != camNwInfo)) && !camNwInfo.CanAccessFtp) && (true == base.m_OpenedPortStateArry[1]))
                 {
                     int num2 = base.ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
                     if (!DeviceCtrl.IsSuccess(num2))
@@ -1290,12 +1280,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (!(string.IsNullOrEmpty(strSetupFileName) || !File.Exists(strSetupFileName)))
                 {
                     File.Delete(strSetupFileName);
-                    if ((flag == Directory.Exists(path)) && (0 == Directory.GetFileSystemEntries(path).Length))
+                    if ((true == Directory.Exists(path)) && (0 == Directory.GetFileSystemEntries(path).Length))
                     {
                         Directory.Delete(path);
                     }
                 }
-                string str2 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string str2 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】FTPデータ設定アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str2));
             }
@@ -1305,7 +1295,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         public override int UploadSetdata1(IPAddress ipAddr, string strSetData)
         {
             int num = default;
-            bool flag = true;
             string str4 = null;
             string str5 = null;
             int port = 0;
@@ -1378,7 +1367,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             finally
             {
-                string str3 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string str3 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】付加情報設定1アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str3));
             }
@@ -1388,7 +1377,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         public override int UploadSetdata2(IPAddress ipAddr, string strSetData, CamNetworkInfo camNwInfo)
         {
             int num = default;
-            bool flag = true;
             string str4 = null;
             string str5 = null;
             int port = 0;
@@ -1429,7 +1417,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                         // After a request marked for reboot, the next request is sent only once
                         // WaitForReboot returns, whatever it returns.
-                        if (flagArray[i] == flag)
+                        if (flagArray[i] == true)
                         {
                             this.WaitForReboot();
                         }
@@ -1444,7 +1432,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             SharedInstance.AppLog.Write(string.Format(null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray2));
                             return DeviceCtrl.MakeDllRetCode(0x138e, result.StatusCode);
                         }
-                        if (flagArray[i] == flag)
+                        if (flagArray[i] == true)
                         {
                             this.WaitForReboot();
                         }
@@ -1466,7 +1454,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             finally
             {
-                string str3 = (flag != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string str3 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
                 Debug.WriteLine(string.Format("【所要時間】付加情報設定2アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str3));
             }
@@ -1488,11 +1476,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </summary>
         protected override int WaitForReboot()
         {
-            bool flag = true;
             int num = 0;
             do
             {
-                if (CamCtrl.m_IsAbort == flag)
+                if (CamCtrl.m_IsAbort == true)
                 {
                     break;
                 }
@@ -1500,7 +1487,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 num++;
             }
             while (num < 60);
-            if (CamCtrl.m_IsAbort == flag)
+            if (CamCtrl.m_IsAbort == true)
             {
                 Debug.WriteLine("再起動待ち中断(NetCamカメラ:SF346)");
                 return DeviceCtrl.MakeDllRetCode(0x1388, 0x13c5);
