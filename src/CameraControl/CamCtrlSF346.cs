@@ -94,8 +94,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             // Value 0 of property 0x16 selects H.264. The tables are switched before the base call
             // so that the texts it builds use the H.264 CGI and parameter names.
-            int num = (int)camera.GetValue(0x16);
-            if (0 == num)
+            int nCodec = (int)camera.GetValue(0x16);
+            if (0 == nCodec)
             {
                 this.ChangeToMpegH264CGI();
             }
@@ -109,8 +109,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 return 0;
             }
-            int num = (int)camera.GetValue(0x16);
-            if (0 == num)
+            int nCodec = (int)camera.GetValue(0x16);
+            if (0 == nCodec)
             {
                 this.ChangeToMpegH264CGI();
             }
@@ -151,45 +151,45 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             List<string> list = new List<string>();
             // The maximum item count of property 0x3f also sets how many state entries (property
             // 60) are read below. This holds even when 0x3f itself is not supported.
-            int num3 = camera.GetMaximumPropertyItemCount(0x3f);
+            int maxArea = camera.GetMaximumPropertyItemCount(0x3f);
             if (true == camera.IsSupportProperty(camera.ModelNo, 0x3f))
             {
                 cgiParm = null;
-                if (0 < num3)
+                if (0 < maxArea)
                 {
-                    for (int i = 1; i <= num3; i++)
+                    for (int i = 1; i <= maxArea; i++)
                     {
-                        int num2;
+                        int nRet;
                         // CGI parameters are numbered from 1, while property items are indexed
                         // from 0. Null items are skipped, so their area numbers are simply missing
                         // from the request.
-                        object obj2 = camera.GetValue(0x3f, i - 1);
-                        if (null != obj2)
+                        object vmdAreaObj = camera.GetValue(0x3f, i - 1);
+                        if (null != vmdAreaObj)
                         {
-                            AlarmVmdArea area = (AlarmVmdArea)obj2;
+                            AlarmVmdArea area = (AlarmVmdArea)vmdAreaObj;
                             Point posTopLeft = area.PosTopLeft;
-                            if (0 != (num2 = base.CreateCGIParm(eCamParamKinds.CamParmVmdAreaUlx, DeviceCtrl.eValueKinds.eValNumeric, i, posTopLeft.X, ref cgiParm)))
+                            if (0 != (nRet = base.CreateCGIParm(eCamParamKinds.CamParmVmdAreaUlx, DeviceCtrl.eValueKinds.eValNumeric, i, posTopLeft.X, ref cgiParm)))
                             {
-                                return num2;
+                                return nRet;
                             }
                             list.Add(cgiParm);
                             posTopLeft = area.PosTopLeft;
-                            if (0 != (num2 = base.CreateCGIParm(eCamParamKinds.CamParmVmdAreaUly, DeviceCtrl.eValueKinds.eValNumeric, i, posTopLeft.Y, ref cgiParm)))
+                            if (0 != (nRet = base.CreateCGIParm(eCamParamKinds.CamParmVmdAreaUly, DeviceCtrl.eValueKinds.eValNumeric, i, posTopLeft.Y, ref cgiParm)))
                             {
-                                return num2;
+                                return nRet;
                             }
                             list.Add(cgiParm);
                             // posTopLeft is reused here to hold the bottom-right corner.
                             posTopLeft = area.PosBottomRight;
-                            if (0 != (num2 = base.CreateCGIParm(eCamParamKinds.CamParmVmdAreaBrx, DeviceCtrl.eValueKinds.eValNumeric, i, posTopLeft.X, ref cgiParm)))
+                            if (0 != (nRet = base.CreateCGIParm(eCamParamKinds.CamParmVmdAreaBrx, DeviceCtrl.eValueKinds.eValNumeric, i, posTopLeft.X, ref cgiParm)))
                             {
-                                return num2;
+                                return nRet;
                             }
                             list.Add(cgiParm);
                             posTopLeft = area.PosBottomRight;
-                            if (0 != (num2 = base.CreateCGIParm(eCamParamKinds.CamParmVmdAreaBry, DeviceCtrl.eValueKinds.eValNumeric, i, posTopLeft.Y, ref cgiParm)))
+                            if (0 != (nRet = base.CreateCGIParm(eCamParamKinds.CamParmVmdAreaBry, DeviceCtrl.eValueKinds.eValNumeric, i, posTopLeft.Y, ref cgiParm)))
                             {
-                                return num2;
+                                return nRet;
                             }
                             list.Add(cgiParm);
                         }
@@ -199,38 +199,38 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             if (true == camera.IsSupportProperty(camera.ModelNo, 60))
             {
                 cgiParm = null;
-                int num5 = 0;
-                if (0 < num3)
+                int iIdx = 0;
+                if (0 < maxArea)
                 {
                     do
                     {
-                        object obj4 = camera.GetValue(60, num5);
-                        if (null != obj4)
+                        object vmdStateObj = camera.GetValue(60, iIdx);
+                        if (null != vmdStateObj)
                         {
-                            int num4;
+                            int nRet;
                             // A true state is sent as 1 and false as 0.
-                            if (0 != (num4 = base.CreateCGIParm(eCamParamKinds.CamParmVmdState, DeviceCtrl.eValueKinds.eValNumeric, num5 + 1, ((bool)obj4) ? 1 : 0, ref cgiParm)))
+                            if (0 != (nRet = base.CreateCGIParm(eCamParamKinds.CamParmVmdState, DeviceCtrl.eValueKinds.eValNumeric, iIdx + 1, ((bool)vmdStateObj) ? 1 : 0, ref cgiParm)))
                             {
-                                return num4;
+                                return nRet;
                             }
                             list.Add(cgiParm);
                         }
-                        num5++;
+                        iIdx++;
                     }
-                    while (num5 < num3);
+                    while (iIdx < maxArea);
                 }
                 // Sensitivity is sent only when state (property 60) is also supported, and only
                 // item 0 is read.
                 if (true == camera.IsSupportProperty(camera.ModelNo, 0x3d))
                 {
-                    object obj3 = camera.GetValue(0x3d, 0);
-                    if (null != obj3)
+                    object sensitivityObj = camera.GetValue(0x3d, 0);
+                    if (null != sensitivityObj)
                     {
-                        int num4;
+                        int nRet;
                         cgiParm = null;
-                        if (0 != (num4 = base.CreateCGIParm(eCamParamKinds.CamParmVmdDetectSensitive, (int)obj3, ref cgiParm)))
+                        if (0 != (nRet = base.CreateCGIParm(eCamParamKinds.CamParmVmdDetectSensitive, (int)sensitivityObj, ref cgiParm)))
                         {
-                            return num4;
+                            return nRet;
                         }
                         list.Add(cgiParm);
                     }
@@ -303,7 +303,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         protected override int CreateCgiTextJpegImageCaptureMode(SADeviceProperty deviceProperty, ref List<CGIText> strCGITexts)
         {
-            int num;
+            int nRet;
             string cgiParm = null;
             PropCamera camera = (PropCamera)deviceProperty;
             if (!camera.UploadTargetFlag[0x15])
@@ -318,13 +318,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // from the IMAGESELECT entry of /cgi-bin/setdata. A failed request throws, with the
             // HTTP status as the error code.
             int num2 = (int)camera.GetValue(0x15);
-            WebResult http = base.eq.HttpGet("/cgi-bin/setdata", StdProtocolCommon.ResponseTypes.Text);
+            WebResult webResult = base.eq.HttpGet("/cgi-bin/setdata", StdProtocolCommon.ResponseTypes.Text);
             ProtocolHttp http2 = base.eq;
-            if (!http2.IsSuccess(http.StatusCode))
+            if (!http2.IsSuccess(webResult.StatusCode))
             {
-                throw new AdminConsoleException(http.StatusCode);
+                throw new AdminConsoleException(webResult.StatusCode);
             }
-            string responseString = http.ResponseString;
+            string responseString = webResult.ResponseString;
             string keyword = "IMAGESELECT,\"";
             string keywordString = GetKeywordString(keyword, responseString, true);
             if (!string.IsNullOrEmpty(keywordString))
@@ -368,10 +368,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 upload_kBaud = upload_kBaud.Replace(";", string.Empty);
                 upload_kBaud = upload_kBaud.Replace("\"", string.Empty);
-                num = 0;
-                // If parsing fails, num stays 0 and the feature is treated as off.
-                int.TryParse(upload_kBaud, out num);
-                if (1 == num)
+                nRet = 0;
+                // If parsing fails, nRet stays 0 and the feature is treated as off.
+                int.TryParse(upload_kBaud, out nRet);
+                if (1 == nRet)
                 {
                     upload_kBaud = this.FindKeywordByHtmlText(http3.ResponseString, "var gsSdMode =");
                     if (true == string.IsNullOrEmpty(upload_kBaud))
@@ -387,9 +387,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                         upload_kBaud = upload_kBaud.Replace(";", string.Empty);
                         upload_kBaud = upload_kBaud.Replace("\"", string.Empty);
-                        num = 0;
-                        int.TryParse(upload_kBaud, out num);
-                        if (320 == num)
+                        nRet = 0;
+                        int.TryParse(upload_kBaud, out nRet);
+                        if (320 == nRet)
                         {
                             return 0x11;
                         }
@@ -408,9 +408,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 upload_kBaud = upload_kBaud.Replace(";", string.Empty);
                 upload_kBaud = upload_kBaud.Replace("\"", string.Empty);
-                num = 0;
-                int.TryParse(upload_kBaud, out num);
-                if (1 == num)
+                nRet = 0;
+                int.TryParse(upload_kBaud, out nRet);
+                if (1 == nRet)
                 {
                     upload_kBaud = this.FindKeywordByHtmlText(http5.ResponseString, "var iResolution =");
                     if (true == string.IsNullOrEmpty(upload_kBaud))
@@ -419,9 +419,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                     upload_kBaud = upload_kBaud.Replace(";", string.Empty);
                     upload_kBaud = upload_kBaud.Replace("\"", string.Empty);
-                    num = 0;
-                    int.TryParse(upload_kBaud, out num);
-                    if (320 == num)
+                    nRet = 0;
+                    int.TryParse(upload_kBaud, out nRet);
+                    if (320 == nRet)
                     {
                         return 0x11;
                     }
@@ -439,9 +439,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 upload_kBaud = upload_kBaud.Replace(";", string.Empty);
                 upload_kBaud = upload_kBaud.Replace("\"", string.Empty);
-                num = 0;
-                int.TryParse(upload_kBaud, out num);
-                if (1 == num)
+                nRet = 0;
+                int.TryParse(upload_kBaud, out nRet);
+                if (1 == nRet)
                 {
                     upload_kBaud = this.FindKeywordByHtmlText(http7.ResponseString, "var sResolution =");
                     if (true == string.IsNullOrEmpty(upload_kBaud))
@@ -450,9 +450,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                     upload_kBaud = upload_kBaud.Replace(";", string.Empty);
                     upload_kBaud = upload_kBaud.Replace("\"", string.Empty);
-                    num = 0;
-                    int.TryParse(upload_kBaud, out num);
-                    if (320 == num)
+                    nRet = 0;
+                    int.TryParse(upload_kBaud, out nRet);
+                    if (320 == nRet)
                     {
                         return 0x11;
                     }
@@ -470,9 +470,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 upload_kBaud = upload_kBaud.Replace(";", string.Empty);
                 upload_kBaud = upload_kBaud.Replace("\"", string.Empty);
-                num = 0;
-                int.TryParse(upload_kBaud, out num);
-                if (1 == num)
+                nRet = 0;
+                int.TryParse(upload_kBaud, out nRet);
+                if (1 == nRet)
                 {
                     // With priority 1, any kind containing "jpeg" (in any case) blocks the switch.
                     kIND = this.FindKeywordByHtmlText(http9.ResponseString, "var skind =");
@@ -489,18 +489,18 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // The JPEG resolution text (value 1) is queued before the capture-mode text, so the
             // resolution is set first.
             cgiParm = string.Empty;
-            if (0 != (num = base.CreateCGIParm(eCamParamKinds.CamParmJpegResolution, 1, ref cgiParm)))
+            if (0 != (nRet = base.CreateCGIParm(eCamParamKinds.CamParmJpegResolution, 1, ref cgiParm)))
             {
-                return num;
+                return nRet;
             }
             CGIText item = new CGIText();
             item.CGIName = base.GetCgiName(5);
             item.CGIParm = cgiParm;
             strCGITexts.Add(item);
             cgiParm = string.Empty;
-            if (0 != (num = base.CreateCGIParm(eCamParamKinds.CamParmJpegImageCaptureMode, num2, ref cgiParm)))
+            if (0 != (nRet = base.CreateCGIParm(eCamParamKinds.CamParmJpegImageCaptureMode, num2, ref cgiParm)))
             {
-                return num;
+                return nRet;
             }
             item = new CGIText();
             item.CGIName = base.GetCgiName(0x13);
@@ -511,7 +511,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
         protected override int GetCamEvr(IPAddress ipAddr, ref byte[] numData, ref byte[] addData, ref byte[] sizeData, ref byte[] resData)
         {
-            int num = default;
+            int nRet = default;
             DateTime now = DateTime.Now;
             try
             {
@@ -521,30 +521,30 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 sizeData = null;
                 resData = null;
                 numData = null;
-                num = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
             }
             catch (AdminConsoleException exception)
             {
                 this.WriteAppLog(exception);
-                num = exception.ErrorCode;
+                nRet = exception.ErrorCode;
             }
             catch (Exception exception2)
             {
                 this.WriteAppLog(exception2);
-                num = DeviceCtrl.MakeDllRetCode(0x138f, 0x138a);
+                nRet = DeviceCtrl.MakeDllRetCode(0x138f, 0x138a);
             }
             finally
             {
-                string str = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string szResult = (true != DeviceCtrl.IsSuccess(nRet)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
-                Debug.WriteLine(string.Format("【所要時間】カメラ部データ取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str));
+                Debug.WriteLine(string.Format("【所要時間】カメラ部データ取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), szResult));
             }
-            return num;
+            return nRet;
         }
 
         protected override int GetFTPInfo(IPAddress ipAddr, string strWinSavePath, string strWinSaveFileName, CamNetworkInfo camNwInfo)
         {
-            int num = default;
+            int nRet = default;
             ProtocolFtpExt ext = null;
             LogInfoFtp ftp = null;
             int[] validFTPDLResults = null;
@@ -590,10 +590,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
                 ext = new ProtocolFtpExt(ipAddr, FtpPortNo, AdminUserName, AdminPassword);
-                num = ext.Connect();
-                if (!ext.IsSuccess(num))
+                nRet = ext.Connect();
+                if (!ext.IsSuccess(nRet))
                 {
-                    throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1391, num));
+                    throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1391, nRet));
                 }
                 validFTPDLResults = new int[] { 550 };
                 numArray = validFTPDLResults;
@@ -601,52 +601,52 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // is tolerated here, while other failures throw.
                 if (!(string.IsNullOrEmpty(ftp.DriveName) || ("." == ftp.DriveName)))
                 {
-                    num = ext.ChangeDirectory(ftp.DriveName);
-                    if (!ext.IsSuccess(num))
+                    nRet = ext.ChangeDirectory(ftp.DriveName);
+                    if (!ext.IsSuccess(nRet))
                     {
-                        if (550 != num)
+                        if (550 != nRet)
                         {
-                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1395, num));
+                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1395, nRet));
                         }
                         ext.Disconnect();
                     }
                 }
                 if (LogInfoFtp.UnitTypes.Folder == ftp.UnitType)
                 {
-                    num = this.DownloadFtpFolder(ext, ftp.FolderName, Path.Combine(strWinSavePath, ftp.SaveFolderName), validFTPDLResults);
-                    if (!DeviceCtrl.IsSuccess(num) && (0x226 != DeviceCtrl.GetDllErrDetail(num)))
+                    nRet = this.DownloadFtpFolder(ext, ftp.FolderName, Path.Combine(strWinSavePath, ftp.SaveFolderName), validFTPDLResults);
+                    if (!DeviceCtrl.IsSuccess(nRet) && (0x226 != DeviceCtrl.GetDllErrDetail(nRet)))
                     {
-                        throw new AdminConsoleException(num);
+                        throw new AdminConsoleException(nRet);
                     }
                 }
                 else
                 {
                     strFileNameForDownload = string.Format("{0}", ftp.FileName);
                     strSaveName = string.Format("{0}.dat", strWinSaveFileName);
-                    num = ext.DownloadFile(strFileNameForDownload, Path.Combine(strWinSavePath, strSaveName));
+                    nRet = ext.DownloadFile(strFileNameForDownload, Path.Combine(strWinSavePath, strSaveName));
                     // 0x226 is 550, the same FTP reply tolerated for the directory change. A
                     // download ending with that detail is not treated as an error.
-                    if (!ext.IsSuccess(num) && (0x226 != DeviceCtrl.GetDllErrDetail(num)))
+                    if (!ext.IsSuccess(nRet) && (0x226 != DeviceCtrl.GetDllErrDetail(nRet)))
                     {
-                        throw new AdminConsoleException(num);
+                        throw new AdminConsoleException(nRet);
                     }
                 }
                 // Success is set only after the transfer and disconnect. Any throw above leaves
                 // the code set by the catch blocks.
                 ext.Disconnect();
-                num = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
             }
             catch (AdminConsoleException exception3)
             {
                 exception = exception3;
                 this.WriteAppLog(exception);
-                num = exception.ErrorCode;
+                nRet = exception.ErrorCode;
             }
             catch (Exception exception4)
             {
                 exception2 = exception4;
                 this.WriteAppLog(exception2);
-                num = DeviceCtrl.MakeDllRetCode(0x138f, 0x138a);
+                nRet = DeviceCtrl.MakeDllRetCode(0x138f, 0x138a);
             }
             finally
             {
@@ -663,14 +663,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     int num2 = base.ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
                     if (!DeviceCtrl.IsSuccess(num2))
                     {
-                        num = DeviceCtrl.MakeDllRetCode(0x1394, num2);
+                        nRet = DeviceCtrl.MakeDllRetCode(0x1394, num2);
                     }
                 }
-                string str = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string szResult = (true != DeviceCtrl.IsSuccess(nRet)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
-                Debug.WriteLine(string.Format("【所要時間】FTPサーバー設定情報取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str));
+                Debug.WriteLine(string.Format("【所要時間】FTPサーバー設定情報取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), szResult));
             }
-            return num;
+            return nRet;
         }
 
         /// <summary>
@@ -679,7 +679,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </summary>
         protected override int GetSetdata_Mask(IPAddress ipAddr, ref byte[] resData)
         {
-            int num = default;
+            int nRet = default;
             int index = 0;
             Encoding utf8 = Encoding.UTF8;
             byte[] bytes = null;
@@ -721,25 +721,25 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     sourceArray[resData.Length + i] = bytes[i];
                 }
                 resData = sourceArray;
-                num = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
             }
             catch (AdminConsoleException exception)
             {
                 this.WriteAppLog(exception);
-                num = exception.ErrorCode;
+                nRet = exception.ErrorCode;
             }
             catch (Exception exception2)
             {
                 this.WriteAppLog(exception2);
-                num = DeviceCtrl.MakeDllRetCode(0x138f, 0x138a);
+                nRet = DeviceCtrl.MakeDllRetCode(0x138f, 0x138a);
             }
             finally
             {
-                string str5 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string szResult = (true != DeviceCtrl.IsSuccess(nRet)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
-                Debug.WriteLine(string.Format("【所要時間】付加情報設定2のマスク値データ取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str5));
+                Debug.WriteLine(string.Format("【所要時間】付加情報設定2のマスク値データ取得: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), szResult));
             }
-            return num;
+            return nRet;
         }
 
         /// <summary>
@@ -748,7 +748,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </summary>
         protected override int Setdata1ParamToUpload(string strSetData, ref int[] iCGIhttpMethod, ref string[] strCGIName, ref string[] strCGIParm)
         {
-            int num = default;
+            int nRet = default;
             int num2 = 0;
             int num3 = 0;
             int num4 = 0;
@@ -832,9 +832,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 if (0 < list.Count)
                 {
-                    // num counts the request groups built. It is only used to decide whether the
+                    // nRet counts the request groups built. It is only used to decide whether the
                     // out arrays are assigned, and is then overwritten with the result code.
-                    num++;
+                    nRet++;
                     list2.Add(1);
                     list3.Add(string.Format("/cgi-bin/get_camdetail", new object[0]));
                     list4.Add(string.Format("picture=detail", new object[0]));
@@ -922,7 +922,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 if (0 < list.Count)
                 {
-                    num++;
+                    nRet++;
                     list2.Add(1);
                     list3.Add(string.Format("/cgi-bin/get_camdetail", new object[0]));
                     list4.Add(string.Format("picture=detail", new object[0]));
@@ -956,7 +956,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 if (0 < list.Count)
                 {
-                    num++;
+                    nRet++;
                     list2.Add(1);
                     list3.Add(string.Format("/cgi-bin/privacymode", new object[0]));
                     list4.Add(base.CombainCGIParms(list));
@@ -974,7 +974,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         num4 = strSetData.IndexOf("\"", num3) - num3;
                     }
                     str7 = strSetData.Substring(num3, num4);
-                    num++;
+                    nRet++;
                     list2.Add(1);
                     list3.Add(string.Format("/cgi-bin/back_focus", new object[0]));
                     list4.Add(string.Format("cl_bw={0}", str7));
@@ -1005,7 +1005,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 if (0 < list.Count)
                 {
-                    num++;
+                    nRet++;
                     list2.Add(1);
                     list3.Add(string.Format("/cgi-bin/set_vmdarea", new object[0]));
                     list4.Add(base.CombainCGIParms(list));
@@ -1013,33 +1013,33 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 // The out arrays are assigned only when at least one group was built. Otherwise
                 // the caller's arrays are left as they were.
-                if (0 < num)
+                if (0 < nRet)
                 {
                     iCGIhttpMethod = list2.ToArray();
                     strCGIName = list3.ToArray();
                     strCGIParm = list4.ToArray();
                 }
-                num = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
             }
             catch (AdminConsoleException exception3)
             {
                 exception = exception3;
                 this.WriteAppLog(exception);
-                num = exception.ErrorCode;
+                nRet = exception.ErrorCode;
             }
             catch (Exception exception4)
             {
                 exception2 = exception4;
                 this.WriteAppLog(exception2);
-                num = DeviceCtrl.MakeDllRetCode(0x138e, 0x138a);
+                nRet = DeviceCtrl.MakeDllRetCode(0x138e, 0x138a);
             }
             finally
             {
-                string str12 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string szResult = (true != DeviceCtrl.IsSuccess(nRet)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
-                Debug.WriteLine(string.Format("【所要時間】付加情報設定1パラメータ設定: {0}秒 結果:{1}", span.TotalSeconds, str12));
+                Debug.WriteLine(string.Format("【所要時間】付加情報設定1パラメータ設定: {0}秒 結果:{1}", span.TotalSeconds, szResult));
             }
-            return num;
+            return nRet;
         }
 
         /// <summary>
@@ -1047,7 +1047,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </summary>
         protected override int Setdata2ParamToUpload(string strSetData, ref int[] iCGIhttpMethod, ref string[] strCGIName, ref string[] strCGIParm, ref bool[] breboot, CamNetworkInfo camNwInfo)
         {
-            int num = default;
+            int nRet = default;
             int num2 = 0;
             List<int> list = new List<int>();
             int index = 0;
@@ -1118,34 +1118,34 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIParm = list3.ToArray();
                     breboot = list4.ToArray();
                 }
-                num = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
             }
             catch (AdminConsoleException exception)
             {
                 this.WriteAppLog(exception);
-                num = exception.ErrorCode;
+                nRet = exception.ErrorCode;
             }
             catch (Exception exception2)
             {
                 this.WriteAppLog(exception2);
-                num = DeviceCtrl.MakeDllRetCode(0x138e, 0x138a);
+                nRet = DeviceCtrl.MakeDllRetCode(0x138e, 0x138a);
             }
             finally
             {
-                string str3 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string szResult = (true != DeviceCtrl.IsSuccess(nRet)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
-                Debug.WriteLine(string.Format("【所要時間】付加情報設定2パラメータ設定: {0}秒 結果:{1}", span.TotalSeconds, str3));
+                Debug.WriteLine(string.Format("【所要時間】付加情報設定2パラメータ設定: {0}秒 結果:{1}", span.TotalSeconds, szResult));
             }
-            return num;
+            return nRet;
         }
 
         public override int UploadFTPInfo(IPAddress ipAddr, byte[] getsyscfgData, string[] strFileDataAll, CamNetworkInfo camNwInfo)
         {
-            int num = default;
+            int nRet = default;
             ProtocolFtpExt ext = null;
             string path = null;
             string strSetupFileName = null;
-            int index = 0;
+            int nRetCode = 0;
             FileStream stream = null;
             int[] validFTPDLResults = null;
             AdminConsoleException exception = null;
@@ -1154,11 +1154,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             string str3 = null;
             string str4 = null;
             validFTPDLResults = null;
-            bool flag2 = false;
+            bool bFetchedNwInfo = false;
             ProtocolHttp http = new ProtocolHttp(ipAddr, base.m_nHttpPortNo, base.m_strAdminUserName, base.m_strAdminPassword);
             path = string.Empty;
             strSetupFileName = string.Empty;
-            index = 0;
+            nRetCode = 0;
             stream = null;
             DateTime now = DateTime.Now;
             try
@@ -1178,9 +1178,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     stream = new FileStream(strSetupFileName, FileMode.Create, FileAccess.ReadWrite);
                     if (null != getsyscfgData)
                     {
-                        for (index = 0; index < getsyscfgData.Length; index++)
+                        for (nRetCode = 0; nRetCode < getsyscfgData.Length; nRetCode++)
                         {
-                            stream.WriteByte(getsyscfgData[index]);
+                            stream.WriteByte(getsyscfgData[nRetCode]);
                         }
                     }
                     // The stream is only closed on this path. If writing throws, it stays open
@@ -1189,45 +1189,45 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 if (camNwInfo == null)
                 {
-                    flag2 = true;
+                    bFetchedNwInfo = true;
                     camNwInfo = new CamNetworkInfo();
-                    index = camNwInfo.DownloadNetworkInfo(http);
-                    if (!DeviceCtrl.IsSuccess(index))
+                    nRetCode = camNwInfo.DownloadNetworkInfo(http);
+                    if (!DeviceCtrl.IsSuccess(nRetCode))
                     {
-                        throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1b87, index));
+                        throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1b87, nRetCode));
                     }
                     if (!camNwInfo.CanAccessFtp)
                     {
-                        index = base.OpenPort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
-                        if (!DeviceCtrl.IsSuccess(index))
+                        nRetCode = base.OpenPort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
+                        if (!DeviceCtrl.IsSuccess(nRetCode))
                         {
-                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1393, index));
+                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1393, nRetCode));
                         }
                     }
                 }
                 ext = new ProtocolFtpExt(ipAddr, this.FtpPortNo, this.AdminUserName, this.AdminPassword);
-                index = ext.Connect();
-                if (!ext.IsSuccess(index))
+                nRetCode = ext.Connect();
+                if (!ext.IsSuccess(nRetCode))
                 {
-                    throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1391, index));
+                    throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1391, nRetCode));
                 }
                 validFTPDLResults = new int[] { 550 };
                 // The setup file goes into m_SetupFolerName (set to @"C:\" in the constructor).
                 // Reply 550, the FTP reply for an unavailable file or directory, is the only
                 // failure that does not throw here.
-                index = ext.ChangeDirectory(this.m_SetupFolerName);
-                if (!ext.IsSuccess(index))
+                nRetCode = ext.ChangeDirectory(this.m_SetupFolerName);
+                if (!ext.IsSuccess(nRetCode))
                 {
-                    if (550 != index)
+                    if (550 != nRetCode)
                     {
-                        throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1395, index));
+                        throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(0x1395, nRetCode));
                     }
                     ext.Disconnect();
                 }
-                index = ext.UploadFile(strSetupFileName, this.NewSetupFileName);
-                if (!ext.IsSuccess(index))
+                nRetCode = ext.UploadFile(strSetupFileName, this.NewSetupFileName);
+                if (!ext.IsSuccess(nRetCode))
                 {
-                    object[] args = new object[] { ConvertIp.ToString(ipAddr.GetAddressBytes()), index };
+                    object[] args = new object[] { ConvertIp.ToString(ipAddr.GetAddressBytes()), nRetCode };
                     SharedInstance.AppLog.Write(string.Format(null, "Err: Upload the setup file. IP:{0:s} ret:={1:d}", args));
                     ext.Disconnect();
                     // This path returns directly. The finally block still runs, disconnecting if
@@ -1236,7 +1236,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         base.ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
                     }
-                    return DeviceCtrl.MakeDllRetCode(0x1b86, index);
+                    return DeviceCtrl.MakeDllRetCode(0x1b86, nRetCode);
                 }
                 else
                 {
@@ -1244,20 +1244,20 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // A successful upload is followed by the reboot wait before success is
                     // reported.
                     this.WaitForReboot();
-                    num = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                    nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
                 }
             }
             catch (AdminConsoleException exception3)
             {
                 exception = exception3;
                 this.WriteAppLog(exception);
-                num = exception.ErrorCode;
+                nRet = exception.ErrorCode;
             }
             catch (Exception exception4)
             {
                 exception2 = exception4;
                 this.WriteAppLog(exception2);
-                num = DeviceCtrl.MakeDllRetCode(0x138e, 0x138a);
+                nRet = DeviceCtrl.MakeDllRetCode(0x138e, 0x138a);
             }
             finally
             {
@@ -1267,12 +1267,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
                 // Same port rule as GetFTPInfo: the port is closed here only if this method
                 // fetched the network info itself.
-                if ((((true == flag2) && (null != camNwInfo)) && !camNwInfo.CanAccessFtp) && (true == base.m_OpenedPortStateArry[1]))
+                if ((((true == bFetchedNwInfo) && (null != camNwInfo)) && !camNwInfo.CanAccessFtp) && (true == base.m_OpenedPortStateArry[1]))
                 {
                     int num2 = base.ClosePort(DeviceCtrl.UriSchemes.Ftp, http, string.Empty);
                     if (!DeviceCtrl.IsSuccess(num2))
                     {
-                        num = DeviceCtrl.MakeDllRetCode(0x1394, num2);
+                        nRet = DeviceCtrl.MakeDllRetCode(0x1394, num2);
                     }
                 }
                 // The local copy is removed after every attempt, and its per-address folder too
@@ -1285,16 +1285,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         Directory.Delete(path);
                     }
                 }
-                string str2 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string szResult = (true != DeviceCtrl.IsSuccess(nRet)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
-                Debug.WriteLine(string.Format("【所要時間】FTPデータ設定アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str2));
+                Debug.WriteLine(string.Format("【所要時間】FTPデータ設定アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), szResult));
             }
-            return num;
+            return nRet;
         }
 
         public override int UploadSetdata1(IPAddress ipAddr, string strSetData)
         {
-            int num = default;
+            int nRet = default;
             string str4 = null;
             string str5 = null;
             int port = 0;
@@ -1311,10 +1311,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 str4 = null;
                 // A parse failure is turned into an exception, so it reaches the catch blocks
                 // below and is logged there.
-                num = this.Setdata1ParamToUpload(strSetData, ref numArray, ref strArray, ref strArray2);
-                if (!DeviceCtrl.IsSuccess(num))
+                nRet = this.Setdata1ParamToUpload(strSetData, ref numArray, ref strArray, ref strArray2);
+                if (!DeviceCtrl.IsSuccess(nRet))
                 {
-                    throw new AdminConsoleException(num);
+                    throw new AdminConsoleException(nRet);
                 }
                 str5 = base.m_strAdminPassword;
                 string userName = base.m_strAdminUserName;
@@ -1329,14 +1329,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         int num5 = -1;
                         string httpResponseString = string.Empty;
-                        num = http.HttpPost(strArray[i], string.Empty, strArray2[i], ref num5, ref httpResponseString);
-                        if (!http.IsSuccess(num))
+                        nRet = http.HttpPost(strArray[i], string.Empty, strArray2[i], ref num5, ref httpResponseString);
+                        if (!http.IsSuccess(nRet))
                         {
                             object[] objArray1 = new object[] { http.UriText, strArray[i], strArray2[i], num5, httpResponseString, http.LastOsError };
                             SharedInstance.AppLog.Write(string.Format(null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray1));
                             // The first failed request ends the upload. Requests already sent stay
                             // applied on the camera.
-                            return DeviceCtrl.MakeDllRetCode(0x138e, num);
+                            return DeviceCtrl.MakeDllRetCode(0x138e, nRet);
                         }
                     }
                     else
@@ -1351,32 +1351,32 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                     }
                 }
-                num = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
             }
             catch (AdminConsoleException exception3)
             {
                 exception = exception3;
                 this.WriteAppLog(exception);
-                num = exception.ErrorCode;
+                nRet = exception.ErrorCode;
             }
             catch (Exception exception4)
             {
                 exception2 = exception4;
                 this.WriteAppLog(exception2);
-                num = DeviceCtrl.MakeDllRetCode(0x138e, 0x138a);
+                nRet = DeviceCtrl.MakeDllRetCode(0x138e, 0x138a);
             }
             finally
             {
-                string str3 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string szResult = (true != DeviceCtrl.IsSuccess(nRet)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
-                Debug.WriteLine(string.Format("【所要時間】付加情報設定1アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str3));
+                Debug.WriteLine(string.Format("【所要時間】付加情報設定1アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), szResult));
             }
-            return num;
+            return nRet;
         }
 
         public override int UploadSetdata2(IPAddress ipAddr, string strSetData, CamNetworkInfo camNwInfo)
         {
-            int num = default;
+            int nRet = default;
             string str4 = null;
             string str5 = null;
             int port = 0;
@@ -1392,10 +1392,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             try
             {
                 str4 = null;
-                num = this.Setdata2ParamToUpload(strSetData, ref numArray, ref strArray, ref strArray2, ref flagArray, camNwInfo);
-                if (!DeviceCtrl.IsSuccess(num))
+                nRet = this.Setdata2ParamToUpload(strSetData, ref numArray, ref strArray, ref strArray2, ref flagArray, camNwInfo);
+                if (!DeviceCtrl.IsSuccess(nRet))
                 {
-                    throw new AdminConsoleException(num);
+                    throw new AdminConsoleException(nRet);
                 }
                 str5 = base.m_strAdminPassword;
                 string userName = base.m_strAdminUserName;
@@ -1408,12 +1408,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         int num5 = -1;
                         string httpResponseString = string.Empty;
-                        num = http.HttpPost(strArray[i], string.Empty, strArray2[i], ref num5, ref httpResponseString);
-                        if (!http.IsSuccess(num))
+                        nRet = http.HttpPost(strArray[i], string.Empty, strArray2[i], ref num5, ref httpResponseString);
+                        if (!http.IsSuccess(nRet))
                         {
                             object[] objArray1 = new object[] { http.UriText, strArray[i], strArray2[i], num5, httpResponseString, http.LastOsError };
                             SharedInstance.AppLog.Write(string.Format(null, "CGI Err: Uri:{0:s} cgi:{1:s} cgiParm:{2:s} httpState:{3:d} httpRes:{4:s} .NetErrText{5:s}", objArray1));
-                            return DeviceCtrl.MakeDllRetCode(0x138e, num);
+                            return DeviceCtrl.MakeDllRetCode(0x138e, nRet);
                         }
                         // After a request marked for reboot, the next request is sent only once
                         // WaitForReboot returns, whatever it returns.
@@ -1438,27 +1438,27 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                     }
                 }
-                num = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
             }
             catch (AdminConsoleException exception3)
             {
                 exception = exception3;
                 this.WriteAppLog(exception);
-                num = exception.ErrorCode;
+                nRet = exception.ErrorCode;
             }
             catch (Exception exception4)
             {
                 exception2 = exception4;
                 this.WriteAppLog(exception2);
-                num = DeviceCtrl.MakeDllRetCode(0x138e, 0x138a);
+                nRet = DeviceCtrl.MakeDllRetCode(0x138e, 0x138a);
             }
             finally
             {
-                string str3 = (true != DeviceCtrl.IsSuccess(num)) ? "NG" : "OK";
+                string szResult = (true != DeviceCtrl.IsSuccess(nRet)) ? "NG" : "OK";
                 TimeSpan span = DateTime.Now - now;
-                Debug.WriteLine(string.Format("【所要時間】付加情報設定2アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), str3));
+                Debug.WriteLine(string.Format("【所要時間】付加情報設定2アップロード: {0}秒 IPv4Address:{1} 結果:{2}", span.TotalSeconds, ConvertIp.ToString(ipAddr.GetAddressBytes()), szResult));
             }
-            return num;
+            return nRet;
         }
 
         protected override int WaitForEndofUpdateFirmware(IPAddress iPAddress, int httpPortNo, string userName, string password)
@@ -1476,7 +1476,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </summary>
         protected override int WaitForReboot()
         {
-            int num = 0;
+            int ntryCount = 0;
             do
             {
                 if (CamCtrl.m_IsAbort == true)
@@ -1484,9 +1484,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     break;
                 }
                 Thread.Sleep(0x3e8);
-                num++;
+                ntryCount++;
             }
-            while (num < 60);
+            while (ntryCount < 60);
             if (CamCtrl.m_IsAbort == true)
             {
                 Debug.WriteLine("再起動待ち中断(NetCamカメラ:SF346)");
