@@ -319,8 +319,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // HTTP status as the error code.
             int num2 = (int)camera.GetValue(0x15);
             WebResult webResult = base.eq.HttpGet("/cgi-bin/setdata", StdProtocolCommon.ResponseTypes.Text);
-            ProtocolHttp http2 = base.eq;
-            if (!http2.IsSuccess(webResult.StatusCode))
+            if (!base.eq.IsSuccess(webResult.StatusCode))
             {
                 throw new AdminConsoleException(webResult.StatusCode);
             }
