@@ -520,7 +520,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 sizeData = null;
                 resData = null;
                 numData = null;
-                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exception)
             {
@@ -633,7 +633,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 // Success is set only after the transfer and disconnect. Any throw above leaves
                 // the code set by the catch blocks.
                 ext.Disconnect();
-                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exception3)
             {
@@ -720,7 +720,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     sourceArray[resData.Length + i] = bytes[i];
                 }
                 resData = sourceArray;
-                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exception)
             {
@@ -1018,7 +1018,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIName = list3.ToArray();
                     strCGIParm = list4.ToArray();
                 }
-                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exception3)
             {
@@ -1117,7 +1117,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     strCGIParm = list3.ToArray();
                     breboot = list4.ToArray();
                 }
-                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exception)
             {
@@ -1243,7 +1243,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // A successful upload is followed by the reboot wait before success is
                     // reported.
                     this.WaitForReboot();
-                    nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                    nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
                 }
             }
             catch (AdminConsoleException exception3)
@@ -1350,7 +1350,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                     }
                 }
-                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exception3)
             {
@@ -1437,7 +1437,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                     }
                 }
-                nRet = DeviceCtrl.MakeDllRetCode(0x1388, 0x1388);
+                nRet = DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_NO, DeviceCtrl.ERR_NO);
             }
             catch (AdminConsoleException exception3)
             {
