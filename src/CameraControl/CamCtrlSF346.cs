@@ -240,7 +240,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // The set_vmdarea text (CGI index 12) is added even when the list stayed empty. It is
             // not added when upload flag 0x3b is off or its value is false.
             CGIText item = new CGIText();
-            item.CGIName = base.GetCgiName(12);
+            item.CGIName = base.GetCgiName(eCGIKinds.CamCgiVmdArea);
             item.CGIParm = CombainCGIParms(list);
             strCGITexts.Add(item);
             return 0;
@@ -493,7 +493,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 return nRet;
             }
             CGIText item = new CGIText();
-            item.CGIName = base.GetCgiName(5);
+            item.CGIName = base.GetCgiName(eCGIKinds.CamCgiJpeg);
             item.CGIParm = cgiParm;
             strCGITexts.Add(item);
             cgiParm = string.Empty;
@@ -502,7 +502,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 return nRet;
             }
             item = new CGIText();
-            item.CGIName = base.GetCgiName(0x13);
+            item.CGIName = base.GetCgiName(eCGIKinds.CamCgiImageCaptureMode);
             item.CGIParm = cgiParm;
             strCGITexts.Add(item);
             return 0;
