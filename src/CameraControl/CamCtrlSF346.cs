@@ -149,10 +149,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             cgiParm = null;
             List<string> list = new List<string>();
-            // The maximum item count of property 0x3f also sets how many state entries (property
-            // 60) are read below. This holds even when 0x3f itself is not supported.
-            int maxArea = camera.GetMaximumPropertyItemCount(0x3f);
-            if (true == camera.IsSupportProperty(camera.ModelNo, 0x3f))
+            // The maximum item count of VMDArea also sets how many VMDState entries are read
+            // below. This holds even when VMDArea itself is not supported.
+            int maxArea = camera.GetMaximumPropertyItemCount((int)PropCamera.ePropCamera.VMDArea);
+            if (true == camera.IsSupportProperty(camera.ModelNo, (int)PropCamera.ePropCamera.VMDArea))
             {
                 cgiParm = null;
                 if (0 < maxArea)
@@ -163,7 +163,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         // CGI parameters are numbered from 1, while property items are indexed
                         // from 0. Null items are skipped, so their area numbers are simply missing
                         // from the request.
-                        object vmdAreaObj = camera.GetValue(0x3f, i - 1);
+                        object vmdAreaObj = camera.GetValue((int)PropCamera.ePropCamera.VMDArea, i - 1);
                         if (null != vmdAreaObj)
                         {
                             AlarmVmdArea area = (AlarmVmdArea)vmdAreaObj;
@@ -196,7 +196,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                 }
             }
-            if (true == camera.IsSupportProperty(camera.ModelNo, 60))
+            if (true == camera.IsSupportProperty(camera.ModelNo, (int)PropCamera.ePropCamera.VMDState))
             {
                 cgiParm = null;
                 int iIdx = 0;
@@ -204,7 +204,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     do
                     {
-                        object vmdStateObj = camera.GetValue(60, iIdx);
+                        object vmdStateObj = camera.GetValue((int)PropCamera.ePropCamera.VMDState, iIdx);
                         if (null != vmdStateObj)
                         {
                             int nRet;
@@ -219,11 +219,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                     while (iIdx < maxArea);
                 }
-                // Sensitivity is sent only when state (property 60) is also supported, and only
+                // Sensitivity is sent only when VMDState is also supported, and only
                 // item 0 is read.
-                if (true == camera.IsSupportProperty(camera.ModelNo, 0x3d))
+                if (true == camera.IsSupportProperty(camera.ModelNo, (int)PropCamera.ePropCamera.VMDDetectSensitive))
                 {
-                    object sensitivityObj = camera.GetValue(0x3d, 0);
+                    object sensitivityObj = camera.GetValue((int)PropCamera.ePropCamera.VMDDetectSensitive, 0);
                     if (null != sensitivityObj)
                     {
                         int nRet;
