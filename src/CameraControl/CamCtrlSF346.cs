@@ -264,13 +264,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             dic.Add(7, "30");
             // Key 0x15 maps each setting index to a frame rate string, 0 → "1" through 7 → "30".
             // Any existing entry is replaced.
-            if (true == base.m_DeviceValTable.ContainsKey(0x15))
+            if (true == base.m_DeviceValTable.ContainsKey((int)eCamParamKinds.CamParmMpegFramerate))
             {
-                base.m_DeviceValTable[0x15] = dic;
+                base.m_DeviceValTable[(int)eCamParamKinds.CamParmMpegFramerate] = dic;
             }
             else
             {
-                base.m_DeviceValTable.Add(0x15, dic);
+                base.m_DeviceValTable.Add((int)eCamParamKinds.CamParmMpegFramerate, dic);
             }
         }
 
