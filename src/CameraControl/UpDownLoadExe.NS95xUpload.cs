@@ -34,8 +34,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             return 0;
           // 1 means a reply arrived, 13 a receive error and 23 a pause request; any other value
           // means still sending.
-          int num1 = this.tEthe_icmp_ping_x[c].CheckExe();
-          if (num1 == 1)
+          int status = this.tEthe_icmp_ping_x[c].CheckExe();
+          if (status == 1)
           {
             this.Stop_Thrd(c);
             if (this.start_icmp_ping(c, 1) < 0)
@@ -48,7 +48,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             break;
           }
           // A receive error restarts the five-count ping and the reply count, staying in step 1.
-          if (num1 == 13)
+          if (status == 13)
           {
             this.Stop_Thrd(c);
             if (this.start_icmp_ping(c, 5) < 0)
@@ -58,7 +58,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.retry[c] = 0;
             break;
           }
-          if (num1 == 23)
+          if (status == 23)
           {
             this.timer_pause[c] = true;
             break;
@@ -68,8 +68,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         case 2:
           if (this.rx_timer[c] < 2)
             return 0;
-          int num2 = this.tEthe_icmp_ping_x[c].CheckExe();
-          if (num2 == 1)
+          status = this.tEthe_icmp_ping_x[c].CheckExe();
+          if (status == 1)
           {
             ++this.retry[c];
             // retry reaches 3 on the third reply: 1 from step 1, then 2 and 3 here.
@@ -88,7 +88,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             break;
           }
           // An error in step 2 drops back to step 1 and counts again from zero.
-          if (num2 == 13)
+          if (status == 13)
           {
             this.Stop_Thrd(c);
             if (this.start_icmp_ping(c, 5) < 0)
@@ -99,7 +99,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.retry[c] = 0;
             break;
           }
-          if (num2 == 23)
+          if (status == 23)
           {
             this.timer_pause[c] = true;
             break;
@@ -150,9 +150,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           this.timeout_timer[c] = timeout << 1;
           return 0;
         case 1:
-          int num = this.tEthe_ftp_Up_Down[c].CheckExe();
+          int status = this.tEthe_ftp_Up_Down[c].CheckExe();
           // 0 means the transfer is still running, and only then does the deadline apply.
-          if (num == 0)
+          if (status == 0)
           {
             if (this.timeout_timer[c] == 0)
             {
@@ -164,19 +164,19 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             }
             break;
           }
-          if (num == 1)
+          if (status == 1)
           {
             this.Stop_Thrd(c);
             this.ChangeModeNo(c, 13, 2);
             this.timeout_timer[c] = 28;
             return 0;
           }
-          if (num == 23)
+          if (status == 23)
           {
             this.timer_pause[c] = true;
             break;
           }
-          SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ". > FTP PUT \"ns950setup.dat\" ② エラー " + num);
+          SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ". > FTP PUT \"ns950setup.dat\" ② エラー " + status);
           // Any result other than 0, 1 or 23 fails at once and records the FTP status code.
           SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7001, this.tEthe_ftp_Up_Down[c].CheckStatusCode());
           this.Stop_Thrd(c);
@@ -214,8 +214,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         case 1:
           if (this.rx_timer[c] < 10)
             return 0;
-          int num1 = this.tEthe_icmp_ping_x[c].CheckExe();
-          if (num1 == 1)
+          int status = this.tEthe_icmp_ping_x[c].CheckExe();
+          if (status == 1)
           {
             this.Stop_Thrd(c);
             if (this.start_icmp_ping(c, 1) < 0)
@@ -226,7 +226,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.retry[c] = 1;
             break;
           }
-          if (num1 == 13)
+          if (status == 13)
           {
             this.Stop_Thrd(c);
             if (this.start_icmp_ping(c, 5) < 0)
@@ -236,7 +236,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.retry[c] = 0;
             break;
           }
-          if (num1 == 23)
+          if (status == 23)
           {
             this.timer_pause[c] = true;
             break;
@@ -246,8 +246,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         case 2:
           if (this.rx_timer[c] < 2)
             return 0;
-          int num2 = this.tEthe_icmp_ping_x[c].CheckExe();
-          if (num2 == 1)
+          status = this.tEthe_icmp_ping_x[c].CheckExe();
+          if (status == 1)
           {
             ++this.retry[c];
             if (this.retry[c] >= 3)
@@ -264,7 +264,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.rx_timer[c] = 0;
             break;
           }
-          if (num2 == 13)
+          if (status == 13)
           {
             this.Stop_Thrd(c);
             if (this.start_icmp_ping(c, 5) < 0)
@@ -275,7 +275,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.retry[c] = 0;
             break;
           }
-          if (num2 == 23)
+          if (status == 23)
           {
             this.timer_pause[c] = true;
             break;
@@ -324,8 +324,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           return 0;
         case 1:
           http_POST_x tetheHttpPostX = this.tEthe_http_POST_x[c];
-          int num1 = tetheHttpPostX.CheckExe();
-          if (num1 == 0)
+          int status = tetheHttpPostX.CheckExe();
+          if (status == 0)
           {
             // The deadline counts down only while CheckEnd reports 9000. Any other value renews it
             // to the full doubled timeout.
@@ -360,7 +360,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           }
           else
           {
-            if (num1 == 1)
+            if (status == 1)
             {
               // With a zero wait, step 3 moves on to mode 17 on the next call.
               this.timeout_timer[c] = 0;
@@ -368,7 +368,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
               this.ChangeModeNo(c, 16, 3);
               return 0;
             }
-            if (num1 == 23)
+            if (status == 23)
             {
               this.timer_pause[c] = true;
               break;
@@ -441,8 +441,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           return 0;
         case 1:
           http_POST_x tetheHttpPostX = this.tEthe_http_POST_x[c];
-          int num1 = tetheHttpPostX.CheckExe();
-          if (num1 == 0)
+          int status = tetheHttpPostX.CheckExe();
+          if (status == 0)
           {
             if (tetheHttpPostX.CheckEnd() == 9000)
             {
@@ -463,14 +463,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           }
           else
           {
-            if (num1 == 1)
+            if (status == 1)
             {
               this.Stop_Thrd(c);
               this.ChangeModeNo(c, 17, 2);
               this.timeout_timer[c] = 28;
               return 0;
             }
-            if (num1 == 23)
+            if (status == 23)
             {
               this.timer_pause[c] = true;
               break;
@@ -514,8 +514,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         case 1:
           if (this.rx_timer[c] < 10)
             return 0;
-          int num1 = this.tEthe_icmp_ping_x[c].CheckExe();
-          if (num1 == 1)
+          int status = this.tEthe_icmp_ping_x[c].CheckExe();
+          if (status == 1)
           {
             this.Stop_Thrd(c);
             if (this.start_icmp_ping(c, 1) < 0)
@@ -526,7 +526,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.retry[c] = 1;
             break;
           }
-          if (num1 == 13)
+          if (status == 13)
           {
             this.Stop_Thrd(c);
             if (this.start_icmp_ping(c, 5) < 0)
@@ -536,7 +536,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.retry[c] = 0;
             break;
           }
-          if (num1 == 23)
+          if (status == 23)
           {
             this.timer_pause[c] = true;
             break;
@@ -546,8 +546,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         case 2:
           if (this.rx_timer[c] < 2)
             return 0;
-          int num2 = this.tEthe_icmp_ping_x[c].CheckExe();
-          if (num2 == 1)
+          status = this.tEthe_icmp_ping_x[c].CheckExe();
+          if (status == 1)
           {
             ++this.retry[c];
             if (this.retry[c] >= 3)
@@ -564,7 +564,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.rx_timer[c] = 0;
             break;
           }
-          if (num2 == 13)
+          if (status == 13)
           {
             this.Stop_Thrd(c);
             if (this.start_icmp_ping(c, 5) < 0)
@@ -575,7 +575,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             this.retry[c] = 0;
             break;
           }
-          if (num2 == 23)
+          if (status == 23)
           {
             this.timer_pause[c] = true;
             break;
@@ -621,8 +621,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           return 0;
         case 1:
           http_POST_x tetheHttpPostX = this.tEthe_http_POST_x[c];
-          int num1 = tetheHttpPostX.CheckExe();
-          if (num1 == 0)
+          int status = tetheHttpPostX.CheckExe();
+          if (status == 0)
           {
             if (tetheHttpPostX.CheckEnd() == 9000)
             {
@@ -656,7 +656,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           }
           else
           {
-            if (num1 == 1)
+            if (status == 1)
             {
               if (tetheHttpPostX.ssAckData().IndexOf("403 Forbidden", 0) >= 0)
               {
@@ -671,7 +671,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
               this.ChangeModeNo(c, -1, 0);
               return 0;
             }
-            if (num1 == 23)
+            if (status == 23)
             {
               this.timer_pause[c] = true;
               break;
