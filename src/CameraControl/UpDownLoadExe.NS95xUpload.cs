@@ -323,13 +323,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           this.timeout_timer[c] = timeout << 1;
           return 0;
         case 1:
-          http_POST_x tetheHttpPostX = this.tEthe_http_POST_x[c];
-          int status = tetheHttpPostX.CheckExe();
+          http_POST_x httpPost = this.tEthe_http_POST_x[c];
+          int status = httpPost.CheckExe();
           if (status == 0)
           {
             // The deadline counts down only while CheckEnd reports 9000. Any other value renews it
             // to the full doubled timeout.
-            if (tetheHttpPostX.CheckEnd() == 9000)
+            if (httpPost.CheckEnd() == 9000)
             {
               if (this.timeout_timer[c] == 0)
               {
@@ -440,11 +440,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           this.timeout_timer[c] = timeout << 1;
           return 0;
         case 1:
-          http_POST_x tetheHttpPostX = this.tEthe_http_POST_x[c];
-          int status = tetheHttpPostX.CheckExe();
+          http_POST_x httpPost = this.tEthe_http_POST_x[c];
+          int status = httpPost.CheckExe();
           if (status == 0)
           {
-            if (tetheHttpPostX.CheckEnd() == 9000)
+            if (httpPost.CheckEnd() == 9000)
             {
               if (this.timeout_timer[c] == 0)
               {
@@ -475,7 +475,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
               this.timer_pause[c] = true;
               break;
             }
-            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7010, tetheHttpPostX.CheckHttpState());
+            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7010, httpPost.CheckHttpState());
             this.Stop_Thrd(c);
             this.ChangeModeNo(c, -1, 0);
             return 0;
@@ -620,11 +620,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           this.ChangeModeNo(c, -1, 0);
           return 0;
         case 1:
-          http_POST_x tetheHttpPostX = this.tEthe_http_POST_x[c];
-          int status = tetheHttpPostX.CheckExe();
+          http_POST_x httpPost = this.tEthe_http_POST_x[c];
+          int status = httpPost.CheckExe();
           if (status == 0)
           {
-            if (tetheHttpPostX.CheckEnd() == 9000)
+            if (httpPost.CheckEnd() == 9000)
             {
               if (this.timeout_timer[c] == 0)
               {
@@ -658,7 +658,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
           {
             if (status == 1)
             {
-              if (tetheHttpPostX.ssAckData().IndexOf("403 Forbidden", 0) >= 0)
+              if (httpPost.ssAckData().IndexOf("403 Forbidden", 0) >= 0)
               {
                 SaCamStdafx2.ssFileWrite(c, this.mode[c].ToString() + ".  > NS95x_cgi_set_time 403 Forbidden");
                 SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode(7011, this.tEthe_http_POST_x[c].CheckHttpState());
