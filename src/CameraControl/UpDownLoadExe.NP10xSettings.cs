@@ -48,8 +48,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                         // CheckExe results handled: 1 means a reply was received, 13 a failed
                         // reply, 0x17 sets timer_pause[c] only. Anything else means still running.
-                        int num2 = this.tEthe_icmp_ping_x[c].CheckExe();
-                        if (num2 == 1)
+                        int status = this.tEthe_icmp_ping_x[c].CheckExe();
+                        if (status == 1)
                         {
                             this.Stop_Thrd(c);
                             if (this.start_icmp_ping(c, 1) < 0)
@@ -63,7 +63,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             // step 2 needs the count to reach 3.
                             this.retry[c] = 1;
                         }
-                        else if (num2 == 13)
+                        else if (status == 13)
                         {
                             // A failed reply restarts the 5-interval ping and drops the count back
                             // to zero, staying in step 1.
@@ -76,7 +76,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.rx_timer[c] = 0;
                             this.retry[c] = 0;
                         }
-                        else if (num2 == 0x17)
+                        else if (status == 0x17)
                         {
                             this.timer_pause[c] = true;
                         }
@@ -96,8 +96,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             return 0;
                         }
-                        int num3 = this.tEthe_icmp_ping_x[c].CheckExe();
-                        if (num3 == 1)
+                        int status = this.tEthe_icmp_ping_x[c].CheckExe();
+                        if (status == 1)
                         {
                             this.retry[c]++;
                             // After the third reply the 1-interval ping is left running. It is
@@ -119,7 +119,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             SaCamStdafx2.ssFileWrite(c, ((this.mode[c].ToString() + ".  > PING ") + this.retry[c].ToString()) + "個目受信完了");
                             this.rx_timer[c] = 0;
                         }
-                        else if (num3 == 13)
+                        else if (status == 13)
                         {
                             // A failed reply in step 2 drops back to step 1 with the 5-interval
                             // ping, so all three replies must be received again.
@@ -133,7 +133,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.ChangeModeNo(c, 9, 1);
                             this.retry[c] = 0;
                         }
-                        else if (num3 == 0x17)
+                        else if (status == 0x17)
                         {
                             this.timer_pause[c] = true;
                         }
@@ -173,7 +173,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </summary>
         private unsafe int NP10x_cgi_set_snmp(int c, int timeout)
         {
-            int num;
+            int status;
             string str;
             switch (this.stepModes[c])
             {
@@ -213,12 +213,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
 
                 case 1:
-                    num = this.tEthe_http_POST_x[c].CheckExe();
-                    if (num != 0)
+                    status = this.tEthe_http_POST_x[c].CheckExe();
+                    if (status != 0)
                     {
-                        if (num != 1)
+                        if (status != 1)
                         {
-                            if (num == 0x17)
+                            if (status == 0x17)
                             {
                                 this.timer_pause[c] = true;
                             }
@@ -278,10 +278,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 case 1:
                     {
                         http_POST_x _x = this.tEthe_http_POST_x[c];
-                        int num4 = _x.CheckExe();
-                        if (num4 != 0)
+                        int status = _x.CheckExe();
+                        if (status != 0)
                         {
-                            if (num4 == 1)
+                            if (status == 1)
                             {
                                 string.Copy(_x.ssAckData());
                                 // Zeroing the timer lets step 3 move on to mode 13 on its next
@@ -290,7 +290,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 this.Stop_Thrd(c);
                                 this.ChangeModeNo(c, 12, 3);
                             }
-                            else if (num4 == 0x17)
+                            else if (status == 0x17)
                             {
                                 this.timer_pause[c] = true;
                             }
@@ -377,7 +377,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </summary>
         private int NP10x_cgi_set_network(int c, int timeout)
         {
-            int num;
+            int status;
             switch (this.stepModes[c])
             {
                 case 0:
@@ -405,12 +405,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 case 1:
                     {
                         http_POST_x _x = this.tEthe_http_POST_x[c];
-                        num = _x.CheckExe();
-                        if (num != 0)
+                        status = _x.CheckExe();
+                        if (status != 0)
                         {
-                            if (num != 1)
+                            if (status != 1)
                             {
-                                if (num == 0x17)
+                                if (status == 0x17)
                                 {
                                     this.timer_pause[c] = true;
                                 }
@@ -479,8 +479,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             return 0;
                         }
-                        int num2 = this.tEthe_icmp_ping_x[c].CheckExe();
-                        if (num2 == 1)
+                        int status = this.tEthe_icmp_ping_x[c].CheckExe();
+                        if (status == 1)
                         {
                             this.Stop_Thrd(c);
                             if (this.start_icmp_ping(c, 1) < 0)
@@ -492,7 +492,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.ChangeModeNo(c, 14, 2);
                             this.retry[c] = 1;
                         }
-                        else if (num2 == 13)
+                        else if (status == 13)
                         {
                             this.Stop_Thrd(c);
                             if (this.start_icmp_ping(c, 5) < 0)
@@ -503,7 +503,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.rx_timer[c] = 0;
                             this.retry[c] = 0;
                         }
-                        else if (num2 == 0x17)
+                        else if (status == 0x17)
                         {
                             this.timer_pause[c] = true;
                         }
@@ -520,8 +520,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             return 0;
                         }
-                        int num3 = this.tEthe_icmp_ping_x[c].CheckExe();
-                        if (num3 == 1)
+                        int status = this.tEthe_icmp_ping_x[c].CheckExe();
+                        if (status == 1)
                         {
                             this.retry[c]++;
                             if (this.retry[c] >= 3)
@@ -539,7 +539,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             SaCamStdafx2.ssFileWrite(c, ((this.mode[c].ToString() + ".  > PING ") + this.retry[c].ToString()) + "個目受信完了");
                             this.rx_timer[c] = 0;
                         }
-                        else if (num3 == 13)
+                        else if (status == 13)
                         {
                             this.Stop_Thrd(c);
                             if (this.start_icmp_ping(c, 5) < 0)
@@ -551,7 +551,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.ChangeModeNo(c, 14, 1);
                             this.retry[c] = 0;
                         }
-                        else if (num3 == 0x17)
+                        else if (status == 0x17)
                         {
                             this.timer_pause[c] = true;
                         }
@@ -586,7 +586,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         /// </summary>
         private int NP10x_cgi_set_time(int c, int timeout)
         {
-            int num;
+            int status;
             switch (this.stepModes[c])
             {
                 case 0:
@@ -599,12 +599,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 case 1:
                     {
                         http_POST_x _x = this.tEthe_http_POST_x[c];
-                        num = _x.CheckExe();
-                        if (num != 0)
+                        status = _x.CheckExe();
+                        if (status != 0)
                         {
-                            if (num != 1)
+                            if (status != 1)
                             {
-                                if (num == 0x17)
+                                if (status == 0x17)
                                 {
                                     this.timer_pause[c] = true;
                                 }
@@ -732,8 +732,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             return 0;
                         }
-                        int num2 = this.tEthe_icmp_ping_x[c].CheckExe();
-                        if (num2 == 1)
+                        int status = this.tEthe_icmp_ping_x[c].CheckExe();
+                        if (status == 1)
                         {
                             this.Stop_Thrd(c);
                             if (this.start_icmp_ping(c, 1) < 0)
@@ -745,7 +745,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.ChangeModeNo(c, 2, 2);
                             this.retry[c] = 1;
                         }
-                        else if (num2 == 13)
+                        else if (status == 13)
                         {
                             this.Stop_Thrd(c);
                             if (this.start_icmp_ping(c, 5) < 0)
@@ -756,7 +756,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.rx_timer[c] = 0;
                             this.retry[c] = 0;
                         }
-                        else if (num2 == 0x17)
+                        else if (status == 0x17)
                         {
                             this.timer_pause[c] = true;
                         }
@@ -773,8 +773,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             return 0;
                         }
-                        int num3 = this.tEthe_icmp_ping_x[c].CheckExe();
-                        if (num3 == 1)
+                        int status = this.tEthe_icmp_ping_x[c].CheckExe();
+                        if (status == 1)
                         {
                             this.retry[c]++;
                             if (this.retry[c] >= 3)
@@ -792,7 +792,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             SaCamStdafx2.ssFileWrite(c, ((this.mode[c].ToString() + ".  > PING ") + this.retry[c].ToString()) + "個目受信完了");
                             this.rx_timer[c] = 0;
                         }
-                        else if (num3 == 13)
+                        else if (status == 13)
                         {
                             this.Stop_Thrd(c);
                             if (this.start_icmp_ping(c, 5) < 0)
@@ -804,7 +804,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.ChangeModeNo(c, 2, 1);
                             this.retry[c] = 0;
                         }
-                        else if (num3 == 0x17)
+                        else if (status == 0x17)
                         {
                             this.timer_pause[c] = true;
                         }
