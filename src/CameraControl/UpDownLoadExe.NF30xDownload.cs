@@ -17,7 +17,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         //
         private int NT3x4_cgi_set_time(int c, int timeout)
         {
-            int flag;
+            int status;
             http_POST_x httpPost = null;
 
             // Step 0 ends this step at once with no POST sent. The retry and timeout handling in
@@ -39,8 +39,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 case 1: // 結果取得から再開
 
                     httpPost = this.tEthe_http_POST_x[c];
-                    flag = httpPost.CheckExe();
-                    if (flag == 0)
+                    status = httpPost.CheckExe();
+                    if (status == 0)
                     {
                         // While the POST is still running, a retry is counted only when CheckEnd
                         // reports 0x2328 and timeout_timer has run down to 0.
@@ -79,7 +79,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                     else
                     {
-                        if (flag == 1)
+                        if (status == 1)
                         {
                             string s = string.Copy(httpPost.ssAckData());
                             // A finished request fails only if its reply text contains "403
@@ -97,7 +97,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.ChangeModeNo(c, -1, 0);
                             return 0;
                         }
-                        if (flag == 0x17)
+                        if (status == 0x17)
                         {
                             this.timer_pause[c] = true;
                         }
@@ -150,7 +150,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
             // Needs three ping replies in a row. The second argument to start_icmp_ping is 5 for
             // the first ping and after any restart, 1 for the second and 2 for the third.
-            int flag;
+            int status;
 
             switch (this.stepModes[c])
             {
@@ -179,8 +179,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         return (0);
                     }
-                    flag = this.tEthe_icmp_ping_x[c].CheckExe();
-                    if (flag == 1)
+                    status = this.tEthe_icmp_ping_x[c].CheckExe();
+                    if (status == 1)
                     {
                         this.Stop_Thrd(c);
                         if (this.start_icmp_ping(c, 1) < 0)
@@ -197,7 +197,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                     // Status 13 restarts the first ping in place. The step stays at 1 and the
                     // reply count goes back to 0.
-                    if (flag == 13)
+                    if (status == 13)
                     {
                         this.Stop_Thrd(c);
                         if (this.start_icmp_ping(c, 5) < 0)
@@ -209,7 +209,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         this.retry[c] = 0;
                         break;
                     }
-                    if (flag == 0x17)
+                    if (status == 0x17)
                     {
                         this.timer_pause[c] = true;
                     }
@@ -228,8 +228,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             return (0);
                         }
-                        flag = this.tEthe_icmp_ping_x[c].CheckExe();
-                        if (flag == 1)
+                        status = this.tEthe_icmp_ping_x[c].CheckExe();
+                        if (status == 1)
                         {
                             this.retry[c]++;
                             if (this.retry[c] >= 3)
@@ -251,7 +251,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             break;
                         }
 
-                        if (flag == 13)
+                        if (status == 13)
                         {
                             this.Stop_Thrd(c);
                             if (this.start_icmp_ping(c, 5) < 0)
@@ -267,7 +267,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             break;
                         }
 
-                        if (flag == 0x17)
+                        if (status == 0x17)
                         {
                             this.timer_pause[c] = true;
                             break;
@@ -531,7 +531,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
             // Loads the network settings page. There is no retry, so any failure or timeout ends
             // at mode -1.
-            int flag;
+            int status;
             http_GET_xx httpGet;
 
             switch (this.stepModes[c])
@@ -550,8 +550,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 case 1:
                     httpGet = this.tEthe_http_GET_xx[c];
-                    flag = httpGet.CheckExe();
-                    if (flag == 0)
+                    status = httpGet.CheckExe();
+                    if (status == 0)
                     {
                         if (this.timeout_timer[c] == 0)
                         {
@@ -563,7 +563,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
                         break;
                     }
-                    if (flag == 1)
+                    if (status == 1)
                     {
                         string ack_str = string.Copy(httpGet.ssAckData());
                         // A return of 0 from get_rx_network means the page could not be read, and
@@ -587,7 +587,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         this.ChangeModeNo(c, 5, 0);
                         return (0);
                     }
-                    if (flag == 7)
+                    if (status == 7)
                     {
                         Lorvolin.Bus.AdminConsole.AcDocument.SaCamStdafx2.ssFileWrite(c, this.mode[c] + ".  > HTTP GET /admin/setup_network.html  NF30x エラー NF30x_d_GET_setup_network ③");
                         Lorvolin.Bus.AdminConsole.AcDocument.SaCamStdafx2.ether_cam[c].error = (DeviceCtrl.MakeDllRetCode(0x1b5b, this.tEthe_http_GET_xx[c].CheckHttpState()));
@@ -595,7 +595,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         this.ChangeModeNo(c, -1, 0);
                         return (0);
                     }
-                    if (flag == 0x17)
+                    if (status == 0x17)
                     {
                         this.timer_pause[c] = true;
                         break;
@@ -632,7 +632,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
             // Turns on the camera's file server. A finished POST counts as success whatever its
             // reply says.
-            int flag;
+            int status;
             http_POST_x httpPost;
             string cmd_str;
 
@@ -654,8 +654,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 case 1:
                     httpPost = this.tEthe_http_POST_x[c];
-                    flag = httpPost.CheckExe();
-                    if (flag == 0)
+                    status = httpPost.CheckExe();
+                    if (status == 0)
                     {
                         if (httpPost.CheckEnd() == 0x2328)
                         {
@@ -676,7 +676,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         this.timeout_timer[c] = (timeout << 1);
                         break;
                     }
-                    if (flag == 1)
+                    if (status == 1)
                     {
                         this.Stop_Thrd(c);
                         // Both st_mode values go to mode 6, step 0.
@@ -688,7 +688,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         this.ChangeModeNo(c, 6, 0);
                         break;
                     }
-                    if (flag == 0x17)
+                    if (status == 0x17)
                     {
                         this.timer_pause[c] = true;
                     }
