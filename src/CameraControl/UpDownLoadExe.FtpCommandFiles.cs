@@ -142,7 +142,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             // unit 3 of this model gets "3nw484setup.dat" and "3system.cfg".
             if (((SaCamStdafx2.ether_cam)[kiki]).cam_inf == 3)  //NS202
             {
-                if (SaCamStdafx2.get_ModelNo(kiki) == 5)   //NW484
+                if (SaCamStdafx2.get_ModelNo(kiki) == (int)EtherCamType.NW48)   //NW484
                 {
                     SetUpOLD_CM[kiki] = "system.cfg";
                     SetUpNEW_CM[kiki] = "nw484setup.dat";
@@ -235,7 +235,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
             // NW484 is checked before the version, so it gets its own file names whatever version
             // it reports.
-            if (SaCamStdafx2.get_ModelNo(kiki) == 5)   //NW484
+            if (SaCamStdafx2.get_ModelNo(kiki) == (int)EtherCamType.NW48)   //NW484
             {
                 SetUpOLD_CM[kiki] = "system.cfg";
                 SetUpNEW_CM[kiki] = "nw484setup.dat";
