@@ -204,8 +204,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 Stop_Thrd(c);
 
                 //送信設定開始
-                string aaa = "cmd=reset";
-                if (start_http_POST_initial(c, aaa) < 0) return 0;
+                string para = "cmd=reset";
+                if (start_http_POST_initial(c, para) < 0) return 0;
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ". > HTTP POST /cgi-bin/initial");
                 ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_initial_res + 1, 1);
                 timeout_timer[c] = timeout << 1;
@@ -576,8 +576,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
 
                 //送信設定開始
-                string aaa = "bandwidth=" + CamNT304Ext.get_iBandWidth_304(c);
-                if (start_http_POST_set_bandwidth(c, aaa) < 0)  return 0;
+                string para = "bandwidth=" + CamNT304Ext.get_iBandWidth_304(c);
+                if (start_http_POST_set_bandwidth(c, para) < 0)  return 0;
 
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > HTTP POST /cgi-bin/set_bandwidth");
 
@@ -702,8 +702,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 }
 
                 //送信設定開始
-                string aaa = "speed=" + giSpeed[c];
-                if (start_http_POST_network(c, aaa) < 0) return 0;
+                string para = "speed=" + giSpeed[c];
+                if (start_http_POST_network(c, para) < 0) return 0;
 
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > HTTP POST /cgi-bin/network");
 
