@@ -1064,11 +1064,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             int iScanBgnPos;        //走査開始位置格納用
             int iScanLength;        //走査文字列長格納用
 
-            string str;
-            string str2;
-            string str3;
-            string str4;
-            string str5;
+            string prevChar;
+            string bwValue;
+            string adjustValue;
+            string privacyValue;
+            string vmdAreaValue;
 
             AdminConsoleException retException = null;
             Exception SysException = null;
@@ -1096,8 +1096,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             {
                                 break;
                             }
-                            str = (iSetDataLength == 0) ? "\n" : strSetData.Substring((int)(iSetDataLength - 1), 1);
-                            if (str == "\n")
+                            prevChar = (iSetDataLength == 0) ? "\n" : strSetData.Substring((int)(iSetDataLength - 1), 1);
+                            if (prevChar == "\n")
                             {
                                 // The comma is already part of the keyword, so +1 skips only the
                                 // opening quote.
@@ -1107,8 +1107,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
                                     iScanLength = strSetData.IndexOf("\"", iScanBgnPos) - iScanBgnPos;
                                 }
-                                str2 = strSetData.Substring(iScanBgnPos, iScanLength);
-                                strCGIParmTmp.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_336_TBL[i], str2));
+                                bwValue = strSetData.Substring(iScanBgnPos, iScanLength);
+                                strCGIParmTmp.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_336_TBL[i], bwValue));
                                 break;
                             }
                             iSetDataLength++;
@@ -1131,8 +1131,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
                                 iScanLength = strSetData.IndexOf("\"", iScanBgnPos) - iScanBgnPos;
                             }
-                            str3 = strSetData.Substring(iScanBgnPos, iScanLength);
-                            strCGIParmTmp.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_336_TBL[i], str3));
+                            adjustValue = strSetData.Substring(iScanBgnPos, iScanLength);
+                            strCGIParmTmp.Add(string.Format("{0}={1}", IMAGE_ADJUST_PARAM_336_TBL[i], adjustValue));
                         }
                     }
                 }
@@ -1184,8 +1184,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {// ターゲットDLLの付加情報最終オプションの後にはデリミタが付かない仕様なため
                             iScanLength = strSetData.IndexOf("\"", iScanBgnPos) - iScanBgnPos;
                         }
-                        str4 = strSetData.Substring(iScanBgnPos, iScanLength);
-                        strCGIParmTmp.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_336_TBL[i], str4));
+                        privacyValue = strSetData.Substring(iScanBgnPos, iScanLength);
+                        strCGIParmTmp.Add(string.Format("{0}={1}", PRIVACYMODE_PARAM_336_TBL[i], privacyValue));
                     }
                 }
                 if (strCGIParmTmp.Count > 0)
@@ -1223,8 +1223,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             iScanLength = 2;
                         }
 
-                        str5 = strSetData.Substring(iScanBgnPos, iScanLength);
-                        strCGIParmTmp.Add(string.Format("{0}={1}", VMDAREA_PARAM_336_TBL[i], str5));
+                        vmdAreaValue = strSetData.Substring(iScanBgnPos, iScanLength);
+                        strCGIParmTmp.Add(string.Format("{0}={1}", VMDAREA_PARAM_336_TBL[i], vmdAreaValue));
                     }
                 }
                 if (strCGIParmTmp.Count > 0)

@@ -1726,9 +1726,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             int idx1 = 0;
             int len = 0;
 
-            string str = null;
-            string str1 = null;
-            string str2 = null;
+            string scanSpeed = null;
+            string bandwidth = null;
+            string prevChar = null;
             AdminConsoleException exceptionOnAdmin = null;
             Exception exceptionOnNet = null;
 
@@ -1750,8 +1750,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         break;
                     }
 
-                    str2 = (idx == 0) ? "\n" : strSetData.Substring(idx - 1, 1);
-                    if (str2 == "\n")
+                    prevChar = (idx == 0) ? "\n" : strSetData.Substring(idx - 1, 1);
+                    if (prevChar == "\n")
                     {
                         // +5 skips the three letters BWC plus the comma and the opening quote.
                         idx1 = idx + 5;
@@ -1760,12 +1760,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         {
                             len = strSetData.IndexOf("\"", idx1) - idx1;
                         }
-                        str1 = strSetData.Substring(idx1, len);
+                        bandwidth = strSetData.Substring(idx1, len);
 
                         nParmIndex++;
                         iCGIhttpMethodList.Add(DeviceCtrl.HTTP_METHODS_CGI_POST);
                         strCGINameList.Add(string.Format(@"/cgi-bin/set_bandwidth"));
-                        strCGIParmList.Add(string.Format("bandwidth={0}", str1));
+                        strCGIParmList.Add(string.Format("bandwidth={0}", bandwidth));
                         blrebootlist.Add(false);
                         break;
                     }
@@ -1786,16 +1786,16 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     {
                         len = strSetData.IndexOf("\"", idx1) - idx1;
                     }
-                    str = strSetData.Substring(idx1, len);
+                    scanSpeed = strSetData.Substring(idx1, len);
                     // camNwInfo must not be null when SPEED is present; otherwise the dereference
                     // throws and the method returns the upload-failure code. A speed equal to the
                     // camera's current value queues nothing.
-                    if (str != camNwInfo.GetNetworkSpeed)
+                    if (scanSpeed != camNwInfo.GetNetworkSpeed)
                     {
                         nParmIndex++;
                         iCGIhttpMethodList.Add(DeviceCtrl.HTTP_METHODS_CGI_POST);
                         strCGINameList.Add(string.Format(@"/cgi-bin/network"));
-                        strCGIParmList.Add(string.Format("speed={0}", str));
+                        strCGIParmList.Add(string.Format("speed={0}", scanSpeed));
                         // A speed change is flagged for a reboot wait after its POST. The
                         // bandwidth entry above is not.
                         blrebootlist.Add(true);
