@@ -1389,7 +1389,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         private void New2_StartCallBack(int n)
         {
             int err ;
-            string bbb ;
+            string closeBracket ;
             TargetDeviceInfo tdi = null ;
 
             if( -1 != SaRecStdAfx3.m_ether_rec[n].rec_inf)
@@ -1403,10 +1403,10 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                     xinfoIpAddr[n].MacAddr  );
                 SetDevinfCallBack( n , ref tdi ) ;
                 m_callbackUpDownloadState( tdi );
-                bbb = "]";
+                closeBracket = "]";
                 SaRecStdAfx3.ssFileWrite( n , "■ Rec Callback(Oct)Start "+"["+
-                                SaCamStdafx2.convertADDRtoString((uint)xinfoIpAddr[n].IpAddr)+ bbb +
-                                " Model["+n+"]=["+ xnModelNo[n] + bbb +
+                                SaCamStdafx2.convertADDRtoString((uint)xinfoIpAddr[n].IpAddr)+ closeBracket +
+                                " Model["+n+"]=["+ xnModelNo[n] + closeBracket +
                                 " Class=[" + GetDllErrClass( err ) + "]" +
                                 " Detail=[" + GetDllErrDetail( err ) + "]" ) ;
             }
@@ -1417,7 +1417,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         {
             bool f_True=true ;
             DeviceFileFormat fileFormat = null ;
-            string bbb;
+            string closeBracket;
             TargetDeviceInfo tdi;
 
             tdi = null ;
@@ -1463,10 +1463,10 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 SetDevinfCallBack(n, ref tdi );
                 m_callbackUpDownloadState( tdi );
             }
-            bbb = "]";
+            closeBracket = "]";
             SaRecStdAfx3.ssFileWrite( n , "■ Rec Callback(Oct)End "+"["+
-                            SaRecStdAfx3.convertADDRtoString((uint)xinfoIpAddr[n].IpAddr)+ bbb +
-                            " Model["+n+"]=["+ xnModelNo[n] + bbb +
+                            SaRecStdAfx3.convertADDRtoString((uint)xinfoIpAddr[n].IpAddr)+ closeBracket +
+                            " Model["+n+"]=["+ xnModelNo[n] + closeBracket +
                             " Class=[" + GetDllErrClass( err ) + "]" +
                             " Detail=[" + GetDllErrDetail( err ) + "]" ) ;
             SaRecStdAfx3.m_ether_rec[n].check = false;
@@ -1496,10 +1496,10 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 m_callbackUpDownloadState( tdi_upload_err );
             }
 
-            string bbb = "]";
+            string closeBracket = "]";
             SaRecStdAfx3.ssFileWrite( n , "■ レコーダ通信異常終了時のコールバック関数の呼出 ③ " + "["+
-                            SaRecStdAfx3.convertADDRtoString((uint)xinfoIpAddr[n].IpAddr)+ bbb +
-                            " Model["+n+"]=["+ xnModelNo[n] + bbb +
+                            SaRecStdAfx3.convertADDRtoString((uint)xinfoIpAddr[n].IpAddr)+ closeBracket +
+                            " Model["+n+"]=["+ xnModelNo[n] + closeBracket +
                             " Class=[" + GetDllErrClass( nUp_err ) + "]" +
                             " Detail=[" + GetDllErrDetail( nUp_err ) + "]" ) ;
 
@@ -1535,10 +1535,10 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 m_callbackUpDownloadState( tdi_upload_err );
             }
 
-            string bbb = "]";
+            string closeBracket = "]";
             SaRecStdAfx3.ssFileWrite( n , "■ レコーダ通信異常終了時のコールバック関数の呼出 ⑤ " + "["+
-                        SaRecStdAfx3.convertADDRtoString((uint)xinfoIpAddr[n].IpAddr)+ bbb +
-                        " Model["+n+"]=["+ xnModelNo[n] + bbb +
+                        SaRecStdAfx3.convertADDRtoString((uint)xinfoIpAddr[n].IpAddr)+ closeBracket +
+                        " Model["+n+"]=["+ xnModelNo[n] + closeBracket +
                         " Class=[" + GetDllErrClass( nDown_err ) + "]" +
                         " Detail=[" + GetDllErrDetail( nDown_err ) + "]" ) ;
 
@@ -1615,10 +1615,10 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                                 xinfoIpAddr[j]  = tmp_xinfoIpAddr[j] ;
                                 xpropRecorder[j]= tmp_xpropRecorder[j] ;
 
-                                string bbb = "]";
+                                string closeBracket = "]";
                                 SaRecStdAfx3.ssFileWrite(j, "■ レコーダ通信異常終了時のコールバック関数の呼出(アップロードの最初のxml取得でエラーの時) "+"["+
-                                        SaRecStdAfx3.convertADDRtoString((uint)xinfoIpAddr[j].IpAddr)+ bbb +
-                                        " Model["+j+"]=["+ xnModelNo[j] + bbb +
+                                        SaRecStdAfx3.convertADDRtoString((uint)xinfoIpAddr[j].IpAddr)+ closeBracket +
+                                        " Model["+j+"]=["+ xnModelNo[j] + closeBracket +
                                         " Class=[" + GetDllErrClass( ndev_err ) + "]" +
                                         " Detail=[" + GetDllErrDetail( ndev_err ) + "]" ) ;
 
