@@ -336,27 +336,27 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     Encoding enc = Encoding.UTF8;
 
                     //アドレス
-                    string humu = null;
+                    string strResponse = null;
                     if (ph.IsSuccess(res.StatusCode))
                     {
-                        humu = string.Copy(res.ResponseString);
+                        strResponse = string.Copy(res.ResponseString);
                     }
                     index = 0;
                     
                     //アドレス取得処理
-                    index = humu.IndexOf("var sAddress", 0);
+                    index = strResponse.IndexOf("var sAddress", 0);
                     // The offsets assume the reply gives each value as var name = "value", with
                     // one space on each side of '='. 16 is the length of the text var sAddress = "
                     // and 13 is the length of var sSize = " and of var sData = ", so each value
                     // starts just after its opening quote.
                     valueIndex = index + 16;
-                    length = humu.IndexOf('"', valueIndex) - valueIndex;
+                    length = strResponse.IndexOf('"', valueIndex) - valueIndex;
                     // "0E26" parses to 0x0E26. BitConverter returns its bytes in machine order (26
                     // 0E on little-endian Windows), and the loops below reverse them, so addData
                     // ends up 0E 26, high byte first. AllowHexSpecifier reads four digits from
                     // 8000 to FFFF as negative shorts. More than four digits overflow and end in
                     // the general catch with 5007/5002.
-                    hex = Int16.Parse(humu.Substring(valueIndex, length), System.Globalization.NumberStyles.AllowHexSpecifier);
+                    hex = Int16.Parse(strResponse.Substring(valueIndex, length), System.Globalization.NumberStyles.AllowHexSpecifier);
                     bdat = BitConverter.GetBytes((short)hex);
                     items = new string[bdat.Length];
                     for (i = 0; i < items.Length; i++)
@@ -370,20 +370,20 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
 
                     //サイズ            
-                    index = humu.IndexOf("var sSize", index + 1);
+                    index = strResponse.IndexOf("var sSize", index + 1);
                     valueIndex = index + 13;
-                    length = humu.IndexOf('"', valueIndex) - valueIndex;
-                    hex = Int16.Parse(humu.Substring(valueIndex, length), System.Globalization.NumberStyles.AllowHexSpecifier);
+                    length = strResponse.IndexOf('"', valueIndex) - valueIndex;
+                    hex = Int16.Parse(strResponse.Substring(valueIndex, length), System.Globalization.NumberStyles.AllowHexSpecifier);
                     bdat = BitConverter.GetBytes((short)hex);
                     // Unlike addData, sizeData is not reversed and keeps machine order: a size of
                     // 0010 gives 10 00 on little-endian hardware.
                     sizeData = bdat;
 
                     //データ
-                    index = humu.IndexOf("var sData", index + 1);
+                    index = strResponse.IndexOf("var sData", index + 1);
                     index = index + 13;
-                    length = humu.IndexOf('"', index) - index;
-                    HexStr = humu.Substring(index, length);
+                    length = strResponse.IndexOf('"', index) - index;
+                    HexStr = strResponse.Substring(index, length);
                     // The hex text is not decoded. resData holds its UTF-8 characters, so 1A2B
                     // becomes the four bytes 31 41 32 42. The array allocated here is replaced by
                     // the one GetBytes returns.
