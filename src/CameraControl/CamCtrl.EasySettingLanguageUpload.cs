@@ -521,7 +521,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 HttpCtrl.RetryCnt = 10;
                 HttpCtrl.RetryInterval = 1000;
 
-                AcSettingCtrl.AcSettingCtrl conpasion = new AcSettingCtrl.AcSettingCtrl();
+                AcSettingCtrl.AcSettingCtrl settingCtrl = new AcSettingCtrl.AcSettingCtrl();
                 int cgiAmbiguity = -1;
                 // The SET_BASIC, SET_BASIC2 and SET_BASIC3 modes record the settings before upload
                 // and build their lists below. Only SMART_SETTING and SEND_LIST_CHANGE are
@@ -713,7 +713,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     string strResponseData = string.Empty;
                     // Only SEND_LIST_CHANGE keeps the response text, and it is stored on the
                     // camera for the caller.
-                    nSetdataCGIRet = conpasion.ExecCGIs(camera.HttpMethodsType, HttpCtrl, camera.CGIList, ref strResponseData);
+                    nSetdataCGIRet = settingCtrl.ExecCGIs(camera.HttpMethodsType, HttpCtrl, camera.CGIList, ref strResponseData);
 
                     camera.ResponseData = strResponseData;
 
@@ -724,10 +724,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     GetLanguageInfo(ref strLanguageCompare);
 
                     //CGIリストの送信
-                    nSetdataCGIRet = conpasion.ExecCGIs(camera.HttpMethodsType, HttpCtrl, camera.CgiSendTable);
+                    nSetdataCGIRet = settingCtrl.ExecCGIs(camera.HttpMethodsType, HttpCtrl, camera.CgiSendTable);
                 }
                 //エラー格納CGI取得
-                conpasion.GetSendErrorCGI(ref lstSendError);
+                settingCtrl.GetSendErrorCGI(ref lstSendError);
 
                 //対象取得格納
                 camera.CgiSendError = lstSendError;
