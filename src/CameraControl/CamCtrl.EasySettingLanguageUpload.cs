@@ -49,9 +49,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     !String.IsNullOrEmpty(strAdminPass) &&
                     null != deviceProperty)
                 {
-                    SADeviceProperty pairSaDeviceProperty = null;
-                    pairSaDeviceProperty = deviceProperty;
-
                     if (SystemAdmin.eSaDeviceKinds.CAMERA != deviceProperty.DeviceType)
                     {
                         // Devices that are not cameras are rejected before the PropCamera cast
