@@ -52,13 +52,12 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
         {
             tEthe_http_GET_xx[c] = new http_GET_xx(cgi, IPAddress[c], UserName[c],
                                                     PassWord[c], (ushort)PORTnumber[c]);
-            var saCamControl = xsaCamControl;
             // Bit 8 of HttpRetryCgi makes the client use the configured timeout and retry
             // settings. Without it the client keeps its own defaults.
-            if ((saCamControl.HttpRetryCgi & 8) != 0)
+            if ((xsaCamControl.HttpRetryCgi & 8) != 0)
             {
                 // xml設定
-                tEthe_http_GET_xx[c].HttpTimeout = saCamControl.HttpTimeout;
+                tEthe_http_GET_xx[c].HttpTimeout = xsaCamControl.HttpTimeout;
                 tEthe_http_GET_xx[c].HttpRetryInterval = xsaCamControl.HttpRetryInterval;
                 tEthe_http_GET_xx[c].HttpRetryCnt = xsaCamControl.HttpRetryCnt;
             }
