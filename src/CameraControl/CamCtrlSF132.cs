@@ -2254,11 +2254,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             //JPEGサイズ取得
             int basJpegImgCaptMode = (int)devProp.GetValue((int)PropCamera.ePropCamera.JpegImageCaptureMode);
 
-            // Every request in this method goes through the shared connection eq; eqp1 refers to
-            // the same object.
-            ProtocolHttp eqp1 = this.eq;
-            WebResult cgiRes = eqp1.HttpGet("/cgi-bin/setdata", ProtocolHttp.ResponseTypes.AsciiText);
-            if (eqp1.IsSuccess(cgiRes.StatusCode) == false)
+            // Every request in this method goes through the shared connection eq.
+            WebResult cgiRes = eq.HttpGet("/cgi-bin/setdata", ProtocolHttp.ResponseTypes.AsciiText);
+            if (eq.IsSuccess(cgiRes.StatusCode) == false)
             {
                 // The HTTP status goes into the exception as it is, without an error class.
                 throw new AdminConsoleException(cgiRes.StatusCode);
