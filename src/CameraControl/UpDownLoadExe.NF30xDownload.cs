@@ -40,7 +40,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                     httpPost = this.tEthe_http_POST_x[c];
                     status = httpPost.CheckExe();
-                    if (status == parent1.RULT_PROCEED)
+                    if (status == NT3x4Step.RULT_PROCEED)
                     {
                         // While the POST is still running, a retry is counted only when CheckEnd
                         // reports 0x2328 and timeout_timer has run down to 0.
@@ -79,7 +79,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
                     else
                     {
-                        if (status == parent1.RULT_COMPLETED)
+                        if (status == NT3x4Step.RULT_COMPLETED)
                         {
                             string s = string.Copy(httpPost.ssAckData());
                             // A finished request fails only if its reply text contains "403
@@ -97,7 +97,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             this.ChangeModeNo(c, -1, 0);
                             return 0;
                         }
-                        if (status == parent1.RULT_PAUSE)
+                        if (status == NT3x4Step.RULT_PAUSE)
                         {
                             this.timer_pause[c] = true;
                         }

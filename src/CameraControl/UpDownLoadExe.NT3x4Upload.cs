@@ -29,7 +29,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (start_http_POST_cam_evr1(c) < 0) return 0;
 
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ". > HTTP POST /cgi-bin/cgi_cam_evr1");
-                ChangeModeNo(c, (int)parent1.MD_NT3x4_u_PUT_cgi_cam_evr1, 1);
+                ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_PUT_cgi_cam_evr1, 1);
                 // timeout is doubled, so 5 gives 10 ticks. The timer is re-armed whenever the
                 // received count grows, so it limits silence between data, not the whole transfer.
                 timeout_timer[c] = timeout << 1;
@@ -42,7 +42,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 h1 = tEthe_http_POST_e1[c];
                 ret = h1.CheckExe();
-                if (ret == (int)parent1.RULT_PROCEED)
+                if (ret == (int)NT3x4Step.RULT_PROCEED)
                 {
                     //1秒以上、受信がきていない場合はエラー
                     if (cnt_cam_evr1[c] == h1.CheckEnd())
@@ -50,9 +50,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         if (timeout_timer[c] == 0)
                         {
                             SaCamStdafx2.ssFileWrite(c, mode[c] +  ". > HTTP POST /cgi-bin/cgi_cam_evr1 ① エラー ");
-                            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_NT3x4DL, (int)parent1.ERR_CODE_TIMEOUT);
+                            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_NT3x4DL, (int)NT3x4Step.ERR_CODE_TIMEOUT);
                             Stop_Thrd(c);
-                            ChangeModeNo(c, (int)parent1.MD_NT3x4_u_PUT_cgi_cam_evr1 + 1, 0);
+                            ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_PUT_cgi_cam_evr1 + 1, 0);
                             return 0;
                         }
                     }
@@ -73,20 +73,20 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         ctx_cam_evr1[c] = cnt_cam_evr1[c] / 16;
                     }
                 }
-                else if (ret == (int)parent1.RULT_COMPLETED)
+                else if (ret == (int)NT3x4Step.RULT_COMPLETED)
                 {
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_PUT_cgi_cam_evr1 + 1, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_PUT_cgi_cam_evr1 + 1, 0);
                 }
-                else if (ret == (int)parent1.RULT_BROKEN_PIPE)
+                else if (ret == (int)NT3x4Step.RULT_BROKEN_PIPE)
                 {
                     SaCamStdafx2.ssFileWrite(c, mode[c] + ". > HTTP POST /cgi-bin/cgi_cam_evr1 ② エラー ");
 
-                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_NT3x4DL, tEthe_http_POST_e1[c].CheckHttpState());
+                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_NT3x4DL, tEthe_http_POST_e1[c].CheckHttpState());
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_PUT_cgi_cam_evr1 + 1, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_PUT_cgi_cam_evr1 + 1, 0);
                 }
-                else if (ret == (int)parent1.RULT_PAUSE)
+                else if (ret == (int)NT3x4Step.RULT_PAUSE)
                 {
                     // On pause the step is left unchanged, so the same check runs again on the
                     // next call.
@@ -96,9 +96,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     SaCamStdafx2.ssFileWrite(c, mode[c] + ". > HTTP POST /cgi-bin/cgi_cam_evr1 ③ エラー ");
  
-                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_NT3x4DL, tEthe_http_POST_e1[c].CheckHttpState());
+                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_NT3x4DL, tEthe_http_POST_e1[c].CheckHttpState());
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_PUT_cgi_cam_evr1 + 1, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_PUT_cgi_cam_evr1 + 1, 0);
                 }
             }
             return 0;
@@ -124,7 +124,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (start_http_POST_cam_evr2(c) < 0) return 0;
 
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ". > HTTP POST /cgi-bin/cgi_cam_evr");
-                ChangeModeNo(c, (int)parent1.MD_NT3x4_u_PUT_cgi_cam_evr2, 1);
+                ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_PUT_cgi_cam_evr2, 1);
                 timeout_timer[c] = timeout << 1;
                 cnt_cam_evr2[c] = 0;
                 ctx_cam_evr2[c] = 0;
@@ -133,7 +133,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 h1 = tEthe_http_POST_e2[c];
                 ret = h1.CheckExe();
-                if (ret == (int)parent1.RULT_PROCEED)
+                if (ret == (int)NT3x4Step.RULT_PROCEED)
                 {
                     //1秒以上、受信がきていない場合はエラー
                     if (cnt_cam_evr2[c] == h1.CheckEnd())
@@ -141,9 +141,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         if (timeout_timer[c] == 0)
                         {
                             SaCamStdafx2.ssFileWrite(c, mode[c] +  ". > HTTP POST /cgi-bin/cgi_cam_evr ① エラー ");
-                            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_NT3x4DL, 5003);
+                            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_NT3x4DL, 5003);
                             Stop_Thrd(c);
-                            ChangeModeNo(c, (int)parent1.MD_NT3x4_u_PUT_cgi_cam_evr2 + 2, 0);
+                            ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_PUT_cgi_cam_evr2 + 2, 0);
                             return 0;
                         }
                     }
@@ -160,20 +160,20 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 	                    ctx_cam_evr2[c] = cnt_cam_evr2[c] / 16;
                     }
                 }
-                else if (ret == (int)parent1.RULT_COMPLETED)
+                else if (ret == (int)NT3x4Step.RULT_COMPLETED)
                 {
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_PUT_cgi_cam_evr2 + 2, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_PUT_cgi_cam_evr2 + 2, 0);
                 }
-                else if (ret == (int)parent1.RULT_BROKEN_PIPE)
+                else if (ret == (int)NT3x4Step.RULT_BROKEN_PIPE)
                 {
                     SaCamStdafx2.ssFileWrite(c, mode[c] + ". > HTTP POST /cgi-bin/cgi_cam_evr ② エラー ");
 
-                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_NT3x4DL, tEthe_http_POST_e2[c].CheckHttpState());
+                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_NT3x4DL, tEthe_http_POST_e2[c].CheckHttpState());
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_PUT_cgi_cam_evr2 + 2, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_PUT_cgi_cam_evr2 + 2, 0);
                 }
-                else if (ret == (int)parent1.RULT_PAUSE)
+                else if (ret == (int)NT3x4Step.RULT_PAUSE)
                 {
                     timer_pause[c] = true;
                 }
@@ -181,9 +181,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     SaCamStdafx2.ssFileWrite(c, mode[c] + ". > HTTP POST /cgi-bin/cgi_cam_evr ③ エラー ");
 
-                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_NT3x4DL, tEthe_http_POST_e2[c].CheckHttpState());
+                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_NT3x4DL, tEthe_http_POST_e2[c].CheckHttpState());
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_PUT_cgi_cam_evr2 + 2, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_PUT_cgi_cam_evr2 + 2, 0);
                 }
             }
             return 0;
@@ -207,14 +207,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 string para = "cmd=reset";
                 if (start_http_POST_initial(c, para) < 0) return 0;
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ". > HTTP POST /cgi-bin/initial");
-                ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_initial_res + 1, 1);
+                ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_initial_res + 1, 1);
                 timeout_timer[c] = timeout << 1;
             }
             else if (sd == 1)
             {
                 http_POST_x h = tEthe_http_POST_x[c];
                 ret = h.CheckExe();
-                if (ret == (int)parent1.RULT_PROCEED)
+                if (ret == (int)NT3x4Step.RULT_PROCEED)
                 {
                     int i = h.CheckEnd();
                     // While in progress, only a CheckEnd result of 9000 lets the timer run down to
@@ -224,7 +224,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         if (timeout_timer[c] == 0)
                         {
                             SaCamStdafx2.ssFileWrite(c, mode[c] +  ". > HTTP POST /cgi-bin/initial ① エラー ");
-                            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_EXEC_INITIAL, (int)parent1.ERR_CODE_TIMEOUT);
+                            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_EXEC_INITIAL, (int)NT3x4Step.ERR_CODE_TIMEOUT);
                             Stop_Thrd(c);
                             ChangeModeNo(c, -1, 0);
                         }
@@ -234,13 +234,13 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         timeout_timer[c] = timeout << 1;	/* 1秒以上、受信がきていない場合はエラー */
                     }
                 }
-                else if (ret == (int)parent1.RULT_COMPLETED)
+                else if (ret == (int)NT3x4Step.RULT_COMPLETED)
                 {
                     timeout_timer[c] = (int)ConstTimer.NT3x4_reset_wait_timer;
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_initial_res + 1, 2);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_initial_res + 1, 2);
                 }
-                else if (ret == (int)parent1.RULT_PAUSE)
+                else if (ret == (int)NT3x4Step.RULT_PAUSE)
                 {
                     timer_pause[c] = true;
                 }
@@ -250,7 +250,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     // completion. No error is recorded and the reset wait still runs.
                     timeout_timer[c] = (int)ConstTimer.NT3x4_reset_wait_timer;
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_initial_res + 1, 2);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_initial_res + 1, 2);
                 }
             }
             else if (sd == 2)
@@ -258,7 +258,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (timeout_timer[c] == 0)
                 {
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_wait_ping3 + 1, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_wait_ping3 + 1, 0);
                 }
             }
             return 0;
@@ -297,31 +297,31 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 ret = tEthe_ftp_Up_Down[c].CheckExe();
                 // Unlike the HTTP steps, the timer is not re-armed while the transfer progresses.
                 // It therefore limits the whole upload, not just silence.
-                if (ret == (int)parent1.RULT_PROCEED)
+                if (ret == (int)NT3x4Step.RULT_PROCEED)
                 {
                     //1秒以上、受信がきていない場合はエラー
                     if (timeout_timer[c] == 0)
                     {
                         SaCamStdafx2.ssFileWrite(c, mode[c] +  ". > FTP PUT \"system.cfg\" ① エラー " + 0);
-                        SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_FTP_UP, (int)parent1.ERR_CODE_TIMEOUT);
+                        SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_FTP_UP, (int)NT3x4Step.ERR_CODE_TIMEOUT);
                         Stop_Thrd(c);
                         ChangeModeNo(c, 8, 0);
                     }
                 }
-                else if (ret == (int)parent1.RULT_COMPLETED)
+                else if (ret == (int)NT3x4Step.RULT_COMPLETED)
                 {
                     Stop_Thrd(c);
                     ChangeModeNo(c, 11, 2);
                     timeout_timer[c] = 28;
                 }
-                else if (ret == (int)parent1.RULT_PAUSE)
+                else if (ret == (int)NT3x4Step.RULT_PAUSE)
                 {
                     timer_pause[c] = true;
                 }
                 else
                 {
                     SaCamStdafx2.ssFileWrite(c, mode[c] +  ". > FTP PUT \"system.cfg\" ② エラー " + ret);
-                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_FTP_UP, tEthe_ftp_Up_Down[c].CheckStatusCode());
+                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_FTP_UP, tEthe_ftp_Up_Down[c].CheckStatusCode());
                     Stop_Thrd(c);
                     ChangeModeNo(c, 8, 0);
                 }
@@ -330,7 +330,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 if (timeout_timer[c] == 0)
                 {
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_initial_res + 1, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_initial_res + 1, 0);
                 }
             }
             return 0;
@@ -355,7 +355,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > PING 開始");
                 rx_timer[c] = 0;
-                ChangeModeNo(c, (int)parent1.MD_NT3x4_u_wait_ping3 + 1, 1);
+                ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_wait_ping3 + 1, 1);
                 retry[c] = 0;
                 timeout_timer[c] = timeout << 1;
             }
@@ -367,7 +367,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (rx_timer[c] >= 10)
                 {
                     int ret = tEthe_icmp_ping_x[c].CheckExe();
-                    if (ret == (int)parent1.RULT_COMPLETED)
+                    if (ret == (int)NT3x4Step.RULT_COMPLETED)
                     {
                         Stop_Thrd(c);
                         if (start_icmp_ping(c, 1) < 0) return 0;
@@ -375,11 +375,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > PING 1個目受信完了");
 
                         rx_timer[c] = 0;
-                        ChangeModeNo(c, (int)parent1.MD_NT3x4_u_wait_ping3 + 1, 2);
+                        ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_wait_ping3 + 1, 2);
                         // retry counts replies received so far; the first reply sets it to 1.
                         retry[c] = 1;
                     }
-                    else if (ret == (int)parent1.RULT_TIMEOUT)
+                    else if (ret == (int)NT3x4Step.RULT_TIMEOUT)
                     {
                         Stop_Thrd(c);
                         if (start_icmp_ping(c, 5) < 0) return 0;
@@ -389,7 +389,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         rx_timer[c] = 0;
                         retry[c] = 0;
                     }
-                    else if (ret == (int)parent1.RULT_PAUSE)
+                    else if (ret == (int)NT3x4Step.RULT_PAUSE)
                     {
                         timer_pause[c] = true;
                     }
@@ -412,7 +412,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (rx_timer[c] >= 2)
                 {
                     int ret = tEthe_icmp_ping_x[c].CheckExe();
-                    if (ret == (int)parent1.RULT_COMPLETED)
+                    if (ret == (int)NT3x4Step.RULT_COMPLETED)
                     {
                         // The first reply in step 1 gave 1, and the next two replies here give 2
                         // and 3. At 3 the method moves to step 3.
@@ -422,7 +422,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > PING 3回受信完了");
                             // Stop_Thrd is not called here; the channel is stopped when step 3
                             // ends.
-                            ChangeModeNo(c, (int)parent1.MD_NT3x4_u_wait_ping3 + 1, 3);
+                            ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_wait_ping3 + 1, 3);
                             timeout_timer[c] = 18;
                             return 0;
                         }
@@ -436,7 +436,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             rx_timer[c] = 0;
                         }
                     }
-                    else if (ret == (int)parent1.RULT_TIMEOUT)
+                    else if (ret == (int)NT3x4Step.RULT_TIMEOUT)
                     {
                         Stop_Thrd(c);
                         // A missed reply in step 2 drops all progress. A new ping with argument 5
@@ -446,10 +446,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > PING １秒間隔で受信エラー １個目からやり直し");
 
                         rx_timer[c] = 0;
-                        ChangeModeNo(c, (int)parent1.MD_NT3x4_u_wait_ping3 + 1, 1);
+                        ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_wait_ping3 + 1, 1);
                         retry[c] = 0;
                     }
-                    else if (ret == (int)parent1.RULT_PAUSE)
+                    else if (ret == (int)NT3x4Step.RULT_PAUSE)
                     {
                         timer_pause[c] = true;
                     }
@@ -469,7 +469,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     Stop_Thrd(c);
                     retry[c] = 0;
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_set_snmp, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_set_snmp, 0);
                 }
                 return 0;
             }
@@ -516,21 +516,21 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > POST /cgi-bin/set_snmp?" + s);
 
-                ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_set_snmp + 1, 1);
+                ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_set_snmp + 1, 1);
                 timeout_timer[c] = timeout << 1;
             }
             else if (sd == 1)
             {
                 http_POST_x h = tEthe_http_POST_x[c];
                 ret = h.CheckExe();
-                if (ret == (int)parent1.RULT_PROCEED)
+                if (ret == (int)NT3x4Step.RULT_PROCEED)
                 {
                     int i = h.CheckEnd();
                     if (i == 9000)
                     {
                         if (timeout_timer[c] == 0)
                         {
-                            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_EXEC_setsnmp, (int)parent1.ERR_CODE_TIMEOUT);
+                            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_EXEC_setsnmp, (int)NT3x4Step.ERR_CODE_TIMEOUT);
                             Stop_Thrd(c);
                             ChangeModeNo(c, -1, 0);
                         }
@@ -541,18 +541,18 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         timeout_timer[c] = timeout << 1;	/* 1秒以上、受信がきていない場合はエラー */
                     }
                 }
-                else if (ret == (int)parent1.RULT_COMPLETED)
+                else if (ret == (int)NT3x4Step.RULT_COMPLETED)
                 {
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_set_snmp + 3, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_set_snmp + 3, 0);
                 }
-                else if (ret == (int)parent1.RULT_PAUSE)
+                else if (ret == (int)NT3x4Step.RULT_PAUSE)
                 {
                     timer_pause[c] = true;
                 }
                 else
                 {
-                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_EXEC_setsnmp, tEthe_http_POST_x[c].CheckHttpState());
+                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_EXEC_setsnmp, tEthe_http_POST_x[c].CheckHttpState());
                     Stop_Thrd(c);
                     ChangeModeNo(c, -1, 0);
                 }
@@ -581,14 +581,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > HTTP POST /cgi-bin/set_bandwidth");
 
-                ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_set_bandwidth + 1, 1);
+                ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_set_bandwidth + 1, 1);
                 timeout_timer[c] = timeout << 1;
             }
             else if (sd == 1)
             {
                 http_POST_x h = tEthe_http_POST_x[c];
                 ret = h.CheckExe();
-                if (ret == (int)parent1.RULT_PROCEED)
+                if (ret == (int)NT3x4Step.RULT_PROCEED)
                 {
                     int i = h.CheckEnd();
                     if (i == 9000)
@@ -602,7 +602,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             if (i > 20)
                             {
                                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > エラー NT3x4_u_cgi_set_bandwidth ①");
-                                SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_EXEC_setband, (int)parent1.ERR_CODE_TIMEOUT);
+                                SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_EXEC_setband, (int)NT3x4Step.ERR_CODE_TIMEOUT);
                                 Stop_Thrd(c);
                                 ChangeModeNo(c, -1, 0);
                             }
@@ -611,7 +611,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ". > HTTP POST /cgi-bin/set_bandwidth  ③ エラー retry " + i);
                                 retry[c]++;
                                 timeout_timer[c] = 8;
-                                ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_set_bandwidth + 1, 2);
+                                ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_set_bandwidth + 1, 2);
                             }
                         }
                     }
@@ -620,15 +620,15 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         timeout_timer[c] = timeout << 1;	/* 1秒以上、受信がきていない場合はエラー */
                     }
                 }
-                else if (ret == (int)parent1.RULT_COMPLETED)
+                else if (ret == (int)NT3x4Step.RULT_COMPLETED)
                 {
                     // Clearing the timer makes step 3 pass on the next call, so completion adds
                     // only one tick before the next mode.
                     timeout_timer[c] = 0;
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_set_bandwidth + 1, 3);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_set_bandwidth + 1, 3);
                 }
-                else if (ret == (int)parent1.RULT_PAUSE)
+                else if (ret == (int)NT3x4Step.RULT_PAUSE)
                 {
                     timer_pause[c] = true;
                 }
@@ -639,7 +639,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     if (ret > 20)
                     {
                         SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > エラー NT3x4_u_cgi_set_bandwidth ②");
-                        SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_EXEC_setband, tEthe_http_POST_x[c].CheckHttpState());
+                        SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_EXEC_setband, tEthe_http_POST_x[c].CheckHttpState());
                         Stop_Thrd(c);
                         ChangeModeNo(c, -1, 0);
                     }
@@ -649,7 +649,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         retry[c]++;
                         timeout_timer[c] = 8;
                         Stop_Thrd(c);
-                        ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_set_bandwidth + 1, 2);
+                        ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_set_bandwidth + 1, 2);
                     }
                 }
             }
@@ -659,14 +659,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     // This is the same mode number step 0 sets, now with step 0, so the POST is
                     // sent again.
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_set_bandwidth + 1, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_set_bandwidth + 1, 0);
                 }
             }
             else if (sd == 3)
             {
                 if (timeout_timer[c] == 0)
                 {
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_u_cgi_set_bandwidth + 2, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_u_cgi_set_bandwidth + 2, 0);
                 }
             }
             return 0;
@@ -696,7 +696,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     retry[c] = 0;
                     // mode and step are set directly to MD_EXIT and 0 rather than through
                     // ChangeModeNo, so the sequence ends here without a POST.
-                    mode[c] = (int)parent1.MD_EXIT;
+                    mode[c] = (int)NT3x4Step.MD_EXIT;
                     stepModes[c] = 0;
                     return 0;	//フローを抜ける
                 }
@@ -707,7 +707,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > HTTP POST /cgi-bin/network");
 
-                ChangeModeNo(c, (int)parent1.MD_NT3x4_cgi_set_network + 1, 1);
+                ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_cgi_set_network + 1, 1);
                 timeout_timer[c] = timeout << 1;
 
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > HTTP POST /cgi-bin/network " + "giSpeed[c]<--[" + giSpeed[c] + "]");
@@ -717,14 +717,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 http_POST_x h = tEthe_http_POST_x[c];
                 ret = h.CheckExe();
-                if (ret == (int)parent1.RULT_PROCEED)
+                if (ret == (int)NT3x4Step.RULT_PROCEED)
                 {
                     int i = h.CheckEnd();
                     if (i == 9000)
                     {
                         if (timeout_timer[c] == 0)
                         {
-                            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_EXEC_setnetwork, (int)parent1.ERR_CODE_TIMEOUT);
+                            SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_EXEC_setnetwork, (int)NT3x4Step.ERR_CODE_TIMEOUT);
                             Stop_Thrd(c);
                             ChangeModeNo(c, -1, 0);
                         }
@@ -734,20 +734,20 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         timeout_timer[c] = timeout << 1;	/* 1秒以上、受信がきていない場合はエラー */
                     }
                 }
-                else if (ret == (int)parent1.RULT_COMPLETED)
+                else if (ret == (int)NT3x4Step.RULT_COMPLETED)
                 {
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_cgi_set_network + 1, 2);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_cgi_set_network + 1, 2);
 
                     timeout_timer[c] = 28;
                 }
-                else if (ret == (int)parent1.RULT_PAUSE)
+                else if (ret == (int)NT3x4Step.RULT_PAUSE)
                 {
                     timer_pause[c] = true;
                 }
                 else
                 {
-                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)parent1.ERR_EXEC_setnetwork, tEthe_http_POST_x[c].CheckHttpState());
+                    SaCamStdafx2.ether_cam[c].error = DeviceCtrl.MakeDllRetCode((int)NT3x4Step.ERR_EXEC_setnetwork, tEthe_http_POST_x[c].CheckHttpState());
                     Stop_Thrd(c);
                     ChangeModeNo(c, -1, 0);
                 }
@@ -757,7 +757,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (timeout_timer[c] == 0)
                 {
                     Stop_Thrd(c);
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_cgi_set_network + 2, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_cgi_set_network + 2, 0);
                 }
             }
             return 0;
@@ -780,7 +780,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 
                 SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > PING 開始");
                 rx_timer[c] = 0;
-                ChangeModeNo(c, (int)parent1.MD_NT3x4_wait_ping3 + 1, 1);
+                ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_wait_ping3 + 1, 1);
                 retry[c] = 0;
                 timeout_timer[c] = timeout << 1;
             }
@@ -790,7 +790,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (rx_timer[c] >= 10)
                 {
                     int ret = tEthe_icmp_ping_x[c].CheckExe();
-                    if (ret == (int)parent1.RULT_COMPLETED)
+                    if (ret == (int)NT3x4Step.RULT_COMPLETED)
                     {
                         Stop_Thrd(c);
                         if (start_icmp_ping(c, 1) < 0) return 0;
@@ -798,10 +798,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > PING 1個目受信完了");
 
                         rx_timer[c] = 0;
-                        ChangeModeNo(c, (int)parent1.MD_NT3x4_wait_ping3 + 1, 2);
+                        ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_wait_ping3 + 1, 2);
                         retry[c] = 1;
                     }
-                    else if (ret == (int)parent1.RULT_TIMEOUT)
+                    else if (ret == (int)NT3x4Step.RULT_TIMEOUT)
                     {
                         Stop_Thrd(c);
                         if (start_icmp_ping(c, 5) < 0) return 0;
@@ -811,7 +811,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         rx_timer[c] = 0;
                         retry[c] = 0;
                     }
-                    else if (ret == (int)parent1.RULT_PAUSE)
+                    else if (ret == (int)NT3x4Step.RULT_PAUSE)
                     {
                         timer_pause[c] = true;
                     }
@@ -832,14 +832,14 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 if (rx_timer[c] >= 2)
                 {
                     int ret = tEthe_icmp_ping_x[c].CheckExe();
-                    if (ret == (int)parent1.RULT_COMPLETED)
+                    if (ret == (int)NT3x4Step.RULT_COMPLETED)
                     {
                         retry[c]++;
                         if (retry[c] >= 3)
                         {
                             SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > PING 3回受信完了");
 
-                            ChangeModeNo(c, (int)parent1.MD_NT3x4_wait_ping3 + 1, 3);
+                            ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_wait_ping3 + 1, 3);
                             timeout_timer[c] = 18;
                             return 0;
                         }
@@ -853,7 +853,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                             rx_timer[c] = 0;
                         }
                     }
-                    else if (ret == (int)parent1.RULT_TIMEOUT)
+                    else if (ret == (int)NT3x4Step.RULT_TIMEOUT)
                     {
                         Stop_Thrd(c);
                         if (start_icmp_ping(c, 5) < 0) return 0;
@@ -861,10 +861,10 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         SaCamStdafx2.ssFileWrite(c, mode[c] +  ".  > PING １秒間隔で受信エラー １個目からやり直し");
 
                         rx_timer[c] = 0;
-                        ChangeModeNo(c, (int)parent1.MD_NT3x4_wait_ping3 + 1, 1);
+                        ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_wait_ping3 + 1, 1);
                         retry[c] = 0;
                     }
-                    else if (ret == (int)parent1.RULT_PAUSE)
+                    else if (ret == (int)NT3x4Step.RULT_PAUSE)
                     {
                         timer_pause[c] = true;
                     }
@@ -884,7 +884,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 {
                     Stop_Thrd(c);
                     retry[c] = 0;
-                    ChangeModeNo(c, (int)parent1.MD_NT3x4_wait_ping3 + 2, 0);
+                    ChangeModeNo(c, (int)NT3x4Step.MD_NT3x4_wait_ping3 + 2, 0);
                 }
                 return 0;
             }

@@ -3,7 +3,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 	/// <summary>
 	/// Step modes, error classes and worker results of the NT304/314 state machine.
 	/// </summary>
-	public static class parent1
+	public static class NT3x4Step
 	{
 		/// <summary>Mode of a finished slot.</summary>
 		public const int MD_EXIT = -1;
