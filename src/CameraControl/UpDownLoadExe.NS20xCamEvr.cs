@@ -390,8 +390,9 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     var tAck = obj1.CheckExe();
                     if (tAck == (int)DLL_if.DLL_COMMEND.RC_PENDND)
                     {
-                        // The timeout only counts while CheckEnd() returns NW_xxX.MAGIC_WORD.
-                        if (obj1.CheckEnd() == (int)NW_xxX.MAGIC_WORD)
+                        // The timeout only counts while CheckEnd() returns
+                        // HttpWorkerMarker.MAGIC_WORD.
+                        if (obj1.CheckEnd() == (int)HttpWorkerMarker.MAGIC_WORD)
                         {
                             if (timeout_timer[c] == 0)
                             {
@@ -464,7 +465,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     var tAck = obj1.CheckExe();
                     if (tAck == (int)DLL_if.DLL_COMMEND.RC_PENDND)
                     {
-                        if (obj1.CheckEnd() == (int)NW_xxX.MAGIC_WORD)
+                        if (obj1.CheckEnd() == (int)HttpWorkerMarker.MAGIC_WORD)
                         {
                             if (timeout_timer[c] == 0)
                             {
@@ -783,7 +784,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     var tAck = obj1.CheckExe();
                     if (tAck == (int)DLL_if.DLL_COMMEND.RC_PENDND)
                     {
-                        if (obj1.CheckEnd() == (int)NW_xxX.MAGIC_WORD)
+                        if (obj1.CheckEnd() == (int)HttpWorkerMarker.MAGIC_WORD)
                         {
                             if (timeout_timer[c] == 0)
                             {

@@ -93,7 +93,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             int rt = worker.CheckExe();
             if (0 == rt)
             {
-                if (NW_xxX.MAGIC_WORD != worker.CheckEnd())
+                if (HttpWorkerMarker.MAGIC_WORD != worker.CheckEnd())
                 {
                     timeout_timer[c] = timeout * 2;
                 }

@@ -69,7 +69,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 		/// <summary>Worker state: done.</summary>
 		public const int FIN_1 = 1;
 		/// <summary>CheckEnd of a request sent and not answered yet.</summary>
-		public const int HTTP_STATUS_9000 = NW_xxX.MAGIC_WORD;
+		public const int HTTP_STATUS_9000 = HttpWorkerMarker.MAGIC_WORD;
 		/// <summary>Retries of a step.</summary>
 		public const int RETRY_3 = 3;
 		/// <summary>Retries of a step.</summary>
@@ -195,7 +195,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 	public static class HttpState_x
 	{
 		/// <summary>CheckEnd of a request sent.</summary>
-		public const int ESTATE_RECV_SUCCESS = NW_xxX.MAGIC_WORD;
+		public const int ESTATE_RECV_SUCCESS = HttpWorkerMarker.MAGIC_WORD;
 		/// <summary>HTTP status Forbidden.</summary>
 		public const int ESTATE_ERR_FORBIDDEN_403 = 403;
 	}
@@ -203,7 +203,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 	/// <summary>
 	/// Markers of the legacy engine.
 	/// </summary>
-	public static class NW_xxX
+	public static class HttpWorkerMarker
 	{
 		/// <summary>CheckEnd of a request sent and waiting for its reply.</summary>
 		public const int MAGIC_WORD = 9000;

@@ -10,8 +10,8 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 	/// <summary>
 	/// HTTP request of the legacy engine, run by Start on a worker thread of UpDownLoadExe and
 	/// polled by its steps: CheckExe 0 while it runs, 1 when answered with 2xx, 7 on failure;
-	/// CheckEnd 9000 (NW_xxX.MAGIC_WORD) once sent; CheckHttpState the HTTP status (or the cause
-	/// of a failure); ssAckData the answer's body.
+	/// CheckEnd 9000 (HttpWorkerMarker.MAGIC_WORD) once sent; CheckHttpState the HTTP status
+	/// (or the cause of a failure); ssAckData the answer's body.
 	/// </summary>
 	public abstract class http_worker : IDisposable
 	{
@@ -94,7 +94,7 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 			http.RetryInterval = HttpRetryInterval;
 			int status = 0;
 			string ack = string.Empty;
-			m_End = NW_xxX.MAGIC_WORD;
+			m_End = HttpWorkerMarker.MAGIC_WORD;
 			int ret = (null == body) ? http.HttpGet(m_Path, ref status, ref ack) : http.HttpPost(m_Path, string.Empty, body, ref status, ref ack);
 			m_Ack = ack ?? string.Empty;
 			m_HttpState = (0 != status) ? status : AcRecCamCtrl.DeviceCtrl.GetDllErrDetail(ret);
