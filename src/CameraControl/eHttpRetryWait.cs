@@ -8,11 +8,11 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
 {
     #region オブジェクト宣言
 
-    #region eH
+    #region eHttpRetryWait
     /// <summary>
     /// HTTP通信パラメータ 定数
     /// </summary>
-    public enum eH
+    public enum eHttpRetryWait
     {
         /// <summary>リトライ待ち時間間隔T1</summary>
         T1 = 100,
