@@ -375,11 +375,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     else
                     {
                         ftpClient.Disconnect();
-                        iRet = ftpClient.Connect();
-                        if (false == ftpClient.IsSuccess(iRet))
-                        {
-                            throw new AdminConsoleException(MakeDllRetCode(ERR_CLASS_FTP_CONNECT, iRet));
-                        }
                     }
                 }
                 iRet = ftpClient.UploadFile(filename, NewSetupFileName);

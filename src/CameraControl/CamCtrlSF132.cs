@@ -517,12 +517,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     }
 
                     ftp.Disconnect();
-
-                    ret = ftp.Connect();
-                    if (false == ftp.IsSuccess(ret))
-                    {
-                        throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.eErrClasses.ErrClsFtpConn, ret));
-                    }
                 }
 
                 // アップロード呼び出し
@@ -1063,12 +1057,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
 
                         objFtp.Disconnect();
-
-                        ret = objFtp.Connect();
-                        if (false == objFtp.IsSuccess(ret))
-                        {
-                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.eErrClasses.ErrClsFtpConn, ret));
-                        }
                     }
                 }
                 #endregion

@@ -527,12 +527,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                                                                                       retc));
                         }
                         ftpProt.Disconnect();
-                        retc = ftpProt.Connect();
-                        if (!ftpProt.IsSuccess(retc))
-                        {
-                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_CLS_FTPCONNECT,
-                                                                                      retc));
-                        }
                     }
 
                     //カメラへのファイルアップロード
@@ -1133,12 +1127,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         }
 
                         ftpProt.Disconnect();
-                        retc = ftpProt.Connect();
-                        if (!ftpProt.IsSuccess(retc))
-                        {
-                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.ERR_CLS_FTPCONNECT,
-                                                                                      retc));
-                        }
                     }
                 }
                 #endregion

@@ -463,12 +463,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     //550はFTPエラー戻り値、ファイルが存在しない場合発呼
                     //Setupファイル保存場所を探す
                     protocolFtpEx.Disconnect();
-                    protocolFtpEx = new ProtocolFtpExt(ipAddr, this.FtpPortNo, this.AdminUserName, this.AdminPassword);
-                    retFunctionResult = protocolFtpEx.Connect();
-                    if (!protocolFtpEx.IsSuccess(retFunctionResult))
-                    {
-                        throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(eDllErrCode.eFtpConnect, retFunctionResult));
-                    }
                 }
 
                 // The same name is used for the local file and for the remote file in
@@ -827,12 +821,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         //550はFTPエラー戻り値、ファイルが存在しない場合発呼
                         //Systemファイル保存場所を探す
                         protocolFtpEx.Disconnect();
-                        protocolFtpEx = new ProtocolFtpExt(ipAddr, this.FtpPortNo, this.AdminUserName, this.AdminPassword);
-                        retFunctionResult = protocolFtpEx.Connect();
-                        if (!protocolFtpEx.IsSuccess(retFunctionResult))
-                        {
-                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(eDllErrCode.eFtpConnect, retFunctionResult));
-                        }
                     }
                 }
 

@@ -550,11 +550,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                     else
                     {
                         ftpUtil.Disconnect();
-                        funcRet = ftpUtil.Connect();
-                        if (!ftpUtil.IsSuccess(funcRet))
-                        {
-                            throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.eDllRetCode.DLL_ERR_FTP_CONNECT, funcRet));
-                        }
                     }
                 }
                 // The remote file name is the same as the local temp file name, NewSetupFileName.
@@ -920,11 +915,6 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                         else
                         {
                             ftpUtil.Disconnect();
-                            funcRet = ftpUtil.Connect();
-                            if (!ftpUtil.IsSuccess(funcRet))
-                            {
-                                throw new AdminConsoleException(DeviceCtrl.MakeDllRetCode(DeviceCtrl.eDllRetCode.DLL_ERR_FTP_CONNECT, funcRet));
-                            }
                         }
                     }
                 }
