@@ -404,7 +404,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             int	idx ;
 
             idx = rec_ptr ;
-            if( idx > REC_MAX ) {
+            if( idx >= REC_MAX ) {
                 return MakeDllRetCode( DllErrClass.DOWNLOAD_REST_SETTING , DllErrDetail.CONNECTION_VOLUME_LIMIT_EXCEEDED);
             }
             f_upload_err[idx] = 0 ;
@@ -422,7 +422,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             int	idx ;
 
             idx = rec_ptr ;
-            if( idx > REC_MAX ) {
+            if( idx >= REC_MAX ) {
                 return MakeDllRetCode( DllErrClass.DOWNLOAD_REST_SETTING , DllErrDetail.CONNECTION_VOLUME_LIMIT_EXCEEDED);
             }
             f_upload_err[idx] = 0 ;
@@ -445,7 +445,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             int	idx ;
 
             idx = rec_ptr ;
-            if( idx > REC_MAX ) {
+            if( idx >= REC_MAX ) {
                 return MakeDllRetCode( DllErrClass.DOWNLOAD_REST_SETTING , DllErrDetail.CONNECTION_VOLUME_LIMIT_EXCEEDED);
             }
 
@@ -519,7 +519,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 throw new System.ArgumentNullException( "propRecorder");
             }
 
-            if( rec_ptr > REC_MAX) {
+            if( rec_ptr >= REC_MAX) {
                 SaRecStdAfx3.ssFileWrite("■ UploadRecorderProperty()内で if(rec_ptr >= REC_MAX)で終了"  ) ;
                 return MakeDllRetCode( DllErrClass.UPLOAD_REST_SETTING , DllErrDetail.CONNECTION_VOLUME_LIMIT_EXCEEDED) ; //速度向上対応
             }
@@ -548,6 +548,10 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 
             InfoIpAddr IpAddr;
             IpAddr = new InfoIpAddr(nIpAddr, 0 , 0, null, nHttpPortNo ,false);
+
+            if( rec_ptr >= REC_MAX) {
+                return MakeDllRetCode( DllErrClass.UPLOAD_REST_SETTING , DllErrDetail.CONNECTION_VOLUME_LIMIT_EXCEEDED) ;
+            }
 
             if(REC_300_MODEL == nModelNo || REC_300A_MODEL == nModelNo || REC_200_MODEL == nModelNo )
             {
@@ -2178,11 +2182,11 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
 
             try
             {
-                nRet = GetNwCamSetupHtml( InfoIpAddr , strUID , 1 , strHtml ) ;
+                nRet = GetNwCamSetupHtml( InfoIpAddr , strUID , 1 , ref strHtml ) ;
                 if( 0 != nRet ) {
                     return nRet ;
                 }
-                nRet = GetNwCamSetupHtml( InfoIpAddr , strUID , 2 , strHtml ) ;
+                nRet = GetNwCamSetupHtml( InfoIpAddr , strUID , 2 , ref strHtml ) ;
                 if( 0 != nRet ) {
                     return nRet ;
                 }
@@ -2190,33 +2194,34 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             catch( Exception )
             {
             }
+            strHttpResponse = strHtml ;
 
             strAcct = null ;
-            if( f_True == GetAccountByNwCamsetup( "CAMERA_USER\t" , strHttpResponse , strAcct ) ) {
+            if( f_True == GetAccountByNwCamsetup( "CAMERA_USER\t" , strHttpResponse , ref strAcct ) ) {
                 for( i = 0 ; i < strAcct.Length ; i++ ) {
                     RecSt.RegistCamInfo[i].UserName = strAcct[i] ;
                 }
             }
             strAcct = null ;
-            if( f_True == GetAccountByNwCamsetup( "CAMERA_PASS\t" , strHttpResponse , strAcct ) ) {
+            if( f_True == GetAccountByNwCamsetup( "CAMERA_PASS\t" , strHttpResponse , ref strAcct ) ) {
                 for( i = 0 ; i < strAcct.Length ; i++ ) {
                     RecSt.RegistCamInfo[i].Password = strAcct[i] ;
                 }
             }
             strAcct = null ;
-            if( f_True == GetAccountByNwCamsetup( "CAMERA_IP\t" , strHttpResponse , strAcct ) ) {
+            if( f_True == GetAccountByNwCamsetup( "CAMERA_IP\t" , strHttpResponse , ref strAcct ) ) {
                 for( i = 0 ; i < strAcct.Length ; i++ ) {
                     RecSt.RegistCamInfo[i].IPv4Address = ConvertIp.ToInt( strAcct[i] ) ;
                 }
             }
             strAcct = null ;
-            if( f_True == GetAccountByNwCamsetup( "CAMERA_TITLE\t" , strHttpResponse , strAcct ) ) {
+            if( f_True == GetAccountByNwCamsetup( "CAMERA_TITLE\t" , strHttpResponse , ref strAcct ) ) {
                 for( i = 0 ; i < strAcct.Length ; i++ ) {
                     RecSt.RegistCamInfo[i].CameraTitle = strAcct[i] ;
                 }
             }
             strAcct = null ;
-            if( f_True == GetAccountByNwCamsetup( "CAMERA_PORT\t" , strHttpResponse , strAcct ) ) {
+            if( f_True == GetAccountByNwCamsetup( "CAMERA_PORT\t" , strHttpResponse , ref strAcct ) ) {
                 for( i = 0 ; i < strAcct.Length ; i++ ) {
                     RecSt.RegistCamInfo[i].HttpPortNo = Convert.ToInt32( strAcct[i] ) ;
                 }
@@ -2225,7 +2230,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         }
 
         // nwcamsetup 応答からカメラごとの値を取り出す
-        protected bool GetAccountByNwCamsetup( string strKeyword , string strHttpResponse , string[] strAcctArry )
+        protected bool GetAccountByNwCamsetup( string strKeyword , string strHttpResponse , ref string[] strAcctArry )
         {
             bool f_True = true ;
             if( f_True != String.IsNullOrEmpty( strHttpResponse ) && f_True != String.IsNullOrEmpty( strKeyword ) )
@@ -2256,7 +2261,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
                 if( 0 == strItems.Length ) {
                     return false ;
                 }
-                strAcctArry = new string[32] ;
+                strAcctArry = new string[Math.Min( strItems.Length , 32 )] ;
                 for( i = 0 ; i < strItems.Length && i < 32 ; i++ ) {
                     nCloseIdx = strItems[i].LastIndexOf( ")" ) ;
                     if( 0 < nCloseIdx ) {
@@ -2277,7 +2282,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
         }
 
         // nwcamsetup ページ取得
-        protected int GetNwCamSetupHtml( InfoIpAddr InfoIpAddr , string strUID , int nPageNo , string strHtml )
+        protected int GetNwCamSetupHtml( InfoIpAddr InfoIpAddr , string strUID , int nPageNo , ref string strHtml )
         {
             ProtocolHttp httpCtrl ;
             int nRet ;
@@ -2310,6 +2315,7 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCtrl
             if( !httpCtrl.IsSuccess( nRet ) ) {
                 return MakeDllRetCode( 6014 , nRet ) ;
             }
+            strHtml += strHttpResponse ;
             return 0 ;
         }
 

@@ -79,19 +79,36 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 		[Fact]
 		public void StructureReadsModelAndCamerasAfterLogin()
 		{
-			Device device = StartRecorder("ND300", "2.10", "127.0.20.2");
+			Device device = StartRecorder("WJ-ND300", "2.10", "127.0.20.2");
 			try
 			{
 				RecorderStructure structure = null;
 				Assert.Equal(0, new SARecControl().DownloadRecorderStructure(DeviceCtrl.REC_300_MODEL, Ip(device), User, Pass, ref structure));
-				Assert.Equal("ND300", structure.RecInfo.m_strRecModel);
+				Assert.Equal("WJ-ND300", structure.RecInfo.m_strRecModel);
 				Assert.Equal("Camera1", structure.RegistCamInfo[0].CameraTitle);
 				Assert.Equal("127.0.1.10", ConvertIp.ToString(structure.RegistCamInfo[0].IPv4Address));
+				Assert.Equal("user4", structure.RegistCamInfo[3].UserName);
 			}
 			finally
 			{
 				device.Stop();
 			}
+		}
+
+		[Fact]
+		public void QueueRefusesARecorderPastItsLastSlot()
+		{
+			SARecControl download = new SARecControl();
+			SARecControl upload = new SARecControl();
+			for (int i = 0; i < DeviceCtrl.REC_MAX; i++)
+			{
+				Assert.True(DeviceCtrl.IsSuccess(download.DownloadRecorderProperty(DeviceCtrl.REC_ND400_MODEL, 0x0100007F, 80, 21, User, Pass, "rec")));
+				Assert.True(DeviceCtrl.IsSuccess(upload.UploadRecorderProperty(DeviceCtrl.REC_ND400_MODEL, 0x0100007F, 80, 21, User, Pass, "setup.bin")));
+			}
+			Assert.Equal(DeviceCtrl.MakeDllRetCode(DeviceCtrl.DllErrClass.DOWNLOAD_REST_SETTING, DllErrDetail.CONNECTION_VOLUME_LIMIT_EXCEEDED),
+				download.DownloadRecorderProperty(DeviceCtrl.REC_ND400_MODEL, 0x0100007F, 80, 21, User, Pass, "rec"));
+			Assert.Equal(DeviceCtrl.MakeDllRetCode(DeviceCtrl.DllErrClass.UPLOAD_REST_SETTING, DllErrDetail.CONNECTION_VOLUME_LIMIT_EXCEEDED),
+				upload.UploadRecorderProperty(DeviceCtrl.REC_ND400_MODEL, 0x0100007F, 80, 21, User, Pass, "setup.bin"));
 		}
 
 		[Fact]
