@@ -93,11 +93,17 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
                 return 0;
             }
             // Value 0 of property 0x16 selects H.264. The tables are switched before the base call
-            // so that the texts it builds use the H.264 CGI and parameter names.
+            // so that the texts it builds use the H.264 CGI and parameter names; another codec
+            // gets the tables built anew, without an earlier upload's H.264 names.
             int nCodec = (int)camera.GetValue(0x16);
             if (0 == nCodec)
             {
                 this.ChangeToMpegH264CGI();
+            }
+            else
+            {
+                this.CreateCgiNameTable();
+                this.CreateCgiParameterNameTable();
             }
             return base.CreateCgiTextMpeg(deviceProperty, ref strCGITexts);
         }
@@ -114,14 +120,18 @@ namespace Lorvolin.Bus.AdminConsole.CameraControl
             {
                 this.ChangeToMpegH264CGI();
             }
+            else
+            {
+                this.CreateCgiNameTable();
+                this.CreateCgiParameterNameTable();
+            }
             return base.CreateCgiTextMpeg2(deviceProperty, ref strCGITexts);
         }
 
         private void ChangeToMpegH264CGI()
         {
-            // This overwrites entries in the shared base tables. Nothing in this class switches
-            // them back, so after one H.264 upload this instance keeps the H.264 names for later
-            // uploads too.
+            // This overwrites entries in the instance's tables until CreateCgiTextMpeg or
+            // CreateCgiTextMpeg2 builds them anew for another codec.
             base.m_CgiNameTable[8] = "set_h264";
             base.m_CgiNameTable[9] = "set_h264_2";
             base.m_UploadCgiParmNameTable[eCamParamKinds.CamParmMpegRtspMode] = "h264_rtsp_mode={0}";

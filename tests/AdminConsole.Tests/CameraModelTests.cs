@@ -110,6 +110,27 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 					Assert.True(DeviceCtrl.IsSuccess(network.DownloadNetworkInfo(sf336.HttpCtrl)));
 					Assert.True(DeviceCtrl.IsSuccess(sf336.UploadSetdata2(IPAddress.Loopback, "SPEED,\"" + network.GetNetworkSpeed + "\"\r\n", network)));
 				}
+				// An H.264 upload (codec 0) leaves the next upload of another codec its own MPEG CGI names.
+				using (CamCtrl sf346 = CreateCamera(60, "1.25", np502))
+				{
+					foreach (int codec in new[] { 0, 1 })
+					{
+						AcDocument.SADeviceProperty property = null;
+						AcDocument.SADeviceProperty.CreateInstance((int)AcCommon.SystemAdmin.eSaDeviceKinds.Camera, 60,
+							AcDocument.SADeviceProperty.FindVersion.SECONDGENERATION, "1.25", ref property);
+						property.SetValue(6, new AcCommon.InfoIpAddr(sf346.IPv4Addr, np502.HttpPort));
+						property.UploadTargetFlag[6] = false;
+						property.SetValue(0x16, codec);
+						property.UploadTargetFlag[0x16] = true;
+						property.SetValue(16, 1);
+						property.UploadTargetFlag[16] = true;
+						Assert.True(DeviceCtrl.IsSuccess(sf346.UploadProperty(property, User, Pass)));
+					}
+					int state = 0;
+					string page = null;
+					Assert.True(sf346.HttpCtrl.IsSuccess(sf346.HttpCtrl.HttpGet("/cgi-bin/set_stream", ref state, ref page)));
+					Assert.Contains("mpeg_transmit", page);
+				}
 			}
 			finally
 			{
