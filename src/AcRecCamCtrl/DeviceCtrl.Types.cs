@@ -2423,17 +2423,17 @@ namespace Lorvolin.Bus.AdminConsole.AcRecCamCtrl
         public static class ValueConstants
         {
             /// <summary>
-            /// Const Dev Val values.
+            /// Const Dev Val values: the keys of the camera device-value tables, as CamCtrl.eCamParamKinds.
             /// </summary>
             public enum eConstDevVal
             {
-                ConstDevValAudioSens = 0,
-                ConstDevValJpegResolution = 1,
-                ConstDevValMpegBandwidth = 2,
-                ConstDevValMpegFramerate = 3,
-                ConstDevValMpegResolution = 4,
-                ConstDevValMpegTransmissionPriority = 5,
-                ConstDevValVmdDetectSensitive = 6,
+                ConstDevValAudioSens = 33,
+                ConstDevValJpegResolution = 12,
+                ConstDevValMpegBandwidth = 19,
+                ConstDevValMpegFramerate = 21,
+                ConstDevValMpegResolution = 22,
+                ConstDevValMpegTransmissionPriority = 20,
+                ConstDevValVmdDetectSensitive = 43,
             }
         }
 

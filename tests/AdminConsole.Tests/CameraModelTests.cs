@@ -65,7 +65,7 @@ namespace Lorvolin.Bus.AdminConsole.Tests
 			Assert.IsType<CamCtrlNF302>(CamCtrlFactory.Create(8, null));
 			Assert.Null(CamCtrlFactory.Create(-1, "1.00"));
 			// Each class reports the number it is chosen by (the Latest class of NP304 its parent's).
-			foreach (int modelNo in new[] { 0, 3, 10, 45, 55, 86, 97, 99, 106, 119, 121, 123, 132, 136, 137, 138 })
+			foreach (int modelNo in new[] { 0, 3, 10, 45, 55, 86, 97, 99, 106, 119, 121, 123, 132, 135, 136, 137, 138 })
 			{
 				Assert.Equal(modelNo, CamCtrlFactory.Create(modelNo, "9.99").ModelNo);
 			}
